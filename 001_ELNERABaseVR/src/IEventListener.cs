@@ -1,0 +1,13 @@
+namespace ELNERA.BaseVR
+{
+    public interface IEventListener
+    {
+        /// <summary>
+        /// Condition checkers that implement this are reset and toggled by TaskEvaluationUnit at
+        /// task start and end.
+        /// </summary>
+        public bool IsListening { get; set; }
+
+        public void ResetEvent();
+    }
+}

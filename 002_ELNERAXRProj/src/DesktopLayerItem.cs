@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
+using Sirenix.Utilities;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Zenject;
+
+namespace ELNERA.XRProj
+{
+    /// <summary>
+    /// One row of the layers panel, keyed by layer id, with the layer manager as its data.
+    /// </summary>
+    public class DesktopLayerItem : ListViewItem<string, XRLayerManager>
+    {
+        public TMP_InputField NameField;
+        
+        [Header("Buttons")]
+        public Button AddButton;
+        public Button RemoveButton;
+        public Button DeleteButton;
+        public Button OptionsButton;
+
+        [Header("Toggles")]
+        public UndoToggle HideToggle;
+        public UndoToggle XrayToggle;
+        public UndoToggle CutToggle;
+        public UndoToggle IdentityToggle;
+
+        /// <summary>
+        /// The default layer cannot be renamed, deleted, reordered, or have objects added or
+        /// removed.
+        /// </summary>
+        private bool _isDefaultLayer;
+        private XRLayer _layerInfo;
+        private List<XRLayerItem> _selection;
+        public Action<MoveLayerAction> OnMoveLayer;
+        [Inject] private IUndoManager _undo;
+
+        
+        private void Awake()
+        {
+            AddButton.onClick.AddListener(AddObject);
+            RemoveButton.onClick.AddListener(RemoveObject);
+            DeleteButton.onClick.AddListener(Delete);
+            
+            // Deselecting or submitting restores the text from the layer, because edits go
+            // straight to the layer through OnNameChanged, and blank input is ignored.
+            NameField.onDeselect.AddListener(ResetName);
+            NameField.onSubmit.AddListener(ResetName);
+            NameField.onValueChanged.AddListener(OnNameChanged);
+            
+            HideToggle.onValueChanged.AddListener(TogglesChanged);
+            XrayToggle.onValueChanged.AddListener(TogglesChanged);
+            CutToggle.onValueChanged.AddListener(TogglesChanged);
+            IdentityToggle.onValueChanged.AddListener(TogglesChanged);
+            
+            OptionsButton.onClick.AddListener(ShowOptions);
+        }
+
+        protected override void ItemSetup(XRLayerManager data)
+        {
+            // The layer is looked up again on each setup, so the row always reflects the manager's
+            // current instance.
+            _layerInfo = data.GetLayer(Info.Id);
+            
+            NameField.text = _layerInfo.Name;
+            InitialFlagsSetup(_layerInfo);
+            
+            _isDefaultLayer = _layerInfo.IsDefaultLayer();
+            NameField.textComponent.color = _isDefaultLayer ? Color.gray : Color.white;
+            NameField.interactable = !_isDefaultLayer;
+            DeleteButton.interactable = !_isDefaultLayer;
+            OptionsButton.gameObject.SetActive(!_isDefaultLayer);
+        }
+
+        private void InitialFlagsSetup(XRLayer layer)
+        {
+            HideToggle.Value = layer.HasFlag(XRLayerFlag.Hidden);
+            XrayToggle.Value = layer.HasFlag(XRLayerFlag.Xray);
+            CutToggle.Value = layer.HasFlag(XRLayerFlag.Cut);
+            IdentityToggle.Value = layer.HasFlag(XRLayerFlag.Identity);
+        }
+
+        private void AddObject()
+        {
+            if (_selection.IsNullOrEmpty())
+            {
+                DialogBox.ShowDialog("Error", "You must select an object in the hierarchy panel first!");
+                return;
+            }
+
+            // Adding and removing are inverse commands, so undo adds back or removes exactly the
+            // current selection.
+            _undo.AddCommand(
+                AddSelection,
+                RemoveSelection,
+                true
+            );
+        }
+
+        /// <summary>
+        /// It iterates the selection held at execution time, not at the time the command was
+        /// recorded; a later selection change alters what undo affects.
+        /// </summary>
+        private void AddSelection()
+        {
+            foreach (var node in _selection)
+            {
+                AddObject(node);   
+            }
+            
+            UpdateAddRemoveButtons();
+        }
+
+        private void AddObject(XRLayerItem node)
+        {
+            if(node == null) return;
+            
+            Data.AddItemToLayer(node, _layerInfo.Id);
+        }
+
+        private void RemoveObject()
+        {
+            if (_selection.IsNullOrEmpty())
+            {
+                DialogBox.ShowDialog("Error", "You must select an object in the hierarchy panel first!");
+                return;
+            }
+
+            _undo.AddCommand(
+                RemoveSelection,
+                AddSelection,
+                true
+            );
+        }
+
+        private void RemoveSelection()
+        {
+            foreach (var node in _selection)
+            {
+                RemoveObject(node);
+            }
+            
+            UpdateAddRemoveButtons();
+        }
+
+        private void RemoveObject(XRLayerItem node)
+        {
+            if(node == null) return;
+            
+            Data.RemoveItemFromLayer(node, _layerInfo.Id);
+        }
+
+        /// <summary>
+        /// Only sets the bit; the caller starts from None, so cleared toggles are simply omitted.
+        /// </summary>
+        private void AddFlag(ref XRLayerFlag flags, XRLayerFlag flag, UndoToggle toggle)
+        {
+            if (toggle.Value) flags |= flag;
+        }
+
+        /// <summary>
+        /// The flag set is rebuilt from all four toggles, so any toggle change writes the complete
+        /// state.
+        /// </summary>
+        private void TogglesChanged(bool toggle)
+        {
+            var flags = XRLayerFlag.None;
+            
+            AddFlag(ref flags, XRLayerFlag.Hidden, HideToggle);
+            AddFlag(ref flags, XRLayerFlag.Xray, XrayToggle);
+            AddFlag(ref flags, XRLayerFlag.Cut, CutToggle);
+            AddFlag(ref flags, XRLayerFlag.Identity, IdentityToggle);
+
+            Data.SetFlags(_layerInfo.Id, flags);
+        }
+
+        private void ResetName(string s)
+        {
+            NameField.text = _layerInfo.Name;
+        }
+
+        /// <summary>
+        /// Whitespace-only names are not stored; the field shows the old name again once editing
+        /// ends.
+        /// </summary>
+        private void OnNameChanged(string s)
+        {
+            if (!string.IsNullOrWhiteSpace(s))
+            {
+                _layerInfo.Name = s;
+            }
+        }
+
+        private void ShowOptions()
+        {
+            var menu = ContextMenuPanel.Instance;
+            AddOption(menu, MoveLayerAction.MoveUp, CanMoveUp);            
+            AddOption(menu, MoveLayerAction.MoveDown, CanMoveDown);            
+            AddOption(menu, MoveLayerAction.GoToTop, CanMoveUp);            
+            AddOption(menu, MoveLayerAction.GoToBottom, CanMoveDown);
+
+            menu.Show(OptionsButton.transform.position, false);
+        }
+
+        /// <summary>
+        /// Index 0 and the last child appear reserved in the list parent, so movable rows run from
+        /// index 1 to childCount-2. For example, with 5 children, rows 1..3 move and row 1 cannot
+        /// move up.
+        /// </summary>
+        private bool CanMoveUp() => transform.GetSiblingIndex() > 1;
+        
+        private bool CanMoveDown() => transform.GetSiblingIndex() < transform.parent.childCount - 2;
+
+        private void AddOption(ContextMenuPanel menu, MoveLayerAction action, Func<bool> validate)
+        {
+            // The validate function is handed to the menu, which decides from it whether each
+            // entry is offered.
+            menu.AddNewItem(action.ToString(), null, () =>
+            {
+                OnMoveLayer?.Invoke(action);
+            }, validate);
+        }
+        
+        private void Delete()
+        {
+            if(_isDefaultLayer) return;
+            
+            OnDelete?.Invoke();
+        }
+        
+        public Action OnDelete;
+
+        public void OnSelectionChanged(List<XRLayerItem> selection)
+        {
+            _selection = selection;
+            UpdateAddRemoveButtons();
+        }
+
+        /// <summary>
+        /// Add is enabled if any selected object is outside this layer, and Remove if any is
+        /// inside; the loop stops once both are known.
+        /// </summary>
+        private void UpdateAddRemoveButtons()
+        {
+            var canAdd = false;
+            var canRemove = false;
+
+            if (!_isDefaultLayer && _selection != null && _selection.Count > 0)
+            {
+                var items = _layerInfo.Items;
+
+                foreach (var item in _selection)
+                {
+                    if (items.Contains(item)) canRemove = true;
+                    else canAdd = true;
+                    
+                    if(canAdd && canRemove) break;
+                }
+            }
+            
+            AddButton.interactable = canAdd;
+            RemoveButton.interactable = canRemove;
+        }
+    }
+}

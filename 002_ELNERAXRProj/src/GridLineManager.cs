@@ -1,0 +1,10 @@
+namespace ELNERA.XRProj
+{
+    /// <summary>
+    /// Concrete non-generic type so Unity can use it as a component.
+    /// </summary>
+    public class GridLineManager : GridItemManager<GridLine>
+    {
+        
+    }
+}

@@ -1,0 +1,11 @@
+namespace ELNERA.XRProj
+{
+    /// <summary>
+    /// Which way an undo step runs.
+    /// </summary>
+    public enum UndoTask
+    {
+        Do,
+        Undo
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class XRendererEditorProcessor : MonoBehaviour
+{
+    private void Start()
+    {
+
+    }
+
+    private void Update()
+    {
+
+    }
+}

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public class CSVReader
+{
+    /// <summary>
+    /// Each match is either a quoted field, where a doubled quote stands for one quote character,
+    /// or a run of non-comma characters. The lookbehind anchors every field at the line start or
+    /// right after a comma.
+    /// </summary>
+    private const string CSV_REGEX = "(?<=^|,)(\"(?:[^\"]|\"\")*\"|[^,]*)";
+
+    private static readonly char[] Quote = { '\"' };
+
+    /// <summary>
+    /// FileShare.Write lets the file be read while another process still has it open for writing.
+    /// </summary>
+    private static string[] SafeReadAllLines(string path)
+    {
+        using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write))
+            using (var streamReader = new StreamReader(fileStream))
+            {
+                var result = new List<string>();
+                while (!streamReader.EndOfStream)
+                {
+                    result.Add(streamReader.ReadLine());
+                }
+
+                return result.ToArray();
+            }
+    }
+
+    /// <summary>
+    /// Splits only on '\n', so CRLF text leaves a trailing '\r' on each line's last field.
+    /// </summary>
+    public static string[][] ReadFile(TextAsset asset) { return ReadFile(asset.text.Split('\n')); }
+
+    public static string[][] ReadFile(string[] lines)
+    {
+        var result = new string[lines.Length][];
+        var reg    = new Regex(CSV_REGEX);
+        for (var lineCount = 0; lineCount < lines.Length; lineCount++)
+        {
+            //Get the matches if any
+            var matches = reg.Matches(lines[lineCount]);
+            var m       = matches.Count;
+            result[lineCount] = new string[m];
+            //Split the matches
+            for (var ia = 0; ia < m; ia++)
+            {
+                var match = matches[ia];
+                result[lineCount][ia] = match.Value;
+            }
+
+            for (var ia = 0; ia < result[lineCount].Length; ia++)
+            {
+                var text = result[lineCount][ia];
+                // Column 0 holds the key, so the escape conversion is skipped there. Only the text
+                // columns get real line breaks.
+                if (ia > 0)
+                {
+                    text = text.Replace("\\n", "\n"); //Transform \n on break lines
+                }
+
+                // Trim strips every leading and trailing quote, but doubled quotes inside the
+                // field stay doubled.
+                text = text.Trim(Quote);
+                result[lineCount][ia] = text;
+            }
+        }
+
+        return result;
+    }
+
+    public static string[][] ReadFile(string path) { return ReadFile(SafeReadAllLines(path)); }
+}

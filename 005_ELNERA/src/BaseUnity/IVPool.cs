@@ -1,0 +1,9 @@
+namespace ELNERA.BaseUnity
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class IVPool
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace ELNERA.BaseUnity
+{
+    public class ImportAssetAttribute : Attribute
+    {
+        public int ImporterVersion { get; }
+        public string[] Extensions { get; }
+        public Category Category { get; }
+
+        public ImportAssetAttribute(int importerVersion, Category category, params string[] extensions)
+        {
+            Category = category;
+            Extensions = extensions;
+            ImporterVersion = importerVersion;
+        }
+
+        /// <summary>
+        /// This overload leaves Category at its default value, so such importers match only that
+        /// category in GetSupportedExtensionsByCategory.
+        /// </summary>
+        public ImportAssetAttribute(int importerVersion, params string[] extensions)
+        {
+            Extensions = extensions;
+            ImporterVersion = importerVersion;
+        }
+    }
+}
