@@ -1,6 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using Photon.Pun;
 using UnityEngine;
 using Zenject;

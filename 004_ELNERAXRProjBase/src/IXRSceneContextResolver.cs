@@ -1,0 +1,7 @@
+namespace ELNERA.XRProjBase
+{
+    public interface IXRSceneContextResolver
+    {
+        XRSceneContext GetContext();
+    }
+}
