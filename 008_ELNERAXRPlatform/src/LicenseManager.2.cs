@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using ELNERA.Utilities;
 using JetBrains.Annotations;
 using ModestTree;
 using Newtonsoft.Json;
