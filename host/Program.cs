@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using ELNERA.XRPlatform;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace ELNERA.Host
+{
+    /// <summary>
+    /// Unity's part of starting the program: opens the License scene and runs the player loop, one
+    /// frame per frame time, until Application.Quit or the frame limit (the first argument, default
+    /// 300). The REST address is the setting ELNERA_API_URL; unset, it is the refusing stand-in of
+    /// the licence service on this machine.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var frameLimit = args.Length > 0 && int.TryParse(args[0], out var limit) ? limit : 300;
+
+            StandInEngine.UseCurrentThread();
+            using var licenseService = new RefusingLicenseService();
+            var apiUrl = Environment.GetEnvironmentVariable("ELNERA_API_URL");
+            if (string.IsNullOrEmpty(apiUrl))
+            {
+                apiUrl = licenseService.ApiUrl;
+            }
+
+            Console.WriteLine($"[host] licence service at {apiUrl}; running up to {frameLimit} frames");
+            LicenseScene.Register(apiUrl);
+            SceneManager.LoadScene((int)XRAppScene.License);
+
+            var clock = Stopwatch.StartNew();
+            var frames = 0;
+            while (!StandInEngine.QuitRequested && frames < frameLimit)
+            {
+                StandInEngine.Step();
+                frames++;
+                var ahead = TimeSpan.FromSeconds(frames * StandInEngine.FrameDuration) - clock.Elapsed;
+                if (ahead > TimeSpan.Zero)
+                {
+                    Thread.Sleep(ahead);
+                }
+            }
+
+            Console.WriteLine($"[host] ended after {frames} frames" + (StandInEngine.QuitRequested ? " (Application.Quit)" : ""));
+            return 0;
+        }
+    }
+}
