@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using ELNERA.BaseUnity;
+using ELNERA.Host;
+using ELNERA.XRPlatform;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The License scene as the host opens it, with the REST address pointed at the refusing
+    /// stand-in of the licence service.
+    /// </summary>
+    public abstract class LicenseSceneTest : StandInTest
+    {
+        private readonly RefusingLicenseService _service = new RefusingLicenseService();
+        protected readonly List<string> Errors = new List<string>();
+
+        protected LicenseSceneTest()
+        {
+            Application.logMessageReceived += OnLog;
+        }
+
+        protected LicenseManagerUI UI { get; private set; }
+        protected XRApplication App => Object.FindObjectOfType<XRApplication>();
+        protected static LoadingScreen Loading => Object.FindObjectOfType<LoadingScreen>();
+        protected static IDialogBox Dialog => DialogBox.Instance;
+
+        private void OnLog(string condition, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) Errors.Add(condition);
+        }
+
+        protected void StartScene()
+        {
+            LicenseScene.Register(_service.ApiUrl);
+            SceneManager.LoadScene((int)XRAppScene.License);
+            StandInEngine.Step();
+            UI = Object.FindObjectOfType<LicenseManagerUI>();
+        }
+
+        protected static bool Shown(Component view) => view.GetComponent<DisplayGroup>().FadeIn;
+
+        /// <summary>Runs frames in real time until the condition holds, as requests answer in real time.</summary>
+        protected static bool Pump(Func<bool> condition, double seconds = 15)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                StandInEngine.Step();
+                Thread.Sleep(1);
+            }
+
+            return condition();
+        }
+
+        /// <summary>Waits for the refusal: the error dialog, with the given view shown again.</summary>
+        protected static void AssertRefused(Component view)
+        {
+            Assert.True(Pump(() => Dialog.Content.Contains("serviceunavailable", StringComparison.OrdinalIgnoreCase) && Shown(view)));
+            Assert.False(Loading.IsVisible);
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            base.Dispose();
+            _service.Dispose();
+        }
+    }
+
+    public class LicenseSceneTests : LicenseSceneTest
+    {
+        [Fact]
+        public void TheStartShowsTheLoginViewAndSetViewSwitchesViews()
+        {
+            StartScene();
+
+            Assert.NotNull(App.License);
+            Assert.True(Shown(UI.LoginView));
+            Assert.False(Shown(UI.RegisterView));
+            Assert.False(Shown(UI.RecoverPassView));
+            Assert.False(Loading.IsVisible);
+            Assert.Equal(XRAppScene.License, App.Scene);
+
+            UI.SetView("Register");
+            Assert.True(Shown(UI.RegisterView));
+            Assert.False(Shown(UI.LoginView));
+
+            UI.SetView("Unknown");
+            Assert.False(Shown(UI.RegisterView) || Shown(UI.LoginView) || Shown(UI.RecoverPassView));
+        }
+
+        [Fact]
+        public void LoginIsRefusedAndTheLocalLicenceFallbackFindsNoFile()
+        {
+            StartScene();
+            UI.LoginView.EmailInput.text = "user@example.com";
+            UI.LoginView.PassInput.text = "secret123";
+
+            UI.LoginView.LoginButton.onClick.Invoke();
+
+            Assert.True(Loading.IsVisible);
+            Assert.False(Shown(UI.LoginView));
+            AssertRefused(UI.LoginView);
+            Assert.Contains("Local license file could not be found", Errors);
+            Assert.Equal(default, App.License.License);
+            Assert.False(PlayerPrefs.HasKey(UserManager.EMAIL_KEY));
+        }
+
+        [Fact]
+        public void LoginWithAnEmptyFieldGivesInvalidGrantWithoutARequest()
+        {
+            StartScene();
+            UI.LoginView.EmailInput.text = "user@example.com";
+
+            UI.LoginView.LoginButton.onClick.Invoke();
+
+            Assert.Contains("InvalidGrant", Dialog.Content, StringComparison.OrdinalIgnoreCase);
+            Assert.False(Loading.IsVisible);
+            Assert.True(Shown(UI.LoginView));
+            // Per-field messages are off for the login form.
+            Assert.False(UI.LoginView.PassInput.GetComponent<ValidatedInput>().ErrorsDisplay.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void RememberedCredentialsLogInAtTheStartAndAreRefused()
+        {
+            PlayerPrefs.SetString(UserManager.EMAIL_KEY, StringCipher.Encrypt("user@example.com", UserManager.ENCRYPT_KEY));
+            PlayerPrefs.SetString(UserManager.PASS_KEY, StringCipher.Encrypt("secret123", UserManager.ENCRYPT_KEY));
+
+            StartScene();
+            StandInEngine.Step();
+
+            Assert.True(Loading.IsVisible);
+            AssertRefused(UI.LoginView);
+        }
+
+        [Fact]
+        public void RegisterIsRefusedAndTheRegisterViewComesBack()
+        {
+            StartScene();
+            UI.SetView("Register");
+            var view = UI.RegisterView;
+            view.EmailInput.text = "new@example.com";
+            view.NameInput.text = "New User";
+            view.PassInput.text = "password1";
+            view.ConfirmPassInput.text = "password1";
+
+            view.RegisterButton.onClick.Invoke();
+
+            Assert.True(Loading.IsVisible);
+            AssertRefused(view);
+        }
+
+        [Fact]
+        public void RecoverPasswordTakesTheLoginAddressAndIsRefused()
+        {
+            StartScene();
+            UI.LoginView.EmailInput.text = "user@example.com";
+            UI.SetView("RecoverPass");
+            var view = UI.RecoverPassView;
+            Assert.Equal("user@example.com", view.EmailInput.text);
+
+            view.SendButton.onClick.Invoke();
+
+            AssertRefused(view);
+        }
+
+        [Fact]
+        public void LogoutClearsTheLicenceFileAndTheRememberedUserAndLoadsTheLicenseScene()
+        {
+            StartScene();
+            var app = App;
+            var path = app.License.LocalLicenseFilePath;
+            // An expired licence of no machine: it stands only for the file a logout must remove.
+            LicenseManager.WriteLicenseToDisk(
+                new LocalLicense(new[] { "FFFFFFFFFFFF" }, default, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(-2)), path);
+            PlayerPrefs.SetString(UserManager.EMAIL_KEY, StringCipher.Encrypt("user@example.com", UserManager.ENCRYPT_KEY));
+            PlayerPrefs.SetString(UserManager.PASS_KEY, StringCipher.Encrypt("secret123", UserManager.ENCRYPT_KEY));
+            var oldUI = UI;
+
+            app.Logout();
+
+            Assert.False(File.Exists(path));
+            Assert.False(PlayerPrefs.HasKey(UserManager.EMAIL_KEY) || PlayerPrefs.HasKey(UserManager.PASS_KEY));
+            Assert.True(Pump(() => oldUI == null && Object.FindObjectOfType<LicenseManagerUI>() != null, 2));
+            var newUI = Object.FindObjectOfType<LicenseManagerUI>();
+            Assert.True(Shown(newUI.LoginView));
+            Assert.True(app != null);
+        }
+    }
+}
