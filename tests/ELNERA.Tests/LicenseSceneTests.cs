@@ -89,6 +89,7 @@ namespace ELNERA.Tests
             Assert.False(Shown(UI.RecoverPassView));
             Assert.False(Loading.IsVisible);
             Assert.Equal(XRAppScene.License, App.Scene);
+            Assert.True(Pump(() => UI.LoginView.GetComponent<DisplayGroup>().IsFullyVisible, 2));
 
             UI.SetView("Register");
             Assert.True(Shown(UI.RegisterView));
