@@ -11,6 +11,7 @@ namespace TMPro
     public partial class TMP_InputField : Selectable, ISubmitHandler, ISelectHandler, IDeselectHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
@@ -27,6 +28,7 @@ namespace TMPro
         public SelectionEvent onDeselect = new SelectionEvent();
 
         public ContentType contentType { get; set; }
+        public LineType lineType { get; set; }
         public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
