@@ -33,7 +33,7 @@ namespace ELNERA.XRPlatform
 
                 statusCode = data.TryGetValue("StatusCode", out var jsonStatusCode) ? jsonStatusCode.ToObject<int>() : 400;
                 var errorCode = data.TryGetValue("ErrorCode", out var jsonErrorCode) ? jsonErrorCode.ToString() : "";
-                var errorMessage = data.TryGetValue("ErrorCode", out var jsonMessage) ? jsonMessage.ToString() : "";
+                var errorMessage = data.TryGetValue("ErrorMessage", out var jsonMessage) ? jsonMessage.ToString() : "";
 
                 exception = new RestException(statusCode, errorCode, errorMessage);
                 return true;

@@ -1,4 +1,4 @@
-using System;
+using ELNERA.Localization;
 using ELNERA.XRPlatform;
 using TMPro;
 using UnityEngine;
@@ -10,6 +10,7 @@ namespace ELNERA.Tests
     public class InputValidationTests : LicenseSceneTest
     {
         private static InputErrorDisplay Errors(TMP_InputField input) => input.GetComponent<ValidatedInput>().ErrorsDisplay;
+        private static string Message(string code) => ("• {Text.Validation." + code + "}").GetLocalizedText();
 
         [Fact]
         public void RegisterShowsTheFirstFailedRuleOfEveryInvalidFieldAndSendsNothing()
@@ -24,11 +25,11 @@ namespace ELNERA.Tests
             view.RegisterButton.onClick.Invoke();
 
             Assert.False(Loading.IsVisible);
-            Assert.Contains("EMAIL.NotEmpty", Errors(view.EmailInput).ErrorsText.text, StringComparison.OrdinalIgnoreCase);
+            Assert.Equal(Message("EMAIL.NotEmpty"), Errors(view.EmailInput).ErrorsText.text);
             Assert.True(view.EmailInput.GetComponent<Outline>().enabled);
             Assert.False(Errors(view.NameInput).gameObject.activeSelf); // whitespace is not empty
-            Assert.Contains("PASS.MustContain", Errors(view.PassInput).ErrorsText.text, StringComparison.OrdinalIgnoreCase);
-            Assert.Contains("CONFIRM_PASS.MustMatch", Errors(view.ConfirmPassInput).ErrorsText.text, StringComparison.OrdinalIgnoreCase);
+            Assert.Equal(Message("PASS.MustContain"), Errors(view.PassInput).ErrorsText.text);
+            Assert.Equal(Message("CONFIRM_PASS.MustMatch"), Errors(view.ConfirmPassInput).ErrorsText.text);
 
             view.EmailInput.text = "a@b.com";
             Assert.True(view.EmailInput.Validate());
@@ -48,7 +49,7 @@ namespace ELNERA.Tests
             input.text = password;
 
             Assert.Equal(error == null, input.Validate());
-            if (error != null) Assert.Contains(error, Errors(input).ErrorsText.text, StringComparison.OrdinalIgnoreCase);
+            if (error != null) Assert.Equal(Message(error), Errors(input).ErrorsText.text);
         }
 
         [Fact]

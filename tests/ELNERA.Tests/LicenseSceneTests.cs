@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using ELNERA.BaseUnity;
+using Cysharp.Threading.Tasks;
 using ELNERA.Host;
+using ELNERA.Localization;
 using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
@@ -21,6 +23,7 @@ namespace ELNERA.Tests
     public abstract class LicenseSceneTest : StandInTest
     {
         private readonly RefusingLicenseService _service = new RefusingLicenseService();
+        protected string _serviceUrl => _service.ApiUrl;
         protected readonly List<string> Errors = new List<string>();
 
         protected LicenseSceneTest()
@@ -64,7 +67,8 @@ namespace ELNERA.Tests
         /// <summary>Waits for the refusal: the error dialog, with the given view shown again.</summary>
         protected static void AssertRefused(Component view)
         {
-            Assert.True(Pump(() => Dialog.Content.Contains("serviceunavailable", StringComparison.OrdinalIgnoreCase) && Shown(view)));
+            var refused = "{Text.Rest.Error.ServiceUnavailable}".GetLocalizedText();
+            Assert.True(Pump(() => Dialog.Content == refused && Shown(view)));
             Assert.False(Loading.IsVisible);
         }
 
@@ -117,6 +121,21 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void ARefusedRequestRaisesTheServicesStatusCodeAndMessage()
+        {
+            StartScene();
+            var api = new RestAPI(_serviceUrl, "v1");
+
+            var task = api.CreateRequest("users", "me", BestHTTP.HTTPMethods.Get).Send().AsTask();
+            Assert.True(Pump(() => task.IsCompleted));
+
+            var error = Assert.IsType<RestException>(task.Exception.InnerException);
+            Assert.True(error.IsServerError());
+            Assert.Equal("ServiceUnavailable", error.ErrorCode);
+            Assert.Equal("The licence service is not available here.", error.ErrorMessage);
+        }
+
+        [Fact]
         public void LoginWithAnEmptyFieldGivesInvalidGrantWithoutARequest()
         {
             StartScene();
@@ -124,7 +143,7 @@ namespace ELNERA.Tests
 
             UI.LoginView.LoginButton.onClick.Invoke();
 
-            Assert.Contains("InvalidGrant", Dialog.Content, StringComparison.OrdinalIgnoreCase);
+            Assert.Equal("{Text.Rest.Error.InvalidGrant}".GetLocalizedText(), Dialog.Content);
             Assert.False(Loading.IsVisible);
             Assert.True(Shown(UI.LoginView));
             // Per-field messages are off for the login form.
