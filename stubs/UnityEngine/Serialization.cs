@@ -33,7 +33,7 @@ namespace UnityEngine
                 var standIn = IsStandInType(t);
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly && !standIn || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly && !standIn || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (f.IsPublic || standIn || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true)) list.Add(f);
                 }
             }
