@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 
 namespace Cysharp.Threading.Tasks
 {
-    public enum UniTaskStatus { Pending, Succeeded, Faulted, Canceled }
-
     [AsyncMethodBuilder(typeof(CompilerServices.AsyncUniTaskMethodBuilder))]
     public readonly partial struct UniTask
     {
@@ -18,14 +16,6 @@ namespace Cysharp.Threading.Tasks
         public static readonly UniTask CompletedTask = default;
 
         public Task AsTask() { return _task ?? Task.CompletedTask; }
-
-        public UniTaskStatus Status => StatusOf(AsTask());
-
-        internal static UniTaskStatus StatusOf(Task task)
-        {
-            if (!task.IsCompleted) return UniTaskStatus.Pending;
-            return task.IsCanceled ? UniTaskStatus.Canceled : task.IsFaulted ? UniTaskStatus.Faulted : UniTaskStatus.Succeeded;
-        }
 
         public Awaiter GetAwaiter() { return new Awaiter(AsTask()); }
 
@@ -50,8 +40,6 @@ namespace Cysharp.Threading.Tasks
         public UniTask(Task<T> task) { _task = task; }
 
         public Task<T> AsTask() { return _task ?? Task.FromResult(default(T)); }
-
-        public UniTaskStatus Status => UniTask.StatusOf(AsTask());
 
         public UniTask AsUniTask() { return new UniTask(AsTask()); }
 

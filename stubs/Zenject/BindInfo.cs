@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Zenject
 {
-    public enum ScopeTypes { Unset, Transient, Single, Cached }
+    public enum ScopeTypes { Unset, Single }
 
     public enum BindSource
     {
@@ -30,7 +30,7 @@ namespace Zenject
         public object[] Arguments = new object[0];
         public bool NonLazy;
 
-        // Cached instances for AsCached (and per-binding AsSingle of non-constructed sources).
+        // The instances of an AsSingle binding that is not shared by concrete type.
         internal List<object> Cache;
         internal bool Resolving;
     }

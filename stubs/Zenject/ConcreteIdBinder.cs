@@ -22,11 +22,7 @@ namespace Zenject
             return new ConcreteIdBinder<TConcrete>(Container, BindInfo);
         }
 
-        public ConcreteIdBinder<TContract> ToSelf() { return this; }
-
         public ConcreteIdBinder<TContract> WithId(object identifier) { BindInfo.Identifier = identifier; return this; }
-
-        public ConcreteIdBinder<TContract> FromNew() { BindInfo.Source = BindSource.New; return this; }
 
         public ConcreteIdBinder<TContract> FromInstance(TContract instance)
         {
@@ -74,8 +70,6 @@ namespace Zenject
         public ConcreteIdBinder<TContract> UnderTransformGroup(string group) { BindInfo.TransformGroup = group; return this; }
 
         public ConcreteIdBinder<TContract> AsSingle() { BindInfo.Scope = ScopeTypes.Single; return this; }
-        public ConcreteIdBinder<TContract> AsCached() { BindInfo.Scope = ScopeTypes.Cached; return this; }
-        public ConcreteIdBinder<TContract> AsTransient() { BindInfo.Scope = ScopeTypes.Transient; return this; }
 
         public ConcreteIdBinder<TContract> WithArguments(params object[] args) { BindInfo.Arguments = args ?? new object[0]; return this; }
 

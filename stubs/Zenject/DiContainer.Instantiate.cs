@@ -98,12 +98,6 @@ namespace Zenject
                 Invoke(() => method.Invoke(injectable, ResolveParameters(method.GetParameters(), args, injectable)));
         }
 
-        /// <summary>Injects every MonoBehaviour of the object and its children, inactive ones too.</summary>
-        public void InjectGameObject(GameObject gameObject)
-        {
-            foreach (var behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true)) Inject(behaviour);
-        }
-
         private static object Invoke(Func<object> call)
         {
             try
@@ -139,11 +133,6 @@ namespace Zenject
             onCreated?.Invoke(instance);
             Inject(instance, args);
             return instance;
-        }
-
-        public T InstantiateComponent<T>(GameObject gameObject, params object[] extraArgs) where T : Component
-        {
-            return (T)InstantiateComponent(typeof(T), gameObject, extraArgs);
         }
 
         public Component InstantiateComponent(Type componentType, GameObject gameObject, params object[] extraArgs)

@@ -50,8 +50,6 @@ namespace Zenject
 
         public ConcreteIdBinder<T> BindInterfacesTo<T>() { return StartBinding<T>(InterfacesOf(typeof(T)), typeof(T)); }
 
-        public ConcreteIdBinder<object> BindInterfacesTo(Type type) { return StartBinding<object>(InterfacesOf(type), type); }
-
         public ConcreteIdBinder<T> BindInterfacesAndSelfTo<T>()
         {
             return StartBinding<T>(InterfacesOf(typeof(T)).Prepend(typeof(T)), typeof(T));
@@ -69,17 +67,6 @@ namespace Zenject
         {
             foreach (var instance in instances) Bind(instance.GetType()).FromInstance(instance);
         }
-
-        public void Unbind<TContract>()
-        {
-            if (!_bindings.TryGetValue(typeof(TContract), out var list)) return;
-            foreach (var info in list) info.ContractTypes.Remove(typeof(TContract));
-            _bindings.Remove(typeof(TContract));
-        }
-
-        public ConcreteIdBinder<TContract> Rebind<TContract>() { Unbind<TContract>(); return Bind<TContract>(); }
-
-        public bool HasBinding<TContract>() { return FindBindings(typeof(TContract), null).Any(); }
 
         // ---- Starting ------------------------------------------------------------------------------
 
@@ -130,24 +117,12 @@ namespace Zenject
         private IEnumerable<BindInfo> FindBindings(Type contract, object id)
         {
             return _bindings.TryGetValue(contract, out var list)
-                ? list.Where(b => Equals(b.Identifier, id) && b.ContractTypes.Contains(contract))
+                ? list.Where(b => Equals(b.Identifier, id))
                 : Enumerable.Empty<BindInfo>();
         }
 
         public TContract Resolve<TContract>() { return (TContract)Resolve(typeof(TContract)); }
         public object Resolve(Type contractType) { return Resolve(new InjectContext(this, contractType)); }
-        public TContract ResolveId<TContract>(object identifier) { return (TContract)Resolve(new InjectContext(this, typeof(TContract), identifier)); }
-
-        public TContract TryResolve<TContract>() where TContract : class
-        {
-            return (TContract)Resolve(new InjectContext(this, typeof(TContract), null, true));
-        }
-
-        public List<TContract> ResolveAll<TContract>()
-        {
-            return ResolveAll(new InjectContext(this, typeof(TContract))).Cast<TContract>().ToList();
-        }
-
         /// <summary>Every instance bound to the context's contract, in this container and its parents.</summary>
         public IEnumerable<object> ResolveAll(InjectContext context)
         {
@@ -253,7 +228,7 @@ namespace Zenject
                         single = Create(info, concrete, context, made => _singletons[concrete] = made).Single();
                     result = new[] { single };
                 }
-                else if (info.Scope == ScopeTypes.Single || info.Scope == ScopeTypes.Cached)
+                else if (info.Scope == ScopeTypes.Single)
                 {
                     // The cache is filled as soon as an object exists, before its members are
                     // injected, so objects that inject each other through fields or methods resolve.

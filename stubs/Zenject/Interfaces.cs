@@ -13,9 +13,7 @@ namespace Zenject
     {
         T Instantiate<T>(params object[] extraArgs);
         object Instantiate(Type concreteType, params object[] extraArgs);
-        GameObject InstantiatePrefab(UnityEngine.Object prefab, Transform parentTransform = null);
         T InstantiatePrefabForComponent<T>(UnityEngine.Object prefab, Transform parentTransform = null);
         Component InstantiateComponent(Type componentType, GameObject gameObject, params object[] extraArgs);
-        T InstantiateComponent<T>(GameObject gameObject, params object[] extraArgs) where T : Component;
     }
 }

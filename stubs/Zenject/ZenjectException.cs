@@ -6,6 +6,5 @@ namespace Zenject
     public partial class ZenjectException : Exception
     {
         public ZenjectException(string message) : base(message) { }
-        public ZenjectException(string message, Exception inner) : base(message, inner) { }
     }
 }
