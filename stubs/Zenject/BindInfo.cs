@@ -6,15 +6,15 @@ using UnityEngine;
 
 namespace Zenject
 {
-    public enum ScopeTypes { Unset, Single }
+    internal enum ScopeTypes { Unset, Single }
 
-    public enum BindSource
+    internal enum BindSource
     {
         New, Instance, Method, NewComponentOnNewGameObject, ComponentInNewPrefab,
         ComponentInHierarchy, ComponentsInHierarchy, Resources
     }
 
-    public partial class BindInfo
+    internal partial class BindInfo
     {
         public readonly List<Type> ContractTypes = new List<Type>();
         public Type ConcreteType;

@@ -8,9 +8,9 @@ namespace Zenject
     public partial class ConcreteIdBinder<TContract>
     {
         protected readonly DiContainer Container;
-        public BindInfo BindInfo { get; }
+        internal BindInfo BindInfo { get; }
 
-        public ConcreteIdBinder(DiContainer container, BindInfo info)
+        internal ConcreteIdBinder(DiContainer container, BindInfo info)
         {
             Container = container;
             BindInfo = info;

@@ -180,7 +180,6 @@ namespace Zenject
                          ?? throw new ZenjectException($"Cannot instantiate '{prefab}' as a prefab.");
             var holder = InactiveHolder();
             var copy = (GameObject)UnityEngine.Object.Instantiate(source, holder, false);
-            copy.name = source.name;
             Component component = null;
             if (componentType != null)
             {

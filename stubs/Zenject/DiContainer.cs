@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace Zenject
 {
@@ -24,8 +23,6 @@ namespace Zenject
 
         /// <summary>Parent for GameObjects the container creates (the context's transform), if any.</summary>
         public UnityEngine.Transform DefaultParent { get; set; }
-
-        internal IEnumerable<BindInfo> AllBindings => _allBindings;
 
         // ---- Binding -------------------------------------------------------------------------------
 
@@ -123,6 +120,7 @@ namespace Zenject
 
         public TContract Resolve<TContract>() { return (TContract)Resolve(typeof(TContract)); }
         public object Resolve(Type contractType) { return Resolve(new InjectContext(this, contractType)); }
+
         /// <summary>Every instance bound to the context's contract, in this container and its parents.</summary>
         public IEnumerable<object> ResolveAll(InjectContext context)
         {
@@ -219,8 +217,6 @@ namespace Zenject
             else
             {
                 var concrete = info.ConcreteType ?? context.MemberType;
-                var constructed = info.Source == BindSource.New || info.Source == BindSource.NewComponentOnNewGameObject ||
-                                  info.Source == BindSource.ComponentInNewPrefab;
                 if (info.Scope == ScopeTypes.Single && info.Source == BindSource.New && info.Arguments.Length == 0)
                 {
                     // AsSingle shares one instance per concrete type across this container's bindings.
