@@ -26,6 +26,7 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
 
         public bool active { get; internal set; } = true;
+        public object target { get; internal set; }
 
         public void Kill(bool complete = false)
         {
@@ -47,6 +48,8 @@ namespace DG.Tweening
         public bool IsActive() => active;
 
         internal abstract void Apply(float t);
+
+        internal void ApplyEased(float t) { Apply(EaseValue(t)); }
 
         /// <summary>Advances by dt seconds; false once the tween is done.</summary>
         internal bool Step(float dt)
@@ -162,7 +165,28 @@ namespace DG.Tweening
             return Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
         }
 
-        private static Tweener Add(Tweener tween)
+        internal static Tweener To<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
+        {
+            var tween = Add(new ValueTweener<T>(getter, setter, endValue, duration, lerp));
+            tween.target = target;
+            return tween;
+        }
+
+        /// <summary>Kills the tweens whose target is the given object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            var killed = 0;
+            foreach (var tween in Tweens.ToArray())
+            {
+                if (!tween.active || !Equals(tween.target, targetOrId)) continue;
+                tween.Kill(complete);
+                killed++;
+            }
+
+            return killed;
+        }
+
+        internal static T Add<T>(T tween) where T : Tween
         {
             // A fresh stand-in world has destroyed the old driver; its tweens went with it.
             if (_component == null)
@@ -176,6 +200,8 @@ namespace DG.Tweening
             Tweens.Add(tween);
             return tween;
         }
+
+        internal static void Remove(Tween tween) { Tweens.Remove(tween); }
 
         internal static void Update(float deltaTime)
         {
