@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Cysharp.Threading.Tasks;
 using ELNERA.Host;
@@ -118,6 +119,23 @@ namespace ELNERA.Tests
             Assert.Contains("Local license file could not be found", Errors);
             Assert.Equal(default, App.License.License);
             Assert.False(PlayerPrefs.HasKey(UserManager.EMAIL_KEY));
+        }
+
+        [Fact]
+        public void AnExpiredLocalLicenceFileDoesNotLetARefusedLoginPast()
+        {
+            StartScene();
+            LicenseManager.WriteLicenseToDisk(
+                new LocalLicense(NetworkUtils.GetMacAddressList(), new LicenseData { Id = "old" }, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(-30)),
+                App.License.LocalLicenseFilePath);
+            UI.LoginView.EmailInput.text = "user@example.com";
+            UI.LoginView.PassInput.text = "secret123";
+
+            UI.LoginView.LoginButton.onClick.Invoke();
+
+            AssertRefused(UI.LoginView);
+            Assert.Contains("Local license could not validate: License Expired", Errors);
+            Assert.Null(App.License.License.Id);
         }
 
         [Fact]
