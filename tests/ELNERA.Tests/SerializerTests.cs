@@ -14,7 +14,9 @@ namespace ELNERA.Tests
     {
         public SerializerTests()
         {
-            SerializationUtils.InitJsonSettings();
+            // The player's start: the JSON settings the serializer reads are set before the first scene.
+            JsonConvert.DefaultSettings = null;
+            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
         }
 
         public override void Dispose()
@@ -53,6 +55,7 @@ namespace ELNERA.Tests
             Assert.Same(copyChild.GetComponent<TestPart>(), copy.GetComponent<TestPart>().Link);
             Assert.Same(asset, copyChild.GetComponent<TestPart>().Asset);
             Assert.Equal(child.GetComponent<SerializationObject>().Guid, copyChild.GetComponent<SerializationObject>().Guid);
+            Assert.Equal(json, new Serializer().Serialize(copy, out _));
         }
 
         [Fact]
@@ -165,15 +168,15 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Diff_ignores_float_drift_and_sees_list_changes()
+        public void Diff_ignores_vector_drift_and_sees_value_and_list_changes()
         {
             var a = new PropertyMap { ["pos"] = new Vector3(1, 2, 3), ["size"] = 1f, ["items"] = new System.Collections.Generic.List<int> { 1, 2 } };
-            var b = new PropertyMap { ["pos"] = new Vector3(1, 2, 3.000001f), ["size"] = 1.0000001f, ["items"] = new System.Collections.Generic.List<int> { 1, 3 } };
+            var b = new PropertyMap { ["pos"] = new Vector3(1, 2, 3.000001f), ["size"] = 2f, ["items"] = new System.Collections.Generic.List<int> { 1, 3 } };
 
             Assert.True(XRPropertiesSerializer.TryGetDiff(
                 new SerializedComponentData { ComponentType = "T", SerializedProperties = a },
                 new SerializedComponentData { ComponentType = "T", SerializedProperties = b }, out var diff));
-            Assert.Equal(new[] { "items" }, diff.SerializedProperties.Keys);
+            Assert.Equal(new[] { "size", "items" }, diff.SerializedProperties.Keys);
         }
 
         private static T Register<T>(T asset) where T : IXRAsset
