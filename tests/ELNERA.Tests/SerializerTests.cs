@@ -179,6 +179,15 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { "size", "items" }, diff.SerializedProperties.Keys);
         }
 
+        [Fact]
+        public void Saved_members_follow_unitys_rules_after_the_object_syncs_them()
+        {
+            var props = XRPropertiesSerializer.CollectProperties(new Sample());
+
+            Assert.Equal(new[] { "Shown", "_kept", "Label" }, props.Keys);
+            Assert.Equal(9, props["_kept"]);
+        }
+
         private static T Register<T>(T asset) where T : IXRAsset
         {
             XRAssetDatabase.AddAssetContainer(new XRAssetContainer { asset });
@@ -195,6 +204,27 @@ namespace ELNERA.Tests
             public TestPart Link { get => _link; set => _link = value; }
             public XRPrefabAsset Asset { get => _asset; set => _asset = value; }
         }
+
+#pragma warning disable CS0169, CS0414, CS0649 // the fields are only there to be picked or left out
+        private class Sample : IPropertiesSerializationCallbacks
+        {
+            public int Shown;
+            [SerializeField] private int _kept;
+            [NonSerialized] public int Skipped;
+            [SerializeField, IgnoreField] private int _unityOnly;
+            [SerializeField] private Transform _anchor;
+            private int _hidden;
+
+            [SerializeProperty] public string Label { get; set; }
+            public string Plain { get; set; }
+
+            public void BeforeSerialize() => _kept = 9;
+
+            public void AfterDeserialize()
+            {
+            }
+        }
+#pragma warning restore CS0169, CS0414, CS0649
 
         private class NoteAsset : IXRAsset
         {
