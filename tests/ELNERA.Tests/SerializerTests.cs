@@ -34,13 +34,16 @@ namespace ELNERA.Tests
             var child = new GameObject("Child");
             child.transform.SetParent(root.transform, false);
             child.transform.localPosition = new Vector3(1, 2, 3);
-            var childPart = child.AddComponent<TestPart>();
+            var leaf = new GameObject("Leaf");
+            leaf.transform.SetParent(child.transform, false);
+            leaf.transform.localPosition = Vector3.up;
+            var leafPart = leaf.AddComponent<TestPart>();
             var ignored = new GameObject("Ignored");
             ignored.transform.SetParent(root.transform, false);
             ignored.AddComponent<SerializationIgnore>();
             rootPart.Count = 7;
-            rootPart.Link = childPart;
-            childPart.Asset = asset;
+            rootPart.Link = leafPart;
+            leafPart.Asset = asset;
 
             var json = new Serializer().Serialize(root, out var dependencies);
             var copy = new Deserializer().Deserialize(json);
@@ -49,12 +52,13 @@ namespace ELNERA.Tests
             Assert.Equal("Root", copy.name);
             Assert.False(copy.activeSelf);
             Assert.Equal(1, copy.transform.childCount);
-            var copyChild = copy.transform.Find("Child");
-            Assert.Equal(new Vector3(1, 2, 3), copyChild.localPosition);
+            var copyLeaf = copy.transform.Find("Child/Leaf");
+            Assert.Equal(new Vector3(1, 2, 3), copy.transform.Find("Child").localPosition);
+            Assert.Equal(Vector3.up, copyLeaf.localPosition);
             Assert.Equal(7, copy.GetComponent<TestPart>().Count);
-            Assert.Same(copyChild.GetComponent<TestPart>(), copy.GetComponent<TestPart>().Link);
-            Assert.Same(asset, copyChild.GetComponent<TestPart>().Asset);
-            Assert.Equal(child.GetComponent<SerializationObject>().Guid, copyChild.GetComponent<SerializationObject>().Guid);
+            Assert.Same(copyLeaf.GetComponent<TestPart>(), copy.GetComponent<TestPart>().Link);
+            Assert.Same(asset, copyLeaf.GetComponent<TestPart>().Asset);
+            Assert.Equal(leaf.GetComponent<SerializationObject>().Guid, copyLeaf.GetComponent<SerializationObject>().Guid);
             Assert.Equal(json, new Serializer().Serialize(copy, out _));
         }
 
@@ -71,6 +75,7 @@ namespace ELNERA.Tests
             var instance = asset.CreateInstance();
             instance.transform.SetParent(scene.transform, false);
             instance.transform.Find("Bulb").GetComponent<TestPart>().Count = 5;
+            scene.AddComponent<TestPart>().Link = instance.transform.Find("Bulb").GetComponent<TestPart>();
 
             var json = new Serializer().Serialize(scene, out _);
 
@@ -88,6 +93,7 @@ namespace ELNERA.Tests
             Assert.Equal(1, loaded.transform.Find("Lamp").GetComponent<TestPart>().Count);
             Assert.True(loadedBulb.GetComponent<SerializationObject>().IsInstance(out var data));
             Assert.Same(bulb.GetComponent<SerializationObject>(), data.Reference);
+            Assert.Same(loadedBulb.GetComponent<TestPart>(), loaded.GetComponent<TestPart>().Link);
         }
 
         [Fact]
