@@ -15,6 +15,10 @@ namespace ELNERA.BaseUnity
             ImporterVersion = importerVersion;
         }
 
+        public ImportAssetAttribute(Category category, params string[] extensions) : this(0, category, extensions)
+        {
+        }
+
         /// <summary>
         /// This overload leaves Category at its default value, so such importers match only that
         /// category in GetSupportedExtensionsByCategory.

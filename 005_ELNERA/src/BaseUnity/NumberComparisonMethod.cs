@@ -1,0 +1,13 @@
+namespace ELNERA.BaseUnity
+{
+    public enum NumberComparisonMethod
+    {
+        Equals,
+        Different,
+        Above,
+        Below,
+        AboveOrEqual,
+        BelowOrEqual,
+        LessOrEqual = BelowOrEqual
+    }
+}

@@ -1,0 +1,9 @@
+namespace ELNERA.BaseUnity
+{
+    public enum PlayState
+    {
+        Stopped,
+        Playing,
+        Paused
+    }
+}
