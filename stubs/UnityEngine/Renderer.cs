@@ -1,0 +1,130 @@
+// Stand-in for UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer and LineRenderer: they keep
+// their materials and settings (nothing is drawn). Reading `material(s)` gives the renderer its own
+// copies, as Unity does; bounds come from the mesh and the transform.
+using System;
+using System.Linq;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public partial class Renderer : Component
+    {
+        private Material[] _shared = new Material[0];
+        private bool _instanced;
+
+        public bool enabled { get; set; } = true;
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public bool receiveShadows { get; set; } = true;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+        public int sortingOrder { get; set; }
+
+        public Material sharedMaterial
+        {
+            get => _shared.Length > 0 ? _shared[0] : null;
+            set => sharedMaterials = new[] { value };
+        }
+
+        public Material[] sharedMaterials
+        {
+            get => (Material[])_shared.Clone();
+            set { _shared = (Material[])value.Clone(); _instanced = false; }
+        }
+
+        public Material material
+        {
+            get => materials.FirstOrDefault();
+            set => sharedMaterial = value;
+        }
+
+        /// <summary>The first read replaces the shared materials with copies owned by this renderer.</summary>
+        public Material[] materials
+        {
+            get
+            {
+                if (!_instanced)
+                {
+                    _shared = _shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+                    _instanced = true;
+                }
+                return (Material[])_shared.Clone();
+            }
+            set => sharedMaterials = value;
+        }
+
+        protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
+
+        /// <summary>The world-space box around the local bounds' eight corners.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var local = LocalBounds;
+                var t = transform;
+                var result = new Bounds(t.TransformPoint(local.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    var corner = local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+                    result.Encapsulate(t.TransformPoint(corner));
+                }
+                return result;
+            }
+        }
+    }
+
+    public partial class MeshRenderer : Renderer
+    {
+        protected override Bounds LocalBounds
+        {
+            get
+            {
+                var mesh = GetComponent<MeshFilter>()?.sharedMesh;
+                return mesh != null ? mesh.bounds : base.LocalBounds;
+            }
+        }
+    }
+
+    public partial class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform rootBone { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        protected override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds;
+    }
+
+    public partial class LineRenderer : Renderer
+    {
+        private Vector3[] _positions = new Vector3[0];
+
+        public bool useWorldSpace { get; set; } = true;
+        public bool loop { get; set; }
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+
+        public int positionCount
+        {
+            get => _positions.Length;
+            set => Array.Resize(ref _positions, value);
+        }
+
+        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
+        public Vector3 GetPosition(int index) => _positions[index];
+
+        public void SetPositions(Vector3[] positions)
+        {
+            positionCount = positions.Length;
+            positions.CopyTo(_positions, 0);
+        }
+
+        public int GetPositions(Vector3[] positions)
+        {
+            int count = Math.Min(positions.Length, _positions.Length);
+            Array.Copy(_positions, positions, count);
+            return count;
+        }
+    }
+}
