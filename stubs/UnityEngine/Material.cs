@@ -107,6 +107,22 @@ namespace UnityEngine
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
         public Texture GetTexture(int id) => Get<Texture>(id);
 
+        private readonly List<string> _tagNames = new List<string>();
+        private readonly List<string> _tagValues = new List<string>();
+
+        public void SetOverrideTag(string tag, string val)
+        {
+            var i = _tagNames.IndexOf(tag);
+            if (i < 0) { _tagNames.Add(tag); _tagValues.Add(val); }
+            else _tagValues[i] = val;
+        }
+
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue = "")
+        {
+            var i = _tagNames.IndexOf(tag);
+            return i < 0 ? defaultValue : _tagValues[i];
+        }
+
         public void CopyPropertiesFromMaterial(Material source)
         {
             for (int i = 0; i < source._ids.Count; i++) Set(source._ids[i], source._objects[i]);

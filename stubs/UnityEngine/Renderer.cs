@@ -19,6 +19,7 @@ namespace UnityEngine
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
         public int sortingOrder { get; set; }
+        public uint renderingLayerMask { get; set; } = 1;
 
         public Material sharedMaterial
         {
