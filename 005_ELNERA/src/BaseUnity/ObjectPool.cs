@@ -37,7 +37,7 @@ namespace ELNERA.BaseUnity
         {
             for (int i = 0; i < _initialSize; i++)
             {
-                InstantiateObj();
+                _availableObjects.Add(InstantiateObj());
             }
         }
 

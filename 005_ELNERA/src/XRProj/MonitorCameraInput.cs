@@ -46,13 +46,13 @@ namespace ELNERA.XRProj
 
         /// <summary>
         /// GetDoubleClickTime reports milliseconds, so a 500 ms system setting becomes 0.5 s. The
-        /// user32 import resolves only on Windows.
+        /// user32 import resolves only on Windows; elsewhere Windows' default of 500 ms is used.
         /// </summary>
         private float DoubleClickTime
         {
             get
             {
-                return GetDoubleClickTime() / 1000f;
+                return (System.OperatingSystem.IsWindows() ? GetDoubleClickTime() : 500) / 1000f;
             }
         }
         /// <summary>

@@ -34,7 +34,7 @@ namespace UnityEngine.Networking
                 downloadHandler?.ReceiveData(File.ReadAllBytes(uri.LocalPath));
                 result = Result.Success;
             }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is NotSupportedException || e is UriFormatException)
+            catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException || e is NotSupportedException || e is UriFormatException)
             {
                 error = e.Message;
                 result = e is NotSupportedException ? Result.ConnectionError : Result.DataProcessingError;
