@@ -97,6 +97,7 @@ namespace ELNERA.Tests
             var data = new float[4];
             clip.GetData(data, 0);
             Assert.Equal(new[] { 0f, 0.5f, -1f, 0f }, data);
+            Assert.NotNull(asset.Thumbnails.Single()); // the shipped default audio picture
         }
 
         [Fact]
