@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AudioClip, AudioSource and Microphone: clips hold their samples (WAV is
 // read directly, OGG through NVorbis); a source keeps its clip and play state but makes no sound;
-// there is no microphone.
+// there is no microphone. A source keeps time as it plays.
 using System;
 using System.IO;
 using System.Text;
@@ -115,23 +115,47 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Plays no sound, but keeps a play clock: while playing, time runs with Time.time (times
+    /// pitch) and playing ends at the clip's end unless it loops.
+    /// </summary>
     public partial class AudioSource : Behaviour
     {
+        private bool _playing;
+        private float _offset;
+        private float _startedAt;
+
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public float time { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool spatialize { get; set; }
         public float spatialBlend { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip != null; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; time = 0f; }
+        private float Elapsed => _playing ? _offset + (Time.time - _startedAt) * pitch : _offset;
+        private float Length => clip != null ? clip.length : 0f;
+
+        public float time
+        {
+            get => loop && Length > 0f ? Elapsed % Length : Mathf.Min(Elapsed, Length);
+            set { _offset = value; _startedAt = Time.time; }
+        }
+
+        public bool isPlaying => _playing && (loop || Elapsed < Length);
+
+        /// <summary>Starts from the current time (0 after Stop or at the end of the clip).</summary>
+        public void Play()
+        {
+            if (!isPlaying && Elapsed >= Length && !loop) _offset = 0f;
+            _startedAt = Time.time;
+            _playing = clip != null;
+        }
+
+        public void Pause() { _offset = time; _playing = false; }
+        public void UnPause() { if (!_playing) Play(); }
+        public void Stop() { _playing = false; _offset = 0f; }
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
     }
 

@@ -183,6 +183,24 @@ namespace ELNERA.Tests
             Assert.False(pageControl.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void PlaysAnAudioClipToItsEnd()
+        {
+            var player = Create<MediaPlayer>("Player");
+            var audio = Child<AudioPlayback>(player, "Audio");
+            var states = new System.Collections.Generic.List<PlayState>();
+            audio.OnChangePlayState += states.Add;
+
+            player.Open(Import<AudioAsset>("tone.wav", MakeWav(new short[800], 8000))); // 0.1 s
+            audio.Play();
+            StandInEngine.Step();
+            Assert.True(audio.IsPlaying);
+
+            Assert.True(StandInEngine.RunUntil(() => !audio.IsPlaying, 30));
+            Assert.Equal(new[] { PlayState.Playing, PlayState.Stopped }, states);
+            Assert.Equal(0.1f, audio.Time, 3);
+        }
+
         #endregion
 
         #region Camera

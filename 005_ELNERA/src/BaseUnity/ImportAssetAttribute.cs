@@ -8,11 +8,11 @@ namespace ELNERA.BaseUnity
         public string[] Extensions { get; }
         public Category Category { get; }
 
-        public ImportAssetAttribute(int importerVersion, Category category, params string[] extensions)
+        public ImportAssetAttribute(int order, Category category, params string[] extensions)
         {
             Category = category;
             Extensions = extensions;
-            ImporterVersion = importerVersion;
+            ImporterVersion = order;
         }
 
         public ImportAssetAttribute(Category category, params string[] extensions) : this(0, category, extensions)
