@@ -7,15 +7,6 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
 
-    public partial struct Ray2D
-    {
-        private Vector2 _direction;
-        public Ray2D(Vector2 origin, Vector2 direction) { this.origin = origin; _direction = direction.normalized; }
-        public Vector2 origin { get; set; }
-        public Vector2 direction { get => _direction; set => _direction = value.normalized; }
-        public Vector2 GetPoint(float distance) => origin + _direction * distance;
-    }
-
     public partial class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
@@ -23,8 +14,6 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
-        public Vector2 centerOfMass { get; set; }
-        public Vector2 worldCenterOfMass => (Vector2)transform.TransformPoint(centerOfMass);
         public Vector2 position { get => transform.position; set => transform.position = value; }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)

@@ -6,15 +6,15 @@ using UnityEngine;
 
 namespace Zenject
 {
-    public enum ScopeTypes { Unset, Transient, Single, Cached }
+    internal enum ScopeTypes { Unset, Single }
 
-    public enum BindSource
+    internal enum BindSource
     {
         New, Instance, Method, NewComponentOnNewGameObject, ComponentInNewPrefab,
         ComponentInHierarchy, ComponentsInHierarchy, Resources
     }
 
-    public partial class BindInfo
+    internal partial class BindInfo
     {
         public readonly List<Type> ContractTypes = new List<Type>();
         public Type ConcreteType;
@@ -30,7 +30,7 @@ namespace Zenject
         public object[] Arguments = new object[0];
         public bool NonLazy;
 
-        // Cached instances for AsCached (and per-binding AsSingle of non-constructed sources).
+        // The instances of an AsSingle binding that is not shared by concrete type.
         internal List<object> Cache;
         internal bool Resolving;
     }
