@@ -329,6 +329,27 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AZenjectListInjectsItsItems()
+        {
+            var container = new Zenject.DiContainer();
+            var player = Create<MediaPlayer>("Player");
+            container.BindInstance(player);
+            var prefab = new GameObject("Item");
+            prefab.SetActive(false);
+            var list = Create<InjectedList>("List", l =>
+            {
+                l.ItemPrefab = prefab.AddComponent<InjectedItem>();
+                l.ItemContainer = l.transform;
+            });
+            container.Inject(list);
+
+            var item = list.AddItem(1, "one");
+
+            Assert.Same(player, item.Player);
+            Assert.Same(list.transform, item.transform.parent);
+        }
+
+        [Fact]
         public void ARadioListKeepsOneItemSelected()
         {
             var prefab = new GameObject("Radio", typeof(RectTransform));
@@ -351,6 +372,34 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { 2 }, list.GetSelectionList());
             Assert.Equal(new[] { (1, true), (1, false), (2, true) }, events);
             Assert.Throws<InvalidOperationException>(() => list.SelectAll());
+        }
+
+        #endregion
+
+        #region Conditions
+
+        [Fact]
+        public void ABoolEventChecksMethodsFoundByNameThenItsListeners()
+        {
+            var camera = Create<Camera>("Camera", c => c.fieldOfView = 60);
+            BoolEventEntry Entry(string function, TypesForComparison type) => new BoolEventEntry
+            {
+                Target = camera.gameObject, ComponentTypeName = "UnityEngine.Camera", FunctionName = function,
+                TypeForComparison = type, ComparisonMethod = NumberComparisonMethod.Above, ValueForComparison = 50,
+                BoolOption = BoolOptions.False,
+            };
+            var condition = new BoolEvent { Entries = new[] { Entry("get_fieldOfView", TypesForComparison.Float), Entry("get_orthographic", TypesForComparison.Bool) } };
+            var listener = false;
+            condition.AddListener(() => listener);
+
+            Assert.False(condition.All());
+            listener = true;
+            Assert.True(condition.All());
+
+            camera.fieldOfView = 40;
+            Assert.False(condition.All());
+            Assert.True(condition.Any());
+            Assert.False(condition.None());
         }
 
         #endregion
@@ -405,6 +454,16 @@ namespace ELNERA.Tests
     }
 
     public class RadioList : RadioButtonListView<int, string, RadioItem>
+    {
+    }
+
+    public class InjectedItem : ListViewItem<int, string>
+    {
+        [Zenject.Inject] public MediaPlayer Player;
+        protected override void ItemSetup(string data) { }
+    }
+
+    public class InjectedList : DiListView<int, string, InjectedItem>
     {
     }
 
