@@ -147,7 +147,7 @@ namespace ELNERA.Tests
         #region Playback
 
         [Fact]
-        public void PlaysPdfPagesWithPageControlsAndSwitchesToImages()
+        public void PlaysPdfPagesWithPageAndZoomControlsAndSwitchesToImages()
         {
             var player = Create<MediaPlayer>("Player");
             var pdfObject = new GameObject("Pdf", typeof(RectTransform));
@@ -163,6 +163,13 @@ namespace ELNERA.Tests
                 SetField(c, "_next", Child<Button>(c, "Next"));
                 SetField(c, "_pagesText", Child<TextMeshProUGUI>(c, "Text"));
             }, controls.transform);
+            Create<UnityEngine.EventSystems.EventSystem>("EventSystem");
+            var zoomControl = Create<ZoomablePlaybackControl>("Zoom", c =>
+            {
+                SetField(c, "_zoomSlider", Child<Slider>(c, "Slider"));
+                SetField(c, "_verticalScrollBar", Child<Scrollbar>(c, "Vertical"));
+                SetField(c, "_horizontalScrollBar", Child<Scrollbar>(c, "Horizontal"));
+            }, controls.transform);
             controls.Init(player);
             var pages = pageControl.GetComponentInChildren<TextMeshProUGUI>(true);
             var next = pageControl.transform.Find("Next").GetComponent<Button>();
@@ -177,10 +184,18 @@ namespace ELNERA.Tests
             var texture = (Texture2D)pdf.ImageDisplay.texture;
             Assert.Equal((400, 100), (texture.width, texture.height));
 
+            zoomControl.GetComponentInChildren<Slider>().value = 2; // the 100x100 viewport shows 200x50 of the page
+            Assert.True(StandInEngine.RunUntil(() => texture.width == 800, 60)); // re-rendered after the throttle
+            Assert.Equal(200, texture.height);
+            Assert.Equal(new Vector2(200, 50), pdf.GetContentSize());
+            Assert.Equal(0.5f, zoomControl.transform.Find("Horizontal").GetComponent<Scrollbar>().size);
+            Assert.False(zoomControl.transform.Find("Vertical").gameObject.activeSelf);
+
             Assert.True(player.Open(Import<ImageAsset>("a.png", MakePng(2, 2))));
             Assert.Same(image, player.CurrentPlayback);
             Assert.False(pdf.gameObject.activeSelf);
             Assert.False(pageControl.gameObject.activeSelf);
+            Assert.False(zoomControl.gameObject.activeSelf);
         }
 
         [Fact]
