@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using ELNERA.XRPlatform;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace ELNERA.Host
 {
@@ -28,8 +26,7 @@ namespace ELNERA.Host
             }
 
             Console.WriteLine($"[host] licence service at {apiUrl}; running up to {frameLimit} frames");
-            LicenseScene.Register(apiUrl);
-            SceneManager.LoadScene((int)XRAppScene.License);
+            LicenseScene.Open(apiUrl);
 
             var clock = Stopwatch.StartNew();
             var frames = 0;

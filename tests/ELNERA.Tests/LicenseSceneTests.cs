@@ -44,8 +44,7 @@ namespace ELNERA.Tests
 
         protected void StartScene()
         {
-            LicenseScene.Register(_service.ApiUrl);
-            SceneManager.LoadScene((int)XRAppScene.License);
+            LicenseScene.Open(_service.ApiUrl);
             StandInEngine.Step();
             UI = Object.FindObjectOfType<LicenseManagerUI>();
         }

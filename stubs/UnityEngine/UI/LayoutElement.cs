@@ -1,4 +1,4 @@
-// Stand-in for Unity's layout size components (LayoutElement, ContentSizeFitter, AspectRatioFitter):
+// Stand-in for Unity's layout size components (LayoutElement, AspectRatioFitter):
 // they keep their settings; nothing is arranged.
 using UnityEngine.EventSystems;
 
@@ -13,13 +13,6 @@ namespace UnityEngine.UI
         public float preferredHeight { get; set; } = -1f;
         public float flexibleWidth { get; set; } = -1f;
         public float flexibleHeight { get; set; } = -1f;
-    }
-
-    public partial class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
     }
 
     public partial class AspectRatioFitter : UIBehaviour
