@@ -14,7 +14,7 @@ namespace BestHTTP
         Connect
     }
 
-    public enum HTTPRequestStates
+    internal enum HTTPRequestStates
     {
         Initial,
         Queued,

@@ -44,10 +44,8 @@ namespace BestHTTP
         public bool DisableCache { get; set; }
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
         public TimeSpan ConnectTimeout { get; set; } = TimeSpan.FromSeconds(20);
-        public HTTPRequestStates State { get; private set; }
+        internal HTTPRequestStates State { get; private set; }
         public HTTPResponse Response { get; private set; }
-        public Exception Exception { get; private set; }
-        public bool IsDone => State >= HTTPRequestStates.Finished;
 
         public OnUploadProgressDelegate OnUploadProgress;
         public OnDownloadProgressDelegate OnDownloadProgress;
@@ -86,7 +84,6 @@ namespace BestHTTP
             }
 
             Response = null;
-            Exception = null;
             State = HTTPRequestStates.Processing;
             _abort = new CancellationTokenSource();
             _task = Run(_abort);
@@ -118,15 +115,12 @@ namespace BestHTTP
                 using var response = await Client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, connect.Token);
                 ReportUpload(message.Content);
 
-                var headers = response.Headers.Concat(response.Content.Headers)
-                    .ToDictionary(h => h.Key, h => h.Value.ToList(), StringComparer.OrdinalIgnoreCase);
                 var data = await ReadBody(response.Content, linked.Token);
-                Response = new HTTPResponse((int)response.StatusCode, response.ReasonPhrase, data, headers);
+                Response = new HTTPResponse((int)response.StatusCode, data);
                 State = HTTPRequestStates.Finished;
             }
-            catch (OperationCanceledException e)
+            catch (OperationCanceledException)
             {
-                Exception = e;
                 if (State != HTTPRequestStates.Aborted)
                 {
                     State = timeout.IsCancellationRequested ? HTTPRequestStates.TimedOut : HTTPRequestStates.ConnectionTimedOut;
@@ -134,7 +128,6 @@ namespace BestHTTP
             }
             catch (Exception e) when (e is HttpRequestException || e is IOException)
             {
-                Exception = e;
                 State = HTTPRequestStates.Error;
             }
         }

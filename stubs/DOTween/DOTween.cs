@@ -11,8 +11,8 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuint, OutQuint, InOutQuint }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum Ease { Unset, Linear, OutQuad, InQuint }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract partial class Tween
     {
@@ -26,6 +26,7 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
 
         public bool active { get; internal set; } = true;
+        private bool _complete;
         public object target { get; internal set; }
 
         public void Kill(bool complete = false)
@@ -39,13 +40,14 @@ namespace DG.Tweening
             {
                 Apply(EaseValue(LoopType == LoopType.Yoyo && Loops % 2 == 0 ? 0f : 1f));
                 active = false;
+                _complete = true;
                 onComplete?.Invoke();
             }
 
             active = false;
         }
 
-        public bool IsActive() => active;
+        public bool IsComplete() => _complete;
 
         internal abstract void Apply(float t);
 
@@ -77,6 +79,7 @@ namespace DG.Tweening
                 {
                     onUpdate?.Invoke();
                     active = false;
+                    _complete = true;
                     onComplete?.Invoke();
                     return false;
                 }
@@ -94,17 +97,7 @@ namespace DG.Tweening
             switch (EaseType)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - Mathf.Pow(1f - t, 3f);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
                 case Ease.InQuint: return t * t * t * t * t;
-                case Ease.OutQuint: return 1f - Mathf.Pow(1f - t, 5f);
-                case Ease.InOutQuint: return t < 0.5f ? 16f * t * t * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 5f) / 2f;
                 default: return 1f - (1f - t) * (1f - t);
             }
         }

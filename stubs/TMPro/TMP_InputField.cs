@@ -10,7 +10,6 @@ namespace TMPro
 {
     public partial class TMP_InputField : Selectable, ISubmitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
@@ -19,7 +18,6 @@ namespace TMPro
 
         [SerializeField] private string m_Text = string.Empty;
         [SerializeField] private TMP_Text m_TextComponent;
-        [SerializeField] private int m_CharacterLimit;
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onSubmit = new SubmitEvent();
@@ -27,18 +25,10 @@ namespace TMPro
         public SelectionEvent onSelect = new SelectionEvent();
         public SelectionEvent onDeselect = new SelectionEvent();
 
-        public ContentType contentType { get; set; }
         public LineType lineType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
         public TMP_Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); }
-        }
 
         public string text { get => m_Text; set => SetText(value, true); }
 
@@ -47,7 +37,6 @@ namespace TMPro
         private void SetText(string value, bool sendCallback)
         {
             value ??= string.Empty;
-            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
             if (value == m_Text) return;
             m_Text = value;
             if (m_TextComponent != null) m_TextComponent.text = value;
@@ -55,14 +44,14 @@ namespace TMPro
             if (sendCallback) onValueChanged.Invoke(m_Text);
         }
 
-        public void ActivateInputField()
+        private void ActivateInputField()
         {
             if (isFocused) return;
             isFocused = true;
             onSelect.Invoke(m_Text);
         }
 
-        public void DeactivateInputField(bool clearSelection = false)
+        private void DeactivateInputField()
         {
             if (!isFocused) return;
             isFocused = false;

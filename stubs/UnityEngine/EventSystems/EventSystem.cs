@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem: holds the selected object; there is no pointer or input module.
+// Stand-in for UnityEngine.EventSystems.EventSystem: holds the selected object and tells it when it is
+// selected or deselected; there is no pointer or input module.
 namespace UnityEngine.EventSystems
 {
     public partial class EventSystem : UIBehaviour
@@ -13,7 +14,7 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject currentSelectedGameObject => _selected != null ? _selected : null;
-        public bool alreadySelecting { get; private set; }
+        private bool _selecting;
 
         protected override void OnEnable()
         {
@@ -31,17 +32,13 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
-            if (alreadySelecting || selected == _selected) return;
-            alreadySelecting = true;
+            if (_selecting || selected == _selected) return;
+            _selecting = true;
             var old = _selected;
             _selected = selected;
             if (old != null) ExecuteEvents.Execute(old, pointer, ExecuteEvents.deselectHandler);
             if (selected != null) ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
-            alreadySelecting = false;
+            _selecting = false;
         }
-
-        /// <summary>No pointer exists, so it is over nothing.</summary>
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }

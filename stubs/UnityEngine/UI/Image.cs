@@ -3,12 +3,10 @@ namespace UnityEngine.UI
 {
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField] private float m_FillAmount = 1f;
 
-        public Type type { get; set; }
         public FillMethod fillMethod { get; set; }
         public int fillOrigin { get; set; }
         public bool preserveAspect { get; set; }

@@ -18,23 +18,18 @@ namespace UnityEngine.UI
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-        public Vector2 normalizedPosition
+        public float verticalNormalizedPosition
         {
-            get => m_NormalizedPosition;
+            get => m_NormalizedPosition.y;
             set
             {
-                var clamped = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
+                var clamped = new Vector2(m_NormalizedPosition.x, Mathf.Clamp01(value));
                 if (clamped == m_NormalizedPosition) return;
                 m_NormalizedPosition = clamped;
                 m_OnValueChanged.Invoke(clamped);
             }
         }
-
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
     }
 }

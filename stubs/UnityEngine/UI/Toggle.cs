@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public partial class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public partial class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -16,7 +16,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
 
@@ -50,52 +49,31 @@ namespace UnityEngine.UI
         {
             if (m_IsOn == value) return;
             // A group that doesn't allow switching off keeps its last toggle on.
-            if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.IsOnlyOn(this) && isActiveAndEnabled) return;
+            if (!value && m_Group != null && !m_Group.AllowSwitchOff && m_Group.IsOnlyOn(this) && isActiveAndEnabled) return;
             m_IsOn = value;
             if (m_IsOn && m_Group != null) m_Group.NotifyToggleOn(this, sendCallback);
             if (sendCallback) onValueChanged.Invoke(m_IsOn);
         }
 
-        private void InternalToggle()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            InternalToggle();
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
     public partial class ToggleGroup : UIBehaviour
     {
         [SerializeField] private bool m_AllowSwitchOff;
+        internal bool AllowSwitchOff => m_AllowSwitchOff;
         private readonly List<Toggle> _toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        public void RegisterToggle(Toggle toggle) { if (!_toggles.Contains(toggle)) _toggles.Add(toggle); }
-        public void UnregisterToggle(Toggle toggle) { _toggles.Remove(toggle); }
-        public bool AnyTogglesOn() { return _toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return _toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in _toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
+        internal void RegisterToggle(Toggle toggle) { if (!_toggles.Contains(toggle)) _toggles.Add(toggle); }
+        internal void UnregisterToggle(Toggle toggle) { _toggles.Remove(toggle); }
 
         internal bool IsOnlyOn(Toggle toggle) { return _toggles.Contains(toggle) && _toggles.Count(t => t.isOn) == 1 && toggle.isOn; }
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        internal void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
             foreach (var t in _toggles.ToArray())
             {
