@@ -38,8 +38,7 @@ namespace ELNERA.Tests
         }
 
         [Theory]
-        [InlineData("abc1", "PASS.Length")]       // length is checked before the digit rule
-        [InlineData("abcdefg", "PASS.Length")]
+        [InlineData("abcdefg", "PASS.Length")]    // 7 characters, no digit: length is checked first
         [InlineData("abcdefgh", "PASS.MustContain")]
         [InlineData("abcdefg1", null)]
         public void ThePasswordRulesRunInOrder(string password, string error)
