@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Cysharp.Threading.Tasks;
 using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
-using Cysharp.Threading.Tasks;
 using ELNERA.Host;
 using ELNERA.Localization;
 using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -24,7 +23,6 @@ namespace ELNERA.Tests
     public abstract class LicenseSceneTest : StandInTest
     {
         private readonly RefusingLicenseService _service = new RefusingLicenseService();
-        protected string _serviceUrl => _service.ApiUrl;
         protected readonly List<string> Errors = new List<string>();
 
         protected LicenseSceneTest()
@@ -32,6 +30,7 @@ namespace ELNERA.Tests
             Application.logMessageReceived += OnLog;
         }
 
+        protected string ServiceUrl => _service.ApiUrl;
         protected LicenseManagerUI UI { get; private set; }
         protected XRApplication App => Object.FindObjectOfType<XRApplication>();
         protected static LoadingScreen Loading => Object.FindObjectOfType<LoadingScreen>();
@@ -141,7 +140,7 @@ namespace ELNERA.Tests
         public void ARefusedRequestRaisesTheServicesStatusCodeAndMessage()
         {
             StartScene();
-            var api = new RestAPI(_serviceUrl, "v1");
+            var api = new RestAPI(ServiceUrl, "v1");
 
             var task = api.CreateRequest("users", "me", BestHTTP.HTTPMethods.Get).Send().AsTask();
             Assert.True(Pump(() => task.IsCompleted));
