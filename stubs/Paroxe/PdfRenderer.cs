@@ -80,9 +80,7 @@ namespace Paroxe.PdfRenderer
         /// <summary>Fills the texture, at whatever size it has, with the page's white.</summary>
         public void RenderPageToExistingTexture(PDFPage page, Texture2D texture)
         {
-            var pixels = new Color32[texture.width * texture.height];
-            Array.Fill(pixels, new Color32(255, 255, 255, 255));
-            texture.SetPixels32(pixels);
+            texture.Fill(new Color32(255, 255, 255, 255));
             texture.Apply();
         }
 

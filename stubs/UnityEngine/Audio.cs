@@ -129,7 +129,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool spatialize { get; set; }
         public float spatialBlend { get; set; }
@@ -154,9 +153,7 @@ namespace UnityEngine
         }
 
         public void Pause() { _offset = time; _playing = false; }
-        public void UnPause() { if (!_playing) Play(); }
         public void Stop() { _playing = false; _offset = 0f; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
     }
 
     public partial class Microphone

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public partial class Camera : Behaviour
     {
         private static readonly List<Camera> Cameras = new List<Camera>();
@@ -18,8 +16,6 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
@@ -27,12 +23,9 @@ namespace UnityEngine
 
         /// <summary>The enabled camera tagged MainCamera with the lowest depth, as Unity finds it.</summary>
         public static Camera main => Cameras.Where(c => c && c.isActiveAndEnabled && c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
-        public static Camera[] allCameras => Cameras.Where(c => c && c.isActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public int pixelWidth => (int)((targetTexture != null ? targetTexture.width : Screen.width) * rect.width);
         public int pixelHeight => (int)((targetTexture != null ? targetTexture.height : Screen.height) * rect.height);
-        public Rect pixelRect => new Rect(rect.x * pixelWidth / rect.width, rect.y * pixelHeight / rect.height, pixelWidth, pixelHeight);
         public float aspect { get => _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => _aspect = value; }
         private float? _aspect;
         public void ResetAspect() { _aspect = null; }
@@ -47,7 +40,7 @@ namespace UnityEngine
         }
 
         /// <summary>A viewport point (0..1, z = distance along the view) to world space.</summary>
-        public Vector3 ViewportToWorldPoint(Vector3 p)
+        private Vector3 ViewportToWorldPoint(Vector3 p)
         {
             var half = HalfExtent(p.z);
             var local = new Vector3((p.x * 2f - 1f) * half.x, (p.y * 2f - 1f) * half.y, p.z);
@@ -61,8 +54,9 @@ namespace UnityEngine
             return new Vector3(half.x == 0 ? 0.5f : (local.x / half.x + 1f) * 0.5f, half.y == 0 ? 0.5f : (local.y / half.y + 1f) * 0.5f, local.z);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x - pixelRect.x) / pixelWidth, (p.y - pixelRect.y) / pixelHeight, p.z);
-        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth + pixelRect.x, p.y * pixelHeight + pixelRect.y, p.z);
+        private Vector2 PixelOrigin => new Vector2(rect.x * pixelWidth / rect.width, rect.y * pixelHeight / rect.height);
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x - PixelOrigin.x) / pixelWidth, (p.y - PixelOrigin.y) / pixelHeight, p.z);
+        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth + PixelOrigin.x, p.y * pixelHeight + PixelOrigin.y, p.z);
         public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
 

@@ -27,11 +27,8 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => StandInInput.MousePosition;
         public static Vector2 mouseScrollDelta => StandInInput.ScrollDelta;
-        public static bool mousePresent => StandInInput.MousePosition != Vector3.zero || StandInInput.AnyHeld;
         public static string inputString => StandInInput.TypedThisFrame;
-        public static bool anyKey => StandInInput.AnyHeld;
         public static bool anyKeyDown => StandInInput.AnyDown;
-        public static int touchCount => 0;
 
         public static bool GetKey(KeyCode key) => StandInInput.Held(key);
         public static bool GetKeyDown(KeyCode key) => StandInInput.Down(key);
@@ -42,8 +39,6 @@ namespace UnityEngine
 
         /// <summary>Buttons of Unity's default input settings map to keys; others are never pressed.</summary>
         public static bool GetButton(string buttonName) => StandInInput.ButtonKeys(buttonName).Exists(GetKey);
-        public static bool GetButtonDown(string buttonName) => StandInInput.ButtonKeys(buttonName).Exists(GetKeyDown);
-        public static bool GetButtonUp(string buttonName) => StandInInput.ButtonKeys(buttonName).Exists(GetKeyUp);
 
         public static float GetAxisRaw(string axisName) => StandInInput.Axis(axisName);
         public static float GetAxis(string axisName) => StandInInput.Axis(axisName);
@@ -97,7 +92,6 @@ namespace UnityEngine
         internal static bool Held(KeyCode key) => Keys.TryGetValue(key, out var s) && s.held && s.changedFrame <= Time.frameCount;
         internal static bool Down(KeyCode key) => Keys.TryGetValue(key, out var s) && s.held && s.changedFrame == Time.frameCount;
         internal static bool Up(KeyCode key) => Keys.TryGetValue(key, out var s) && !s.held && s.changedFrame == Time.frameCount;
-        internal static bool AnyHeld => Keys.Keys.Any(Held);
         internal static bool AnyDown => Keys.Keys.Any(Down);
 
         internal static List<KeyCode> ButtonKeys(string button)

@@ -42,7 +42,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public int triangleIndex { get; set; }
-        public Vector2 textureCoord { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
@@ -54,12 +53,11 @@ namespace UnityEngine
         public const int AllLayers = ~0;
         public const int IgnoreRaycastLayer = 1 << 2;
 
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers { get; set; } = true;
 
         private static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction triggers)
         {
-            var hitTriggers = triggers == QueryTriggerInteraction.UseGlobal ? queriesHitTriggers : triggers == QueryTriggerInteraction.Collide;
+            // Unity's default project setting: queries hit triggers.
+            var hitTriggers = triggers != QueryTriggerInteraction.Ignore;
             return Object.FindObjectsOfType<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && (hitTriggers || !c.isTrigger));
         }
@@ -114,7 +112,5 @@ namespace UnityEngine
             return count;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Candidates(layerMask, queryTriggerInteraction).Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = value; }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
@@ -39,7 +37,7 @@ namespace UnityEngine
             {
                 var t = transform;
                 var lossy = t.lossyScale;
-                return new Bounds(t.TransformPoint(offset), new Vector3(size.x * Mathf.Abs(lossy.x), size.y * Mathf.Abs(lossy.y), 0f));
+                return new Bounds(t.position, new Vector3(size.x * Mathf.Abs(lossy.x), size.y * Mathf.Abs(lossy.y), 0f));
             }
         }
     }
@@ -49,15 +47,12 @@ namespace UnityEngine
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
         public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
     }
 
     public partial class Collision2D
     {
         public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
         public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
-        public Vector2 relativeVelocity { get; set; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public bool isCreated { get; private set; }
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
@@ -26,8 +25,8 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public bool Create() { isCreated = true; return true; }
-        public void Release() { isCreated = false; }
+        public bool Create() => true;
+        public void Release() { }
 
         internal Color32 GetPixel(int x, int y) => new Color32(0, 0, 0, 255);
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer and LineRenderer: they keep
 // their materials and settings (nothing is drawn). Reading `material(s)` gives the renderer its own
 // copies, as Unity does; bounds come from the mesh and the transform.
-using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Rendering;
 
@@ -96,36 +96,13 @@ namespace UnityEngine
 
     public partial class LineRenderer : Renderer
     {
-        private Vector3[] _positions = new Vector3[0];
+        private readonly List<Vector3> _positions = new List<Vector3>();
 
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-
-        public int positionCount
+        /// <summary>Grows the line to hold the index, as setting positionCount first would.</summary>
+        public void SetPosition(int index, Vector3 position)
         {
-            get => _positions.Length;
-            set => Array.Resize(ref _positions, value);
-        }
-
-        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-        public Vector3 GetPosition(int index) => _positions[index];
-
-        public void SetPositions(Vector3[] positions)
-        {
-            positionCount = positions.Length;
-            positions.CopyTo(_positions, 0);
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int count = Math.Min(positions.Length, _positions.Length);
-            Array.Copy(_positions, positions, count);
-            return count;
+            while (_positions.Count <= index) _positions.Add(Vector3.zero);
+            _positions[index] = position;
         }
     }
 }

@@ -10,14 +10,12 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
         public int anisoLevel { get; set; } = 1;
     }
 
@@ -25,15 +23,12 @@ namespace UnityEngine
     {
         private Color32[] _pixels;
 
-        public TextureFormat format { get; private set; }
-        public bool isReadable => true;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            format = textureFormat;
             SetSize(width, height);
         }
 
@@ -45,17 +40,10 @@ namespace UnityEngine
                 if (_white == null)
                 {
                     _white = new Texture2D(4, 4) { name = "white" };
-                    _white.SetPixels32(Filled(16, new Color32(255, 255, 255, 255)));
+                    _white.Fill(new Color32(255, 255, 255, 255));
                 }
                 return _white;
             }
-        }
-
-        private static Color32[] Filled(int count, Color32 color)
-        {
-            var pixels = new Color32[count];
-            Array.Fill(pixels, color);
-            return pixels;
         }
 
         private void SetSize(int w, int h)
@@ -67,26 +55,12 @@ namespace UnityEngine
 
         /// <summary>Unity's old name for Reinitialize: a new size with blank pixels.</summary>
         public bool Resize(int w, int h) { SetSize(w, h); return true; }
-        public bool Resize(int w, int h, TextureFormat textureFormat, bool hasMipMap) { format = textureFormat; SetSize(w, h); return true; }
-        public bool Reinitialize(int w, int h) { SetSize(w, h); return true; }
 
-        public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
-        public Color[] GetPixels() => Array.ConvertAll(_pixels, c => (Color)c);
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors.Length != _pixels.Length) throw new ArgumentException("Array size must be width * height");
-            colors.CopyTo(_pixels, 0);
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != _pixels.Length) throw new ArgumentException("Array size must be width * height");
-            for (int i = 0; i < colors.Length; i++) _pixels[i] = colors[i];
-        }
+        /// <summary>Sets every pixel to the colour (what a renderer's blank page is).</summary>
+        internal void Fill(Color32 color) { Array.Fill(_pixels, color); }
 
         public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
+        private void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
