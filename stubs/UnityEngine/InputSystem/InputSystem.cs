@@ -29,7 +29,6 @@ namespace UnityEngine.InputSystem
 
         public Vector2Control position { get; } = new Vector2Control(() => StandInInput.MousePosition, () => StandInInput.PreviousMousePosition);
         public Vector2Control delta { get; } = new Vector2Control(() => StandInInput.MousePosition - StandInInput.PreviousMousePosition, () => Vector2.zero);
-        public Vector2Control scroll { get; } = new Vector2Control(() => StandInInput.ScrollDelta, () => Vector2.zero);
         public ButtonControl leftButton { get; } = new ButtonControl(KeyCode.Mouse0);
         public ButtonControl rightButton { get; } = new ButtonControl(KeyCode.Mouse1);
         public ButtonControl middleButton { get; } = new ButtonControl(KeyCode.Mouse2);
@@ -43,11 +42,7 @@ namespace UnityEngine.InputSystem
         public static Keyboard current { get; private set; }
 
         public KeyControl leftAltKey { get; } = new KeyControl(KeyCode.LeftAlt);
-        public KeyControl rightAltKey { get; } = new KeyControl(KeyCode.RightAlt);
         public KeyControl leftShiftKey { get; } = new KeyControl(KeyCode.LeftShift);
-        public KeyControl rightShiftKey { get; } = new KeyControl(KeyCode.RightShift);
-        public KeyControl leftCtrlKey { get; } = new KeyControl(KeyCode.LeftControl);
-        public KeyControl rightCtrlKey { get; } = new KeyControl(KeyCode.RightControl);
 
         public override void MakeCurrent() { current = this; }
         internal override void RemoveCurrent() { if (current == this) current = null; }
@@ -64,7 +59,6 @@ namespace UnityEngine.InputSystem.Controls
         public bool isPressed => Input.GetKey(_key);
         public bool wasPressedThisFrame => Input.GetKeyDown(_key);
         public bool wasReleasedThisFrame => Input.GetKeyUp(_key);
-        public float ReadValue() => isPressed ? 1f : 0f;
     }
 
     public partial class KeyControl : ButtonControl
