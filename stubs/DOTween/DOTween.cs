@@ -11,8 +11,8 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuint, OutQuint, InOutQuint }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum Ease { Unset, Linear, OutQuad, InQuint }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract partial class Tween
     {
@@ -26,6 +26,8 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
 
         public bool active { get; internal set; } = true;
+        private bool _complete;
+        public object target { get; internal set; }
 
         public void Kill(bool complete = false)
         {
@@ -38,15 +40,18 @@ namespace DG.Tweening
             {
                 Apply(EaseValue(LoopType == LoopType.Yoyo && Loops % 2 == 0 ? 0f : 1f));
                 active = false;
+                _complete = true;
                 onComplete?.Invoke();
             }
 
             active = false;
         }
 
-        public bool IsActive() => active;
+        public bool IsComplete() => _complete;
 
         internal abstract void Apply(float t);
+
+        internal void ApplyEased(float t) { Apply(EaseValue(t)); }
 
         /// <summary>Advances by dt seconds; false once the tween is done.</summary>
         internal bool Step(float dt)
@@ -74,6 +79,7 @@ namespace DG.Tweening
                 {
                     onUpdate?.Invoke();
                     active = false;
+                    _complete = true;
                     onComplete?.Invoke();
                     return false;
                 }
@@ -91,17 +97,7 @@ namespace DG.Tweening
             switch (EaseType)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - Mathf.Pow(1f - t, 3f);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
                 case Ease.InQuint: return t * t * t * t * t;
-                case Ease.OutQuint: return 1f - Mathf.Pow(1f - t, 5f);
-                case Ease.InOutQuint: return t < 0.5f ? 16f * t * t * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 5f) / 2f;
                 default: return 1f - (1f - t) * (1f - t);
             }
         }
@@ -162,7 +158,28 @@ namespace DG.Tweening
             return Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
         }
 
-        private static Tweener Add(Tweener tween)
+        internal static Tweener To<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
+        {
+            var tween = Add(new ValueTweener<T>(getter, setter, endValue, duration, lerp));
+            tween.target = target;
+            return tween;
+        }
+
+        /// <summary>Kills the tweens whose target is the given object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            var killed = 0;
+            foreach (var tween in Tweens.ToArray())
+            {
+                if (!tween.active || !Equals(tween.target, targetOrId)) continue;
+                tween.Kill(complete);
+                killed++;
+            }
+
+            return killed;
+        }
+
+        internal static T Add<T>(T tween) where T : Tween
         {
             // A fresh stand-in world has destroyed the old driver; its tweens went with it.
             if (_component == null)
@@ -176,6 +193,8 @@ namespace DG.Tweening
             Tweens.Add(tween);
             return tween;
         }
+
+        internal static void Remove(Tween tween) { Tweens.Remove(tween); }
 
         internal static void Update(float deltaTime)
         {
