@@ -5,9 +5,13 @@ namespace ELNERA.BaseUnity
 {
     public static class CollectionExtensions
     {
-        public static bool IsNullOrEmpty<T>(this ICollection<T> collection)
+        /// <summary>
+        /// Takes any sequence, so that where Sirenix.Utilities is imported too, its collection
+        /// overload is the closer match and the call is not ambiguous.
+        /// </summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
         {
-            return collection == null || collection.Count == 0;
+            return source == null || !source.Any();
         }
 
         /// <summary>
