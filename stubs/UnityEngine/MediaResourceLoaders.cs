@@ -7,7 +7,10 @@ namespace UnityEngine
 {
     internal static class MediaResourceLoaders
     {
+        // Runs when the assembly loads, as Unity's importers are there before any script runs.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Register()
         {
             Resources.Loaders[typeof(Texture2D)] = LoadTexture;
