@@ -294,6 +294,14 @@ namespace ELNERA.Tests
             Assert.Equal(new Vector4(0, 3, 0, 0), material.GetVector("_planePos1"));
             Assert.Equal(new Vector4(0, -1, 0, 0), material.GetVector("_planeNorm1"));
 
+            var cut = new GameObject("Cut").transform;
+            cut.position = new Vector3(0, 1, 0);
+            clipped.Area = Create<PlanesClipArea>("Planes", a => { a.PlaneCount = 2; a.Planes[0] = cut; });
+            StandInEngine.Step();
+            Assert.Equal(new[] { "CLIP_PLANE2" }, material.shaderKeywords);
+            Assert.Equal(new Vector4(0, 1, 0, 0), material.GetVector("_planePos1"));
+            Assert.Equal(new Vector4(0, -3, 0, 0), material.GetVector("_planePos2")); // an empty slot keeps the box's bottom
+
             var sphere = Create<SphereClipArea>("Sphere", a => a.Radius = 2);
             sphere.transform.localScale = new Vector3(1, 3, 2);
             clipped.Area = sphere;
