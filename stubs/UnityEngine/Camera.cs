@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum StereoTargetEyeMask { None = 0, Left = 1, Right = 2, Both = 3 }
+
     public partial class Camera : Behaviour
     {
         private static readonly List<Camera> Cameras = new List<Camera>();
@@ -18,6 +20,7 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public StereoTargetEyeMask stereoTargetEye { get; set; } = StereoTargetEyeMask.Both;
 
         public Camera() { Cameras.Add(this); }
 
@@ -31,6 +34,30 @@ namespace UnityEngine
         public void ResetAspect() { _aspect = null; }
 
         public void Render() { }
+
+        /// <summary>World to camera space, which looks down -z as in OpenGL.</summary>
+        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
+
+        /// <summary>The OpenGL-style projection of this camera's settings.</summary>
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                var m = Matrix4x4.zero;
+                float n = nearClipPlane, f = farClipPlane;
+                if (orthographic)
+                {
+                    var half = HalfExtent(1f);
+                    m.m00 = 1f / half.x; m.m11 = 1f / half.y; m.m22 = -2f / (f - n); m.m23 = -(f + n) / (f - n); m.m33 = 1f;
+                }
+                else
+                {
+                    var cot = 1f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                    m.m00 = cot / aspect; m.m11 = cot; m.m22 = -(f + n) / (f - n); m.m23 = -2f * f * n / (f - n); m.m32 = -1f;
+                }
+                return m;
+            }
+        }
 
         // Half sizes of the view at distance 1 (perspective) or in units (orthographic).
         private Vector2 HalfExtent(float distance)

@@ -122,6 +122,26 @@ namespace UnityEngine
             return i < 0 ? defaultValue : _tagValues[i];
         }
 
+        /// <summary>Texture offsets are kept as the property's "_ST" vector (scale xy, offset zw), as shaders read them.</summary>
+        public void SetTextureOffset(string name, Vector2 value) => SetTextureOffset(Shader.PropertyToID(name), value);
+        public void SetTextureOffset(int id, Vector2 value)
+        {
+            var st = TextureST(id);
+            SetVector(Shader.PropertyToID(Shader.IDToName(id) + "_ST"), new Vector4(st.x, st.y, value.x, value.y));
+        }
+
+        public Vector2 GetTextureOffset(string name) => GetTextureOffset(Shader.PropertyToID(name));
+        public Vector2 GetTextureOffset(int id) { var st = TextureST(id); return new Vector2(st.z, st.w); }
+
+        private Vector4 TextureST(int id)
+        {
+            var stId = Shader.PropertyToID(Shader.IDToName(id) + "_ST");
+            return HasProperty(stId) ? GetVector(stId) : new Vector4(1, 1, 0, 0);
+        }
+
+        /// <summary>Nothing is drawn, so there is no pass to set up; the pass counts as ready.</summary>
+        public bool SetPass(int pass) => true;
+
         public void CopyPropertiesFromMaterial(Material source)
         {
             for (int i = 0; i < source._ids.Count; i++) Set(source._ids[i], source._objects[i]);

@@ -62,6 +62,9 @@ namespace UnityEngine
 
         /// <summary>Tangents only serve normal-mapped drawing, which does not happen here.</summary>
         public void RecalculateTangents() { }
+
+        /// <summary>Reordering for the GPU's vertex cache changes nothing the program reads.</summary>
+        public void Optimize() { }
     }
 
     public partial class MeshFilter : Component
