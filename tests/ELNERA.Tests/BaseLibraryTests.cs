@@ -78,7 +78,10 @@ namespace ELNERA.Tests
         [Fact]
         public void ImportsAPngByItsExtension()
         {
-            var asset = Import<ImageAsset>("Photo.PNG", MakePng(3, 2));
+            var path = Path.Combine(DataPath, "Photo.PNG");
+            File.WriteAllBytes(path, MakePng(3, 2));
+
+            var asset = AssetUtils.GetImporter(new PhysicalFileReader(path)).Import<ImageAsset>().Wait();
 
             Assert.Equal((3, 2), (asset.Width, asset.Height));
             Assert.Equal("Photo.PNG", asset.Target.name);
