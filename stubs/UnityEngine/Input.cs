@@ -75,8 +75,10 @@ namespace UnityEngine
         public static void Type(string text) { _typed = text; _typedFrame = NextFrame; }
         public static void SetAxis(string axisName, float value) { Axes[axisName] = value; }
 
+        /// <summary>Releases every key and removes the input devices (the stand-in world's reset does it).</summary>
         public static void Reset()
         {
+            InputSystem.InputSystem.RemoveAllDevices();
             Keys.Clear();
             Axes.Clear();
             _mousePosition = _previousMousePosition = Vector3.zero;

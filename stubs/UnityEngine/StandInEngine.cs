@@ -81,6 +81,7 @@ namespace UnityEngine
             QuitRequested = false;
             Resources.ClearCache();
             PlayerPrefs.Reload();
+            StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();
         }
 

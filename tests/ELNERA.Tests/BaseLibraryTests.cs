@@ -266,14 +266,6 @@ namespace ELNERA.Tests
             Assert.Equal(14, nav.ZoomDistance, 3);
         }
 
-        public override void Dispose()
-        {
-            StandInInput.Reset();
-            if (Mouse.current != null) InputSystem.RemoveDevice(Mouse.current);
-            if (Keyboard.current != null) InputSystem.RemoveDevice(Keyboard.current);
-            base.Dispose();
-        }
-
         #endregion
 
         #region Clipping

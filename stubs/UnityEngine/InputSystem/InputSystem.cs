@@ -14,7 +14,11 @@ namespace UnityEngine.InputSystem
             return device;
         }
 
-        public static void RemoveDevice(InputDevice device) { device.RemoveCurrent(); }
+        internal static void RemoveAllDevices()
+        {
+            Mouse.current?.RemoveCurrent();
+            Keyboard.current?.RemoveCurrent();
+        }
     }
 
     public abstract partial class InputDevice
