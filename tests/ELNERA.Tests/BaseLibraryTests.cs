@@ -78,7 +78,10 @@ namespace ELNERA.Tests
         [Fact]
         public void ImportsAPngByItsExtension()
         {
-            var asset = Import<ImageAsset>("Photo.PNG", MakePng(3, 2));
+            var path = Path.Combine(DataPath, "Photo.PNG");
+            File.WriteAllBytes(path, MakePng(3, 2));
+
+            var asset = AssetUtils.GetImporter(new PhysicalFileReader(path)).Import<ImageAsset>().Wait();
 
             Assert.Equal((3, 2), (asset.Width, asset.Height));
             Assert.Equal("Photo.PNG", asset.Target.name);
@@ -263,14 +266,6 @@ namespace ELNERA.Tests
             Assert.Equal(14, nav.ZoomDistance, 3);
         }
 
-        public override void Dispose()
-        {
-            StandInInput.Reset();
-            if (Mouse.current != null) InputSystem.RemoveDevice(Mouse.current);
-            if (Keyboard.current != null) InputSystem.RemoveDevice(Keyboard.current);
-            base.Dispose();
-        }
-
         #endregion
 
         #region Clipping
@@ -293,6 +288,14 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { "CLIP_PLANE6" }, material.shaderKeywords);
             Assert.Equal(new Vector4(0, 3, 0, 0), material.GetVector("_planePos1"));
             Assert.Equal(new Vector4(0, -1, 0, 0), material.GetVector("_planeNorm1"));
+
+            var cut = new GameObject("Cut").transform;
+            cut.position = new Vector3(0, 1, 0);
+            clipped.Area = Create<PlanesClipArea>("Planes", a => { a.PlaneCount = 2; a.Planes[0] = cut; });
+            StandInEngine.Step();
+            Assert.Equal(new[] { "CLIP_PLANE2" }, material.shaderKeywords);
+            Assert.Equal(new Vector4(0, 1, 0, 0), material.GetVector("_planePos1"));
+            Assert.Equal(new Vector4(0, -3, 0, 0), material.GetVector("_planePos2")); // an empty slot keeps the box's bottom
 
             var sphere = Create<SphereClipArea>("Sphere", a => a.Radius = 2);
             sphere.transform.localScale = new Vector3(1, 3, 2);
