@@ -8,8 +8,8 @@ namespace ELNERA.Host
     /// <summary>
     /// Unity's part of starting the program: opens the License scene and runs the player loop, one
     /// frame per frame time, until Application.Quit or the frame limit (the first argument, default
-    /// 300). The REST address is the setting ELNERA_API_URL; unset, it is the refusing stand-in of
-    /// the licence service on this machine.
+    /// 300). The REST address (RestInstaller._apiUrl) is set to the refusing stand-in of the licence
+    /// service on this machine.
     /// </summary>
     public static class Program
     {
@@ -19,14 +19,8 @@ namespace ELNERA.Host
 
             StandInEngine.UseCurrentThread();
             using var licenseService = new RefusingLicenseService();
-            var apiUrl = Environment.GetEnvironmentVariable("ELNERA_API_URL");
-            if (string.IsNullOrEmpty(apiUrl))
-            {
-                apiUrl = licenseService.ApiUrl;
-            }
-
-            Console.WriteLine($"[host] licence service at {apiUrl}; running up to {frameLimit} frames");
-            LicenseScene.Open(apiUrl);
+            Console.WriteLine($"[host] licence service stand-in at {licenseService.ApiUrl} (refuses every request); running up to {frameLimit} frames");
+            LicenseScene.Open(licenseService.ApiUrl);
 
             var clock = Stopwatch.StartNew();
             var frames = 0;
