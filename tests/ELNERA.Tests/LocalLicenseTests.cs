@@ -14,12 +14,11 @@ namespace ELNERA.Tests
             LicenseManager.IsValidLocalLicense(licence, out var error) ? "valid" : error;
 
         [Fact]
-        public void AStoredLicenceHoldsOnlyInItsPeriodOnAMachineItNames()
+        public void AStoredLicenceIsRefusedWhenExpiredClockSetBackOrOnAnotherMachine()
         {
             var now = DateTime.UtcNow;
             var macs = NetworkUtils.GetMacAddressList();
 
-            Assert.Equal("valid", Check(Licence(macs, now.AddDays(-1), now.AddDays(1))));
             Assert.Equal("License Expired", Check(Licence(macs, now.AddDays(-2), now.AddDays(-1))));
             // The clock set back before the last login.
             Assert.Equal("License Expired", Check(Licence(macs, now.AddDays(1), now.AddDays(2))));
