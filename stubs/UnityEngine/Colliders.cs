@@ -12,18 +12,7 @@ namespace UnityEngine
         protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
 
         /// <summary>The world-space box around the shape's local bounds.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var local = LocalBounds;
-                var t = transform;
-                var result = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    result.Encapsulate(t.TransformPoint(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                return result;
-            }
-        }
+        public Bounds bounds => transform.WorldBounds(LocalBounds);
 
         public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
 

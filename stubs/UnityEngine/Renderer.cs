@@ -57,21 +57,7 @@ namespace UnityEngine
         protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
 
         /// <summary>The world-space box around the local bounds' eight corners.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var local = LocalBounds;
-                var t = transform;
-                var result = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                    result.Encapsulate(t.TransformPoint(corner));
-                }
-                return result;
-            }
-        }
+        public Bounds bounds => transform.WorldBounds(LocalBounds);
     }
 
     public partial class MeshRenderer : Renderer

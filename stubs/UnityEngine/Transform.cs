@@ -128,6 +128,15 @@ namespace UnityEngine
             StandInEngine.NotifyParentChanged(this);
         }
 
+        /// <summary>The world-space box around the eight corners of a box in this transform's space.</summary>
+        internal Bounds WorldBounds(Bounds local)
+        {
+            var result = new Bounds(TransformPoint(local.center), Vector3.zero);
+            for (var i = 0; i < 8; i++)
+                result.Encapsulate(TransformPoint(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+            return result;
+        }
+
         public Transform GetChild(int index) { return Children[index]; }
         public int GetSiblingIndex() { return _parent == null ? SiblingsOfRoot().IndexOf(this) : _parent.Children.IndexOf(this); }
 
