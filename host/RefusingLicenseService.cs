@@ -1,3 +1,4 @@
+// Stand-in for the licence and sign-in service (not rebuilt): refuses every request.
 using System;
 using System.Net;
 using System.Net.Sockets;
