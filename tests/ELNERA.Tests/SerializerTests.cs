@@ -26,7 +26,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Tree_round_trips_with_a_reference_between_objects_and_an_asset_id()
+        public void TreeRoundTripsWithAReferenceBetweenObjectsAndAnAssetId()
         {
             var asset = Register(new XRPrefabAsset(new GameObject("Template")) { AssetId = "asset-1" });
             var root = new GameObject("Root");
@@ -63,7 +63,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Prefab_instance_stores_only_the_changed_field_and_applies_it_on_load()
+        public void PrefabInstanceStoresOnlyTheChangedFieldAndAppliesItOnLoad()
         {
             var template = new GameObject("Lamp");
             template.AddComponent<TestPart>().Count = 1;
@@ -97,7 +97,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Asset_registry_finds_by_id_and_disposes_on_removal()
+        public void AssetRegistryFindsByIdAndDisposesOnRemoval()
         {
             var lamp = new XRPrefabAsset(new GameObject("Lamp")) { AssetId = "lamp" };
             var container = new XRAssetContainer { lamp };
@@ -116,7 +116,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Math_values_use_their_json_form()
+        public void MathValuesUseTheirJsonForm()
         {
             var matrix = Matrix4x4.TRS(new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0), Vector3.one);
 
@@ -131,7 +131,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Color_uses_its_json_form_and_needs_every_channel()
+        public void ColorUsesItsJsonFormAndNeedsEveryChannel()
         {
             var color = new Color(0.25f, 0.5f, 0.75f, 1f);
 
@@ -143,7 +143,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Unknown_component_type_is_skipped_and_the_object_still_loads()
+        public void UnknownComponentTypeIsSkippedAndTheObjectStillLoads()
         {
             var root = new GameObject("Root");
             root.AddComponent<TestPart>().Count = 3;
@@ -160,7 +160,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Reference_to_an_object_outside_the_tree_loads_as_null()
+        public void ReferenceToAnObjectOutsideTheTreeLoadsAsNull()
         {
             var root = new GameObject("Root");
             var part = root.AddComponent<TestPart>();
@@ -174,7 +174,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Diff_ignores_vector_drift_and_sees_value_and_list_changes()
+        public void DiffIgnoresVectorDriftAndSeesValueAndListChanges()
         {
             var a = new PropertyMap { ["pos"] = new Vector3(1, 2, 3), ["size"] = 1f, ["items"] = new System.Collections.Generic.List<int> { 1, 2 } };
             var b = new PropertyMap { ["pos"] = new Vector3(1, 2, 3.000001f), ["size"] = 2f, ["items"] = new System.Collections.Generic.List<int> { 1, 3 } };
@@ -186,7 +186,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void Saved_members_follow_unitys_rules_after_the_object_syncs_them()
+        public void SavedMembersFollowUnitysRulesAfterTheObjectSyncsThem()
         {
             var props = XRPropertiesSerializer.CollectProperties(new Sample());
 
