@@ -39,6 +39,9 @@ namespace Cysharp.Threading.Tasks
 
         public UniTask(Task<T> task) { _task = task; }
 
+        /// <summary>A task already completed with the value.</summary>
+        public UniTask(T result) { _task = Task.FromResult(result); }
+
         public Task<T> AsTask() { return _task ?? Task.FromResult(default(T)); }
 
         public UniTask AsUniTask() { return new UniTask(AsTask()); }

@@ -41,7 +41,7 @@ namespace ELNERA.XRProjBase.Internal
         /// </summary>
         public IProcedureBuilder AddTask(int stepAmount = 1)
         {
-            ProcedureTask task = ProcedureUtil.Create<ProcedureTask>(null);
+            ProcedureTask task = ProcedureUtil.Create<ProcedureTask>();
 
             for (int i = 0; i < stepAmount; i++)
             {

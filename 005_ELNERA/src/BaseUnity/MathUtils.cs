@@ -72,12 +72,12 @@ namespace ELNERA.BaseUnity
             return Mathf.Abs(f) < 0.00000001;
         }
 
-        public static bool AlmostZero(Quaternion quaternion)
+        public static bool AlmostZero(this Quaternion quaternion)
         {
             return AlmostEquals(quaternion, Quaternion.identity);
         }
 
-        public static bool AlmostZero(Vector3 vector)
+        public static bool AlmostZero(this Vector3 vector)
         {
             // Compares the squared length, so a vector counts as zero only when its length is
             // under about 1e-4.

@@ -23,7 +23,7 @@ namespace ELNERA.BaseUnity {
       return texture2D;
     }
 
-    public static Texture2D CreateTexture(byte[] bytes, TextureFormat format = TextureFormat.ARGB32) {
+    public static Texture2D CreateTexture(this byte[] bytes, TextureFormat format = TextureFormat.ARGB32) {
       // The 1x1 size is a placeholder. LoadImage resizes the texture to match the image data.
       var texture = new Texture2D(1, 1, format, false);
       texture.LoadImage(bytes);

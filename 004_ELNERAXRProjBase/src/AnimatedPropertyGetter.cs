@@ -1,0 +1,4 @@
+namespace ELNERA.XRProjBase
+{
+    public delegate object AnimatedPropertyGetter();
+}

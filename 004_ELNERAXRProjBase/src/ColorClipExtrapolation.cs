@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    public enum ColorClipExtrapolation
+    {
+        NoEvaluate,
+        Keep,
+        RestoreColor,
+    }
+}

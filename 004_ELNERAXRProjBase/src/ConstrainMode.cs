@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    public enum ConstrainMode
+    {
+        Free,
+        Limited,
+        Locked,
+    }
+}

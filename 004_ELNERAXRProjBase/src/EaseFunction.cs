@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum EaseFunction
+    {
+        Linear,
+        EaseIn,
+        EaseOut,
+        EaseInOut,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ELNERA.XRProjBase
+{
+    public interface IObjectProcessorService
+    {
+        void Process(Transform root);
+    }
+}

@@ -1,0 +1,13 @@
+namespace ELNERA.XRProjBase
+{
+    /// <summary>
+    /// Builds a procedure task by task.
+    /// </summary>
+    public interface IProcedureBuilder
+    {
+        IProcedureTaskBuilder AddTask(string taskName = null);
+        IProcedureBuilder AddTask(int stepAmount = 1);
+        XRProcedure Done();
+        XRProcedure Done(XRProcedure targetXRProcedure);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    public enum LayerClipExtrapolation
+    {
+        NoEvaluate,
+        Keep,
+        Reset,
+    }
+}

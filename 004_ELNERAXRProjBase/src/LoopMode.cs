@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum LoopMode
+    {
+        None,
+        Clamp,
+        Loop,
+        PingPong,
+    }
+}

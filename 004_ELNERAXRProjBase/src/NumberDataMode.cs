@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum NumberDataMode
+    {
+        Last,
+        Average,
+        Minimum,
+        Maximum,
+    }
+}

@@ -1,0 +1,4 @@
+namespace ELNERA.XRProjBase
+{
+    public delegate void OnChangePlayStatusDelegate(bool isPlaying);
+}

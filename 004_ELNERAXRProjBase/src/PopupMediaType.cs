@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum PopupMediaType
+    {
+        Text,
+        Image,
+        Video,
+        Camera,
+    }
+}

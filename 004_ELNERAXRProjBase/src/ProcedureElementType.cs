@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    public enum ProcedureElementType
+    {
+        PROCEDURE,
+        TASK,
+        TASKSTEP,
+    }
+}

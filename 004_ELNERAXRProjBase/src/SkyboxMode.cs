@@ -1,0 +1,8 @@
+namespace ELNERA.XRProjBase
+{
+    public enum SkyboxMode
+    {
+        SingleColor,
+        Image,
+    }
+}

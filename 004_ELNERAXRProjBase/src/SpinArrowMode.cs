@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum SpinArrowMode
+    {
+        One,
+        Half,
+        Two,
+        Three,
+    }
+}

@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    public enum TransformAxis
+    {
+        X,
+        Y,
+        Z,
+    }
+}

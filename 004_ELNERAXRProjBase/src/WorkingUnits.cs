@@ -1,0 +1,10 @@
+namespace ELNERA.XRProjBase
+{
+    public enum WorkingUnits
+    {
+        M,
+        CM,
+        MM,
+        INCHES,
+    }
+}

@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using System.Linq;
+using ELNERA.XRSerializer;
+using UnityEngine;
+
+namespace ELNERA.XRProjBase
+{
+    /// <summary>
+    /// The layers of a scene. Every registered item is in the default layer ("DEFAULT") and in any
+    /// other layers it is added to; its flags are those of all its layers together.
+    /// </summary>
+    public class XRLayerManager : XRComponent, IPropertiesSerializationCallbacks
+    {
+        public const string DEFAULT_LAYER_ID = "DEFAULT";
+
+        [SerializeField]
+        private List<XRLayer> _layers = new List<XRLayer> { new XRLayer(DEFAULT_LAYER_ID, "Default") };
+
+        [SerializeField]
+        private CutPlane _cutPlane;
+
+        public IReadOnlyList<XRLayer> Layers => _layers;
+
+        public CutPlane CutPlane
+        {
+            get => _cutPlane;
+            set => _cutPlane = value;
+        }
+
+        private XRLayer DefaultLayer => GetLayer(DEFAULT_LAYER_ID);
+
+        public XRLayer GetLayer(string id)
+        {
+            return _layers.FirstOrDefault(l => l.Id == id);
+        }
+
+        public bool HasLayer(string id)
+        {
+            return GetLayer(id) != null;
+        }
+
+        public XRLayer CreateLayer(string name)
+        {
+            var layer = new XRLayer { Name = name };
+            _layers.Add(layer);
+            return layer;
+        }
+
+        public XRLayer CreateLayer(string id, string name)
+        {
+            var layer = new XRLayer(id, name);
+            _layers.Add(layer);
+            return layer;
+        }
+
+        /// <summary>
+        /// The default layer cannot be deleted. The items of a deleted layer lose its flags.
+        /// </summary>
+        public void DeleteLayer(string id)
+        {
+            var layer = GetLayer(id);
+            if (layer == null || layer.IsDefaultLayer())
+            {
+                return;
+            }
+
+            _layers.Remove(layer);
+            foreach (var item in layer.Items.ToList())
+            {
+                ApplyLayerFlags(item);
+            }
+        }
+
+        public void RegisterItem(XRLayerItem item)
+        {
+            item.LayerManager = this;
+            DefaultLayer?.AddItem(item);
+            ApplyLayerFlags(item);
+        }
+
+        /// <summary>
+        /// Removes the item from every layer.
+        /// </summary>
+        public void UnregisterItem(XRLayerItem item)
+        {
+            foreach (var layer in _layers)
+            {
+                layer.RemoveItem(item);
+            }
+
+            item.LayerManager = null;
+        }
+
+        public void AddItemToLayer(XRLayerItem item, string layerId)
+        {
+            var layer = GetLayer(layerId);
+            if (layer == null)
+            {
+                return;
+            }
+
+            layer.AddItem(item);
+            ApplyLayerFlags(item);
+        }
+
+        public void RemoveItemFromLayer(XRLayerItem item, string layerId)
+        {
+            var layer = GetLayer(layerId);
+            if (layer == null || layer.IsDefaultLayer())
+            {
+                return;
+            }
+
+            layer.RemoveItem(item);
+            ApplyLayerFlags(item);
+        }
+
+        public IEnumerable<string> GetItemLayers(XRLayerItem item)
+        {
+            return _layers.Where(l => l.ContainsItem(item)).Select(l => l.Id);
+        }
+
+        /// <summary>
+        /// Sets a layer's flags and applies them to its items; an unknown id does nothing.
+        /// </summary>
+        public void SetFlags(string layerId, XRLayerFlag flags)
+        {
+            var layer = GetLayer(layerId);
+            if (layer == null)
+            {
+                return;
+            }
+
+            layer.Flags = flags;
+            foreach (var item in layer.Items)
+            {
+                ApplyLayerFlags(item);
+            }
+        }
+
+        /// <summary>
+        /// Gives the item the flags of all the layers it is in.
+        /// </summary>
+        public void ApplyLayerFlags(XRLayerItem item)
+        {
+            var flags = XRLayerFlag.None;
+            foreach (var layer in _layers)
+            {
+                if (layer.ContainsItem(item))
+                {
+                    flags |= layer.Flags;
+                }
+            }
+
+            item.Flags = flags;
+        }
+
+        public void BeforeSerialize()
+        {
+        }
+
+        /// <summary>
+        /// Loaded items know their manager again, and destroyed ones are dropped.
+        /// </summary>
+        public void AfterDeserialize()
+        {
+            foreach (var layer in _layers)
+            {
+                layer.ClearInvalidItems();
+                foreach (var item in layer.Items)
+                {
+                    item.LayerManager = this;
+                }
+            }
+        }
+    }
+}
