@@ -72,7 +72,7 @@ namespace ELNERA.XRProjBase
             {
                 // Resets the previous layer to its default flags so it does not keep the last
                 // animated value after the switch.
-                Target.SetFlags(_layerId, this.GetDefault<XRLayerFlag>(_layerId));
+                Target.SetFlags(_layerId, this.GetDefault<XRLayerFlag>("Layer_" + _layerId));
             }
             
             _layerId = value;

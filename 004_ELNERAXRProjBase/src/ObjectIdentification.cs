@@ -69,7 +69,7 @@ namespace ELNERA.XRProjBase
 
             popup.Hide();
 
-            Pool.DisposeWhen(popup, () => !popup.IsFullyHidden);
+            Pool.DisposeWhen(popup, () => popup.IsFullyHidden);
         }
 
         /// <summary>

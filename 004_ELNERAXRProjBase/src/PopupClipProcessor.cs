@@ -1,3 +1,4 @@
+using ELNERA.BaseUnity;
 using Zenject;
 
 namespace ELNERA.XRProjBase
