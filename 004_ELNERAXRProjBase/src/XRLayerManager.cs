@@ -9,7 +9,7 @@ namespace ELNERA.XRProjBase
     /// The layers of a scene. Every registered item is in the default layer ("DEFAULT") and in any
     /// other layers it is added to; its flags are those of all its layers together.
     /// </summary>
-    public class XRLayerManager : XRComponent, IPropertiesSerializationCallbacks
+    public class XRLayerManager : XRComponent
     {
         public const string DEFAULT_LAYER_ID = "DEFAULT";
 
@@ -155,14 +155,11 @@ namespace ELNERA.XRProjBase
             item.Flags = flags;
         }
 
-        public void BeforeSerialize()
-        {
-        }
-
         /// <summary>
-        /// Loaded items know their manager again, and destroyed ones are dropped.
+        /// A loaded scene's items know their manager again and take their layers' flags;
+        /// destroyed items are dropped.
         /// </summary>
-        public void AfterDeserialize()
+        private void Awake()
         {
             foreach (var layer in _layers)
             {
@@ -171,6 +168,11 @@ namespace ELNERA.XRProjBase
                 {
                     item.LayerManager = this;
                 }
+            }
+
+            foreach (var item in _layers.SelectMany(l => l.Items).Distinct().ToList())
+            {
+                ApplyLayerFlags(item);
             }
         }
     }
