@@ -5,7 +5,7 @@ namespace ELNERA.XRProjBase
     /// </summary>
     public interface IProcedureBuilder
     {
-        IProcedureTaskBuilder AddTask(string taskName = null);
+        IProcedureTaskBuilder AddTask(string taskName);
         IProcedureBuilder AddTask(int stepAmount = 1);
         XRProcedure Done();
         XRProcedure Done(XRProcedure targetXRProcedure);

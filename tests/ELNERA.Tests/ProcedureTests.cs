@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using ELNERA.BaseUnity;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// Procedures: tasks of steps, each step playing its animation in the procedures player.
+    /// </summary>
+    public class ProcedureTests : StandInTest
+    {
+        private readonly ProceduresPlayer _procedures;
+        private readonly AnimationPlayer _animations;
+
+        /// <summary>
+        /// The procedures player and its animation player on one object, bound by their installers.
+        /// </summary>
+        public ProcedureTests()
+        {
+            var root = new GameObject("Procedures");
+            root.SetActive(false);
+            _animations = root.AddComponent<AnimationPlayer>();
+            _procedures = root.AddComponent<ProceduresPlayer>();
+            var animationInstaller = root.AddComponent<AnimationPlayerInstaller>();
+            SetField(animationInstaller, "_player", _animations);
+            SetField(animationInstaller, "_pool", root.AddComponent<XRPoolService>());
+            var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
+            SetField(proceduresInstaller, "_player", _procedures);
+            root.AddComponent<SceneContext>().Installers = new MonoInstaller[] { animationInstaller, proceduresInstaller };
+            root.SetActive(true);
+        }
+
+        /// <summary>
+        /// A step animation that turns a cube from white to the given colour in half a second; before
+        /// it starts the cube shows white.
+        /// </summary>
+        private static XRAnimation Paint(XRObject cube, Color color)
+        {
+            var animation = XRAnimation.Create("Paint");
+            var track = animation.Add<ColorTrack>();
+            track.Target = cube;
+            var clip = track.AddClip(0f, 0.5f);
+            clip.StartColor = Color.white;
+            clip.EndColor = color;
+            clip.Multiply = false;
+            clip.SetPreExtrapolationEnabled(true); // as the editor does where no other clip overlaps
+            return animation;
+        }
+
+        private static XRObject Cube(string name)
+        {
+            var cube = XRNode.New<XRObject>(name);
+            var material = new Material((Shader)null);
+            material.SetBaseColor(Color.white);
+            cube.gameObject.AddComponent<MeshRenderer>().sharedMaterial = material;
+            cube.gameObject.AddComponent<XRRenderer>();
+            return cube;
+        }
+
+        private static Color ColorOf(XRObject obj) => obj.GetComponent<XRRenderer>().Materials[0].GetBaseColor();
+
+        [Fact]
+        public void TheProceduresPlayerWalksTheStepsAndPlaysEachStepsAnimation()
+        {
+            var first = Cube("First");
+            var second = Cube("Second");
+            var third = Cube("Third");
+            var procedure = ProcedureUtil.GetBuilder("Assembly")
+                .AddTask("Prepare").AddStep("Open").AddStep("Note").AddStep("Check")
+                .AddTask("Fit").AddStep("Insert")
+                .Done();
+            procedure[0][0].SetTarget(Paint(first, Color.red));
+            procedure[0][2].SetTarget(Paint(second, Color.green));
+            procedure[1][0].SetTarget(Paint(third, Color.blue));
+            var tasks = new List<ProcedureTask>();
+            _procedures.OnChangeTask.AddListener(tasks.Add);
+
+            _procedures.Open(procedure);
+
+            Assert.Equal(3, _procedures.Steps.Count); // the step without animation is left out
+            Assert.Equal("Open", _procedures.CurrentStep.name);
+            Assert.Same(procedure[0][0].Target, _animations.Clip);
+            Assert.False(_animations.IsPlaying);
+
+            _procedures.Next();
+            Assert.Equal("Check", _procedures.CurrentStep.name);
+            Assert.True(_animations.IsPlaying);
+            Assert.Equal(Color.red, ColorOf(first)); // the step before is shown as done
+            Assert.True(StandInEngine.RunUntil(() => !_animations.IsPlaying));
+            Assert.Equal(Color.green, ColorOf(second));
+
+            _procedures.Next();
+            Assert.Equal("Fit", _procedures.CurrentTask.name);
+            Assert.Equal(new[] { "Prepare", "Fit" }, tasks.Select(t => t.name));
+
+            _procedures.SeekTo(procedure[0][0]);
+            Assert.Equal("Open", _procedures.CurrentStep.name);
+            Assert.Equal(Color.white, ColorOf(second)); // steps after the current one are shown as not done
+            Assert.Equal(Color.white, ColorOf(third));
+        }
+
+        [Fact]
+        public void WithAutoPlayEachStepsEndStartsTheNextStep()
+        {
+            var cubes = new[] { Cube("A"), Cube("B") };
+            var procedure = ProcedureUtil.GetBuilder().AddTask("Paint").AddStep("A").AddStep("B").Done();
+            procedure[0][0].SetTarget(Paint(cubes[0], Color.red));
+            procedure[0][1].SetTarget(Paint(cubes[1], Color.blue));
+            _procedures.AutoPlay = true;
+            _procedures.Open(procedure);
+
+            _animations.Play();
+
+            Assert.True(StandInEngine.RunUntil(() => _procedures.CurrentStep.name == "B"));
+            Assert.True(_animations.IsPlaying);
+            Assert.True(StandInEngine.RunUntil(() => _procedures.CurrentStep.name == "A"));
+            Assert.False(_animations.IsPlaying); // back at the first step, waiting
+        }
+
+        [Fact]
+        public void AProcedureIsAsLongAsItsStepsAndFindsAStepByIndex()
+        {
+            var procedure = ProcedureUtil.GetBuilder().AddTask(2).AddTask(1).Done();
+            procedure.GetStep(1).SetTarget(Paint(Cube("A"), Color.red));
+            procedure.GetStep(2).SetTarget(Paint(Cube("B"), Color.red));
+
+            Assert.Equal(2, procedure.Tasks.Count);
+            Assert.Equal(1f, procedure.Duration);
+            Assert.Equal(0.5f, procedure[0].Duration);
+            Assert.Same(procedure[1][0], procedure.GetStep(2));
+            Assert.Null(procedure.GetStep(3));
+        }
+    }
+}
