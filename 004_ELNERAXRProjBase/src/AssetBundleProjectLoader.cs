@@ -9,7 +9,7 @@ namespace ELNERA.XRProjBase
     /// <summary>
     /// Loads the "MainScene" XRScene from the project's bundle.
     /// </summary>
-    [LoadProject(typeof(AssetBundle))]
+    [LoadProject(typeof(AssetBundleProject))]
     public class AssetBundleProjectLoader : XRProjectLoader<AssetBundleProject>
     {
         private AssetBundle _bundle;
