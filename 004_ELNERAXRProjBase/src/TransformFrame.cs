@@ -1,0 +1,9 @@
+namespace ELNERA.XRProjBase
+{
+    /// <summary>
+    /// A key of a <see cref="TransformClip"/>.
+    /// </summary>
+    public class TransformFrame : KeyFrame<TransformData>
+    {
+    }
+}
