@@ -1,5 +1,5 @@
 using System.Linq;
-using BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using UnityEngine;
 

@@ -40,7 +40,7 @@ namespace ELNERA.BaseVR
         /// The haptics device is resolved from the XR node on every access, so a change of Hand
         /// applies to the next impulse.
         /// </summary>
-        private InputDevice Device => InputDevices.GetDeviceAtXRNode(Hand == VRHand.Left ? XRNode.LeftHand : XRNode.RightHand);
+        private UnityEngine.XR.InputDevice Device => InputDevices.GetDeviceAtXRNode(Hand == VRHand.Left ? XRNode.LeftHand : XRNode.RightHand);
 
         public VRHand Hand
         {

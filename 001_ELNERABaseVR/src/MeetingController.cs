@@ -1,6 +1,5 @@
 using System;
-using BaseCommon;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using JetBrains.Annotations;
 using Photon.Pun;

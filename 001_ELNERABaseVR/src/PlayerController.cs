@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Photon.Pun;
 using Photon.Realtime;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Photon.Pun;
 using Photon.Realtime;

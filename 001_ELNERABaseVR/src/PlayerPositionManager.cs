@@ -1,5 +1,5 @@
 using Cysharp.Threading.Tasks;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using Photon.Pun;
 using UnityEngine;
 

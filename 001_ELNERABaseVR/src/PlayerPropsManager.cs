@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Photon.Pun;
 

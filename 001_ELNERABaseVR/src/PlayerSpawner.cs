@@ -1,6 +1,6 @@
 using System.Collections;
 using Cysharp.Threading.Tasks;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Photon.Pun;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ELNERA.BaseNetworking.Zenject;
 using Zenject;
 
 namespace ELNERA.BaseVR

@@ -1,4 +1,4 @@
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using Photon.Pun;
 using UnityEngine;

@@ -5,13 +5,7 @@ using UnityEngine.XR.Management;
 
 namespace ELNERA.BaseVR
 {
-	#region Events
-	
-	public delegate UniTask AsyncTask();
-	
-	public delegate UniTask AsyncTask<in T>(T value);
-	
-	#endregion
+	// The AsyncTask delegates are declared once, in AsyncEvent.cs.
 	
 	#region Inputs
 	
@@ -31,8 +25,8 @@ namespace ELNERA.BaseVR
 	/// </summary>
 	public enum GroupCheckMode
 	{
-		And,
-		Or,
+		All,
+		Any,
 	}
 	
 	/// <summary>

@@ -1,4 +1,4 @@
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using Cysharp.Threading.Tasks;
 using ExitGames.Client.Photon;
 using System.Linq;

@@ -1,5 +1,5 @@
 using System;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using Cysharp.Threading.Tasks;
 using Photon.Pun;
 using Photon.Realtime;

@@ -1,5 +1,5 @@
 using ExitGames.Client.Photon;
-using IV.BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 using Photon.Realtime;

@@ -80,6 +80,7 @@ namespace UnityEngine
             Time.ResetClock();
             QuitRequested = false;
             Resources.ClearCache();
+            Photon.Pun.PhotonNetwork.ResetLocalRoom();
             PlayerPrefs.Reload();
             StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();

@@ -28,5 +28,31 @@ namespace ELNERA.BaseUnity
             var set = new HashSet<T>(source);
             return items.Any(set.Contains);
         }
+
+        /// <summary>True when the sequence has no items.</summary>
+        public static bool IsEmpty<T>(this IEnumerable<T> source)
+        {
+            return !source.Any();
+        }
+
+        /// <summary>The items as text, separated by commas, e.g. "a, b, c".</summary>
+        public static string ListString<T>(this IEnumerable<T> source)
+        {
+            return string.Join(", ", source);
+        }
+
+        /// <summary>
+        /// Maps each item and keeps the results that are not null; a destroyed Unity object counts
+        /// as null.
+        /// </summary>
+        public static IEnumerable<TResult> FilterSelect<T, TResult>(this IEnumerable<T> source, System.Func<T, TResult> selector)
+        {
+            foreach (var item in source)
+            {
+                var result = selector(item);
+                if (result is UnityEngine.Object unityObject ? unityObject != null : result != null)
+                    yield return result;
+            }
+        }
     }
 }
