@@ -22,6 +22,7 @@ namespace ELNERA.BaseNetworking
 
         private PhotonView _netView;
         private bool? _cachedIsOwner;
+        private readonly List<(Func<object> Read, Action<object> Write)> _synced = new List<(Func<object>, Action<object>)>();
 
         /// <summary>When set, ownership is read once at NetworkStart; objects whose owner changes clear it.</summary>
         public bool CacheOwnership
@@ -91,6 +92,30 @@ namespace ELNERA.BaseNetworking
             IsNetworkStarted = true;
             NetworkStart();
             OnNetStart?.Invoke();
+        }
+
+        /// <summary>
+        /// Shares a value: the owner's value (read with the getter) is sent at each serialization
+        /// and the other clients write it with the setter.
+        /// </summary>
+        protected void Sync<T>(Func<T> getter, Action<T> setter)
+        {
+            _synced.Add((() => getter(), value => setter((T)value)));
+        }
+
+        /// <summary>The values this object shares, as the owner reads them now.</summary>
+        public object[] ReadSyncedValues()
+        {
+            var values = new object[_synced.Count];
+            for (var i = 0; i < values.Length; i++) values[i] = _synced[i].Read();
+            return values;
+        }
+
+        /// <summary>Applies values received from the owner; the owner keeps its own.</summary>
+        public void WriteSyncedValues(object[] values)
+        {
+            if (IsOwner) return;
+            for (var i = 0; i < values.Length && i < _synced.Count; i++) _synced[i].Write(values[i]);
         }
 
         public void RPC(string methodName, RpcTarget target, params object[] parameters)

@@ -11,11 +11,5 @@ namespace ELNERA.BaseUnity
         {
             return component.gameObject.AddComponent<T>();
         }
-
-        /// <summary>True when the component's GameObject has the tag; an empty tag matches nothing.</summary>
-        public static bool MatchTag(this Component component, string tag)
-        {
-            return !string.IsNullOrEmpty(tag) && component.gameObject.CompareTag(tag);
-        }
     }
 }

@@ -33,5 +33,13 @@ namespace ELNERA.BaseUnity
             for (var i = 1; i < renderers.Length; i++) bounds.Encapsulate(renderers[i].bounds);
             return bounds;
         }
+    
+
+        /// <summary>Puts the transform and everything under it on the layer.</summary>
+        public static void SetLayerRecursivelly(this Transform transform, int layer)
+        {
+            transform.gameObject.layer = layer;
+            foreach (Transform child in transform) child.SetLayerRecursivelly(layer);
+        }
     }
 }
