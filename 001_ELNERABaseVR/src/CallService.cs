@@ -1,5 +1,4 @@
 using System;
-using IV.VoiceService;
 using Zenject;
 
 namespace ELNERA.BaseVR

@@ -15,7 +15,7 @@ namespace ELNERA.BaseVR
 		/// <param name="value">Integer to convert</param>
 		public static HandState GetStateFromInt(int value)
 		{
-			// Enum.IsDefined boxes the int; any undefined value, such as 9, maps to Custom (-1).
+			// Enum.IsDefined boxes the int; any undefined value, such as 10, maps to Custom (-1).
 			return Enum.IsDefined(EnumType, value) ? (HandState)value : HandState.Custom;
 		}
 	}

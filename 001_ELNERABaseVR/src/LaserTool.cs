@@ -262,7 +262,7 @@ namespace ELNERA.BaseVR
             // Releasing and ending the hover only runs on the owner, which holds that state.
             if (IsOwner)
             {
-                HandClipSource.StateEnum = active ? HandState.Point : HandState.Idle;
+                HandClipSource.StateEnum = active ? HandState.Pointing : HandState.Idle;
                 if (!active)
                 {
                     if (Mover.HasTarget)

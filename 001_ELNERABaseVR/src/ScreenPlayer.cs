@@ -71,7 +71,7 @@ namespace ELNERA.BaseVR
 			}
 			rotation = Quaternion.Euler(euler);
 
-			Camera.TweenTo(position, rotation, 0, deepness: 1);
+			Camera.TweenTo(position, rotation, 0, zoomDistance: 1);
 		}
 
 		public void LockToPlayer(PlayerController player)

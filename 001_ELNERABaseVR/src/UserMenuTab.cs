@@ -26,5 +26,12 @@ namespace ELNERA.BaseVR
         }
 
         public void Select() => _menu.Select(this);
+
+        /// <summary>Shows the tab in the menu, selecting it when asked.</summary>
+        public void Enable(bool select)
+        {
+            gameObject.SetActive(true);
+            if (select) Select();
+        }
     }
 }

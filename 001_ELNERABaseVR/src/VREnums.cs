@@ -41,6 +41,7 @@ namespace ELNERA.BaseVR
 		HammerGrip = 6,
 		BladeGrip = 7,
 		PinchGrip = 8,
+		Pointing = 9,
 		/// <summary>
 		/// Custom is -1 so it never clashes with an animator state index; it is also the fallback
 		/// for unknown ints.

@@ -75,7 +75,7 @@ namespace ELNERA.BaseVR
 				// local video on.
 				var status = !PhotonNetwork.OfflineMode &&
 				             Application.isMobilePlatform &&
-							 _serviceVideo.Mode == VideoMode.Videocall &&
+							 _serviceVideo.Mode == VideoMode.Camera &&
 				             _serviceVideo.IsLocalVideoEnabled;
 
 				MobileToggleCameraButton.gameObject.SetActive(status);

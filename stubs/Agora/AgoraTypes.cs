@@ -49,5 +49,9 @@ namespace agora_gaming_rtc
         public uint GameFps { get; private set; }
 
         public void SetGameFps(uint fps) => GameFps = fps;
+
+        public AgoraVideoSurfaceType SurfaceType { get; private set; }
+
+        public void SetVideoSurfaceType(AgoraVideoSurfaceType type) => SurfaceType = type;
     }
 }

@@ -54,5 +54,23 @@ namespace ELNERA.BaseUnity
                     yield return result;
             }
         }
+    
+
+        /// <summary>The value under the key, or the type's default when the key is missing.</summary>
+        public static TValue GetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return key != null && dictionary.TryGetValue(key, out var value) ? value : default;
+        }
+
+        /// <summary>TryGetValue that takes a null key, which is never found.</summary>
+        public static bool TryGetValueNullable<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, out TValue value)
+        {
+            if (key == null)
+            {
+                value = default;
+                return false;
+            }
+            return dictionary.TryGetValue(key, out value);
+        }
     }
 }

@@ -19,6 +19,7 @@ namespace ELNERA.BaseUnity
         }
 
         public ItemInfo Info { get; private set; }
+        public TId Id => Info.Id;
         public TData Data { get; private set; }
 
         public void Setup(TId id, TData data)
