@@ -24,6 +24,11 @@ namespace ELNERA.XRPlatform
         {
         }
 
+        public ContextMenuItem(string id, Sprite icon, Action callback)
+            : this(id, icon, callback, null)
+        {
+        }
+
         /// <summary>
         /// Icon may be null; the button then hides its icon image.
         /// </summary>

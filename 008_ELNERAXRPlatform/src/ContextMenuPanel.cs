@@ -119,14 +119,14 @@ namespace ELNERA.XRPlatform {
         public void Show(Vector3 position, bool screenPosition = true) {
             // Does nothing when there are no items or the menu is already open; a second Show
             // keeps the first position.
-            if (ItemList.ItemCount == 0 || IsVisible) {
+            if (ItemList.Count == 0 || IsVisible) {
                 return;
             }
 
             _skipHideCheck = true;
             IsVisible = true;
 
-            int count = Mathf.Min(ItemList.ItemCount, MaxVisibleItems);
+            int count = Mathf.Min(ItemList.Count, MaxVisibleItems);
             float spacing = _layout.spacing;
             // Fits at most MaxVisibleItems rows, with spacing above, below and between them. With
             // 4 rows, spacing 2 and height 33: 5*2 + 4*33 = 142. Further items scroll.

@@ -10,6 +10,7 @@ namespace UnityEngine.UI
         public FillMethod fillMethod { get; set; }
         public int fillOrigin { get; set; }
         public bool preserveAspect { get; set; }
+        public bool useSpriteMesh { get; set; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 }
