@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using IV.BaseProj.Threading;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 using System;

@@ -2,7 +2,6 @@ using System;
 using BestHTTP;
 using BestHTTP.Forms;
 using Cysharp.Threading.Tasks;
-using IV.BaseProj.Threading;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 using JetBrains.Annotations;
