@@ -1,6 +1,5 @@
 using System;
 using Cysharp.Threading.Tasks;
-using FalconNetwork;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
 using ELNERA.XRProjBase;

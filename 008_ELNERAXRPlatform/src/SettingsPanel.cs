@@ -1,5 +1,4 @@
 using System.Collections;
-using ELNERA.BaseVR.Scenes;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

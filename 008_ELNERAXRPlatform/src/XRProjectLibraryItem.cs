@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using static ELNERA.XRProjBase.ProjectUtility;
 namespace ELNERA.XRPlatform {
 public class XRProjectLibraryItem {
     private XRFileProject _localFile;
