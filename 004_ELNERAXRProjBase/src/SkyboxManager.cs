@@ -7,5 +7,21 @@ namespace ELNERA.XRProjBase
     /// </summary>
     public class SkyboxManager : MonoBehaviour
     {
+        [SerializeField] private Material _skybox;
+
+        /// <summary>
+        /// Makes the scene's sky the one drawn: its image in Image mode when it has one, else its
+        /// colour.
+        /// </summary>
+        public void ApplySky(SkyboxData sky)
+        {
+            if (_skybox == null)
+                _skybox = new Material(Shader.Find("Skybox/Panoramic"));
+
+            var image = sky.Mode == SkyboxMode.Image && sky.Image != null ? sky.Image.Media : null;
+            _skybox.mainTexture = image;
+            _skybox.color = image != null ? Color.white : sky.Color;
+            RenderSettings.skybox = _skybox;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ELNERA.XRSerializer;
@@ -9,7 +10,7 @@ namespace ELNERA.XRProjBase
     /// The layers of a scene. Every registered item is in the default layer ("DEFAULT") and in any
     /// other layers it is added to; its flags are those of all its layers together.
     /// </summary>
-    public class XRLayerManager : XRComponent, IPropertiesSerializationCallbacks
+    public class XRLayerManager : XRComponent, IPropertiesSerializationCallbacks, IXRLayerManager
     {
         public const string DEFAULT_LAYER_ID = "DEFAULT";
 
@@ -20,6 +21,8 @@ namespace ELNERA.XRProjBase
         private CutPlane _cutPlane;
 
         public IReadOnlyList<XRLayer> Layers => _layers;
+
+        public event Action<XRLayer> OnUpdateLayerFlags;
 
         public CutPlane CutPlane
         {
@@ -136,6 +139,8 @@ namespace ELNERA.XRProjBase
             {
                 ApplyLayerFlags(item);
             }
+
+            OnUpdateLayerFlags?.Invoke(layer);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using ProcedureTask = ELNERA.XRProjBase.ProcedureTask;
 
 namespace ELNERA.XRPlatform
 {

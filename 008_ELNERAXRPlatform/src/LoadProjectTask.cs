@@ -34,7 +34,7 @@ namespace ELNERA.XRPlatform
 		{
 			XRScene scene = await _projectLoader.LoadAsync(Project);
 			scene.IsActive = true;
-			Hotspot[] hotspots = scene.GetObjects<Hotspot>(true);
+			var hotspots = scene.GetObjects<Hotspot>(true);
 			foreach (Hotspot hp in hotspots)
 			{
 				// Camera about 1.8 units above the hotspot and pitched 30 degrees down, giving a

@@ -318,8 +318,8 @@ public class XRProjectLibrary : MonoBehaviour, IXRProjectLibrary, IEnumerable<XR
                 //Zipping operation can take some time and should not be run in the main thread.
                 await UniTask.SwitchToTaskPool();                
                 zip.SaveProgress += saveProgressCallback;
-                SetCompressionLevel(zip, Ionic.Zlib.CompressionLevel.BestCompression);
-                var content = SaveToMemory(zip);
+                zip.SetCompressionLevel(Ionic.Zlib.CompressionLevel.BestCompression);
+                var content = zip.SaveToMemory();
                 // Detached so the callback does not stay attached to the zip.
                 zip.SaveProgress -= saveProgressCallback;
                 //The operation should be main thread to check for Cancellation and report progress

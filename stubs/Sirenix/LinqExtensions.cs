@@ -1,5 +1,6 @@
 // Stand-in for Odin Inspector's Sirenix.Utilities: the collection helpers the project calls.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Sirenix.Utilities
@@ -17,6 +18,20 @@ namespace Sirenix.Utilities
             }
 
             return source;
+        }
+
+        /// <summary>
+        /// The items that are of type T, as T.
+        /// </summary>
+        public static IEnumerable<T> FilterCast<T>(this IEnumerable source)
+        {
+            foreach (var item in source)
+            {
+                if (item is T t)
+                {
+                    yield return t;
+                }
+            }
         }
 
         public static bool IsNullOrEmpty<T>(this ICollection<T> collection)

@@ -13,6 +13,7 @@ namespace UnityEngine
         private bool _instanced;
 
         public bool enabled { get; set; } = true;
+        public bool forceRenderingOff { get; set; }
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public bool receiveShadows { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;

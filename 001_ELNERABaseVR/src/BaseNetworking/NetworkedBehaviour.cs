@@ -118,6 +118,12 @@ namespace ELNERA.BaseNetworking
             for (var i = 0; i < values.Length && i < _synced.Count; i++) _synced[i].Write(values[i]);
         }
 
+        /// <summary>Sends the RPC, without parameters, to every client in the room, this one included.</summary>
+        public void RPC(string methodName)
+        {
+            RPC(methodName, RpcTarget.All);
+        }
+
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
             NetView.RPC(methodName, target, parameters);

@@ -27,6 +27,8 @@ namespace ELNERA.BaseUnity
 
         public int Count => _items.Count;
 
+        public TItem this[TId id] => _items[id];
+
         /// <summary>
         /// A prefab kept as a template inside the container is hidden, so it is not shown as an
         /// item.
