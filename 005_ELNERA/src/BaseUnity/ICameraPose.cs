@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace ELNERA.BaseUnity
 {
-    /// <summary>
-    /// A place the camera can be moved to.
-    /// </summary>
+    /// <summary>A place a viewer can be put at: a teleport point, a hotspot's pose.</summary>
     public interface ICameraPose
     {
         CameraPoseMode Mode { get; set; }

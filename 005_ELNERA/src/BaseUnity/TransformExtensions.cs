@@ -12,5 +12,12 @@ namespace ELNERA.BaseUnity
             transform.SetPositionAndRotation(source.position, source.rotation);
             transform.localScale = source.localScale;
         }
+
+        /// <summary>Puts the transform and everything under it on the layer.</summary>
+        public static void SetLayerRecursivelly(this Transform transform, int layer)
+        {
+            transform.gameObject.layer = layer;
+            foreach (Transform child in transform) child.SetLayerRecursivelly(layer);
+        }
     }
 }
