@@ -1,0 +1,119 @@
+using System;
+using ELNERA.BaseNetworking;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using Xunit;
+
+namespace ELNERA.Tests
+{
+    /// <summary>VR interaction (BaseVR): a hand grabbing and releasing a networked object.</summary>
+    public class VRInteractionTests : StandInTest
+    {
+        private readonly VRHandClipSource _clipSource = new VRHandClipSource();
+
+        /// <summary>A controller (SteamVR input, no device) with its hand model, and the interaction hand on it.</summary>
+        private InteractionHand CreateHand()
+        {
+            var controllerGo = new GameObject("Controller");
+            controllerGo.SetActive(false);
+            controllerGo.AddComponent<SteamVRInputSource>();
+            var controller = controllerGo.AddComponent<VRController>();
+
+            var model = new GameObject("Model");
+            model.transform.SetParent(controllerGo.transform, false);
+            var mesh = new GameObject("HandMesh");
+            mesh.transform.SetParent(model.transform, false);
+            mesh.AddComponent<SkinnedMeshRenderer>().material = new Material((Shader)null);
+            model.AddComponent<NetworkedAnimator>();
+            var handModel = model.AddComponent<VRHandModel>();
+            SetField(handModel, "_controllerRenderer", new GameObject("ControllerMesh").AddComponent<MeshRenderer>());
+
+            var handGo = new GameObject("Hand");
+            handGo.transform.SetParent(controllerGo.transform, false);
+            var priority = new GameObject("Priority");
+            priority.AddComponent<BoxCollider>().isTrigger = true;
+            var hand = handGo.AddComponent<InteractionHand>();
+            SetField(hand, "_priorityCollider", priority.AddComponent<BroadcastCollider>());
+            hand.Init(controller, _clipSource);
+            controllerGo.SetActive(true);
+            return hand;
+        }
+
+        private static InteractableObject CreateInteractable()
+        {
+            var go = new GameObject("Box");
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Rigidbody>();
+            return go.AddComponent<InteractableObject>();
+        }
+
+        /// <summary>Runs frames until the grab coroutine has completed.</summary>
+        private static void Grab(InteractableObject obj, IInteractionHand hand, Vector3 localPos)
+        {
+            Assert.True(obj.Grab(hand, localPos, Quaternion.identity));
+            Assert.True(StandInEngine.RunUntil(() => obj.IsGrabbed, 10));
+        }
+
+        [Fact]
+        public void AHandGrabsAnObjectAndThrowsItOnRelease()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+
+            Grab(obj, hand, new Vector3(0, 0, 0.1f));
+
+            Assert.Same(hand, obj.OwnerHand);
+            Assert.Same(hand.transform, obj.transform.parent);
+            Assert.Equal(new Vector3(0, 0, 0.1f), obj.transform.localPosition);
+            Assert.True(obj.Body.isKinematic);
+            Assert.Equal(HandState.GenericGrip, _clipSource.StateEnum);
+
+            obj.Release(Vector3.up, Vector3.zero);
+
+            Assert.False(obj.IsGrabbed);
+            Assert.Null(obj.transform.parent);
+            Assert.False(obj.Body.isKinematic);
+            Assert.Equal(Vector3.up, obj.GetComponent<Rigidbody>().velocity);
+        }
+
+        [Fact]
+        public void AHeldObjectIsStolenOnlyWhenItAllowsIt()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var first = CreateHand();
+            var second = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+            Grab(obj, first, Vector3.zero);
+
+            obj.CanSteal = false;
+            Assert.False(obj.Grab(second, Vector3.zero, Quaternion.identity));
+
+            obj.CanSteal = true;
+            Assert.True(obj.Grab(second, Vector3.zero, Quaternion.identity));
+            StandInEngine.RunUntil(() => ReferenceEquals(obj.OwnerHand, second), 10);
+            Assert.Same(second.transform, obj.transform.parent);
+        }
+
+        [Fact]
+        public void OnlyTheOwnerReleasesAndAForcedReleaseGoesToTheOwner()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+            Grab(obj, hand, Vector3.zero);
+
+            obj.NetView.TransferOwnership(new Player(2, false));
+
+            Assert.Throws<InvalidOperationException>(() => obj.Release());
+            obj.ForceRelease();
+            Assert.True(obj.IsGrabbed);
+        }
+    }
+}
