@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace ELNERA.XRProj
+{
+    /// <summary>
+    /// The tab of an editor view in the window layout. Selecting a tab deselects the other tabs
+    /// that share its parent.
+    /// </summary>
+    public class EditorTab : MonoBehaviour
+    {
+        public bool IsSelected { get; private set; }
+
+        public void Select()
+        {
+            if (transform.parent != null)
+            {
+                foreach (var tab in transform.parent.GetComponentsInChildren<EditorTab>(true))
+                {
+                    tab.IsSelected = false;
+                }
+            }
+
+            IsSelected = true;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProj.Events;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history.
+    /// </summary>
+    public class EditorTests : StandInTest
+    {
+        private readonly DiContainer _container = new DiContainer();
+        private readonly UndoManager _undo;
+        private readonly HotkeyManager _hotkeys;
+
+        public EditorTests()
+        {
+            // The bindings of EditorSceneInstaller that the undo history rests on.
+            _container.Bind<IEventSystem>().To<XREventSystem>().AsSingle();
+            _container.BindInterfacesAndSelfTo<HotkeyManager>().FromNewComponentOnNewGameObject()
+                .UnderTransformGroup("[SINGLETONS]").AsSingle().NonLazy();
+            _hotkeys = _container.Resolve<HotkeyManager>();
+            _undo = Create<UndoManager>("Undo", u => _container.Inject(u));
+        }
+
+        private static void Press(KeyCode key, KeyCode modifier)
+        {
+            StandInInput.SetKey(modifier, true);
+            StandInInput.SetKey(key, true);
+            StandInEngine.Step();
+            StandInInput.SetKey(key, false);
+            StandInInput.SetKey(modifier, false);
+            StandInEngine.Step();
+        }
+
+        [Fact]
+        public void CtrlZUndoesACommandAndCtrlYRedoesIt()
+        {
+            var value = 0;
+            _undo.AddCommand(() => value = 1, () => value = 0, execute: true);
+            Assert.Equal(1, value);
+
+            Press(KeyCode.Z, KeyCode.LeftControl);
+            Assert.Equal(0, value);
+            Press(KeyCode.Y, KeyCode.LeftControl);
+            Assert.Equal(1, value);
+            Assert.Contains(_hotkeys.Commands, c => c.Id == "Undo" && c.Input.ToString() == "Ctrl+Z");
+        }
+
+        [Fact]
+        public void ZWithoutCtrlDoesNothing()
+        {
+            var value = 0;
+            _undo.AddCommand(() => value = 1, () => value = 0, execute: true);
+
+            Press(KeyCode.Z, KeyCode.LeftShift);
+
+            Assert.Equal(1, value);
+        }
+
+        [Fact]
+        public void AGroupIsUndoneInOneStepInReverseOrder()
+        {
+            var log = "";
+            using (_undo.BeginGroupScope())
+            {
+                _undo.AddCommand(() => log += "a", () => log += "-a", true);
+                using (_undo.BeginGroupScope())
+                {
+                    _undo.AddCommand(() => log += "b", () => log += "-b", true);
+                }
+            }
+            _undo.AddCommand(() => log += "c", () => log += "-c", true);
+
+            _undo.TryUndo();
+            _undo.TryUndo();
+
+            Assert.Equal("abc-c-b-a", log);
+            Assert.Empty(_undo.UndoStack);
+        }
+
+        [Fact]
+        public void ANewCommandDropsTheRedoHistoryAndUnloadingTheProjectDisposesAll()
+        {
+            var disposed = 0;
+            _undo.AddCommand(new ActionCommand(null, null, () => disposed++));
+            _undo.AddCommand(new ActionCommand(null, null, () => disposed++));
+            _undo.TryUndo();
+            Assert.Single(_undo.RedoStack);
+
+            _undo.AddCommand(() => { }, () => { });
+            Assert.Empty(_undo.RedoStack);
+
+            _container.Resolve<IEventSystem>().Invoke(new ProjectUnloadedEvent(null, null));
+            Assert.Empty(_undo.UndoStack);
+            Assert.Equal(1, disposed);
+        }
+
+        [Fact]
+        public void AppendingMergesWithTheLastStep()
+        {
+            var value = 0;
+            _undo.AddCommand(() => value += 1, () => value -= 1, true);
+            _undo.AppendCommand(() => value += 10, () => value -= 10, true);
+
+            _undo.TryUndo();
+
+            Assert.Equal(0, value);
+            Assert.Empty(_undo.UndoStack);
+        }
+    }
+}
