@@ -1,7 +1,9 @@
 using Cysharp.Threading.Tasks;
 using ELNERA.BaseUnity;
 using ELNERA.XRProj.Events;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
+using ELNERA.XRProjBase.Layout;
 using ELNERA.XRSerializer;
 using Ionic.Zip;
 using Newtonsoft.Json;

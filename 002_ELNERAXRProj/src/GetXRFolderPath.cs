@@ -32,7 +32,7 @@ namespace ELNERA.XRProj
 		}
 
 
-		public static List<FolderToken> GetObjectPath(XRNode node)
+		public static List<FolderToken> GetObjectPath(this XRNode node)
 		{
 			return GetFolderPath(node.GetType());
 		}
@@ -42,7 +42,7 @@ namespace ELNERA.XRProj
 		/// base folders come first; e.g. base "A" and derived "B/C" give A, B, C. The type is
 		/// expected to derive from XRNode, or the walk never reaches it.
 		/// </summary>
-		public static List<FolderToken> GetFolderPath(Type nodeType)
+		public static List<FolderToken> GetFolderPath(this Type nodeType)
 		{
 			var result = new List<FolderToken>();
 			while (nodeType != typeof(XRNode))

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Battlehub.UIControls;
 using ELNERA.XRProj.Events;
+using ELNERA.XRProjBase;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ELNERA.BaseUnity;
-using ELNERA.BaseUnity.TBSerializer;
 using ELNERA.XRProjBase;
 using ELNERA.XRSerializer;
 using UnityEngine;
