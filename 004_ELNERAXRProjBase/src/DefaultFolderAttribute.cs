@@ -9,12 +9,12 @@ namespace ELNERA.XRProjBase
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public class DefaultFolderAttribute : Attribute
     {
-        public string Path { get; }
+        public string FolderPath { get; }
         public int Order { get; set; }
 
         public DefaultFolderAttribute(string path)
         {
-            Path = path;
+            FolderPath = path;
         }
     }
 }

@@ -72,5 +72,18 @@ namespace ELNERA.BaseUnity
             }
             return dictionary.TryGetValue(key, out value);
         }
+    
+
+        /// <summary>
+        /// Calls the action with each element and its index, in order.
+        /// </summary>
+        public static void IndexedForEach<T>(this IEnumerable<T> source, System.Action<T, int> action)
+        {
+            var index = 0;
+            foreach (var item in source)
+            {
+                action(item, index++);
+            }
+        }
     }
 }

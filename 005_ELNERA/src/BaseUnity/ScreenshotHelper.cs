@@ -40,6 +40,27 @@ namespace ELNERA.BaseUnity
             return Render(camera, width, height, TextureFormat.RGB24);
         }
 
+        /// <summary>
+        /// A picture of the objects under the target, seen from the front and above at the
+        /// distance that frames the bounds of their renderers.
+        /// </summary>
+        public static Texture2D TakeScreenShot(Transform target, int width, int height)
+        {
+            var camera = new GameObject("ScreenshotCamera").AddComponent<Camera>();
+            var renderers = target.GetComponentsInChildren<Renderer>();
+            var bounds = renderers.Length > 0 ? renderers[0].bounds : new Bounds(target.position, Vector3.one);
+            foreach (var renderer in renderers)
+            {
+                bounds.Encapsulate(renderer.bounds);
+            }
+
+            var direction = new Vector3(0f, -0.5f, 1f).normalized;
+            var radius = Mathf.Max(bounds.extents.magnitude, 0.01f);
+            var distance = radius / Mathf.Sin(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+            camera.transform.SetPositionAndRotation(bounds.center - direction * distance, Quaternion.LookRotation(direction));
+            return Render(camera, width, height, TextureFormat.RGB24);
+        }
+
         private static Texture2D Render(Camera camera, int width, int height, TextureFormat format)
         {
             var target = RenderTexture.GetTemporary(width, height, 24);
