@@ -1,6 +1,8 @@
+using System.Linq;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProj.Events;
+using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -8,7 +10,8 @@ using Zenject;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history.
+    /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history;
+    /// objects added to a scene filed under the folders of their type.
     /// </summary>
     public class EditorTests : StandInTest
     {
@@ -110,6 +113,45 @@ namespace ELNERA.Tests
 
             Assert.Equal(0, value);
             Assert.Empty(_undo.UndoStack);
+        }
+    
+
+        [Fact]
+        public void AddedObjectsAreFiledUnderTheFoldersOfTheirTypeInFolderOrder()
+        {
+            var scene = XRNode.New<XRScene>("Scene");
+            scene.gameObject.AddComponent<XRLayerManager>();
+            var walk = XRNode.New<XRAnimation>("Walk");
+            var run = XRNode.New<XRAnimation>("Run");
+            var image = XRNode.New<ImageMediaObject>("Logo");
+
+            scene.AddObject(walk);
+            scene.AddObject(image);
+            scene.AddObject(run);
+
+            var animations = walk.transform.parent;
+            Assert.Equal("[Animations]", animations.name);
+            Assert.Same(animations, run.transform.parent);
+            Assert.Equal(new[] { "[Data]", "[Animations]" },
+                Enumerable.Range(0, scene.transform.childCount).Select(i => scene.transform.GetChild(i).name));
+            var media = image.transform.parent.GetComponent<XRFolder>();
+            Assert.Equal("Media", media.FolderId);
+            Assert.Equal("Data", media.transform.parent.GetComponent<XRFolder>().FolderId);
+            Assert.Same(animations, scene.GetNodeParent(typeof(XRAnimation)));
+        }
+
+        [Fact]
+        public void AnObjectAlreadyInTheSceneKeepsItsPlace()
+        {
+            var scene = XRNode.New<XRScene>("Scene");
+            scene.gameObject.AddComponent<XRLayerManager>();
+            var walk = XRNode.New<XRAnimation>("Walk");
+            walk.transform.SetParent(scene.transform);
+
+            scene.AddObject(walk);
+
+            Assert.Same(scene.transform, walk.transform.parent);
+            Assert.Empty(scene.GetObjects<XRFolder>());
         }
     }
 }
