@@ -1,5 +1,6 @@
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
+using ELNERA.XRProjBase.Layout;
 using UnityEngine;
 
 namespace ELNERA.XRProj

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using ELNERA.XRProjBase;
+using ELNERA.XRProjBase.Layout;
 using UnityEngine;
 
 namespace ELNERA.XRProj

@@ -1,4 +1,5 @@
 using ELNERA.XRProjBase;
+using ELNERA.XRProjBase.Layout;
 
 namespace ELNERA.XRProj
 {
