@@ -84,6 +84,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();
+            Physics.ResetTriggers();
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>
@@ -116,6 +117,7 @@ namespace UnityEngine
 
             var scripts = Runnable();
             foreach (var b in scripts) if (Alive(b)) Call(b, "FixedUpdate");
+            Physics.SimulateTriggers();
             foreach (var b in scripts)
             {
                 if (!Alive(b) || b.Started) continue;

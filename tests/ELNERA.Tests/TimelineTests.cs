@@ -8,8 +8,8 @@ using Zenject;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// Animations: the player plays an animation's tracks, and the processors enter, evaluate,
-    /// extrapolate, exit, reset and invert their clips.
+    /// Animations: the player plays an animation's tracks, the processors enter, evaluate,
+    /// extrapolate, exit, reset and invert their clips, and triggers play animations.
     /// </summary>
     public class TimelineTests : StandInTest
     {
@@ -30,8 +30,11 @@ namespace ELNERA.Tests
             var context = root.AddComponent<SceneContext>();
             context.Installers = new MonoInstaller[] { installer };
             root.SetActive(true);
+            _container = context.Container;
             _service = context.Container.Resolve<IAnimationProcessorService>();
         }
+
+        private readonly DiContainer _container;
 
         private static XRObject Cube(Color color)
         {
@@ -192,6 +195,39 @@ namespace ELNERA.Tests
             Assert.Equal(4f, group.Duration);
             Assert.Equal(new[] { 1f, 3f }, track.Clips.Select(c => c.Start));
             Assert.Equal(new[] { 2f, 2f }, track.Clips.Select(c => c.Duration));
+        }
+    
+        [Fact]
+        public void ATriggerPlaysItsAnimationWhileThePlayersHeadIsInsideIt()
+        {
+            var pool = Create<AnimationPlayerPool>("AnimationPlayers");
+            var cube = Cube(Color.white);
+            var animation = XRAnimation.Create("Glow");
+            var track = animation.Add<ColorTrack>();
+            track.Target = cube;
+            var clip = track.AddClip(0f, 0.25f);
+            clip.EndColor = Color.red;
+            clip.Multiply = false;
+            Create<TriggerAnimation>("Door", t =>
+            {
+                t.gameObject.AddComponent<TriggerObject>().Size = Vector3.one * 2;
+                t.Animation = animation;
+                t.Condition.Mode = TriggerMode.PlayerHead;
+            });
+            var head = new GameObject("Head") { tag = "PlayerHead" };
+            head.AddComponent<BoxCollider>();
+            head.AddComponent<Rigidbody>();
+            head.transform.position = new Vector3(10, 0, 0);
+            _container.Inject(pool);
+
+            StandInEngine.Run(10);
+            Assert.Equal(Color.white, ColorOf(cube));
+
+            head.transform.position = Vector3.zero;
+            Assert.True(StandInEngine.RunUntil(() => ColorOf(cube) == Color.red, 120));
+
+            head.transform.position = new Vector3(10, 0, 0);
+            Assert.True(StandInEngine.RunUntil(() => ColorOf(cube) == Color.white, 120)); // the player is given back and stopped
         }
     }
 }
