@@ -36,8 +36,16 @@ namespace ELNERA.Tests
 
         private static T Await<T>(UniTask<T> task)
         {
+            // Reading the project may finish on the thread pool: frames run until it is done.
             var t = task.AsTask();
-            StandInEngine.RunUntil(() => t.IsCompleted, 60);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!t.IsCompleted && clock.Elapsed.TotalSeconds < 15)
+            {
+                StandInEngine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+
+            Assert.True(t.IsCompleted);
             return t.GetAwaiter().GetResult();
         }
 
