@@ -79,7 +79,7 @@ namespace UnityEngine
                 return c;
             }
 
-            c = (Component)Activator.CreateInstance(type, true);
+            c = CreateComponent(type);
             c.Attach(this);
             Components.Add(c);
             if (runLifecycle && activeInHierarchy) StandInEngine.Awaken(new List<Component> { c });
