@@ -22,6 +22,7 @@ namespace ELNERA.BaseNetworking
 
         private PhotonView _netView;
         private bool? _cachedIsOwner;
+        private readonly List<IInterpolation> _interpolations = new List<IInterpolation>();
         private readonly List<(Func<object> Read, Action<object> Write)> _synced = new List<(Func<object>, Action<object>)>();
 
         /// <summary>When set, ownership is read once at NetworkStart; objects whose owner changes clear it.</summary>
@@ -70,7 +71,12 @@ namespace ELNERA.BaseNetworking
             StartCoroutine(NetworkStartRoutine());
         }
 
-        protected virtual void Update() { }
+        /// <summary>Other clients play the smoothed shared values back.</summary>
+        protected virtual void Update()
+        {
+            if (_interpolations.Count == 0 || IsOwner) return;
+            foreach (var interpolation in _interpolations) interpolation.Update(Time.time);
+        }
 
         protected virtual void FixedUpdate() { }
 
@@ -101,6 +107,13 @@ namespace ELNERA.BaseNetworking
         protected void Sync<T>(Func<T> getter, Action<T> setter)
         {
             _synced.Add((() => getter(), value => setter((T)value)));
+        }
+
+        /// <summary>Shares a value that the other clients smooth between the samples they receive.</summary>
+        protected void SyncInterpolatable(IInterpolation interpolation)
+        {
+            _interpolations.Add(interpolation);
+            _synced.Add((interpolation.Read, value => interpolation.Receive(value, Time.time)));
         }
 
         /// <summary>The values this object shares, as the owner reads them now.</summary>

@@ -16,7 +16,7 @@ namespace ELNERA.BaseUnity
         public PlayState State { get; private set; } = PlayState.Stopped;
         public bool IsPlaying => State == PlayState.Playing;
         public float Duration => Media != null && Media.Target != null ? Media.Target.Duration : 0f;
-        public float Volume { get; set; } = 1f;
+        public virtual float Volume { get; set; } = 1f;
 
         /// <summary>
         /// Kept between 0 and the video's duration.
