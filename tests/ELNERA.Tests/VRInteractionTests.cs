@@ -115,5 +115,42 @@ namespace ELNERA.Tests
             obj.ForceRelease();
             Assert.True(obj.IsGrabbed);
         }
+    
+
+        [Fact]
+        public void ASnapPointTweensItsObjectInPlaceAndLetsGoWithoutContact()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var obj = CreateInteractable();
+            var go = new GameObject("SnapPoint");
+            go.SetActive(false);
+            var place = new GameObject("Place").transform;
+            place.SetParent(go.transform, false);
+            place.SetPositionAndRotation(new Vector3(1, 1, 1), Quaternion.Euler(0, 90, 0));
+            var point = go.AddComponent<InteractableSnapPoint>();
+            point.InteractableObjRef = obj;
+            point.SnapTransform = place;
+            var snapped = 0;
+            SetField(point, "_onSnapped", new UnityEngine.Events.UnityEvent());
+            point.OnSnapped.AddListener(() => snapped++);
+            go.SetActive(true);
+            StandInEngine.Step();
+
+            point.Snap(true);
+
+            Assert.True(point.IsSnapped && point.IsSnapping);
+            Assert.False(obj.IsInteractable);
+            StandInEngine.RunUntil(() => !point.IsSnapping, 60);
+            Assert.Equal(1, snapped);
+            Assert.True(obj.IsInteractable);
+            Assert.Same(place, obj.transform.parent);
+            Assert.True(Vector3.Distance(place.position, obj.transform.position) < 1e-4f);
+            Assert.True(obj.Body.isKinematic);
+
+            // No trigger contact for over a second: the point lets the object go.
+            StandInEngine.Run(30);
+            Assert.True(point.IsSnapped);
+            Assert.True(StandInEngine.RunUntil(() => !point.IsSnapped, 60));
+        }
     }
 }
