@@ -11,7 +11,7 @@ namespace ELNERA.Tests
     public class TeleportTests : StandInTest
     {
         /// <summary>Gives PhotonNetwork.Instantiate the player prefab, as the project's prefab pool does.</summary>
-        private sealed class PlayerPool : IPunPrefabPool
+        internal sealed class PlayerPool : IPunPrefabPool
         {
             public GameObject Prefab;
 
@@ -32,8 +32,10 @@ namespace ELNERA.Tests
             var go = new GameObject("Teleporter");
             go.SetActive(false);
             go.transform.SetParent(parent, false);
-            var gizmo = new GameObject("Gizmo").AddComponent<TrailDestinationGizmo>();
-            gizmo.Renderer = gizmo.gameObject.AddComponent<SkinnedMeshRenderer>();
+            var gizmoGo = new GameObject("Gizmo");
+            gizmoGo.transform.SetParent(go.transform, false);
+            var gizmo = gizmoGo.AddComponent<TrailDestinationGizmo>();
+            gizmo.Renderer = gizmoGo.AddComponent<SkinnedMeshRenderer>();
             gizmo.Renderer.sharedMaterial = new Material((Shader)null);
             var trail = new GameObject("Trail");
             trail.AddComponent<MeshRenderer>().material = new Material((Shader)null);
@@ -53,10 +55,17 @@ namespace ELNERA.Tests
             floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
         }
 
-        /// <summary>A VR player made the way the spawner does it, in an offline room, with its eye 1.6 m up and 0.2 m to the side.</summary>
+        /// <summary>A VR player made the way the spawner does it, in an offline room.</summary>
         private static VRPlayer SpawnPlayer()
         {
             NetworkingTests.EnterOfflineRoom();
+            PhotonNetwork.PrefabPool = new PlayerPool { Prefab = PlayerPrefab() };
+            return PhotonNetwork.Instantiate("VRPlayer", Vector3.zero, Quaternion.identity).GetComponent<VRPlayer>();
+        }
+
+        /// <summary>A VR player prefab, its eye 1.6 m up and 0.2 m to the side.</summary>
+        internal static GameObject PlayerPrefab()
+        {
             var prefab = new GameObject("VRPlayer");
             prefab.SetActive(false);
             prefab.AddComponent<PhotonView>();
@@ -71,8 +80,7 @@ namespace ELNERA.Tests
             SetField(player, "_fader", fader.AddComponent<ScreenFader>());
             player.TeleporterL = CreateTeleporter(prefab.transform);
             player.TeleporterR = CreateTeleporter(prefab.transform);
-            PhotonNetwork.PrefabPool = new PlayerPool { Prefab = prefab };
-            return PhotonNetwork.Instantiate("VRPlayer", Vector3.zero, Quaternion.identity).GetComponent<VRPlayer>();
+            return prefab;
         }
 
         [Fact]
