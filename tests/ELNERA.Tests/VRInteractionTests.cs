@@ -152,5 +152,44 @@ namespace ELNERA.Tests
             Assert.True(point.IsSnapped);
             Assert.True(StandInEngine.RunUntil(() => !point.IsSnapped, 60));
         }
+    
+
+        [Fact]
+        public void TheToolOfLowestPriorityIsActiveAndOneOfTheSamePriorityReplacesIt()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var controller = new GameObject("Controller");
+            controller.SetActive(false);
+            var manager = controller.AddComponent<ToolManager>();
+            UITool Tool(string id, uint priority)
+            {
+                var tool = new GameObject(id).AddComponent<UITool>();
+                tool.transform.SetParent(controller.transform, false);
+                tool.Id = id;
+                tool.Priority = priority;
+                return tool;
+            }
+            var menu = Tool("menu", 1);
+            var pointer = Tool("pointer", 0);
+            var laser = Tool("laser", 0);
+            controller.SetActive(true);
+            StandInEngine.Step();
+            Tool changedTo = null;
+            manager.OnActiveToolChanged += t => changedTo = t;
+
+            manager.EnableTool(menu);
+            manager.EnableTool(pointer);
+            Assert.Same(pointer, manager.ActiveTool);
+            Assert.True(pointer.IsActive && pointer.IsEnabled);
+            Assert.False(menu.IsActive);
+
+            manager.EnableTool(laser);
+            Assert.Same(laser, changedTo);
+            Assert.False(pointer.IsEnabled || pointer.IsActive);
+
+            manager.DisableTool(laser);
+            Assert.Same(menu, manager.ActiveTool);
+            Assert.True(menu.IsActive);
+        }
     }
 }
