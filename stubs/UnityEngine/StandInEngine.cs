@@ -81,6 +81,7 @@ namespace UnityEngine
             QuitRequested = false;
             Resources.ClearCache();
             Photon.Pun.PhotonNetwork.ResetLocalRoom();
+            agora_gaming_rtc.IRtcEngine.Destroy();
             PlayerPrefs.Reload();
             StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();
