@@ -6,7 +6,7 @@ namespace ELNERA.BaseVR
     /// <summary>
     /// A line built point by point (a pen stroke, the teleport arc): each point has a normal that
     /// orients the ribbon there. Points are in world space, or in the local space of the world
-    /// transform set with SetWorld.
+    /// transform set with SetWorld. It is drawn while enabled.
     /// </summary>
     [RequireComponent(typeof(MeshRenderer))]
     public class LineRender : MonoBehaviour
@@ -24,11 +24,9 @@ namespace ELNERA.BaseVR
 
         public Material Material => Renderer.material;
 
-        public bool enabled
-        {
-            get => Renderer.enabled;
-            set => Renderer.enabled = value;
-        }
+        private void OnEnable() => Renderer.enabled = true;
+
+        private void OnDisable() => Renderer.enabled = false;
 
         public float Width
         {
