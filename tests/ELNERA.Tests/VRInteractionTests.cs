@@ -1,0 +1,195 @@
+using System;
+using ELNERA.BaseNetworking;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using Xunit;
+
+namespace ELNERA.Tests
+{
+    /// <summary>VR interaction (BaseVR): a hand grabbing and releasing a networked object.</summary>
+    public class VRInteractionTests : StandInTest
+    {
+        private readonly VRHandClipSource _clipSource = new VRHandClipSource();
+
+        /// <summary>A controller (SteamVR input, no device) with its hand model, and the interaction hand on it.</summary>
+        private InteractionHand CreateHand()
+        {
+            var controllerGo = new GameObject("Controller");
+            controllerGo.SetActive(false);
+            controllerGo.AddComponent<SteamVRInputSource>();
+            var controller = controllerGo.AddComponent<VRController>();
+
+            var model = new GameObject("Model");
+            model.transform.SetParent(controllerGo.transform, false);
+            var mesh = new GameObject("HandMesh");
+            mesh.transform.SetParent(model.transform, false);
+            mesh.AddComponent<SkinnedMeshRenderer>().material = new Material((Shader)null);
+            model.AddComponent<NetworkedAnimator>();
+            var handModel = model.AddComponent<VRHandModel>();
+            SetField(handModel, "_controllerRenderer", new GameObject("ControllerMesh").AddComponent<MeshRenderer>());
+
+            var handGo = new GameObject("Hand");
+            handGo.transform.SetParent(controllerGo.transform, false);
+            var priority = new GameObject("Priority");
+            priority.AddComponent<BoxCollider>().isTrigger = true;
+            var hand = handGo.AddComponent<InteractionHand>();
+            SetField(hand, "_priorityCollider", priority.AddComponent<BroadcastCollider>());
+            hand.Init(controller, _clipSource);
+            controllerGo.SetActive(true);
+            return hand;
+        }
+
+        private static InteractableObject CreateInteractable()
+        {
+            var go = new GameObject("Box");
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Rigidbody>();
+            return go.AddComponent<InteractableObject>();
+        }
+
+        /// <summary>Runs frames until the grab coroutine has completed.</summary>
+        private static void Grab(InteractableObject obj, IInteractionHand hand, Vector3 localPos)
+        {
+            Assert.True(obj.Grab(hand, localPos, Quaternion.identity));
+            Assert.True(StandInEngine.RunUntil(() => obj.IsGrabbed, 10));
+        }
+
+        [Fact]
+        public void AHandGrabsAnObjectAndThrowsItOnRelease()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+
+            Grab(obj, hand, new Vector3(0, 0, 0.1f));
+
+            Assert.Same(hand, obj.OwnerHand);
+            Assert.Same(hand.transform, obj.transform.parent);
+            Assert.Equal(new Vector3(0, 0, 0.1f), obj.transform.localPosition);
+            Assert.True(obj.Body.isKinematic);
+            Assert.Equal(HandState.GenericGrip, _clipSource.StateEnum);
+
+            obj.Release(Vector3.up, Vector3.zero);
+
+            Assert.False(obj.IsGrabbed);
+            Assert.Null(obj.transform.parent);
+            Assert.False(obj.Body.isKinematic);
+            Assert.Equal(Vector3.up, obj.GetComponent<Rigidbody>().velocity);
+        }
+
+        [Fact]
+        public void AHeldObjectIsStolenOnlyWhenItAllowsIt()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var first = CreateHand();
+            var second = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+            Grab(obj, first, Vector3.zero);
+
+            obj.CanSteal = false;
+            Assert.False(obj.Grab(second, Vector3.zero, Quaternion.identity));
+
+            obj.CanSteal = true;
+            Assert.True(obj.Grab(second, Vector3.zero, Quaternion.identity));
+            StandInEngine.RunUntil(() => ReferenceEquals(obj.OwnerHand, second), 10);
+            Assert.Same(second.transform, obj.transform.parent);
+        }
+
+        [Fact]
+        public void OnlyTheOwnerReleasesAndAForcedReleaseGoesToTheOwner()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand();
+            var obj = CreateInteractable();
+            StandInEngine.Step();
+            Grab(obj, hand, Vector3.zero);
+
+            obj.NetView.TransferOwnership(new Player(2, false));
+
+            Assert.Throws<InvalidOperationException>(() => obj.Release());
+            obj.ForceRelease();
+            Assert.True(obj.IsGrabbed);
+        }
+    
+
+        [Fact]
+        public void ASnapPointTweensItsObjectInPlaceAndLetsGoWithoutContact()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var obj = CreateInteractable();
+            var go = new GameObject("SnapPoint");
+            go.SetActive(false);
+            var place = new GameObject("Place").transform;
+            place.SetParent(go.transform, false);
+            place.SetPositionAndRotation(new Vector3(1, 1, 1), Quaternion.Euler(0, 90, 0));
+            var point = go.AddComponent<InteractableSnapPoint>();
+            point.InteractableObjRef = obj;
+            point.SnapTransform = place;
+            var snapped = 0;
+            SetField(point, "_onSnapped", new UnityEngine.Events.UnityEvent());
+            point.OnSnapped.AddListener(() => snapped++);
+            go.SetActive(true);
+            StandInEngine.Step();
+
+            point.Snap(true);
+
+            Assert.True(point.IsSnapped && point.IsSnapping);
+            Assert.False(obj.IsInteractable);
+            StandInEngine.RunUntil(() => !point.IsSnapping, 60);
+            Assert.Equal(1, snapped);
+            Assert.True(obj.IsInteractable);
+            Assert.Same(place, obj.transform.parent);
+            Assert.True(Vector3.Distance(place.position, obj.transform.position) < 1e-4f);
+            Assert.True(obj.Body.isKinematic);
+
+            // No trigger contact for over a second: the point lets the object go.
+            StandInEngine.Run(30);
+            Assert.True(point.IsSnapped);
+            Assert.True(StandInEngine.RunUntil(() => !point.IsSnapped, 60));
+        }
+    
+
+        [Fact]
+        public void TheToolOfLowestPriorityIsActiveAndOneOfTheSamePriorityReplacesIt()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var controller = new GameObject("Controller");
+            controller.SetActive(false);
+            var manager = controller.AddComponent<ToolManager>();
+            UITool Tool(string id, uint priority)
+            {
+                var tool = new GameObject(id).AddComponent<UITool>();
+                tool.transform.SetParent(controller.transform, false);
+                tool.Id = id;
+                tool.Priority = priority;
+                return tool;
+            }
+            var menu = Tool("menu", 1);
+            var pointer = Tool("pointer", 0);
+            var laser = Tool("laser", 0);
+            controller.SetActive(true);
+            StandInEngine.Step();
+            Tool changedTo = null;
+            manager.OnActiveToolChanged += t => changedTo = t;
+
+            manager.EnableTool(menu);
+            manager.EnableTool(pointer);
+            Assert.Same(pointer, manager.ActiveTool);
+            Assert.True(pointer.IsActive && pointer.IsEnabled);
+            Assert.False(menu.IsActive);
+
+            manager.EnableTool(laser);
+            Assert.Same(laser, changedTo);
+            Assert.False(pointer.IsEnabled || pointer.IsActive);
+
+            manager.DisableTool(laser);
+            Assert.Same(menu, manager.ActiveTool);
+            Assert.True(menu.IsActive);
+        }
+    }
+}
