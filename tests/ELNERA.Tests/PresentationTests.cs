@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
+using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
+using Ionic.Zip;
+using Newtonsoft.Json;
+using Photon.Pun;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using XRProj.Project;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// Opening a presentation behind the licence: the application's installers as the License scene
+    /// creates them, with the presentation loader's and the connection's installers beside them, as
+    /// in the application's project context. The Lobby and Presentation scenes hold nothing else.
+    /// </summary>
+    public class PresentationTests : LicenseSceneTest
+    {
+        private PresentationLoader _loader;
+        private readonly List<PresentationTaskId> _steps = new List<PresentationTaskId>();
+
+        private void OpenApplication()
+        {
+            StartScene();
+            SceneManager.RegisterScene((int)XRAppScene.Lobby, "Lobby", () => { });
+            SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
+
+            var go = new GameObject("Installers");
+            go.SetActive(false);
+            var loaderInstaller = go.AddComponent<PresentationLoaderInstaller>();
+            var loaderPrefab = new GameObject("PresentationLoader").AddComponent<PresentationLoader>();
+            var libraryPrefab = new GameObject("LibraryManager").AddComponent<LibraryManager>();
+            libraryPrefab.Objects = new LibraryObject[0];
+            SetField(loaderInstaller, "_presentationPrefab", loaderPrefab);
+            SetField(loaderInstaller, "_libManagerPrefab", libraryPrefab);
+            var container = ProjectContext.Instance.Container;
+            foreach (var installer in new MonoInstaller[] { loaderInstaller, go.AddComponent<ConnectionInstaller>() })
+            {
+                container.Inject(installer);
+                installer.InstallBindings();
+            }
+
+            _loader = container.Resolve<PresentationLoader>();
+            _loader.OnChangeStatus.AddListener(_steps.Add);
+        }
+
+        /// <summary>A project file as the editor saves it: meta, preview and its scene with a layer manager.</summary>
+        private PhysicalXRFileProject WriteProject()
+        {
+            var scene = XRNode.New<XRScene>("Plant");
+            scene.gameObject.AddComponent<XRLayerManager>().CreateLayer("pipes", "Pipes");
+            var json = new Serializer().Serialize(scene.gameObject, out _);
+            Object.DestroyImmediate(scene.gameObject);
+
+            var path = Path.Combine(DataPath, "plant.xrf");
+            using (var zip = new ZipFile())
+            {
+                zip.AddEntry(XRFileProject.PROJ_META_ENTRY, JsonConvert.SerializeObject(new XRProjectMeta { Id = "plant", Name = "Plant", DateModified = DateTime.Now }));
+                zip.AddEntry(XRFileProject.PROJ_PREVIEW_ENTRY, new Texture2D(2, 2).EncodeToPNG());
+                var meta = new AssetMetadata("plant", "Plant.xrs") { SerializedVersion = AssetUtils.GetImporterVersion(typeof(XRSceneImporter)) };
+                zip.AddEntry("Assets/plant_Plant.xrs", Encoding.UTF8.GetBytes(json));
+                zip.AddEntry("Assets/plant_Plant.xrs.meta", JsonConvert.SerializeObject(meta));
+                zip.Save(path);
+            }
+
+            return new PhysicalXRFileProject(path);
+        }
+
+        [Fact]
+        public void AnOfflinePresentationRunsItsTasksInOrderAndOpensTheProjectScene()
+        {
+            OpenApplication();
+            var project = WriteProject();
+            XRScene loaded = null;
+            _loader.OnFinishLoad.AddListener((scene, data) => loaded = scene);
+
+            _loader.LoadProject(project, JoinPresentationOptions.Offline, "extra");
+
+            Assert.True(Pump(() => loaded != null, 30));
+            Assert.Equal(new[] { PresentationTaskId.LoadScene, PresentationTaskId.LoadAssemblies, PresentationTaskId.JoinRoom }, _steps);
+            Assert.Equal(XRAppScene.Presentation, App.Scene);
+            Assert.Same(project, _loader.ActiveProject);
+            Assert.Equal("Plant", _loader.ProjectName);
+            Assert.Equal("extra", _loader.SessionData);
+            Assert.Same(loaded, _loader.ActiveScene);
+            Assert.True(loaded.IsActive);
+            Assert.True(PhotonNetwork.InRoom);
+            Assert.NotNull(RenderSettings.skybox);
+            // The multi-user processing gives the scene's layers their networked access.
+            var layers = loaded.GetComponent<NetLayerManager>();
+            Assert.NotNull(layers);
+            layers.SetFlags("pipes", XRLayerFlag.Hide);
+            Assert.True(loaded.LayerManager.GetLayer("pipes").HasFlag(XRLayerFlag.Hide));
+            Assert.False(Loading.IsVisible);
+        }
+
+        [Fact]
+        public void AFailingTaskIsRetriedThenReportedAndTheTasksBeforeItAreUndone()
+        {
+            OpenApplication();
+            PresentationTaskException error = null;
+            _loader.OnTaskError.AddListener(e => error = e);
+
+            _loader.LoadProject(WriteProject(), new JoinPresentationOptions { Mode = JoinPresentationMode.Join, RoomCode = "ABC123" });
+
+            Assert.True(Pump(() => error != null, 30));
+            Assert.Equal(PresentationTaskId.JoinRoom, error.Id);
+            Assert.Equal(new[] { PresentationTaskId.LoadScene, PresentationTaskId.LoadAssemblies, PresentationTaskId.JoinRoom }, _steps);
+            Assert.True(Pump(() => App.Scene == XRAppScene.Lobby, 5));
+            Assert.Null(_loader.ActiveProject);
+            Assert.Null(_loader.ActiveScene);
+            Assert.False(PhotonNetwork.InRoom);
+        }
+    }
+}
