@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using XRProj.Project;
 using Zenject;
@@ -101,6 +102,8 @@ namespace ELNERA.Tests
             Assert.NotNull(layers);
             layers.SetFlags("pipes", XRLayerFlag.Hide);
             Assert.True(loaded.LayerManager.GetLayer("pipes").HasFlag(XRLayerFlag.Hide));
+            loaded.GetComponent<XRLayerManagerResetter>().ResetToDefaults();
+            Assert.Equal(XRLayerFlag.None, loaded.LayerManager.GetLayer("pipes").Flags);
             Assert.False(Loading.IsVisible);
         }
 
@@ -120,6 +123,74 @@ namespace ELNERA.Tests
             Assert.Null(_loader.ActiveProject);
             Assert.Null(_loader.ActiveScene);
             Assert.False(PhotonNetwork.InRoom);
+        }
+    }
+}
+
+namespace ELNERA.Tests
+{
+    /// <summary>The presentation's layers panel list: one row of toggles per layer of the scene.</summary>
+    public class PresentationLayersTests : StandInTest
+    {
+        private static Toggle NewToggle(string name, Transform parent)
+        {
+            var toggle = new GameObject(name).AddComponent<Toggle>();
+            toggle.transform.SetParent(parent, false);
+            return toggle;
+        }
+
+        private static PresentationLayersListView NewList()
+        {
+            var go = new GameObject("Layers");
+            go.SetActive(false);
+            var template = new GameObject("LayerItem");
+            template.SetActive(false);
+            template.transform.SetParent(go.transform, false);
+            var item = template.AddComponent<PresentationLayerItem>();
+            item._nameText = new GameObject("Name").AddComponent<TMPro.TextMeshProUGUI>();
+            item._nameText.transform.SetParent(template.transform, false);
+            item._hideToggle = NewToggle("Hide", template.transform);
+            item._xRayToggle = NewToggle("XRay", template.transform);
+            item._cutToggle = NewToggle("Cut", template.transform);
+            SetField(item, "_identityToggle", NewToggle("Identify", template.transform));
+            var list = go.AddComponent<PresentationLayersListView>();
+            list.ItemPrefab = item;
+            list.ItemContainer = go.transform;
+            go.SetActive(true);
+            return list;
+        }
+
+        [Fact]
+        public void TheTogglesAndTheLayerFlagsFollowEachOtherAndResetClearsThem()
+        {
+            var manager = XRNode.New<XRScene>("Plant").gameObject.AddComponent<XRLayerManager>();
+            manager.CreateLayer("pipes", "Pipes").Flags = XRLayerFlag.XRay;
+            manager.CreateLayer("tanks", "Tanks");
+            var list = NewList();
+            var pipes = list.AddItem("pipes", manager);
+            var tanks = list.AddItem("tanks", manager);
+
+            Assert.Equal("Pipes", pipes._nameText.text);
+            Assert.True(pipes._xRayToggle.isOn);
+            Assert.False(pipes._hideToggle.isOn);
+
+            pipes._hideToggle.isOn = true;
+            Assert.Equal(XRLayerFlag.Hide | XRLayerFlag.XRay, manager.GetLayer("pipes").Flags);
+            Assert.Equal(XRLayerFlag.None, manager.GetLayer("tanks").Flags);
+
+            // A change made elsewhere (an animation's layer clip) shows on that layer's row only.
+            manager.SetFlags("tanks", XRLayerFlag.CutPlane);
+            Assert.True(tanks._cutToggle.isOn);
+            Assert.False(pipes._cutToggle.isOn);
+
+            list.ResetItems();
+            Assert.Equal(XRLayerFlag.None, manager.GetLayer("pipes").Flags);
+            Assert.Equal(XRLayerFlag.None, manager.GetLayer("tanks").Flags);
+            Assert.False(pipes._hideToggle.isOn || tanks._cutToggle.isOn);
+
+            list.RemoveItem("tanks");
+            manager.SetFlags("tanks", XRLayerFlag.Hide);
+            Assert.False(tanks._hideToggle.isOn);
         }
     }
 }
