@@ -194,3 +194,84 @@ namespace ELNERA.Tests
         }
     }
 }
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The presentation's bookmarks: the tasks of the procedure chosen in the procedures dropdown,
+    /// each one seeking the procedures player to its first step.
+    /// </summary>
+    public class BookmarkTests : StandInTest
+    {
+        private static T Child<T>(string name, GameObject parent) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void ChoosingAProcedureListsItsTasksAsBookmarksAndABookmarkSeeksToItsFirstStep()
+        {
+            var root = new GameObject("Presentation");
+            root.SetActive(false);
+            root.AddComponent<AnimationPlayer>();
+            var procedures = root.AddComponent<ProceduresPlayer>();
+            var animationInstaller = root.AddComponent<AnimationPlayerInstaller>();
+            SetField(animationInstaller, "_player", root.GetComponent<AnimationPlayer>());
+            SetField(animationInstaller, "_pool", root.AddComponent<XRPoolService>());
+            var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
+            SetField(proceduresInstaller, "_player", procedures);
+            root.AddComponent<SceneContext>().Installers = new MonoInstaller[] { animationInstaller, proceduresInstaller };
+
+            // The dropdown stays asleep: its choice is raised as the dropdown raises it.
+            var dropdown = new GameObject("ProceduresDropdown");
+            dropdown.SetActive(false);
+            var procedureDropdown = dropdown.AddComponent<ProceduresDropdown>();
+            var item = new GameObject("Bookmark");
+            item.SetActive(false);
+            item.transform.SetParent(root.transform, false);
+            item.AddComponent<Button>();
+            var bookmark = item.AddComponent<BookmarkListItem>();
+            bookmark.NameText = item.AddComponent<TMPro.TextMeshProUGUI>();
+            bookmark.IconImage = new GameObject("Icon").AddComponent<RawImage>();
+            bookmark.IconImage.transform.SetParent(item.transform, false);
+            var icon = new Texture2D(1, 1);
+            SetField(bookmark, "_defaultBookmarkIcon", icon);
+            var list = Child<BookmarkList>("Bookmarks", root);
+            list.ItemPrefab = bookmark;
+            list.ItemContainer = list.transform;
+            var manager = Child<BookmarkManager>("BookmarkManager", root);
+            SetField(manager, "_bookmarkList", list);
+            SetField(manager, "_proceduresDropdown", procedureDropdown);
+            root.SetActive(true);
+
+            var procedure = ProcedureUtil.GetBuilder("Assembly")
+                .AddTask("Prepare").AddStep("Open").AddStep("Check")
+                .AddTask("Fit").AddStep("Insert")
+                .Done();
+            foreach (var step in new[] { procedure[0][0], procedure[0][1], procedure[1][0] })
+            {
+                var animation = XRAnimation.Create(step.name);
+                animation.Add<ColorTrack>().AddClip(0f, 0.5f);
+                step.SetTarget(animation);
+            }
+            procedure[1].SetTextField("task_name", "Fit the pump");
+            procedures.Open(procedure);
+
+            procedureDropdown.OnClipSelected.Invoke(procedure);
+
+            Assert.Equal(2, list.Count);
+            var fit = list.GetItem(procedure[1].GetInstanceID());
+            Assert.Equal("Fit the pump", fit.NameText.text);
+            Assert.Same(icon, fit.IconImage.texture);
+            Assert.Equal("Open", procedures.CurrentStep.name);
+
+            fit.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Insert", procedures.CurrentStep.name);
+
+            procedureDropdown.OnClipSelected.Invoke(null);
+            Assert.Equal(0, list.Count);
+        }
+    }
+}
