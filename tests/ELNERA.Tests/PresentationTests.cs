@@ -96,6 +96,10 @@ namespace ELNERA.Tests
             Assert.Same(loaded, _loader.ActiveScene);
             Assert.True(loaded.IsActive);
             Assert.True(PhotonNetwork.InRoom);
+            // The room tells which save of which project it presents.
+            Assert.True(PhotonNetwork.CurrentRoom.CheckProject(project));
+            Assert.Equal("Offline", PhotonNetwork.CurrentRoom.GetRoomDescription());
+            Assert.False(PhotonNetwork.CurrentRoom.IsPrivate());
             Assert.NotNull(RenderSettings.skybox);
             // The multi-user processing gives the scene's layers their networked access.
             var layers = loaded.GetComponent<NetLayerManager>();
