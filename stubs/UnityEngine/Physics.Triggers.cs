@@ -1,7 +1,8 @@
 // Stand-in for Unity's trigger events: after each frame's FixedUpdate, a trigger collider and
 // another enabled collider whose bounds overlap, one of the two under a Rigidbody, both get
-// OnTriggerEnter on the first frame they overlap and OnTriggerExit on the first frame they no
-// longer do (or one of them is gone). No other physics is simulated.
+// OnTriggerEnter on the first frame they overlap, OnTriggerStay on the frames after while they
+// still do, and OnTriggerExit on the first frame they no longer do (or one of them is gone). No
+// other physics is simulated.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,6 +39,11 @@ namespace UnityEngine
             foreach (var pair in now.Where(p => !previous.Contains(p)))
             {
                 Send(pair, "OnTriggerEnter");
+            }
+
+            foreach (var pair in now.Where(previous.Contains))
+            {
+                Send(pair, "OnTriggerStay");
             }
 
             foreach (var pair in previous.Where(p => !now.Contains(p)))

@@ -155,6 +155,31 @@ namespace ELNERA.Tests
     
 
         [Fact]
+        public void AnObjectDroppedIntoASnapPointSnapsThereAndStaysWhileItTouches()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var obj = CreateInteractable();
+            obj.transform.position = new Vector3(5, 0, 0);
+            var go = new GameObject("SnapPoint");
+            go.SetActive(false);
+            go.transform.position = new Vector3(1, 1, 1);
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var point = go.AddComponent<InteractableSnapPoint>();
+            point.InteractableObjRef = obj;
+            point.SnapTransform = go.transform;
+            go.SetActive(true);
+            StandInEngine.Run(2);
+            Assert.False(point.IsSnapped);
+
+            obj.transform.position = new Vector3(1.2f, 1, 1);
+
+            Assert.True(StandInEngine.RunUntil(() => point.IsSnapped && !point.IsSnapping, 60));
+            Assert.True(Vector3.Distance(go.transform.position, obj.transform.position) < 1e-4f);
+            StandInEngine.Run(90);
+            Assert.True(point.IsSnapped);
+        }
+
+        [Fact]
         public void TheToolOfLowestPriorityIsActiveAndOneOfTheSamePriorityReplacesIt()
         {
             NetworkingTests.EnterOfflineRoom();
