@@ -149,5 +149,25 @@ namespace ELNERA.Tests
             Assert.Same(point, reached);
             Assert.False(teleported);
         }
+    
+
+        [Fact]
+        public void TeleportingEveryoneMovesTheLocalPlayerOnlyWhenItIncludesItself()
+        {
+            var player = SpawnPlayer();
+            var manager = Create<PlayerPositionManager>("Positions");
+            StandInEngine.Step();
+            var target = new Vector3(4, 1.7f, -2);
+
+            manager.TeleportAll(target, Quaternion.Euler(0, 90, 0), CameraPoseMode.PositionRotation, 1f);
+            StandInEngine.Run(60);
+            Assert.Equal(Vector3.zero, player.transform.position);
+
+            manager.TeleportAll(target, Quaternion.Euler(0, 90, 0), CameraPoseMode.PositionRotation, 1f, self: true);
+            StandInEngine.Run(60);
+            // In PositionRotation mode the eye itself, height included, ends at the target, facing it.
+            Assert.True(Vector3.Distance(target, player.EyeTransform.position) < 1e-3f);
+            Assert.Equal(90f, player.EyeTransform.eulerAngles.y, 2);
+        }
     }
 }
