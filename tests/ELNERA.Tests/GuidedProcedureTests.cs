@@ -69,5 +69,40 @@ namespace ELNERA.Tests
             _from.rotation = Quaternion.Euler(0, 90, 0);
             Assert.True(StandInEngine.RunUntil(() => manager.GetCurrentTask() == _second, 10));
         }
+    
+
+        [Fact]
+        public void AGroupConditionNeedsAllOrAnyOfItsItemsAndCanNegateOne()
+        {
+            var facing = ConditionChecker.Create<AngleChecker>();
+            SetField(facing, "_from", new GameObject("A").transform);
+            SetField(facing, "_to", new GameObject("B").transform);
+            var turned = ConditionChecker.Create<AngleChecker>();
+            var target = new GameObject("C").transform;
+            target.rotation = Quaternion.Euler(0, 90, 0);
+            SetField(turned, "_from", new GameObject("D").transform);
+            SetField(turned, "_to", target);
+            GroupConditionItem Item(ConditionChecker checker, bool negate)
+            {
+                var item = new GroupConditionItem();
+                SetField(item, "_checker", checker);
+                SetField(item, "_negate", negate);
+                return item;
+            }
+            var group = ConditionChecker.Create<GroupConditionChecker>();
+            SetField(group, "_conditions", new List<GroupConditionItem>());
+
+            SetField(group, "_mode", GroupCheckMode.All);
+            Assert.True(group.Check());
+            SetField(group, "_mode", GroupCheckMode.Any);
+            Assert.False(group.Check());
+
+            SetField(group, "_conditions", new List<GroupConditionItem> { Item(facing, false), Item(turned, false) });
+            Assert.True(group.Check());
+            SetField(group, "_mode", GroupCheckMode.All);
+            Assert.False(group.Check());
+            SetField(group, "_conditions", new List<GroupConditionItem> { Item(facing, false), Item(turned, true) });
+            Assert.True(group.Check());
+        }
     }
 }
