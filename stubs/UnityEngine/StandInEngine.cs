@@ -86,6 +86,7 @@ namespace UnityEngine
             StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();
             Physics.ResetTriggers();
+            GUIUtility.systemCopyBuffer = "";
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>

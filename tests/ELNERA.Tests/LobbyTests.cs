@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using ELNERA.BaseUnity;
+using ELNERA.Localization;
+using ExitGames.Client.Photon;
+using Photon.Realtime;
 using ELNERA.XRPlatform;
 using TMPro;
 using UnityEngine;
@@ -9,7 +13,7 @@ using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
-    /// <summary>User preferences and context menus of the lobby and presentation.</summary>
+    /// <summary>User preferences, context menus and the private room panel of the lobby and presentation.</summary>
     public class LobbyTests : StandInTest
     {
         private static T Preference<T, TComponent>(string name) where T : Component where TComponent : Component
@@ -127,6 +131,46 @@ namespace ELNERA.Tests
             panel.AddNewItem("Copy", () => { });
             Assert.False(panel.IsVisible);
             Assert.Equal(new[] { "Copy" }, panel.ItemList.Items.Keys);
+        }
+
+        [Fact]
+        public void APastedRoomCodeFindsItsOpenRoomAndOnlyAFoundRoomCanBeJoined()
+        {
+            var go = new GameObject("PrivateRoom");
+            go.SetActive(false);
+            var panel = go.AddComponent<PrivateRoomPanel>();
+            T Field<T>(string name) where T : Component
+            {
+                var component = new GameObject(name).AddComponent<T>();
+                SetField(panel, name, component);
+                return component;
+            }
+            var nameText = Field<TextMeshProUGUI>("_nameText");
+            var paste = Field<Button>("_pasteCodeButton");
+            var isPrivate = Field<Toggle>("_isPrivateToggle");
+            var players = Field<TextMeshProUGUI>("_playerCountText");
+            var code = Field<TMP_InputField>("_codeInput");
+            var join = Field<Button>("_joinButton");
+            var room = new RoomInfo("ABC123", new Hashtable { { "ROOM_DESCRIPTION", "Pump review" }, { "IS_PRIVATE", true } }) { MaxPlayers = 10 };
+            var closed = new RoomInfo("OLD", new Hashtable()) { IsOpen = false };
+            panel.UpdateRoomCache(new Dictionary<string, RoomInfo> { { room.Name, room }, { closed.Name, closed } });
+            RoomInfo joined = null;
+            panel.OnClickJoin += r => joined = r;
+            go.SetActive(true);
+
+            ClipboardUtils.Copy("ABC123");
+            paste.onClick.Invoke();
+            Assert.Equal("Pump review", nameText.text);
+            Assert.True(isPrivate.isOn);
+            Assert.Equal("0/10", players.text);
+            Assert.True(join.interactable);
+            join.onClick.Invoke();
+            Assert.Same(room, joined);
+
+            code.text = "OLD";
+            Assert.Equal("{Text.RoomNotFound}".GetLocalizedText(), nameText.text);
+            Assert.Equal("-", players.text);
+            Assert.False(join.interactable);
         }
     }
 }
