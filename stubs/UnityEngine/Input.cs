@@ -48,7 +48,7 @@ namespace UnityEngine
     /// The input the host or a test gives the stand-in (there are no devices). A change made
     /// between frames shows as "down"/"up" during the next frame.
     /// </summary>
-    public static class StandInInput
+    public static partial class StandInInput
     {
         private static readonly Dictionary<KeyCode, (bool held, int changedFrame)> Keys = new Dictionary<KeyCode, (bool, int)>();
         private static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
@@ -83,6 +83,7 @@ namespace UnityEngine
             Axes.Clear();
             _mousePosition = _previousMousePosition = Vector3.zero;
             _mouseFrame = _scrollFrame = _typedFrame = -1;
+            ActionValues.Clear();
         }
 
         internal static Vector3 MousePosition => _mousePosition;

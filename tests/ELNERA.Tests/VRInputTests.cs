@@ -31,7 +31,7 @@ namespace ELNERA.Tests
             Assert.Equal(Vector2.zero, controller.GetVectorAxis(VectorAxisId.Thumbstick).Value);
         }
 
-        private static InputActionAsset Asset(params string[] leaveOut)
+        internal static InputActionAsset Asset(params string[] leaveOut)
         {
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             var map = asset.AddActionMap("Right");

@@ -14,12 +14,25 @@ namespace ELNERA.Tests
     {
         private readonly VRHandClipSource _clipSource = new VRHandClipSource();
 
-        /// <summary>A controller (SteamVR input, no device) with its hand model, and the interaction hand on it.</summary>
-        private InteractionHand CreateHand()
+        /// <summary>
+        /// A right controller with its hand model, and the interaction hand on it; its input comes
+        /// from SteamVR (no device) or from Input System actions that the test sets.
+        /// </summary>
+        private InteractionHand CreateHand(bool inputSystem = false)
         {
             var controllerGo = new GameObject("Controller");
             controllerGo.SetActive(false);
-            controllerGo.AddComponent<SteamVRInputSource>();
+            controllerGo.transform.SetParent(new GameObject("Rig").transform, false);
+            if (inputSystem)
+            {
+                var source = controllerGo.AddComponent<InputSystemSource>();
+                source.Hand = VRHand.Right;
+                SetField(source, "_inputAsset", VRInputTests.Asset());
+            }
+            else
+            {
+                controllerGo.AddComponent<SteamVRInputSource>();
+            }
             var controller = controllerGo.AddComponent<VRController>();
 
             var model = new GameObject("Model");
@@ -79,6 +92,41 @@ namespace ELNERA.Tests
             Assert.Null(obj.transform.parent);
             Assert.False(obj.Body.isKinematic);
             Assert.Equal(Vector3.up, obj.GetComponent<Rigidbody>().velocity);
+        }
+
+        [Fact]
+        public void ClosingTheGripOnATouchedObjectGrabsItAndOpeningItLetsGo()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand(inputSystem: true);
+            var obj = CreateInteractable();
+            StandInEngine.Run(3);
+
+            StandInInput.SetAction("Right/GripAxis", 0.9f);
+            Assert.True(StandInEngine.RunUntil(() => obj.IsGrabbed, 10));
+            Assert.Same(hand, obj.OwnerHand);
+            Assert.True(hand.IsGrabbingObject);
+
+            StandInInput.SetAction("Right/GripAxis", 0.1f);
+            Assert.True(StandInEngine.RunUntil(() => !obj.IsGrabbed, 10));
+            Assert.Null(obj.transform.parent);
+            Assert.False(hand.IsGrabbingObject);
+        }
+
+        [Fact]
+        public void AHandClosedBeforeTouchingGrabsNothing()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            CreateHand(inputSystem: true);
+            var obj = CreateInteractable();
+            obj.transform.position = new Vector3(5, 0, 0);
+            StandInInput.SetAction("Right/GripAxis", 1f);
+            StandInEngine.Run(3);
+
+            obj.transform.position = Vector3.zero;
+            StandInEngine.Run(10);
+
+            Assert.False(obj.IsGrabbed);
         }
 
         [Fact]

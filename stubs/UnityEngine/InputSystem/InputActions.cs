@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.InputSystem's actions: maps of named actions, found by name, enabled
-// and disabled. No XR controller is bound here, so every action reads its type's default value.
+// and disabled. No XR controller is bound here: an enabled action reads the value that the host or
+// a test gives it through StandInInput.SetAction, else its type's default; a disabled one reads the
+// default.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +12,8 @@ namespace UnityEngine.InputSystem
         public InputAction(string name = null) { this.name = name; }
         public string name { get; }
         public bool enabled { get; internal set; }
-        public TValue ReadValue<TValue>() where TValue : struct => default;
+        public InputActionMap actionMap { get; internal set; }
+        public TValue ReadValue<TValue>() where TValue : struct => enabled ? StandInInput.ReadAction<TValue>(actionMap?.name + "/" + name) : default;
     }
 
     public partial class InputActionMap
@@ -24,7 +27,7 @@ namespace UnityEngine.InputSystem
 
         public InputAction AddAction(string name)
         {
-            var action = new InputAction(name) { enabled = enabled };
+            var action = new InputAction(name) { enabled = enabled, actionMap = this };
             _actions.Add(action);
             return action;
         }
