@@ -81,10 +81,12 @@ namespace UnityEngine
             QuitRequested = false;
             Resources.ClearCache();
             Photon.Pun.PhotonNetwork.ResetLocalRoom();
+            agora_gaming_rtc.IRtcEngine.Destroy();
             PlayerPrefs.Reload();
             StandInInput.Reset();
             SceneManagement.SceneManager.ResetScenes();
             Physics.ResetTriggers();
+            GUIUtility.systemCopyBuffer = "";
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>
