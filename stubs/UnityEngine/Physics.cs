@@ -65,8 +65,9 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var hits = new List<RaycastHit>();
+            // As under Unity, a collider the ray starts inside is not hit.
             foreach (var collider in Candidates(layerMask, queryTriggerInteraction))
-                if (collider.Raycast(ray, out var hit, maxDistance))
+                if (!collider.bounds.Contains(ray.origin) && collider.Raycast(ray, out var hit, maxDistance))
                     hits.Add(hit);
             return hits.OrderBy(h => h.distance).ToArray();
         }

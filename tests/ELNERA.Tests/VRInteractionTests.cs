@@ -42,7 +42,9 @@ namespace ELNERA.Tests
             mesh.AddComponent<SkinnedMeshRenderer>().material = new Material((Shader)null);
             model.AddComponent<NetworkedAnimator>();
             var handModel = model.AddComponent<VRHandModel>();
-            SetField(handModel, "_controllerRenderer", new GameObject("ControllerMesh").AddComponent<MeshRenderer>());
+            var controllerMesh = new GameObject("ControllerMesh").AddComponent<MeshRenderer>();
+            controllerMesh.material = new Material((Shader)null);
+            SetField(handModel, "_controllerRenderer", controllerMesh);
 
             var handGo = new GameObject("Hand");
             handGo.transform.SetParent(controllerGo.transform, false);
@@ -263,6 +265,64 @@ namespace ELNERA.Tests
             manager.DisableTool(laser);
             Assert.Same(menu, manager.ActiveTool);
             Assert.True(menu.IsActive);
+        }
+    
+
+        /// <summary>The laser pointer tool on the hand's controller, its beam along the controller's forward.</summary>
+        private static LaserTool CreateLaserTool(VRController controller)
+        {
+            var go = new GameObject("Laser");
+            go.SetActive(false);
+            go.transform.SetParent(controller.transform, false);
+            var laser = go.AddComponent<Laser>();
+            laser.Cursor = new GameObject("Cursor").AddComponent<SpriteRenderer>();
+            laser.Mesh = new GameObject("Beam").AddComponent<SkinnedMeshRenderer>();
+            laser.Mesh.material = new Material((Shader)null);
+            laser.BaseJoint = new GameObject("Base").transform;
+            laser.TipJoint = new GameObject("Tip").transform;
+            var tool = go.AddComponent<LaserTool>();
+            tool.Laser = laser;
+            tool.Mover = go.AddComponent<PhysicsMover>();
+            tool.RaycastMask = ~0;
+            tool.DistanceCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            SetField(tool, "_controllerAdpater", new GameObject("Adapter"));
+            go.SetActive(true);
+            return tool;
+        }
+
+        [Fact]
+        public void TheLaserPointsAtAnObjectAndCarriesItWhileTheGripIsHeld()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var hand = CreateHand(inputSystem: true);
+            var manager = hand.Controller.gameObject.AddComponent<ToolManager>();
+            var tool = CreateLaserTool(hand.Controller);
+            var crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(0, 0, 3);
+            crate.AddComponent<BoxCollider>();
+            var movable = crate.AddComponent<MovableObject>();
+            // The controller is held level, straight ahead.
+            StandInInput.SetAction("Right/RotationPose", Quaternion.identity);
+            StandInEngine.Run(2);
+            manager.EnableTool(tool);
+
+            StandInInput.SetAction("Right/ActionButton", 1f);
+            StandInEngine.Run(2);
+            Assert.True(tool.Laser.IsVisible);
+            StandInInput.SetAction("Right/GripButton", 1f);
+            Assert.True(StandInEngine.RunUntil(() => movable.IsGrabbed, 10));
+
+            // The player turns a quarter to the right: the object swings round with the beam.
+            hand.Controller.transform.parent.rotation = Quaternion.Euler(0, 90, 0);
+            StandInEngine.Run(5);
+            Assert.True(Vector3.Distance(new Vector3(3, 0, 0), crate.transform.position) < 0.01f);
+
+            StandInInput.SetAction("Right/GripButton", 0f);
+            StandInEngine.Run(2);
+            Assert.False(movable.IsGrabbed);
+            StandInInput.SetAction("Right/ActionButton", 0f);
+            StandInEngine.Run(2);
+            Assert.False(tool.Laser.IsVisible);
         }
     }
 }
