@@ -134,5 +134,33 @@ namespace ELNERA.Tests
             Assert.Same(procedure[1][0], procedure.GetStep(2));
             Assert.Null(procedure.GetStep(3));
         }
+    
+        [Fact]
+        public void AStepWithATriggerActivationWaitsForThePlayerToEnterTheTrigger()
+        {
+            var procedure = ProcedureUtil.GetBuilder().AddTask("Walk").AddStep("Start").AddStep("At the door").Done();
+            procedure.GetStep(0).SetTarget(Paint(Cube("A"), Color.red));
+            var atDoor = procedure.GetStep(1);
+            atDoor.SetTarget(Paint(Cube("B"), Color.blue));
+            var door = Create<TriggerObject>("Door", t => t.Size = Vector3.one * 2);
+            var action = atDoor.gameObject.AddComponent<TriggerActivationAction>();
+            action.Trigger = door;
+            action.Condition.Mode = TriggerMode.PlayerHead;
+            atDoor.ActivationAction = action;
+            var head = new GameObject("Head") { tag = "PlayerHead" };
+            head.AddComponent<BoxCollider>();
+            head.AddComponent<Rigidbody>();
+            head.transform.position = new Vector3(10, 0, 0);
+
+            _procedures.Open(procedure);
+            _procedures.Next();
+            StandInEngine.Run(30);
+            Assert.Same(atDoor, _procedures.CurrentStep);
+            Assert.False(_animations.IsPlaying);
+
+            head.transform.position = Vector3.zero;
+            Assert.True(StandInEngine.RunUntil(() => _animations.IsPlaying, 60));
+            Assert.Same(atDoor.Target, _animations.Clip);
+        }
     }
 }
