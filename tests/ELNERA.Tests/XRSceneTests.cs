@@ -9,6 +9,7 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// Scene objects: layers acting on their items, popups shown by popup clips from the pool,
+    /// library objects placed as instances of their library asset,
     /// and polygons meshed from their outline.
     /// </summary>
     public class XRSceneTests : StandInTest
@@ -136,6 +137,36 @@ namespace ELNERA.Tests
             Assert.Equal(12, t.Length);
             Assert.Equal(-3f, area, 3); // clockwise, as Unity's front faces
             Assert.All(v, p => Assert.Equal(1f, p.z));
+        }
+    
+        [Fact]
+        public void ALibraryObjectPlacedInASceneIsSavedAsAnInstanceOfItsLibraryAsset()
+        {
+            Newtonsoft.Json.JsonConvert.DefaultSettings = null;
+            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
+            var template = new GameObject("TriggerTemplate");
+            template.SetActive(false);
+            template.AddComponent<TriggerObject>();
+            template.AddComponent<ELNERA.XRSerializer.UnityPrefabSerialization>();
+            var library = Create<LibraryManager>("Library", l => l.Objects = new LibraryObject[] { template.GetComponent<TriggerObject>() });
+            try
+            {
+                var asset = ELNERA.XRSerializer.XRAssetDatabase.FindAssetById<ELNERA.XRSerializer.XRPrefabAsset>("Trigger");
+                var scene = XRNode.New<XRScene>("Scene");
+                var trigger = asset.CreateInstance<TriggerObject>();
+                trigger.transform.SetParent(scene.transform, false);
+                trigger.Size = new Vector3(3, 2, 1);
+
+                var json = new ELNERA.XRSerializer.Serializer().Serialize(scene.gameObject, out _);
+                var copy = new ELNERA.XRSerializer.Deserializer().Deserialize(json).GetComponent<XRScene>();
+
+                Assert.Contains(Newtonsoft.Json.Linq.JArray.Parse(json), t => (string)t["AssetId"] == "Trigger");
+                Assert.Equal(new Vector3(3, 2, 1), copy.GetObjects<TriggerObject>().Single().Size);
+            }
+            finally
+            {
+                ELNERA.XRSerializer.XRAssetDatabase.Clear();
+            }
         }
     }
 }
