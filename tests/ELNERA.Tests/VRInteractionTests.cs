@@ -324,5 +324,30 @@ namespace ELNERA.Tests
             StandInEngine.Run(2);
             Assert.False(tool.Laser.IsVisible);
         }
+    
+
+        [Fact]
+        public void PointingWithTheTriggerTakesTheUiInputAndLettingGoGivesItBack()
+        {
+            NetworkingTests.EnterOfflineRoom();
+            var module = new GameObject("EventSystem").AddComponent<VRInputModule>();
+            var hand = CreateHand(inputSystem: true);
+            var go = new GameObject("UIPointer");
+            go.SetActive(false);
+            go.transform.SetParent(hand.Controller.transform, false);
+            var pointer = go.AddComponent<UIPointer>();
+            SetField(pointer, "_controller", hand.Controller);
+            go.SetActive(true);
+            StandInEngine.Run(2);
+            Assert.Null(module.Pointer);
+
+            StandInInput.SetAction("Right/TriggerAxis", 1f);
+            StandInEngine.Run(2);
+            Assert.Same(pointer, module.Pointer);
+
+            StandInInput.SetAction("Right/TriggerAxis", 0.5f);
+            StandInEngine.Run(2);
+            Assert.Null(module.Pointer);
+        }
     }
 }
