@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProj.Events;
 using ELNERA.XRProjBase;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -11,7 +14,8 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history;
-    /// objects added to a scene filed under the folders of their type.
+    /// objects added to a scene filed under the folders of their type; scene objects dragged onto
+    /// drop areas.
     /// </summary>
     public class EditorTests : StandInTest
     {
@@ -152,6 +156,75 @@ namespace ELNERA.Tests
 
             Assert.Same(scene.transform, walk.transform.parent);
             Assert.Empty(scene.GetObjects<XRFolder>());
+        }
+    
+
+        /// <summary>A drop area of a view, as the views' drop handlers are.</summary>
+        private class DropArea : MonoBehaviour, IDropItemHandler
+        {
+            public bool Takes = true;
+            public readonly List<string> Log = new List<string>();
+            public bool HideDraggedItemOnHover => false;
+            public bool CanDrop(IReadOnlyList<Transform> objects) => Takes;
+            public void OnDrop(Vector2 screenPos, IReadOnlyList<Transform> objects) => Log.Add("drop " + objects[0].name);
+            public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj) => Log.Add("enter");
+            public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj) => Log.Add("hover");
+            public void OnEndHover(IReadOnlyList<Transform> obj) => Log.Add("leave");
+        }
+
+        private static DragAndDropService DragService()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            var go = new GameObject("DragIcon", typeof(RectTransform));
+            go.SetActive(false);
+            go.transform.SetParent(canvas.transform, false);
+            var service = go.AddComponent<DragAndDropService>();
+            SetField(service, "Image", go.AddComponent<Image>());
+            go.SetActive(true);
+            return service;
+        }
+
+        private static PointerEventData Over(GameObject target) =>
+            new PointerEventData(null) { pointerCurrentRaycast = new RaycastResult { gameObject = target } };
+
+        [Fact]
+        public void ADraggedObjectIsDroppedOnTheAreaUnderThePointer()
+        {
+            var service = DragService();
+            var area = new GameObject("Viewport").AddComponent<DropArea>();
+            var ended = 0;
+            service.OnEndDrag.AddListener(() => ended++);
+
+            service.BeginDrag(new DragData(new[] { new GameObject("Cube").transform }));
+            service.Drag(Over(area.gameObject));
+            service.Drag(Over(area.gameObject));
+            service.EndDrag(Over(area.gameObject));
+
+            Assert.Equal(new[] { "enter", "hover", "leave", "drop Cube" }, area.Log);
+            Assert.Equal(1, ended);
+        }
+
+        [Fact]
+        public void AnAreaThatRefusesTheObjectsOrAnEscapeGetsNoDrop()
+        {
+            var service = DragService();
+            var refusing = new GameObject("Inspector").AddComponent<DropArea>();
+            refusing.Takes = false;
+            var area = new GameObject("Viewport").AddComponent<DropArea>();
+
+            service.BeginDrag(new DragData(new[] { new GameObject("Cube").transform }));
+            service.EndDrag(Over(refusing.gameObject));
+            Assert.Empty(refusing.Log);
+
+            service.BeginDrag(new DragData(new[] { new GameObject("Cube").transform }));
+            service.Drag(Over(area.gameObject));
+            StandInInput.SetKey(KeyCode.Escape, true);
+            StandInEngine.Step();
+            StandInInput.SetKey(KeyCode.Escape, false);
+            StandInEngine.Step();
+            service.EndDrag(Over(area.gameObject));
+
+            Assert.DoesNotContain(area.Log, entry => entry.StartsWith("drop"));
         }
     }
 }
