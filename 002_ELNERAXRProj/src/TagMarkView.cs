@@ -1,4 +1,4 @@
-using BaseNetworking;
+using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using System.Collections.Generic;
 

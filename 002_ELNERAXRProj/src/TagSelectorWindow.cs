@@ -1,4 +1,4 @@
-using BaseNetworking;
+using ELNERA.BaseNetworking;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -44,7 +44,7 @@ namespace TMPro
             if (sendCallback) onValueChanged.Invoke(m_Text);
         }
 
-        private void ActivateInputField()
+        public void ActivateInputField()
         {
             if (isFocused) return;
             isFocused = true;
