@@ -15,7 +15,7 @@ namespace ELNERA.Tests
     /// <summary>
     /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history;
     /// objects added to a scene filed under the folders of their type; scene objects dragged onto
-    /// drop areas.
+    /// drop areas; the media library's tags kept in their file.
     /// </summary>
     public class EditorTests : StandInTest
     {
@@ -25,12 +25,20 @@ namespace ELNERA.Tests
 
         public EditorTests()
         {
+            // The player's start: the JSON settings are set before the first scene.
+            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
             // The bindings of EditorSceneInstaller that the undo history rests on.
             _container.Bind<IEventSystem>().To<XREventSystem>().AsSingle();
             _container.BindInterfacesAndSelfTo<HotkeyManager>().FromNewComponentOnNewGameObject()
                 .UnderTransformGroup("[SINGLETONS]").AsSingle().NonLazy();
             _hotkeys = _container.Resolve<HotkeyManager>();
             _undo = Create<UndoManager>("Undo", u => _container.Inject(u));
+        }
+
+        public override void Dispose()
+        {
+            Newtonsoft.Json.JsonConvert.DefaultSettings = null;
+            base.Dispose();
         }
 
         private static void Press(KeyCode key, KeyCode modifier)
@@ -225,6 +233,30 @@ namespace ELNERA.Tests
             service.EndDrag(Over(area.gameObject));
 
             Assert.DoesNotContain(area.Log, entry => entry.StartsWith("drop"));
+        }
+    
+
+        [Fact]
+        public void LibraryTagsAndTheItemsTheyMarkAreKeptInTheirFile()
+        {
+            var tags = new LibraryTagCollection("Media");
+            var pumps = new TagObject { Name = "Pumps", Color = Color.red };
+            var valves = new TagObject { Name = "Valves", Color = Color.blue };
+            tags.Add(pumps);
+            tags.Add(valves);
+            tags.SelectItem("video-1", pumps, true);
+            tags.SelectItem("video-1", pumps, true);
+            tags.SelectItem("image-2", valves, true);
+            tags.RemoveTag(valves);
+
+            var read = new LibraryTagCollection("Media");
+
+            var tag = Assert.Single(read.Tags);
+            Assert.Equal((pumps.Id, "Pumps", Color.red), (tag.Id, tag.Name, tag.Color));
+            Assert.True(read.IsItemSelected("video-1", pumps.Id));
+            Assert.False(read.IsItemSelected("image-2", valves.Id));
+            read.SelectItem("video-1", tag, false);
+            Assert.False(new LibraryTagCollection("Media").IsItemSelected("video-1", pumps.Id));
         }
     }
 }
