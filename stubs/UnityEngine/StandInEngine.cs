@@ -87,6 +87,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.ResetScenes();
             Physics.ResetTriggers();
             GUIUtility.systemCopyBuffer = "";
+            SFB.StandaloneFileBrowser.ClearAnswers();
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>

@@ -15,7 +15,7 @@ namespace ELNERA.Tests
     /// <summary>
     /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history;
     /// objects added to a scene filed under the folders of their type; scene objects dragged onto
-    /// drop areas; the media library's tags kept in their file.
+    /// drop areas; the media library's tags kept in their file; the file dialogs' remembered folders.
     /// </summary>
     public class EditorTests : StandInTest
     {
@@ -257,6 +257,23 @@ namespace ELNERA.Tests
             Assert.False(read.IsItemSelected("image-2", valves.Id));
             read.SelectItem("video-1", tag, false);
             Assert.False(new LibraryTagCollection("Media").IsItemSelected("video-1", pumps.Id));
+        }
+    
+
+        [Fact]
+        public void EachFileDialogContextRemembersTheFolderOfTheLastChosenFile()
+        {
+            var models = new[] { new SFB.ExtensionFilter("Models", "glb") };
+            SFB.StandaloneFileBrowser.QueueAnswer("/data/models/pump.glb");
+            Assert.Equal(new[] { "/data/models/pump.glb" }, FileBrowser.OpenFilePanel("Import", "Import", models, false));
+            SFB.StandaloneFileBrowser.QueueAnswer("/data/out/scene.zip");
+            FileBrowser.SaveFilePanel("Export", "Export", "scene", models);
+
+            Assert.Empty(FileBrowser.OpenFilePanel("Import", "Import", models, true));
+            Assert.Equal("", FileBrowser.SaveFilePanel("Export", "Export", "scene", models));
+
+            Assert.Equal("/data/models", PlayerPrefs.GetString("FileBrowser.Import", ""));
+            Assert.Equal("/data/out", PlayerPrefs.GetString("FileBrowser.Export", ""));
         }
     }
 }
