@@ -8,7 +8,7 @@ namespace ELNERA.XRProjBase
     /// A track whose clips act on a target component. The clips are the track's children,
     /// kept sorted by start.
     /// </summary>
-    public abstract class ActionTrack : TimelineTrack
+    public abstract class ActionTrack : TimelineTrack, IActionTrack
     {
         [SerializeField]
         private List<TimelineClip> _clips = new List<TimelineClip>();
@@ -22,7 +22,9 @@ namespace ELNERA.XRProjBase
         /// </summary>
         public TimelineClip CurrentClip { get; set; }
 
-        public Component Target => Internal_GetTarget();
+        public Component Target { get => Internal_GetTarget(); set => SetTarget(value); }
+
+        public abstract System.Type TargetType { get; }
 
         protected abstract Component Internal_GetTarget();
 
@@ -202,6 +204,8 @@ namespace ELNERA.XRProjBase
             get => _target;
             set => Internal_SetTarget(value);
         }
+
+        public override System.Type TargetType => typeof(TTarget);
 
         protected override Component Internal_GetTarget() => _target;
 
