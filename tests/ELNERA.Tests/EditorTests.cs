@@ -14,6 +14,7 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// The desktop editor: undo and redo through the hotkeys, command groups and the undo history;
+    /// the selection and its undo;
     /// objects added to a scene filed under the folders of their type; scene objects dragged onto
     /// drop areas; the media library's tags kept in their file; the file dialogs' remembered folders.
     /// </summary>
@@ -33,6 +34,7 @@ namespace ELNERA.Tests
                 .UnderTransformGroup("[SINGLETONS]").AsSingle().NonLazy();
             _hotkeys = _container.Resolve<HotkeyManager>();
             _undo = Create<UndoManager>("Undo", u => _container.Inject(u));
+            _container.Bind<IUndoManager>().To<UndoManager>().FromComponentsInHierarchy().AsSingle();
         }
 
         public override void Dispose()
@@ -274,6 +276,35 @@ namespace ELNERA.Tests
 
             Assert.Equal("/data/models", PlayerPrefs.GetString("FileBrowser.Import", ""));
             Assert.Equal("/data/out", PlayerPrefs.GetString("FileBrowser.Export", ""));
+        }
+    
+
+        [Fact]
+        public void ASelectionChangeIsOneUndoStepAndAnUnchangedOneIsNone()
+        {
+            var selection = Create<SelectionManager>("Selection", m => _container.Inject(m));
+            var events = _container.Resolve<IEventSystem>();
+            var reported = new List<int>();
+            var single = new List<string>();
+            events.AddListener<TransformSelectionChanged>(e => reported.Add(e.Items.Count));
+            events.AddListener<TransformItemSelected>(e => single.Add(e.Target.name));
+            var pump = new GameObject("Pump").transform;
+            var valve = new GameObject("Valve").transform;
+
+            selection.Modify(() => selection.Add(pump));
+            selection.Modify(() => selection.Add(valve));
+            selection.Modify(() => selection.SingleSelect(valve));
+            selection.Modify(() => { selection.Remove(valve); selection.Add(valve); });
+            Assert.Equal(3, _undo.UndoStack.Count);
+            Assert.Equal(new[] { "Pump" }, single);
+
+            _undo.TryUndo();
+            Assert.Equal(new[] { pump, valve }, selection.Selected);
+            _undo.TryUndo();
+            Assert.Equal(new[] { pump }, selection.Selected);
+            _undo.TryRedo();
+            Assert.Equal(2, selection.Count);
+            Assert.Equal(new[] { 1, 2, 1, 1, 2, 1, 2 }, reported);
         }
     }
 }
