@@ -1,6 +1,5 @@
 using ELNERA.BaseUnity;
 using ELNERA.Utilities;
-using ELNERA.Utilities.Inputs;
 using UnityEngine;
 using Zenject;
 
