@@ -43,7 +43,7 @@ namespace ELNERA.Tests
             base.Dispose();
         }
 
-        private static void Press(KeyCode key, KeyCode modifier)
+        private static void Press(KeyCode key, KeyCode modifier = KeyCode.None)
         {
             StandInInput.SetKey(modifier, true);
             StandInInput.SetKey(key, true);
@@ -76,6 +76,22 @@ namespace ELNERA.Tests
             Press(KeyCode.Z, KeyCode.LeftShift);
 
             Assert.Equal(1, value);
+        }
+
+        [Fact]
+        public void AViewsHotkeyWorksOnlyWhileItsViewHasFocus()
+        {
+            var renamed = 0;
+            _hotkeys.RegisterCommand("Rename", "Hierarchy", false, () => renamed++, KeyCode.F2);
+            var events = _container.Resolve<IEventSystem>();
+
+            Press(KeyCode.F2);
+            events.Invoke(new EditorViewClicked("Hierarchy"));
+            Press(KeyCode.F2);
+            events.Invoke(new EditorViewClicked("Viewport"));
+            Press(KeyCode.F2);
+
+            Assert.Equal(1, renamed);
         }
 
         [Fact]
