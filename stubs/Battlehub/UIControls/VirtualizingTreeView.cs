@@ -37,7 +37,7 @@ namespace Battlehub.UIControls
         public int VisibleItemIndex => 0;
         public int VisibleItemsCount => _items.Count;
 
-        public IEnumerable Items
+        public IList Items
         {
             get => _items;
             set
