@@ -404,7 +404,7 @@ namespace ELNERA.XRProj
 
             try
             {
-                XRSceneAsset sceneAsset = await Internal_LoadSceneAsset(proj);
+                XRPrefabAsset sceneAsset = await Internal_LoadSceneAsset(proj);
                 XRScene scene = sceneAsset.CreateInstance<XRScene>();
                 _eventSystem.Invoke<EditorSceneLoadedEvent>(new EditorSceneLoadedEvent(scene));
 

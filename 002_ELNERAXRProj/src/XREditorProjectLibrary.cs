@@ -52,7 +52,7 @@ namespace ELNERA.XRProj
                 item.OnDataUpdate.Invoke();
                 return;
             }
-            AddLocalFile(e.Project);
+            AddLocalFile((XRFileProject)e.Project);
         }
 
         protected override void AddLocalFile(XRFileProject localFile)

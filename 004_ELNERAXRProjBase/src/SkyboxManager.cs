@@ -23,5 +23,10 @@ namespace ELNERA.XRProjBase
             _skybox.color = image != null ? Color.white : sky.Color;
             RenderSettings.skybox = _skybox;
         }
+
+        /// <summary>
+        /// Back to the sky of a new scene (its default colour), once no project is open.
+        /// </summary>
+        public void ResetSky() => ApplySky(new SkyboxData());
     }
 }

@@ -5,7 +5,7 @@ namespace ELNERA.XRProjBase
 {
     /// <summary>
     /// A transform key's values: local position, rotation (euler angles) and scale, and whether
-    /// the key sets the position and the rotation.
+    /// the key sets the position, the rotation and the scale.
     /// </summary>
     [Serializable]
     public class TransformData
@@ -15,6 +15,7 @@ namespace ELNERA.XRProjBase
         [SerializeField] private Vector3 _scale = Vector3.one;
         [SerializeField] private bool _usePosition;
         [SerializeField] private bool _useRotation;
+        [SerializeField] private bool _useScale;
 
         public Vector3 Position
         {
@@ -44,6 +45,12 @@ namespace ELNERA.XRProjBase
         {
             get => _useRotation;
             set => _useRotation = value;
+        }
+
+        public bool UseScale
+        {
+            get => _useScale;
+            set => _useScale = value;
         }
     }
 }

@@ -3,6 +3,6 @@ namespace ELNERA.XRPlatform {
         /// <summary>
         /// Exposes only progress, with no completion event, so callers poll it.
         /// </summary>
-        float Progress { get; }
+        float Progress { get; set; }
     }
 }
