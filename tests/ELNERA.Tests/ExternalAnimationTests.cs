@@ -1,0 +1,60 @@
+using System.Linq;
+using ELNERA.BaseUnity;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The clips imported with a model: each becomes an animation whose track plays the clip on
+    /// the model's ExternalAnimator.
+    /// </summary>
+    public class ExternalAnimationTests : StandInTest
+    {
+        private readonly AnimationPlayer _player;
+
+        public ExternalAnimationTests()
+        {
+            var root = new GameObject("Animation");
+            root.SetActive(false);
+            _player = root.AddComponent<AnimationPlayer>();
+            var installer = root.AddComponent<AnimationPlayerInstaller>();
+            SetField(installer, "_player", _player);
+            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
+            var context = root.AddComponent<SceneContext>();
+            context.Installers = new MonoInstaller[] { installer };
+            root.SetActive(true);
+        }
+
+        [Fact]
+        public void AnImportedClipPlaysThroughItsAnimationAndIsSwitchedOffAfterItsEnd()
+        {
+            var model = XRNode.New<XRModel>("Pump");
+            var door = new GameObject("Door").transform;
+            door.SetParent(model.transform);
+            var animator = model.gameObject.AddComponent<ExternalAnimator>();
+            var info = new ExternalAnimationInfo(new AnimationClip { name = "Open", length = 2f });
+            info.Targets.Add(new ExternalAnimationTarget(door, "localPosition"));
+            animator.AddMeta(info);
+
+            var animation = animator.CreateExternalAnimations().Single();
+            var track = animation.GetComponentInChildren<ExternalAnimationTrack>();
+            Assert.Equal("Open", animation.Name);
+            Assert.Equal("Open", track.ClipName);
+            Assert.Equal(2f, track.Clips.Single().Duration);
+
+            var state = animator.GetState("Open");
+            _player.Open(animation);
+            _player.Play();
+            Assert.True(StandInEngine.RunUntil(() => _player.Time >= 1f));
+            Assert.True(state.enabled);
+            Assert.InRange(state.normalizedTime, 0.4f, 0.6f);
+            Assert.True(StandInEngine.RunUntil(() => !_player.IsPlaying));
+
+            _player.Stop();
+            Assert.False(state.enabled);
+        }
+    }
+}
