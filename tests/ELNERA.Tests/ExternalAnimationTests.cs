@@ -56,5 +56,27 @@ namespace ELNERA.Tests
             _player.Stop();
             Assert.False(state.enabled);
         }
+
+        [Fact]
+        public void TheEditorFreezesEachAnimatedTransformOnceAndNoOtherComponent()
+        {
+            var model = XRNode.New<XRModel>("Pump");
+            var door = new GameObject("Door").transform;
+            door.SetParent(model.transform);
+            var light = new GameObject("Lamp").AddComponent<Light>();
+            var animator = model.gameObject.AddComponent<ExternalAnimator>();
+            var open = new ExternalAnimationInfo(new AnimationClip { name = "Open", length = 1f });
+            open.Targets.Add(new ExternalAnimationTarget(door, "localPosition"));
+            open.Targets.Add(new ExternalAnimationTarget(light, "intensity"));
+            var close = new ExternalAnimationInfo(new AnimationClip { name = "Close", length = 1f });
+            close.Targets.Add(new ExternalAnimationTarget(door, "localRotation"));
+            animator.AddMeta(open);
+            animator.AddMeta(close);
+
+            new ELNERA.XRProj.ExternalAnimatorEditorProcessor().Process(animator);
+
+            Assert.Single(door.GetComponents<ELNERA.XRProj.FreezeParenting>());
+            Assert.Null(light.GetComponent<ELNERA.XRProj.FreezeParenting>());
+        }
     }
 }
