@@ -20,12 +20,7 @@ namespace ELNERA.Tests
             var root = new GameObject("Animation");
             root.SetActive(false);
             _player = root.AddComponent<AnimationPlayer>();
-            var installer = root.AddComponent<AnimationPlayerInstaller>();
-            SetField(installer, "_player", _player);
-            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
-            var context = root.AddComponent<SceneContext>();
-            context.Installers = new MonoInstaller[] { installer };
-            root.SetActive(true);
+            TimelineTests.OpenAnimationScene(root, _player);
         }
 
         [Fact]

@@ -25,13 +25,9 @@ namespace ELNERA.Tests
             root.SetActive(false);
             _animations = root.AddComponent<AnimationPlayer>();
             _procedures = root.AddComponent<ProceduresPlayer>();
-            var animationInstaller = root.AddComponent<AnimationPlayerInstaller>();
-            SetField(animationInstaller, "_player", _animations);
-            SetField(animationInstaller, "_pool", root.AddComponent<XRPoolService>());
             var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
             SetField(proceduresInstaller, "_player", _procedures);
-            root.AddComponent<SceneContext>().Installers = new MonoInstaller[] { animationInstaller, proceduresInstaller };
-            root.SetActive(true);
+            TimelineTests.OpenAnimationScene(root, _animations, proceduresInstaller);
         }
 
         /// <summary>

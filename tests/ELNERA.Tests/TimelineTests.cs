@@ -24,17 +24,27 @@ namespace ELNERA.Tests
             var root = new GameObject("Animation");
             root.SetActive(false);
             _player = root.AddComponent<AnimationPlayer>();
-            var installer = root.AddComponent<AnimationPlayerInstaller>();
-            SetField(installer, "_player", _player);
-            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
-            var context = root.AddComponent<SceneContext>();
-            context.Installers = new MonoInstaller[] { installer };
-            root.SetActive(true);
+            var context = OpenAnimationScene(root, _player);
             _container = context.Container;
             _service = context.Container.Resolve<IAnimationProcessorService>();
         }
 
         private readonly DiContainer _container;
+
+        /// <summary>
+        /// Activates the inactive root with a scene context running the animation installer (the
+        /// scene's player and pool) and any further installers.
+        /// </summary>
+        internal static SceneContext OpenAnimationScene(GameObject root, AnimationPlayer player, params MonoInstaller[] more)
+        {
+            var installer = root.AddComponent<AnimationPlayerInstaller>();
+            SetField(installer, "_player", player);
+            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
+            var context = root.AddComponent<SceneContext>();
+            context.Installers = new MonoInstaller[] { installer }.Concat(more).ToArray();
+            root.SetActive(true);
+            return context;
+        }
 
         private static XRObject Cube(Color color)
         {
