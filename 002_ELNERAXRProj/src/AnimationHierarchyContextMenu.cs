@@ -1,4 +1,3 @@
-using Battlehub.RTSaveLoad;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 

@@ -1,4 +1,3 @@
-using BaseUnityExtensions;
 using Battlehub.UIControls;
 using ELNERA.BaseUnity;
 using ELNERA.Localization;
@@ -43,8 +42,8 @@ namespace ELNERA.XRProj
             base.Awake();
             // Duplicate is registered as not always active while grouping is always active; both
             // handlers re-check their own Can* guard before acting.
-            Hotkeys.RegisterCommand("Duplicate", "Timeline", alwaysActive: false, DuplicateSelection, KeyCode.D, HotkeyFlags.Ctrl);
-            Hotkeys.RegisterCommand("GroupSelection", "Timeline", alwaysActive: true, CreateGroupForSelection, KeyCode.G, HotkeyFlags.Ctrl);
+            Hotkeys.RegisterCommand("Duplicate", "Timeline", allowMouseOver: false, DuplicateSelection, KeyCode.D, HotkeyFlags.Ctrl);
+            Hotkeys.RegisterCommand("GroupSelection", "Timeline", allowMouseOver: true, CreateGroupForSelection, KeyCode.G, HotkeyFlags.Ctrl);
         }
 
         #endregion
@@ -121,14 +120,14 @@ namespace ELNERA.XRProj
 
         public override float GetStart(TimelineNode item)
         {
-            // Throws if the item is not an ITimelineClip; the base class is expected to call this
+            // Throws if the item is not a TimelineClipNode; the base class is expected to call this
             // only for clips.
-            return ((ITimelineClip)item).Start;
+            return ((TimelineClipNode)item).Start;
         }
 
         public override float GetDuration(TimelineNode item)
         {
-            return ((ITimelineClip)item).Duration;
+            return ((TimelineClipNode)item).Duration;
         }
 
         /// <summary>

@@ -50,13 +50,13 @@ namespace ELNERA.XRProj
         {
             // For positions, an empty min field reads as negative infinity and an empty max field
             // as positive infinity, meaning no limit on that side.
-            get => Type == ConstrainType.Position ? ValidatePosition(_minInput, true) : ValidateText(_minInput);
+            get => Type == ConstrainType.POSITION ? ValidatePosition(_minInput, true) : ValidateText(_minInput);
             set => _minInput.Value = value.ToString(PRECISION_LEVEL);
         }
 
         private float MaxValue
         {
-            get => Type == ConstrainType.Position ? ValidatePosition(_maxInput) : ValidateText(_maxInput);
+            get => Type == ConstrainType.POSITION ? ValidatePosition(_maxInput) : ValidateText(_maxInput);
             set => _maxInput.Value = value.ToString(PRECISION_LEVEL);
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ELNERA.BaseUnity;
-using ELNERA.Serialization.Properties;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Zenject;

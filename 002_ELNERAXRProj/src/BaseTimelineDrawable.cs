@@ -7,9 +7,9 @@ namespace ELNERA.XRProj {
     }
 
     /// <summary>
-    /// A timeline drawable that also reports a duration.
+    /// The root group of a timeline, with its length in time.
     /// </summary>
-    public interface ITimelineDrawable : IBaseTimelineDrawable {
+    public interface ITimelineDrawable : IGroupDrawable {
         float Duration { get; }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ELNERA.XRProjBase;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using Zenject;
 

@@ -7,7 +7,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using VRInput = ELNERA.XRPlatform.Input;
 
 namespace ELNERA.XRProj
 {

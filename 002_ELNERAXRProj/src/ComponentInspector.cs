@@ -197,23 +197,23 @@ namespace ELNERA.XRProj
             AddProperty(new SeparatorProperty());
         }
 
-        protected void AddProperty(InspectorProperty property, InspectorConditionDelegate? showCondition = null)
+        protected void AddProperty(InspectorProperty property, InspectorConditionDelegate? condition = null)
         {
             _createdProperties.Add(property);
 
-            if ( showCondition != null )
-                property.DisplayCondition = showCondition;
+            if ( condition != null )
+                property.DisplayCondition = condition;
         }
 
         protected T AddProperty<T>
         (
             string memberName,
             bool watchChanges = false,
-            InspectorConditionDelegate? displayCondition = null
+            InspectorConditionDelegate? condition = null
         )
             where T : MemberProperty
         {
-            return AddProperty<T>(memberName, memberName, watchChanges, displayCondition);
+            return AddProperty<T>(memberName, memberName, watchChanges, condition);
         }
 
         protected T AddProperty<T>
@@ -221,7 +221,7 @@ namespace ELNERA.XRProj
             string displayName,
             string memberName,
             bool watchChanges = false,
-            InspectorConditionDelegate? showCondition = null
+            InspectorConditionDelegate? condition = null
         )
             where T : MemberProperty
         {
@@ -234,7 +234,7 @@ namespace ELNERA.XRProj
                 instance => member!.GetMemberValue(instance),
                 (instance, value) => member!.SetMemberValue(instance, value),
                 watchChanges,
-                showCondition
+                condition
             );
             property.PropertyType = member!.GetReturnType();
             return property;
@@ -246,7 +246,7 @@ namespace ELNERA.XRProj
             MemberGetter getter,
             MemberSetter setter,
             bool watchChanges = false,
-            InspectorConditionDelegate? showCondition = null
+            InspectorConditionDelegate? condition = null
         )
             where T : MemberProperty
         {
@@ -265,7 +265,7 @@ namespace ELNERA.XRProj
 
             T property = CreateProperty(new object[] { displayName, getter, setter });
             property.WatchChanges = watchChanges;
-            AddProperty(property, showCondition);
+            AddProperty(property, condition);
             return property;
         }
 

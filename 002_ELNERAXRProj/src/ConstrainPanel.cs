@@ -46,7 +46,7 @@ namespace ELNERA.XRProj
                 axis.OnMinClicked += axisPanel => OnMinClicked(axisPanel);
                 axis.OnMaxClicked += axisPanel => OnMaxClicked(axisPanel);
 
-                if (type == ConstrainType.Rotation)
+                if (type == ConstrainType.ROTATION)
                 {
                     if (_data[i].Mode == ConstrainMode.Free)
                     {

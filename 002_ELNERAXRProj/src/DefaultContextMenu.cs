@@ -120,7 +120,7 @@ namespace ELNERA.XRProj
         private void Rename()
         {
             // Safe to index because CanRename requires exactly one selected item.
-            _hierarchyView.TreeView.GetTreeViewItem(_selection[0]).PopRename();
+            ((HierarchyTreeItem)_hierarchyView.TreeView.GetTreeViewItem(_selection[0])).PopRename();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ELNERA.BaseUnity;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
@@ -82,10 +83,10 @@ namespace ELNERA.XRProj
 
         private void InitialFlagsSetup(XRLayer layer)
         {
-            HideToggle.Value = layer.HasFlag(XRLayerFlag.Hidden);
-            XrayToggle.Value = layer.HasFlag(XRLayerFlag.Xray);
-            CutToggle.Value = layer.HasFlag(XRLayerFlag.Cut);
-            IdentityToggle.Value = layer.HasFlag(XRLayerFlag.Identity);
+            HideToggle.Value = layer.HasFlag(XRLayerFlag.Hide);
+            XrayToggle.Value = layer.HasFlag(XRLayerFlag.XRay);
+            CutToggle.Value = layer.HasFlag(XRLayerFlag.CutPlane);
+            IdentityToggle.Value = layer.HasFlag(XRLayerFlag.Identify);
         }
 
         private void AddObject()
@@ -174,10 +175,10 @@ namespace ELNERA.XRProj
         {
             var flags = XRLayerFlag.None;
             
-            AddFlag(ref flags, XRLayerFlag.Hidden, HideToggle);
-            AddFlag(ref flags, XRLayerFlag.Xray, XrayToggle);
-            AddFlag(ref flags, XRLayerFlag.Cut, CutToggle);
-            AddFlag(ref flags, XRLayerFlag.Identity, IdentityToggle);
+            AddFlag(ref flags, XRLayerFlag.Hide, HideToggle);
+            AddFlag(ref flags, XRLayerFlag.XRay, XrayToggle);
+            AddFlag(ref flags, XRLayerFlag.CutPlane, CutToggle);
+            AddFlag(ref flags, XRLayerFlag.Identify, IdentityToggle);
 
             Data.SetFlags(_layerInfo.Id, flags);
         }

@@ -29,7 +29,7 @@ namespace ELNERA.XRProj
         /// <summary>
         /// Every node passed in is dereferenced here, so each must be set.
         /// </summary>
-        private Transform[] GetHandles(params XRNode[] nodes)
+        private Transform[] GetHandles(params Component[] nodes)
             => nodes.Select(n => n.transform).ToArray();
     }
 }

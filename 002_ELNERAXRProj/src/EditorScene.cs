@@ -6,9 +6,6 @@ using ELNERA.XRProjBase;
 using Sirenix.Utilities;
 using UnityEngine;
 using Zenject;
-using Localization = ELNERA.XRProjBase.Localization;
-using ELNERA.BaseUnity.Debug;
-using ELNERA.XRProj.EditorView;
 using TMPro;
 using UnityEngine.Events;
 
@@ -131,7 +128,7 @@ namespace ELNERA.XRProj
         {
             if (_converter.IsConverting)
             {
-                DialogBox.ShowDialog(Localization.Text.Warning, Localization.Text.ConversionInProgress);
+                DialogBox.ShowDialog(XRProjBase.Localization.Text.Warning, XRProjBase.Localization.Text.ConversionInProgress);
                 return;
             }
 

@@ -1,7 +1,5 @@
 using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
-using ELNERA.VCon;
-using ELNERA.XRProj.Profiler;
 using ELNERA.XRProjBase;
 using UnityEngine;
 

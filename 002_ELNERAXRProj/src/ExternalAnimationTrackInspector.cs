@@ -1,4 +1,3 @@
-using FluffyUnderware.DevTools.Extensions;
 using ELNERA.XRProjBase;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BaseNetworking.SaveLoad;
 using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using Sirenix.Utilities;

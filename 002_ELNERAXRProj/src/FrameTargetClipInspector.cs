@@ -91,7 +91,7 @@ namespace ELNERA.XRProj
 		private bool Validate(object instance) =>
 			EditorTimelineUtils.GetTrack(Cast(instance)).Target != null;
 
-		private XRObject GetNode(FrameTargetClip clip) => EditorTimelineUtils.GetTrack(clip).Target;
+		private XRObject GetNode(FrameTargetClip clip) => EditorTimelineUtils.GetTrack(clip).Target as XRObject;
 
 		private void GetCurrentCamera()
 		{

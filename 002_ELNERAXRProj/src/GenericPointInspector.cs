@@ -4,6 +4,7 @@ using System.Linq;
 using Battlehub.RTCommon;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
 using Sirenix.Utilities;
 using UnityEngine;
 using Zenject;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ELNERA.XRProjBase;
 using UnityEngine;
 
 namespace ELNERA.XRProj

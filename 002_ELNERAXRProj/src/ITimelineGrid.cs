@@ -1,6 +1,5 @@
 using System;
 
-using MPack;
 
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using ELNERA.Localization;
 using ELNERA.XRProj;
 using JetBrains.Annotations;
 using TMPro;
-using UI.Xml;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using ELNERA.BaseUnity;
 using ELNERA.Localization;
-using ELNERA.Localization.Components;
 using ModelShark;
 using TMPro;
 using UnityEngine;

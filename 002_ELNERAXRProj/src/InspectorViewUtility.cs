@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FluffyUnderware.DevTools.Extensions;
 using ELNERA.BaseUnity;
 using ELNERA.XRProj.AddComponent;
 using ELNERA.XRProjBase;
+using Sirenix.Utilities;
 using UnityEngine;
 
 namespace ELNERA.XRProj

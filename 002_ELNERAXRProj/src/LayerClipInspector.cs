@@ -14,19 +14,19 @@ namespace ELNERA.XRProj
 
             AddProperty<EnumProperty>(nameof(LayerClip.PreExtrapolate), false);
             AddProperty<EnumProperty>(nameof(LayerClip.PostExtrapolate), false);
-            AddProperty<GenericProperty<bool>>(nameof(LayerClip.Hide), GetHide, SetHide, false);
-            AddProperty<GenericProperty<bool>>(nameof(LayerClip.XRay), GetXRay, SetXRay, false);
-            AddProperty<GenericProperty<bool>>(nameof(LayerClip.Cut), GetCut, SetCut, false);
-            AddProperty<GenericProperty<bool>>(nameof(LayerClip.Identification), GetIdentification, SetIdentification, false);
+            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.Hide), GetHide, SetHide, false);
+            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.XRay), GetXRay, SetXRay, false);
+            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.CutPlane), GetCut, SetCut, false);
+            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.Identify), GetIdentification, SetIdentification, false);
         }
 
-        private void SetIdentification(object instance, object value) => SetFlag(instance, value, XRLayerFlag.Identification);
+        private void SetIdentification(object instance, object value) => SetFlag(instance, value, XRLayerFlag.Identify);
 
-        private object GetIdentification(object instance) => HasFlag(instance, XRLayerFlag.Identification);
+        private object GetIdentification(object instance) => HasFlag(instance, XRLayerFlag.Identify);
 
-        private void SetCut(object instance, object value) => SetFlag(instance, value, XRLayerFlag.Cut);
+        private void SetCut(object instance, object value) => SetFlag(instance, value, XRLayerFlag.CutPlane);
 
-        private object GetCut(object instance) => HasFlag(instance, XRLayerFlag.Cut);
+        private object GetCut(object instance) => HasFlag(instance, XRLayerFlag.CutPlane);
 
         private void SetXRay(object instance, object value) => SetFlag(instance, value, XRLayerFlag.XRay);
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using TMPro;
-using UI.Xml;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ELNERA.Context;
 using ELNERA.XRProjBase;
 using Zenject;
 using UnityEngine;

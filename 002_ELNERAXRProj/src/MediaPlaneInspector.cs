@@ -14,14 +14,14 @@ namespace ELNERA.XRProj
 			AddProperty<EnumProperty>(nameof(MediaPlaneObject.Type), nameof(MediaPlaneObject.Type), false);
 			AddProperty<ComponentProperty<ImageMediaObject>>(nameof(MediaPlaneObject.Image), nameof(MediaPlaneObject.Image), false, IsImage);
 			// The label is taken from Color but the property is bound to ImageColor.
-			AddProperty<ColorProperty>(nameof(MediaPlaneObject.Color), nameof(MediaPlaneObject.ImageColor), false, IsImage);
+			AddProperty<ColorProperty>("Color", nameof(MediaPlaneObject.ImageColor), false, IsImage);
 			AddProperty<ComponentProperty<VideoMediaObject>>(nameof(MediaPlaneObject.Video), nameof(MediaPlaneObject.Video), false, IsVideo);
 			AddProperty<FloatSliderProperty>(nameof(MediaPlaneObject.Volume), false, IsVideo);
 		}
 
-		private bool IsImage(object instance) => CheckType(instance, MediaType.Image);
+		private bool IsImage(object instance) => CheckType(instance, MediaType.IMAGE);
 		private bool IsChromaKey(object instance) => Cast(instance).ChromaKey && IsVideo(instance);
-		private bool IsVideo(object instance) => CheckType(instance, MediaType.Video);
+		private bool IsVideo(object instance) => CheckType(instance, MediaType.VIDEO);
 		/// <summary>
 		/// Type drives the visibility predicates, so changing it shows a different set of fields.
 		/// </summary>

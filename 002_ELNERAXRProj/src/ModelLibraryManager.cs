@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Cysharp.Threading.Tasks;
-using DataCvrtLib;
 using Ionic.Zip;
 using Newtonsoft.Json;
 using ELNERA.BaseUnity;

@@ -5,7 +5,6 @@ using Zenject;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 using Battlehub.RTCommon;
-using ELNERA.BaseUnity.UI;
 
 namespace ELNERA.XRProj
 {

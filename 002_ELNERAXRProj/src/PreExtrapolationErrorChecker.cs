@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
+using ModestTree;
 using UnityEngine;
 
 namespace ELNERA.XRProj

@@ -9,7 +9,7 @@ namespace ELNERA.XRProj
     /// Root group. Its child tracks are the procedure's tasks, and track edits go straight to the
     /// procedure's task list.
     /// </summary>
-    public class ProcedureGroupDrawable : BaseGroupTrackDrawable<XRProcedure, ProcedureTask>
+    public class ProcedureGroupDrawable : BaseGroupTrackDrawable<XRProcedure, ProcedureTask>, ITimelineDrawable
     {
         public float Duration => GenericData.Duration;
 

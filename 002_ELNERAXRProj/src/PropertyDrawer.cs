@@ -88,9 +88,9 @@ namespace ELNERA.XRProj
 
             void OnUndo(UndoTask task)
             {
-                // The handler receives Undo to apply newValues and otherwise applies oldValues;
-                // this mapping and the one in Vector3CustomUndo must stay the same.
-                var valuesToSet = task == UndoTask.Undo ? newValues : oldValues;
+                // Undo puts back the values from before the edit, Do the edited ones; this mapping
+                // and the one in Vector3CustomUndo must stay the same.
+                var valuesToSet = task == UndoTask.Undo ? oldValues : newValues;
                 for (var i = 0; i < Instances.Length; i++)
                 {
                     Property.Set(Instances[i], valuesToSet[i]);

@@ -5,7 +5,6 @@ using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using ELNERA.BaseUnity;
 using JetBrains.Annotations;
-using Ookii.Dialogs;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using SFB;
@@ -14,7 +13,6 @@ using Zenject;
 using ELNERA.XRSerializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using RuntimeUtilities.Async;
 using Cysharp.Threading.Tasks;
 using TMPro;
 using Ionic.Zip;
@@ -209,7 +207,7 @@ namespace ELNERA.XRProj {
 
         public void LoadScene() {
             // For an outdated project the user must confirm; choosing No leaves it unloaded.
-            if (_editorProjectLibrary.Items[Id].LocalStatus == XRFileStatus.NeedsUpdate) {
+            if (_editorProjectLibrary.Items[Id].LocalStatus == XRFileStatus.Outdated) {
                 DialogBox.ShowDialog("{Text.Alert}", "{Text.Warning.ProjectOutdated}", 
                     new DialogButton("{Text.Warning.Yes}", () => ReallyLoadScene()),
                     new DialogButton("{Text.Warning.No}")

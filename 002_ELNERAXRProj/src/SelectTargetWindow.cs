@@ -117,9 +117,9 @@ namespace ELNERA.XRProj
             //Check if selected == null first
             if (_selected == null || _targetList.All(item => item.Data != _selected))
             {
-                if (_targetList.ItemCount > 0)
+                if (_targetList.Count > 0)
                 {
-                    // Guarded by ItemCount, but First throws if every item is inactive.
+                    // Guarded by Count, but First throws if every item is inactive.
                     var firstChild = _targetList.ItemContainer.GetChildren().First(t => t.gameObject.activeSelf).GetComponent<TargetItem>();
                     OnItemSelected(firstChild.Data, false);
                 }

@@ -103,7 +103,7 @@ namespace ELNERA.XRProj
         {
             value = 0;
             // Accepts either a comma or a point as the decimal separator.
-            if (!_textInput.Value.Replace(',', '.').TryParseFloatIgnoreCulture(ref value))
+            if (!_textInput.Value.Replace(',', '.').TryParseFloatIgnoreCulture(out value))
             {
                 return false;
             }

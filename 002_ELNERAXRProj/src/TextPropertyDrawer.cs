@@ -20,6 +20,7 @@ namespace ELNERA.XRProj
                                  ? TMPro.TMP_InputField.LineType.MultiLineNewline
                                  : TMPro.TMP_InputField.LineType.SingleLine;
             tmpInput.textComponent.enableWordWrapping = true;
+            tmpInput.readOnly = Property.IsReadOnly;
             input.onValueChanged.AddListener(OnValueChanged);
         }
         

@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
 using System.Linq;
-using BaseUnity;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Battlehub.UIControls;
 using Cysharp.Threading.Tasks;
 using ELNERA.BaseUnity;
-using ELNERA.XRProj.RuntimeEditorSystem;
 using TMPro;
 using UnityEngine.EventSystems;
 using Zenject;

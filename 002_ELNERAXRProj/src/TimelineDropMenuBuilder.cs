@@ -14,7 +14,7 @@ namespace ELNERA.XRProj
         private Action<ITrackTemplate> _onClick;
         private IEnumerable<ITrackTemplate> _templates;
 
-        public bool Dynamic => true;
+        public override bool Dynamic => true;
 
         public void Open(Vector3 location, IEnumerable<ITrackTemplate> templates, Action<ITrackTemplate> onClick)
         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Battlehub.UIControls;
-using ELNERA.XRProj.Commands;
 using ELNERA.XRProjBase;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -89,7 +89,7 @@ namespace ELNERA.XRProj
             {
                 switch (task)
                 {
-                    case UndoTask.Redo: SetComponentName(newText);
+                    case UndoTask.Do: SetComponentName(newText);
                         break;
                     // Any task other than Redo restores the old name.
                     default: SetComponentName(oldText);

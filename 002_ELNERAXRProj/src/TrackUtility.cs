@@ -9,7 +9,7 @@ namespace ELNERA.XRProj
             return TryGetFromParent<T>(track, out _);
         }
     
-        public static bool ContainsOnChildren<T>(TimelineTrack timelineTrack) where T : IActionTrack
+        public static bool ContainsOnChildren<T>(this TimelineTrack timelineTrack) where T : IActionTrack
         {
             // Depth-first search; the track itself counts before its children.
             if(timelineTrack is T) return true;

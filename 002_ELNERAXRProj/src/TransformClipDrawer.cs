@@ -39,7 +39,7 @@ namespace ELNERA.XRProj
         private AnimationUIManager _animUiManager;
         private Image _image;
         private UIFrameList _frameList;
-        public bool IsDrawing => _frameList.ItemCount > 0;
+        public bool IsDrawing => _frameList.Count > 0;
         private TransformClip _transformClip => Target;
 
         /// <summary>

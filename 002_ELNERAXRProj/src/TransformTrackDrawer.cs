@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Battlehub.RTSaveLoad;
 using ELNERA.BaseUnity;
 using ELNERA.XRProjBase;
 using UnityEngine;

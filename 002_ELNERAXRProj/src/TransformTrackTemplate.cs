@@ -1,5 +1,4 @@
 using ELNERA.XRProjBase;
-using UnityEngine.Pool;
 
 namespace ELNERA.XRProj
 {

@@ -13,17 +13,17 @@ namespace ELNERA.XRProj
 			AddProperty<GenericProperty<bool>>(nameof(TriggerActivationAction.Hints));
 			// Highlighting is editable only when hints target an object.
 			AddProperty<GenericProperty<bool>>(nameof(TriggerActivationAction.HighlightObject),
-				instance => Cast(instance).HintsOnTarget());
+				condition: instance => Cast(instance).HintsOnTarget());
 
 			// Arrow and area highlighting depend on hints being enabled.
 			AddProperty<GenericProperty<bool>>(nameof(TriggerActivationAction.UseArrowPointer),
-                instance => Cast(instance).Hints);
+                condition: instance => Cast(instance).Hints);
             AddProperty<GenericProperty<bool>>(nameof(TriggerActivationAction.HighlightArea),
-	            instance => Cast(instance).Hints);
+	            condition: instance => Cast(instance).Hints);
 
             // The area mode matters only when the trigger is being highlighted.
             AddProperty<EnumProperty>(nameof(TriggerActivationAction.AreaMode), 
-	            instance => Cast(instance).DoHighlightTrigger());
+	            condition: instance => Cast(instance).DoHighlightTrigger());
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace ELNERA.XRProj
 {
     public static class UITrackHelpers
     {
-        public static ITrackDrawable FindDrawable(VirtualizingTreeView hierarchy, TimelineNode node)
+        public static ITrackDrawable FindDrawable(this VirtualizingTreeView hierarchy, TimelineNode node)
         {
             // Assumes the first root item is the root group; the search is depth-first and returns
             // the first match or null.

@@ -67,7 +67,7 @@ namespace ELNERA.XRProj
 
             void OnUndo(UndoTask task)
             {
-                var valuesToSet = task == UndoTask.Undo ? newValues : oldValues;
+                var valuesToSet = task == UndoTask.Undo ? oldValues : newValues;
                 SetValues(valuesToSet);
                 // Reports whether the applied values differ across instances.
                 _onApplyUndo(!valuesToSet.AllEquals());

@@ -38,7 +38,7 @@ namespace ELNERA.XRProj
 			ClearMaterialList();
 		}
 
-		private void PopulateMaterials(List<XRMaterial> materials)
+		private void PopulateMaterials(IReadOnlyList<XRMaterial> materials)
 		{
 			foreach (var material in materials)
 			{

@@ -179,6 +179,31 @@ namespace ELNERA.XRProjBase
         }
 
         /// <summary>
+        /// Removes the clip with this instance id, if the track holds it.
+        /// </summary>
+        public void RemoveClip(int id)
+        {
+            var clip = _clips.Find(c => c.GetInstanceID() == id);
+            if (clip != null)
+            {
+                RemoveClip(clip);
+            }
+        }
+
+        /// <summary>
+        /// False where the clip would overlap another clip of this track (touching ends are allowed).
+        /// </summary>
+        public bool ValidateClip(TimelineClip clip)
+        {
+            return _clips.All(other => other == clip || other.End <= clip.Start || other.Start >= clip.End);
+        }
+
+        public override IEnumerable<TimelineClip> GetClipsAt(float time)
+        {
+            return _clips.Where(c => c.Contains(time));
+        }
+
+        /// <summary>
         /// Orders the clips by start; clips that start together keep their order.
         /// </summary>
         public void SortClips()

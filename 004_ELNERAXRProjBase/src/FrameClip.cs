@@ -23,6 +23,14 @@ namespace ELNERA.XRProjBase
         {
             key.transform.SetParent(transform);
             _keys.Add(key);
+            SortKeys();
+        }
+
+        /// <summary>
+        /// Orders the keys by time, after a key's time has changed.
+        /// </summary>
+        public void SortKeys()
+        {
             var sorted = _keys.OrderBy(k => k.NormalizedTime).ToList();
             _keys.Clear();
             _keys.AddRange(sorted);

@@ -206,6 +206,12 @@ namespace ELNERA.XRProjBase
 
         public PopupCameraMedia CameraMedia => _cameraMedia;
 
+        public float CameraFieldOfView
+        {
+            get => _cameraMedia.FieldOfView;
+            set => _cameraMedia.FieldOfView = value;
+        }
+
         public float Volume
         {
             get => _volume;

@@ -17,6 +17,14 @@ namespace ELNERA.XRProjBase
         [SerializeField] private bool _isBillboard;
         [SerializeField] private bool _lineEnabled = true;
         [SerializeField] private bool _backgroundEnabled = true;
+        [SerializeField] private bool _screenSpace;
+        [SerializeField] private float _screenWidth = 400f;
+        [SerializeField] private TextAnchor _screenAnchor = TextAnchor.MiddleCenter;
+        [SerializeField] private bool _overlay;
+        [SerializeField] private Color _backgroundColor = Color.black;
+        [SerializeField] private float _margin = 10f;
+        [SerializeField] private bool _useRoundEdge = true;
+        [SerializeField] private PopupConnectionPoint _connectionPoint;
 
         public Vector3 Position
         {
@@ -28,6 +36,12 @@ namespace ELNERA.XRProjBase
         {
             get => _rotation;
             set => _rotation = value;
+        }
+
+        public Vector3 EulerAngles
+        {
+            get => _rotation.eulerAngles;
+            set => _rotation = Quaternion.Euler(value);
         }
 
         public float Scale
@@ -61,6 +75,60 @@ namespace ELNERA.XRProjBase
         {
             get => _backgroundEnabled;
             set => _backgroundEnabled = value;
+        }
+
+        /// <summary>
+        /// Shown on the screen, at the anchor, ScreenWidth pixels wide, instead of in the scene.
+        /// </summary>
+        public bool ScreenSpace
+        {
+            get => _screenSpace;
+            set => _screenSpace = value;
+        }
+
+        public float ScreenWidth
+        {
+            get => _screenWidth;
+            set => _screenWidth = value;
+        }
+
+        public TextAnchor ScreenAnchor
+        {
+            get => _screenAnchor;
+            set => _screenAnchor = value;
+        }
+
+        /// <summary>
+        /// Drawn over the scene, never hidden behind objects.
+        /// </summary>
+        public bool Overlay
+        {
+            get => _overlay;
+            set => _overlay = value;
+        }
+
+        public Color BackgroundColor
+        {
+            get => _backgroundColor;
+            set => _backgroundColor = value;
+        }
+
+        public float Margin
+        {
+            get => _margin;
+            set => _margin = value;
+        }
+
+        public bool UseRoundEdge
+        {
+            get => _useRoundEdge;
+            set => _useRoundEdge = value;
+        }
+
+        public PopupConnectionPoint ConnectionPoint
+        {
+            get => _connectionPoint;
+            set => _connectionPoint = value;
         }
     }
 }

@@ -16,6 +16,12 @@ namespace ELNERA.XRProjBase
         [SerializeField] private bool _autoFontSize;
         [SerializeField] private Color _fontColor = Color.white;
 
+        /// <summary>
+        /// Raised by ReportUpdate, after the text or its style was changed.
+        /// </summary>
+        [field: NonSerialized]
+        public event Action OnUpdate;
+
         public string Name => _text;
         public Texture2D[] Thumbnails => null;
 
@@ -42,5 +48,7 @@ namespace ELNERA.XRProjBase
             get => _fontColor;
             set => _fontColor = value;
         }
+
+        public void ReportUpdate() => OnUpdate?.Invoke();
     }
 }

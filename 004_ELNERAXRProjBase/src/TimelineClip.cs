@@ -5,7 +5,7 @@ namespace ELNERA.XRProjBase
     /// <summary>
     /// A clip of an action track: it acts from Start for Duration.
     /// </summary>
-    public class TimelineClip : TimelineNode
+    public class TimelineClip : TimelineClipNode
     {
         [SerializeField]
         private float _start;
@@ -13,13 +13,13 @@ namespace ELNERA.XRProjBase
         [SerializeField]
         private float _duration = 1f;
 
-        public virtual float Start
+        public override float Start
         {
             get => _start;
             set => _start = value;
         }
 
-        public virtual float Duration
+        public override float Duration
         {
             get => _duration;
             set => _duration = value;

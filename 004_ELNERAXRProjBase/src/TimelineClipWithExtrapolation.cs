@@ -10,6 +10,11 @@ namespace ELNERA.XRProjBase
         /// nothing there.
         /// </summary>
         public abstract void SetPreExtrapolationEnabled(bool enabled);
+
+        /// <summary>
+        /// True where the clip acts before its start.
+        /// </summary>
+        public abstract bool HasPreExtrapolation { get; }
     }
 
     /// <summary>
@@ -26,5 +31,8 @@ namespace ELNERA.XRProjBase
         {
             PreExtrapolate = enabled ? DefaultExtrapolation : default;
         }
+
+        public override bool HasPreExtrapolation =>
+            !System.Collections.Generic.EqualityComparer<TExtrapolation>.Default.Equals(PreExtrapolate, default);
     }
 }

@@ -1,14 +1,15 @@
 using System;
+using System.Collections.Generic;
 
 namespace ELNERA.XRProjBase
 {
     /// <summary>
     /// A track of a timeline: it spans from Start for Duration and holds items (clips or child tracks).
     /// </summary>
-    public abstract class TimelineTrack : TimelineNode
+    public abstract class TimelineTrack : TimelineClipNode
     {
-        public abstract float Start { get; set; }
-        public abstract float Duration { get; set; }
+        public abstract override float Start { get; set; }
+        public abstract override float Duration { get; set; }
 
         /// <summary>
         /// Number of items (clips or child tracks) the track holds.
@@ -22,7 +23,13 @@ namespace ELNERA.XRProjBase
 
         public virtual bool CanScale => false;
 
-        public float GetEndTime() => Start + Duration;
+        /// <summary>
+        /// The clips of this track, or of its child tracks, that hold the time.
+        /// </summary>
+        public virtual IEnumerable<TimelineClip> GetClipsAt(float time)
+        {
+            yield break;
+        }
 
         public static T Create<T>() where T : TimelineTrack
         {

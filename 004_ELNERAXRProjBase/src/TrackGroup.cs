@@ -115,6 +115,17 @@ namespace ELNERA.XRProjBase
             }
         }
 
+        public override IEnumerable<TimelineClip> GetClipsAt(float time)
+        {
+            foreach (var child in _children)
+            {
+                foreach (var clip in child.GetClipsAt(time))
+                {
+                    yield return clip;
+                }
+            }
+        }
+
         /// <summary>
         /// Return the position of a child track.
         /// </summary>

@@ -5,5 +5,6 @@ namespace ELNERA.XRProjBase
     /// </summary>
     public class TransformFrame : KeyFrame<TransformData>
     {
+        public new TransformClip GetClip() => (TransformClip)base.GetClip();
     }
 }

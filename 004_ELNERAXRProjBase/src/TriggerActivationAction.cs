@@ -26,6 +26,9 @@ namespace ELNERA.XRProjBase
         [SerializeField]
         private bool _highlightArea = true;
 
+        [SerializeField]
+        private AreaHighlightMode _areaMode;
+
         private string _conditionId;
         private bool _isDone;
 
@@ -59,6 +62,12 @@ namespace ELNERA.XRProjBase
         {
             get => _highlightArea;
             set => _highlightArea = value;
+        }
+
+        public AreaHighlightMode AreaMode
+        {
+            get => _areaMode;
+            set => _areaMode = value;
         }
 
         public override bool IsDone => _isDone;

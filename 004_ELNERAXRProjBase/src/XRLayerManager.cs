@@ -74,6 +74,31 @@ namespace ELNERA.XRProjBase
             }
         }
 
+        /// <summary>
+        /// Moves a layer in the order; the default layer stays first and is not moved. Returns
+        /// the layer's index after the move.
+        /// </summary>
+        public int MoveLayer(XRLayer layer, MoveLayerAction action)
+        {
+            var index = _layers.IndexOf(layer);
+            if (index < 0 || layer.IsDefaultLayer())
+                return index;
+
+            var first = _layers[0].IsDefaultLayer() ? 1 : 0;
+            var last = _layers.Count - 1;
+            var target = action switch
+            {
+                MoveLayerAction.GoToTop => first,
+                MoveLayerAction.GoToBottom => last,
+                MoveLayerAction.MoveUp => Math.Max(first, index - 1),
+                _ => Math.Min(last, index + 1)
+            };
+
+            _layers.RemoveAt(index);
+            _layers.Insert(target, layer);
+            return target;
+        }
+
         public void RegisterItem(XRLayerItem item)
         {
             item.LayerManager = this;

@@ -15,6 +15,15 @@ namespace ELNERA.XRProjBase
         private PopupSettings _settings;
 
         public IMedia Media { get; private set; }
+
+        public BillboardMode BillboardMode { get; set; }
+
+        /// <summary>
+        /// Off, a popup whose settings ask for the screen is shown in the scene instead.
+        /// </summary>
+        public bool AllowScreenMode { get; set; } = true;
+
+        public bool InScreenSpace => AllowScreenMode && _settings != null && _settings.ScreenSpace;
         public bool IsVisible { get; private set; }
 
         /// <summary>
@@ -32,9 +41,22 @@ namespace ELNERA.XRProjBase
             UpdatePose();
         }
 
+        public void UpdateTarget(Transform target)
+        {
+            _target = target;
+            UpdatePose();
+        }
+
+        public void UpdateSettings(PopupSettings settings)
+        {
+            _settings = settings;
+            UpdatePose();
+        }
+
         public void Hide()
         {
             IsVisible = false;
+            SetTextMedia(null);
             Media = null;
             if (Player != null)
             {
@@ -52,6 +74,7 @@ namespace ELNERA.XRProjBase
                 return;
             }
 
+            SetTextMedia(media as TextMedia);
             Media = media;
             RefreshMedia();
         }
@@ -64,6 +87,22 @@ namespace ELNERA.XRProjBase
             if (Player != null && Media != null)
             {
                 Player.Open(Media);
+            }
+        }
+
+        /// <summary>
+        /// A text is opened again each time it reports a change.
+        /// </summary>
+        private void SetTextMedia(TextMedia text)
+        {
+            if (Media is TextMedia old)
+            {
+                old.OnUpdate -= RefreshMedia;
+            }
+
+            if (text != null)
+            {
+                text.OnUpdate += RefreshMedia;
             }
         }
 
@@ -85,7 +124,7 @@ namespace ELNERA.XRProjBase
         /// </summary>
         private void UpdatePose()
         {
-            if (_settings == null)
+            if (_settings == null || InScreenSpace)
             {
                 return;
             }
@@ -100,7 +139,7 @@ namespace ELNERA.XRProjBase
             transform.localScale = Vector3.one * _settings.Scale;
 
             var camera = Camera.main;
-            transform.rotation = _settings.IsBillboard && camera != null
+            transform.rotation = (_settings.IsBillboard || BillboardMode == BillboardMode.Target) && camera != null
                 ? Quaternion.LookRotation(position - camera.transform.position)
                 : _settings.Rotation;
         }

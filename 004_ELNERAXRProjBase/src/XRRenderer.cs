@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ELNERA.BaseUnity;
 using ELNERA.XRSerializer;
 using UnityEngine;
+using UnityEngine.Rendering;
 
 namespace ELNERA.XRProjBase
 {
@@ -13,12 +14,19 @@ namespace ELNERA.XRProjBase
     {
         private static readonly int GlowId = Shader.PropertyToID("_Glow");
         private static readonly int BaseMapId = Shader.PropertyToID("_BaseMap");
+        private static readonly int MatCapId = Shader.PropertyToID("_MatCapMode");
 
         [SerializeField]
         private List<XRMaterial> _xrMaterials = new List<XRMaterial>();
 
         [SerializeField]
         private bool _useXRay;
+
+        [SerializeField]
+        private CullMode _cull = CullMode.Back;
+
+        [SerializeField]
+        private MatCapMode _matCapMode;
 
         private bool _usePBR;
         private ColorSpace _colorSpace;
@@ -76,6 +84,35 @@ namespace ELNERA.XRProjBase
             set => _colorSpace = value;
         }
 
+        /// <summary>
+        /// The faces every material draws; Off draws both sides.
+        /// </summary>
+        public CullMode Cull
+        {
+            get => _cull;
+            set
+            {
+                _cull = value;
+                foreach (var material in Materials)
+                {
+                    material.SetCull(value);
+                }
+            }
+        }
+
+        public MatCapMode MatCapMode
+        {
+            get => _matCapMode;
+            set
+            {
+                _matCapMode = value;
+                foreach (var material in Materials)
+                {
+                    material.SetFloat(MatCapId, (float) value);
+                }
+            }
+        }
+
         private void Awake()
         {
             FillMaterialData();
@@ -130,6 +167,31 @@ namespace ELNERA.XRProjBase
         }
 
         /// <summary>
+        /// Applies all of an XRMaterial's settings (colour, alpha, texture, tiling) to its material.
+        /// </summary>
+        public void UpdateXRMaterial(XRMaterial data)
+        {
+            var materials = Materials;
+            var index = data.Index;
+            if (index < 0 || index >= materials.Length)
+            {
+                return;
+            }
+
+            var material = materials[index];
+            material.SetBaseColor(data.Color);
+            material.SetAlphaMode(_useXRay ? SurfaceType.Transparent : data.AlphaMode);
+            material.SetAlphaClip(data.AlphaClip);
+            material.SetCutoff(data.Cutoff);
+            if (data.TextureOverride != null)
+            {
+                material.SetBaseMap(data.TextureOverride.Media);
+            }
+
+            UpdateUV(data);
+        }
+
+        /// <summary>
         /// Materials that have no XRMaterial yet get one that records their current values.
         /// </summary>
         private void FillMaterialData()
@@ -154,6 +216,8 @@ namespace ELNERA.XRProjBase
         public void AfterDeserialize()
         {
             ResetColors();
+            Cull = _cull;
+            MatCapMode = _matCapMode;
             foreach (var data in XrMaterials)
             {
                 UpdateUV(data);

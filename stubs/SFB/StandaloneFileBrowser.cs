@@ -24,7 +24,17 @@ namespace SFB
 
         public static string[] OpenFilePanel(string title, string directory, ExtensionFilter[] extensions, bool multiselect) => Next(multiselect);
 
+        public static string[] OpenFilePanel(string title, string directory, string extension, bool multiselect) =>
+            OpenFilePanel(title, directory, Filter(extension), multiselect);
+
         public static string[] OpenFolderPanel(string title, string directory, bool multiselect) => Next(multiselect);
+
+        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) =>
+            SaveFilePanel(title, directory, defaultName, Filter(extension));
+
+        /// <summary>One extension ("xrf") as a filter; none for an empty one.</summary>
+        private static ExtensionFilter[] Filter(string extension) =>
+            string.IsNullOrEmpty(extension) ? null : new[] { new ExtensionFilter(string.Empty, extension) };
 
         public static string SaveFilePanel(string title, string directory, string defaultName, ExtensionFilter[] extensions)
         {

@@ -1,5 +1,6 @@
 // Stand-in for TMPro.TMP_InputField: holds its text and raises its events (value changed, submit,
-// end edit, select, deselect); there is no keyboard, so a caller types by setting text.
+// end edit, select, deselect); there is no keyboard, so a caller types by setting text, which a
+// read-only field refuses (SetTextWithoutNotify still sets it, as a script does).
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -30,7 +31,8 @@ namespace TMPro
         public int caretPosition { get; set; }
         public TMP_Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
 
-        public string text { get => m_Text; set => SetText(value, true); }
+        public bool readOnly { get; set; }
+        public string text { get => m_Text; set { if (!readOnly) SetText(value, true); } }
 
         public void SetTextWithoutNotify(string input) { SetText(input, false); }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject: components, active flags, layers, tags, Find and the scene a
-// root object belongs to.
+// root object belongs to. CreatePrimitive gives an object with a mesh named after the shape and a renderer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -156,7 +156,10 @@ namespace UnityEngine
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
-            return new GameObject(type.ToString());
+            var primitive = new GameObject(type.ToString());
+            primitive.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            primitive.AddComponent<MeshRenderer>();
+            return primitive;
         }
 
         internal override void DestroyNow()

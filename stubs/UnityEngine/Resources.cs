@@ -52,6 +52,7 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (Cache.TryGetValue((path, type), out var cached) && cached) return cached;
+            if (TryLoadPrefab(path, type, out var prefab)) return prefab;
             if (!Index.TryGetValue(path, out var files)) return null;
             foreach (var file in files)
             {

@@ -88,6 +88,7 @@ namespace UnityEngine
             Physics.ResetTriggers();
             GUIUtility.systemCopyBuffer = "";
             SFB.StandaloneFileBrowser.ClearAnswers();
+            Battlehub.RTCommon.IOC.Reset();
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>

@@ -1,8 +1,5 @@
 using ELNERA.BaseUnity;
-using ELNERA.Common.Interfaces;
-using RuntimeUtilities.DynamicVariables.Variables;
 using TMPro;
-using UI.Xml;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
-using SimpleJSON;
 using UnityEngine;
-using UniRx;
 
 namespace ModelShark
 {

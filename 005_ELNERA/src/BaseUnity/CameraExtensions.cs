@@ -31,5 +31,25 @@ namespace ELNERA.BaseUnity
         {
             return camera.CalculateFrameDistance(new[] { target }, out boundsCenter);
         }
+
+        /// <summary>
+        /// The height of the view at a distance in front of the camera (the orthographic view's
+        /// height at any distance).
+        /// </summary>
+        public static float GetFrustromHeight(this Camera camera, float distance)
+        {
+            return camera.orthographic
+                ? camera.orthographicSize * 2f
+                : 2f * distance * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+        }
+
+        /// <summary>
+        /// The world length that sizeInPixels pixels of the screen span at the depth of point.
+        /// </summary>
+        public static float GetSizeAtPoint(this Camera camera, Vector3 point, float sizeInPixels)
+        {
+            var distance = camera.transform.InverseTransformPoint(point).z;
+            return camera.GetFrustromHeight(distance) * sizeInPixels / camera.pixelHeight;
+        }
     }
 }

@@ -85,5 +85,58 @@ namespace ELNERA.BaseUnity
                 action(item, index++);
             }
         }
+
+        /// <summary>
+        /// True when every element equals the first one (an empty sequence counts as all equal).
+        /// </summary>
+        public static bool AllEquals<T>(this IEnumerable<T> source)
+        {
+            using var e = source.GetEnumerator();
+            if (!e.MoveNext()) return true;
+            var first = e.Current;
+            while (e.MoveNext())
+            {
+                if (!Equals(first, e.Current)) return false;
+            }
+
+            return true;
+        }
+
+        public static IEnumerable<T> WhereNot<T>(this IEnumerable<T> source, System.Func<T, bool> predicate)
+        {
+            return source.Where(item => !predicate(item));
+        }
+
+        /// <summary>
+        /// The sequence followed by one more item.
+        /// </summary>
+        public static IEnumerable<T> Concat<T>(this IEnumerable<T> source, T item)
+        {
+            foreach (var element in source) yield return element;
+            yield return item;
+        }
+
+        /// <summary>
+        /// Passes the whole value to the function, so a chain can end in a call that takes it.
+        /// </summary>
+        public static TResult Transform<T, TResult>(this T source, System.Func<T, TResult> function)
+        {
+            return function(source);
+        }
+
+        /// <summary>
+        /// The position of the first element equal to the item, or -1.
+        /// </summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, T item)
+        {
+            var index = 0;
+            foreach (var element in source)
+            {
+                if (Equals(element, item)) return index;
+                index++;
+            }
+
+            return -1;
+        }
     }
 }

@@ -11,21 +11,28 @@ namespace ELNERA.BaseUnity
         public struct ItemInfo
         {
             public TId Id { get; }
+            public TData Data { get; }
 
-            public ItemInfo(TId id)
+            public ItemInfo(TId id, TData data)
             {
                 Id = id;
+                Data = data;
             }
         }
 
+        /// <summary>
+        /// A list item is a UI element: its transform is a RectTransform.
+        /// </summary>
+        public new RectTransform transform =>
+            base.transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
+
         public ItemInfo Info { get; private set; }
         public TId Id => Info.Id;
-        public TData Data { get; private set; }
+        public TData Data => Info.Data;
 
         public void Setup(TId id, TData data)
         {
-            Info = new ItemInfo(id);
-            Data = data;
+            Info = new ItemInfo(id, data);
             ItemSetup(data);
         }
 
@@ -41,5 +48,10 @@ namespace ELNERA.BaseUnity
         public int GetIndex() => transform.GetSiblingIndex();
 
         public void SetIndex(int index) => transform.SetSiblingIndex(index);
+
+        /// <summary>
+        /// Moves the item after its siblings, so it is drawn on top of them.
+        /// </summary>
+        public void SetAsLast() => transform.SetAsLastSibling();
     }
 }

@@ -11,6 +11,14 @@ namespace ELNERA.BaseUnity
     public static class MathUtils
     {//correct 360 deg math
         /// <summary>
+        /// True when the value lies between the two bounds, both included, in either order.
+        /// </summary>
+        public static bool IsBetween(this int value, int a, int b)
+        {
+            return value >= Mathf.Min(a, b) && value <= Mathf.Max(a, b);
+        }
+
+        /// <summary>
         /// Only values above 180 are shifted; 540 gives 180, 350 gives -10, and -190 stays -190.
         /// </summary>
         public static float WrapAngle(float angle)
@@ -286,7 +294,7 @@ namespace ELNERA.BaseUnity
 
         
         //Use only when we want to parse with . as decimal point, ignoring the culture.
-        public static float ParseFloatIgnoreCulture(string value)
+        public static float ParseFloatIgnoreCulture(this string value)
         {
             // A failed parse leaves result at 0, so invalid text and "0" are indistinguishable.
             // The styles allow no whitespace, thousands separators or exponent.
@@ -295,7 +303,7 @@ namespace ELNERA.BaseUnity
         }
 
         //Use only when we want to parse with . as decimal point, ignoring the culture.
-        public static bool TryParseFloatIgnoreCulture(string value, out float result)
+        public static bool TryParseFloatIgnoreCulture(this string value, out float result)
         {
             return float.TryParse(value, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowTrailingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out result);
         }

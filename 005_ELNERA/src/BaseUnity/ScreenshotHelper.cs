@@ -44,7 +44,7 @@ namespace ELNERA.BaseUnity
         /// A picture of the objects under the target, seen from the front and above at the
         /// distance that frames the bounds of their renderers.
         /// </summary>
-        public static Texture2D TakeScreenShot(Transform target, int width, int height)
+        public static Texture2D TakeScreenShot(this Transform target, int width, int height)
         {
             var camera = new GameObject("ScreenshotCamera").AddComponent<Camera>();
             var renderers = target.GetComponentsInChildren<Renderer>();
@@ -61,7 +61,15 @@ namespace ELNERA.BaseUnity
             return Render(camera, width, height, TextureFormat.RGB24);
         }
 
-        private static Texture2D Render(Camera camera, int width, int height, TextureFormat format)
+        /// <summary>
+        /// A picture of what the camera sees; the camera is kept.
+        /// </summary>
+        public static Texture2D TakeScreenShot(Camera camera, int width, int height)
+        {
+            return Render(camera, width, height, TextureFormat.RGB24, false);
+        }
+
+        private static Texture2D Render(Camera camera, int width, int height, TextureFormat format, bool temporaryCamera = true)
         {
             var target = RenderTexture.GetTemporary(width, height, 24);
             var previous = RenderTexture.active;
@@ -76,7 +84,10 @@ namespace ELNERA.BaseUnity
             RenderTexture.active = previous;
             camera.targetTexture = null;
             RenderTexture.ReleaseTemporary(target);
-            Object.Destroy(camera.gameObject);
+            if (temporaryCamera)
+            {
+                Object.Destroy(camera.gameObject);
+            }
             return texture;
         }
     }

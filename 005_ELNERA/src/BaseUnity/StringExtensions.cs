@@ -12,7 +12,7 @@ namespace ELNERA.BaseUnity {
     /// Tries "name", then "name (1)", "name (2)" and so on until nameExists returns false. It never
     /// ends if nameExists always returns true.
     /// </summary>
-    public static string GetUniqueName(string name, Func<string, bool> nameExists) {
+    public static string GetUniqueName(this string name, Func<string, bool> nameExists) {
       var i = 1;
       var baseName = name;
 
@@ -21,5 +21,12 @@ namespace ELNERA.BaseUnity {
 
       return name;
     }
+
+    /// <summary>
+    /// "TextureAnimation" becomes "Texture Animation"; a run of capitals stays together
+    /// ("XRModelPart" becomes "XR Model Part").
+    /// </summary>
+    public static string SplitByCapitals(this string @string) =>
+      System.Text.RegularExpressions.Regex.Replace(@string, "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])", " ");
   }
 }

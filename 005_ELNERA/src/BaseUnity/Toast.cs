@@ -15,7 +15,7 @@ namespace ELNERA.BaseUnity
 
         private Coroutine _hide;
 
-        public void Show(string message, float duration)
+        public void Show(string message, float duration = 1f)
         {
             if (_text == null)
                 _text = GetComponentInChildren<TMP_Text>(true);

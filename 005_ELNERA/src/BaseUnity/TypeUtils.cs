@@ -12,7 +12,7 @@ namespace ELNERA.BaseUnity
         /// Every type of the loaded assemblies that derives from or implements baseType, not
         /// baseType itself; abstract classes and interfaces only when includeAbstract is set.
         /// </summary>
-        public static IEnumerable<Type> GetAllTypes(Type baseType, bool includeAbstract = false)
+        public static IEnumerable<Type> GetAllTypes(this Type baseType, bool includeAbstract = false)
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(GetLoadableTypes)

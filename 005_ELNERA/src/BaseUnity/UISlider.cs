@@ -4,11 +4,13 @@ using UnityEngine.UI;
 namespace ELNERA.BaseUnity
 {
     /// <summary>
-    /// A slider that tells when the user lets go of it (onEndEdit) and whether the user is holding it.
+    /// A slider that tells when the user takes hold of it (onBeginEdit) and lets go of it (onEndEdit) and whether the user is holding it.
     /// </summary>
     public class UISlider : Slider, IPointerDownHandler, IPointerUpHandler
     {
         private bool _held;
+
+        public SliderEvent onBeginEdit { get; } = new SliderEvent();
 
         public SliderEvent onEndEdit { get; } = new SliderEvent();
 
@@ -29,6 +31,7 @@ namespace ELNERA.BaseUnity
         public void OnPointerDown(PointerEventData eventData)
         {
             _held = true;
+            onBeginEdit.Invoke(value);
         }
 
         public void OnPointerUp(PointerEventData eventData)

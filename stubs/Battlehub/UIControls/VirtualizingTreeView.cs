@@ -17,6 +17,7 @@ namespace Battlehub.UIControls
             public int Level;
             public bool Expanded;
             public bool HasChildren;
+            public bool CanBeParent = true;
             public VirtualizingTreeViewItem Row;
         }
 
@@ -68,13 +69,16 @@ namespace Battlehub.UIControls
             var args = new VirtualizingItemExpandingArgs(item);
             ItemExpanding?.Invoke(this, args);
             node.Expanded = true;
-            if (args.Children == null) return;
-            var index = _items.IndexOf(item) + 1;
-            foreach (var child in args.Children.Cast<object>().ToArray())
+            if (args.Children != null)
             {
-                if (_nodes.ContainsKey(child)) continue;
-                Insert(index++, child, item, node.Level + 1);
+                var index = _items.IndexOf(item) + 1;
+                foreach (var child in args.Children.Cast<object>().ToArray())
+                {
+                    if (_nodes.ContainsKey(child)) continue;
+                    Insert(index++, child, item, node.Level + 1);
+                }
             }
+            ItemExpanded?.Invoke(item);
         }
 
         public void Collapse(object item)
@@ -82,6 +86,7 @@ namespace Battlehub.UIControls
             if (item == null || !_nodes.TryGetValue(item, out var node)) return;
             node.Expanded = false;
             foreach (var descendant in Descendants(item)) Remove(descendant);
+            ItemCollapsed?.Invoke(this, new VirtualizingItemCollapsedArgs(item));
         }
 
         public void ExpandTo<T>(T item, Func<T, T> getParent)
@@ -178,6 +183,8 @@ namespace Battlehub.UIControls
         /// <summary>The user's drop of the dragged items on a row: ItemBeginDrop may cancel it, then ItemDrop is raised.</summary>
         public bool Drop(object[] dragItems, object dropTarget, ItemDropAction action)
         {
+            if (action == ItemDropAction.SetLastChild && dropTarget != null && _nodes.TryGetValue(dropTarget, out var target) && !target.CanBeParent)
+                return false;
             var begin = new ItemDropCancelArgs(dragItems, dropTarget, action);
             ItemBeginDrop?.Invoke(this, begin);
             if (begin.Cancel) return false;
@@ -208,6 +215,7 @@ namespace Battlehub.UIControls
             var args = new VirtualizingTreeViewItemDataBindingArgs { Item = item, ItemPresenter = node.Row != null ? node.Row.gameObject : null };
             ItemDataBinding?.Invoke(this, args);
             node.HasChildren = args.HasChildren;
+            node.CanBeParent = args.CanBeParent;
             if (node.Row == null) return;
             node.Row.TreeView = this;
             node.Row.Item = item;

@@ -6,12 +6,12 @@ using Object = UnityEngine.Object;
 
 namespace ELNERA.XRProjBase
 {
-    public class EditorProcessorUtils
+    public static class EditorProcessorUtils
     {
         /// <summary>
         /// Only the children are disabled; target itself keeps its active state.
         /// </summary>
-        public static void DisableChildrenHierarchy(Transform target)
+        public static void DisableChildrenHierarchy(this Transform target)
         {
             for (int i = 0; i < target.childCount; i++)
             {

@@ -24,7 +24,7 @@ namespace ELNERA.XRProjBase
         {
             TTrack track = TrackTemplates.CreateTrack<TTrack>(target);
             // Adds one default clip from 0 to 1 s, so a new track is never empty.
-            track.CreateAndAdd(0f, 1f);
+            track.AddClip(track.CreateClip(0f, 1f));
             return track;
         }
 

@@ -1,0 +1,313 @@
+using System;
+using System.Reflection;
+using ELNERA.BaseUnity;
+using ELNERA.XRProj;
+using ELNERA.XRProj.AddComponent;
+using ModelShark;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ELNERA.Host
+{
+    /// <summary>
+    /// Unity's part of the editor's inspector: the inspector view as the editor canvas holds it
+    /// (its drawer pool, component list, name field and add-component list), the inspector item
+    /// and target window prefabs that EditorSceneInstaller references, and the row prefabs that
+    /// the "InspectorProperties" asset names (Resources "InspectorProperties/&lt;drawer&gt;"). Each
+    /// with the references its code reads; no layout, no art.
+    /// </summary>
+    public static class InspectorCanvas
+    {
+        /// <summary>
+        /// The inspector view under the parent, inactive until the parent is; registers the row
+        /// prefabs first.
+        /// </summary>
+        public static InspectorView Build(Transform parent, InspectorItem itemPrefab)
+        {
+            RegisterPrefabs();
+            var view = Inactive("Inspector", parent, typeof(InteractableUIGroup), typeof(InspectorView)).GetComponent<InspectorView>();
+            Set(view, "_contentGroup", view.GetComponent<InteractableUIGroup>());
+
+            var drawers = Node("Drawers", view.transform, typeof(ComponentDrawerPool), typeof(AutoAddInspectors));
+            drawers.GetComponent<AutoAddInspectors>().AutoInspectorPrefab = Node("AutoInspector", drawers.transform);
+            BuildConstrainsInspector(drawers.transform);
+            Set(view, "_componentDrawerPool", drawers.GetComponent<ComponentDrawerPool>());
+
+            var list = Node("Components", view.transform, typeof(InspectorList)).GetComponent<InspectorList>();
+            list.ItemPrefab = itemPrefab;
+            list.ItemContainer = list.transform;
+            view.InspectorList = list;
+
+            var name = Row<TextPropertyDrawer>("Name", view.transform);
+            InputField("Input", name.transform);
+            Set(name, "_multiValueIndicator", Indicator("MultiValue", name.transform));
+            Set(view, "_nameDrawer", name);
+
+            view.AddComponentButton = Button("AddComponent", view.transform, "Add Component");
+            var addList = Node("AddComponentList", view.transform, typeof(AddComponentList)).GetComponent<AddComponentList>();
+            addList.ItemContainer = addList.transform;
+            addList.ItemPrefab = AddComponentItemPrefab(addList.transform);
+            view.AddComponentList = addList;
+            view.gameObject.SetActive(true);
+            return view;
+        }
+
+        /// <summary>
+        /// A component's section in the inspector (also the sub-inspectors' accordion): header,
+        /// expand toggle, options button and the container the drawer goes in. Inactive.
+        /// </summary>
+        public static InspectorItem ItemPrefab(Transform parent)
+        {
+            var item = Inactive("InspectorItem", parent, typeof(InspectorItem)).GetComponent<InspectorItem>();
+            var header = Node("Header", item.transform, typeof(InspectorItemHeader));
+            Set(header.GetComponent<InspectorItemHeader>(), "inspectorItem", item);
+            Set(item, "_nameText", Label("Name", header.transform, ""));
+            Set(item, "_optionsButton", Button("Options", header.transform, "..."));
+            var toggle = Node("Expand", header.transform, typeof(Toggle), typeof(Image));
+            Set(item, "_toggle", toggle.GetComponent<Toggle>());
+            Set(item, "_toggleImage", toggle.GetComponent<Image>());
+            Set(item, "_multiObjectNotSupportedMessage", Label("MultiObjectNotSupported", item.transform, "Multi-object editing not supported").gameObject);
+            item.Container = (RectTransform) Node("Container", item.transform).transform;
+            return item;
+        }
+
+        /// <summary>
+        /// The window that picks a scene component: search box, target list and its buttons.
+        /// Inactive.
+        /// </summary>
+        public static SelectTargetWindow TargetWindowPrefab(Transform parent)
+        {
+            var window = Inactive("SelectTargetWindow", parent, typeof(SelectTargetWindow)).GetComponent<SelectTargetWindow>();
+            var panel = Node("Panel", window.transform);
+            Set(window, "_innerPanel", panel.transform);
+            Set(window, "_searchBox", InputField("Search", panel.transform).Input);
+            foreach (var button in new[] { "_closeButton", "_confirmButton", "_cancelButton", "_removeButton" })
+                Set(window, button, Button(button.Substring(1), panel.transform, button.Substring(1)));
+
+            var list = Node("Targets", panel.transform, typeof(TargetList), typeof(ScrollRect)).GetComponent<TargetList>();
+            var scroll = list.GetComponent<ScrollRect>();
+            scroll.content = (RectTransform) Node("Content", list.transform).transform;
+            Set(list, "_scroll", scroll);
+            list.ItemContainer = scroll.content;
+            var item = Inactive("TargetItem", list.transform, typeof(TargetItem), typeof(Image)).GetComponent<TargetItem>();
+            item.NameText = Label("Name", item.transform, "");
+            item.BackgroundImage = item.GetComponent<Image>();
+            list.ItemPrefab = item;
+            Set(window, "_targetList", list);
+            return window;
+        }
+
+        /// <summary>
+        /// The rows the "InspectorProperties" asset lists, one per kind of property.
+        /// </summary>
+        public static void RegisterPrefabs()
+        {
+            Register<TogglePropertyDrawer>(root =>
+            {
+                Node("Input", root, typeof(Toggle), typeof(UndoToggle));
+                Indicator("MultiValue", root);
+            });
+            Register<NumberPropertyDrawer>(root =>
+            {
+                InputField("Input", root);
+                Indicator("MultiValue", root);
+            });
+            Register<TextPropertyDrawer>(root =>
+            {
+                InputField("Input", root);
+                Indicator("MultiValue", root);
+            });
+            Register<EnumPropertyDrawer>(root => Dropdown("Input", root));
+            Register<ComboBoxPropertyDrawer>(root => Dropdown("Input", root));
+            Register<SliderPropertyDrawer>(root =>
+            {
+                var slider = Node("Input", root, typeof(UISlider), typeof(UndoSlider)).GetComponent<UISlider>();
+                slider.handleRect = (RectTransform) Node("Handle", slider.transform).transform;
+                InputField("Text", root);
+                Set(root.GetComponent<SliderPropertyDrawer>(), "_textMultiValueIndicator", Indicator("MultiValue", root));
+            });
+            Register<Vector3PropertyDrawer>(root =>
+            {
+                var field = Node("Input", root, typeof(Vector3InputField)).GetComponent<Vector3InputField>();
+                var drawer = root.GetComponent<Vector3PropertyDrawer>();
+                foreach (var axis in new[] { "x", "y", "z" })
+                {
+                    Set(field, $"_{axis}Input", InputField(axis.ToUpper(), field.transform));
+                    Set(drawer, $"_{axis}MultiValueIndicator", Indicator(axis.ToUpper() + "MultiValue", root));
+                }
+            });
+            Register<ColorPropertyDrawer>(root =>
+            {
+                Node("Input", root, typeof(Image), typeof(UndoColorInput));
+                Indicator("MultiValue", root);
+            });
+            Register<ComponentPropertyDrawer>(root =>
+            {
+                var input = Node("Input", root, typeof(CanvasGroup), typeof(ComponentInput)).GetComponent<ComponentInput>();
+                input.SelectButton = Button("Select", input.transform, "");
+                input.ChooseButton = Button("Choose", input.transform, "");
+            });
+            Register<ButtonPropertyDrawer>(root => Button("Button", root, ""));
+            Register<LabelPropertyDrawer>(_ => { });
+            Resources.RegisterPrefab("InspectorProperties/" + nameof(ImagePropertyDrawer), () =>
+            {
+                var root = Prefab(nameof(ImagePropertyDrawer), typeof(ImagePropertyDrawer));
+                Set(root.GetComponent<ImagePropertyDrawer>(), "_image", Node("Image", root.transform, typeof(Image)).GetComponent<Image>());
+                return root;
+            });
+            Resources.RegisterPrefab("InspectorProperties/" + nameof(SeparatorPropertyDrawer),
+                () => Prefab(nameof(SeparatorPropertyDrawer), typeof(SeparatorPropertyDrawer)));
+        }
+
+        /// <summary>
+        /// A labelled row: its drawer, the name label, the tooltip, and what the content adds.
+        /// </summary>
+        private static void Register<TDrawer>(Action<Transform> content) where TDrawer : InspectorPropertyDrawer
+        {
+            Resources.RegisterPrefab("InspectorProperties/" + typeof(TDrawer).Name, () =>
+            {
+                var root = Prefab(typeof(TDrawer).Name, typeof(TDrawer));
+                Set(root.GetComponent<TDrawer>(), "_nameText", Label("Name", root.transform, ""));
+                Node("Tooltip", root.transform, typeof(TooltipTrigger));
+                content(root.transform);
+                var indicator = root.transform.Find("MultiValue");
+                if (indicator != null && typeof(TDrawer).GetField("_multiValueIndicator", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+                    Set(root.GetComponent<TDrawer>(), "_multiValueIndicator", indicator.GetComponent<Image>());
+                return root;
+            });
+        }
+
+        private static TDrawer Row<TDrawer>(string name, Transform parent) where TDrawer : InspectorPropertyDrawer
+        {
+            var drawer = Node(name, parent, typeof(TDrawer)).GetComponent<TDrawer>();
+            Set(drawer, "_nameText", Label("Name", drawer.transform, ""));
+            Node("Tooltip", drawer.transform, typeof(TooltipTrigger));
+            return drawer;
+        }
+
+        /// <summary>
+        /// The hand-written inspector of TransformConstrains: a position and a rotation panel, each
+        /// with its three axes.
+        /// </summary>
+        private static void BuildConstrainsInspector(Transform pool)
+        {
+            var inspector = Inactive(nameof(TransformConstrainsInspector), pool, typeof(TransformConstrainsInspector)).GetComponent<TransformConstrainsInspector>();
+            foreach (var field in new[] { "_position", "_rotation" })
+            {
+                var panel = Node(field.Substring(1), inspector.transform, typeof(ConstrainPanel)).GetComponent<ConstrainPanel>();
+                panel.XPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.X, panel.transform);
+                panel.YPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.Y, panel.transform);
+                panel.ZPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.Z, panel.transform);
+                Set(inspector, field, panel);
+            }
+        }
+
+        private static AxisLimitPanel AxisPanel(ELNERA.XRProjBase.TransformAxis axis, Transform parent)
+        {
+            var panel = Node(axis.ToString(), parent, typeof(InteractableUIGroup), typeof(AxisLimitPanel)).GetComponent<AxisLimitPanel>();
+            panel.Axis = axis;
+            panel.AxisText = Label("Axis", panel.transform, "");
+            panel.ModeDropdown = Dropdown("Mode", panel.transform);
+            panel.ModeDropdown.Input.options = new System.Collections.Generic.List<TMP_Dropdown.OptionData>
+            {
+                new TMP_Dropdown.OptionData(nameof(ELNERA.XRProjBase.ConstrainMode.Free)),
+                new TMP_Dropdown.OptionData(nameof(ELNERA.XRProjBase.ConstrainMode.Locked)),
+            };
+            panel.MinGroup = Limit("Min", panel.transform);
+            panel.MaxGroup = Limit("Max", panel.transform);
+            return panel;
+        }
+
+        private static InteractableUIGroup Limit(string name, Transform parent)
+        {
+            var group = Node(name, parent, typeof(InteractableUIGroup)).GetComponent<InteractableUIGroup>();
+            InputField("Value", group.transform);
+            Button("Current", group.transform, "");
+            return group;
+        }
+
+        private static AddComponentItem AddComponentItemPrefab(Transform parent)
+        {
+            var item = Inactive("AddComponentItem", parent, typeof(Button), typeof(AddComponentItem)).GetComponent<AddComponentItem>();
+            Set(item, "_componentIcon", Node("Icon", item.transform, typeof(Image)).GetComponent<Image>());
+            Set(item, "_componentName", Label("Name", item.transform, ""));
+            return item;
+        }
+
+        private static UndoInputField InputField(string name, Transform parent)
+        {
+            var go = Node(name, parent, typeof(TMP_InputField), typeof(UndoInputField));
+            go.GetComponent<TMP_InputField>().textComponent = Label("Text", go.transform, "");
+            return go.GetComponent<UndoInputField>();
+        }
+
+        private static UndoDropDown Dropdown(string name, Transform parent)
+        {
+            var go = Node(name, parent, typeof(TMP_Dropdown), typeof(UndoDropDown));
+            go.GetComponent<TMP_Dropdown>().captionText = Label("Caption", go.transform, "");
+            return go.GetComponent<UndoDropDown>();
+        }
+
+        private static Image Indicator(string name, Transform parent)
+        {
+            return Node(name, parent, typeof(Image)).GetComponent<Image>();
+        }
+
+        private static Button Button(string name, Transform parent, string text)
+        {
+            var button = Node(name, parent, typeof(Button)).GetComponent<Button>();
+            Label("Label", button.transform, text);
+            return button;
+        }
+
+        private static TextMeshProUGUI Label(string name, Transform parent, string text)
+        {
+            var label = Node(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
+
+        private static GameObject Prefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.SetActive(false);
+            foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        /// <summary>An object that stays inactive (a template, or woken later), so nothing wakes before its references are set.</summary>
+        private static GameObject Inactive(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        private static GameObject Node(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        /// <summary>Sets a serialized field, as the scene file does.</summary>
+        private static void Set(object target, string field, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+    }
+}

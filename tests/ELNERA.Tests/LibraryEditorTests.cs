@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using ELNERA.BaseUnity;
+using ELNERA.XRProj;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The editor's libraries (issue 20), their services bound as EditorSceneInstaller binds them:
+    /// media imported, renamed and deleted; a CAD model whose converter is absent.
+    /// </summary>
+    public class LibraryEditorTests : StandInTest
+    {
+        private readonly DiContainer _container = new DiContainer();
+
+        private string Source(string name, byte[] bytes)
+        {
+            var path = Path.Combine(DataPath, "Import", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        private static byte[] Wav()
+        {
+            using var stream = new MemoryStream();
+            using var w = new BinaryWriter(stream);
+            w.Write(Encoding.ASCII.GetBytes("RIFF"));
+            w.Write(36 + 4);
+            w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write(Encoding.ASCII.GetBytes("data"));
+            w.Write(4);
+            w.Write((short)0); w.Write((short)16384);
+            return stream.ToArray();
+        }
+
+        /// <summary>As EditorSceneInstaller's SingletonBinding.</summary>
+        private T Singleton<T>() where T : Component
+        {
+            _container.BindInterfacesAndSelfTo<T>().FromNewComponentOnNewGameObject()
+                .UnderTransformGroup("[SINGLETONS]").AsSingle().NonLazy();
+            return _container.Resolve<T>();
+        }
+
+        private static void StepUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 600 && !done(); i++)
+            {
+                StandInEngine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void MediaIsImportedLoadedRenamedAndDeleted()
+        {
+            var library = Singleton<MediaLibraryManager>();
+            var removed = 0;
+            library.OnFileRemoved += _ => removed++;
+            string error = null;
+
+            library.AddMedia(Source("logo.png", new Texture2D(4, 2).EncodeToPNG()), e => error = e);
+            library.AddMedia(Source("beep.wav", Wav()), e => error = e);
+            library.AddMedia(Source("notes.txt", new byte[] { 1 }), e => error = e);
+            StepUntil(() => library.Files.Values.All(f => f.IsLoaded));
+
+            Assert.Equal("NotSupported", error);
+            var image = library.Files.Values.Single(f => f.Path.EndsWith(".png"));
+            var audio = library.Files.Values.Single(f => f.Path.EndsWith(".wav"));
+            Assert.IsType<ImageAsset>(image.Asset);
+            Assert.IsType<AudioAsset>(audio.Asset);
+
+            library.Rename(image.Id, "beep");
+            Assert.Equal("beep.png", Path.GetFileName(image.Path));
+            library.Rename(audio.Id, "beep.png");
+            Assert.Equal("beep (1).png", Path.GetFileName(audio.Path));
+            Assert.True(File.Exists(audio.Path));
+
+            library.RemoveFile(audio.Id);
+            Assert.False(File.Exists(audio.Path));
+            Assert.Equal(1, removed);
+
+            // The library folder is read again at the next start, under the same id.
+            StandInEngine.Reset();
+            var reopened = new DiContainer();
+            reopened.BindInterfacesAndSelfTo<MediaLibraryManager>().FromNewComponentOnNewGameObject().AsSingle();
+            var file = Assert.Single(reopened.Resolve<MediaLibraryManager>().Files.Values);
+            Assert.Equal(image.Id, file.Id);
+            Assert.Equal("beep.png", Path.GetFileName(file.Path));
+        }
+
+        [Fact]
+        public void ACadFileWhoseConverterIsAbsentEndsInTheLoggedFailure()
+        {
+            var converter = new GameObject("Conversion").AddComponent<ConversionManager>();
+            _container.BindInstances(converter);
+            var library = Singleton<ModelLibraryManager>();
+            ConvertData failed = null;
+            var added = 0;
+            library.OnFileAdded += _ => added++;
+            library.OnConversionError += data => failed = data;
+
+            library.ConvertCad(Source("pump.step", Encoding.ASCII.GetBytes("ISO-10303-21;")), ELNERA.DataExchange.TesselationSettings.Low);
+            StepUntil(() => failed != null);
+
+            Assert.Equal(1, added);
+            Assert.Equal("pump", failed.Name);
+            Assert.Empty(library.Files);
+            Assert.False(File.Exists(failed.OutputPath));
+            var log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "ConversionLogs.txt"));
+            Assert.Contains("pump - Converting", log);
+            Assert.Contains("pump - Error on step", log);
+        }
+    }
+}

@@ -1,0 +1,206 @@
+using System.Linq;
+using Battlehub.UIControls;
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The editor's animation timeline (issue 18): an animation opened in the timeline as the
+    /// TimelineInstaller binds it, clips moved with grid snap and undo, the no-overlap rule of a
+    /// track, and the pre-extrapolation analysis.
+    /// </summary>
+    public class TimelineEditorTests : StandInTest
+    {
+        /// <summary>
+        /// The editor services the timeline rests on (EditorSceneInstaller binds them in the editor).
+        /// </summary>
+        private class EditorServicesInstaller : MonoInstaller
+        {
+            public override void InstallBindings()
+            {
+                Container.Bind<IEventSystem>().To<XREventSystem>().AsSingle();
+                Container.BindInterfacesAndSelfTo<HotkeyManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+                Container.BindInterfacesAndSelfTo<UndoManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            }
+        }
+
+        private readonly DiContainer _container;
+        private readonly TimelineDrawer _drawer;
+        private readonly ClipDragAndDropManager _dragAndDrop;
+
+        public TimelineEditorTests()
+        {
+            var root = new GameObject("Editor");
+            root.SetActive(false);
+            var player = root.AddComponent<AnimationPlayer>();
+            var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+            canvas.transform.SetParent(root.transform, false);
+
+            var grid = UI<TimelineGrid>("Grid", canvas.transform);
+            var rect = (RectTransform)grid.transform;
+            rect.pivot = new Vector2(0f, 0.5f);
+            rect.sizeDelta = new Vector2(1000f, 100f);
+            grid.LineManager = UI<GridLineManager>("Lines", grid.transform);
+            grid.LineManager.Template = UI<GridLine>("Line", grid.LineManager.transform, l => l.Image = l.gameObject.AddComponent<Image>());
+            grid.TextManager = UI<GridTextManager>("Texts", grid.transform);
+            grid.TextManager.Template = UI<GridTimeText>("Text", grid.TextManager.transform, t => t.gameObject.AddComponent<TextMeshProUGUI>());
+
+            var tracksView = UI<VirtualizingTreeView>("Tracks", canvas.transform);
+            var trackList = UI<UITrackList>("TrackRows", canvas.transform, l =>
+            {
+                l.HierarchyScroll = l.gameObject.AddComponent<VirtualizingScrollRect>();
+                l.ItemContainer = l.transform;
+                var row = UI<UITrackItem>("Row", l.transform, r =>
+                {
+                    r.Graphic = r.gameObject.AddComponent<Image>();
+                    var clips = r.gameObject.AddComponent<UIClipList>();
+                    clips.ItemContainer = r.transform;
+                    clips.ItemPrefab = UI<UIClipItem>("Clip", r.transform, c => c.Graphic = c.gameObject.AddComponent<Image>());
+                });
+                l.ItemPrefab = row;
+            });
+            _drawer = UI<TimelineDrawer>("Drawer", canvas.transform);
+            var playback = UI<AnimationUiPlaybackButtons>("Playback", canvas.transform, p =>
+            {
+                SetField(p, "_playPauseButton", p.gameObject.AddComponent<Button>());
+                SetField(p, "_playPauseImage", p.gameObject.AddComponent<Image>());
+                SetField(p, "_stopButton", UI<Button>("Stop", p.transform));
+                SetField(p, "_loopToggle", UI<Toggle>("Loop", p.transform));
+            });
+
+            var timeline = root.AddComponent<TimelineInstaller>();
+            SetField(timeline, "_drawer", _drawer);
+            SetField(timeline, "_grid", grid);
+            SetField(timeline, "_timeManager", root.AddComponent<GridTimeManager>());
+            SetField(timeline, "_playhead", UI<PlayHead>("PlayHead", canvas.transform, h => h.BodyTransform = (RectTransform)h.transform));
+            SetField(timeline, "_playback", playback);
+            SetField(timeline, "_trackList", trackList);
+            SetField(timeline, "_tracksView", tracksView);
+            SetField(timeline, "_trackViewDrawer", UI<ComponentDrawerPool>("TrackDrawers", root.transform));
+            SetField(timeline, "_clipViewDrawer", UI<ComponentDrawerPool>("ClipDrawers", root.transform));
+
+            var context = TimelineTests.OpenAnimationScene(root, player,
+                root.AddComponent<EditorServicesInstaller>(), timeline, root.AddComponent<AnimationAnalyzerInstaller>());
+            _container = context.Container;
+            _dragAndDrop = (ClipDragAndDropManager)_container.InstantiateComponent(typeof(ClipDragAndDropManager), new GameObject("DragAndDrop"));
+            StandInEngine.Step();
+        }
+
+        private static T UI<T>(string name, Transform parent, System.Action<T> setup = null) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            var component = go.GetComponent<T>() ?? go.AddComponent<T>();
+            setup?.Invoke(component);
+            go.SetActive(true);
+            return component;
+        }
+
+        private static ColorTrack ColorTrackOn(TrackGroup group, XRObject target, params (float start, float duration)[] clips)
+        {
+            var track = group.Add<ColorTrack>();
+            track.Target = target;
+            foreach (var (start, duration) in clips)
+            {
+                track.AddClip(start, duration);
+            }
+
+            return track;
+        }
+
+        private static PointerEventData PointerAt(float x) => new PointerEventData(null) { position = new Vector2(x, 0f) };
+
+        [Fact]
+        public void OpeningAnAnimationDrawsItsGroupsAndTracksOncePerNode()
+        {
+            var animation = XRAnimation.Create("Door");
+            var group = animation.Add<TrackGroup>();
+            var track = ColorTrackOn(group, XRNode.New<XRObject>("Cube"), (0f, 1f));
+
+            _drawer.OpenTimeline(animation.BuildAndInit<TrackGroupDrawable>());
+            StandInEngine.Step();
+
+            var timeline = _drawer.Timeline;
+            Assert.Equal(animation, timeline.DataItem);
+            var groupDrawable = Assert.IsAssignableFrom<IGroupDrawable>(Assert.Single(timeline.GetChildTracks()));
+            var trackDrawable = Assert.Single(groupDrawable.GetChildTracks());
+            Assert.IsType<ActionTrackDrawable>(trackDrawable);
+            Assert.Same(trackDrawable, groupDrawable.GetChildTracks().Single());
+            Assert.Same(trackDrawable, _container.Resolve<VirtualizingTreeView>().FindDrawable(track));
+            Assert.Equal(track.Clips[0], Assert.Single(trackDrawable.GetClips()).DataItem);
+        }
+
+        [Fact]
+        public void DraggingAClipSnapsItToTheGridAndUndoPutsItBack()
+        {
+            var animation = XRAnimation.Create("Door");
+            var clip = ColorTrackOn(animation, XRNode.New<XRObject>("Cube"), (1f, 1f)).Clips[0];
+            _drawer.OpenTimeline(animation.BuildAndInit<TrackGroupDrawable>());
+            var grid = _container.Resolve<ITimelineGrid>();
+            grid.Frame(0f, 10f, 0f);
+            _container.Resolve<ITimelineSelection>().Add(clip);
+
+            _dragAndDrop.OnBeginClipDrag(PointerAt(grid.GetXPositionAtTime(1.5f)));
+            _dragAndDrop.OnDrag(PointerAt(grid.GetXPositionAtTime(2.62f)));
+            _dragAndDrop.OnEndDrag(PointerAt(grid.GetXPositionAtTime(2.62f)));
+
+            var gap = grid.TimeGap;
+            Assert.NotEqual(2.12f, clip.Start, 3);
+            Assert.Equal(0f, Mathf.Repeat(clip.GetEndTime() + gap / 2f, gap) - gap / 2f, 3);
+            Assert.Equal(1f, clip.Duration, 3);
+
+            _container.Resolve<IUndoManager>().TryUndo();
+            Assert.Equal(1f, clip.Start, 3);
+        }
+
+        [Fact]
+        public void AClipIsNotLetOverlapAnotherOnItsTrack()
+        {
+            var animation = XRAnimation.Create("Door");
+            var track = ColorTrackOn(animation, XRNode.New<XRObject>("Cube"), (0f, 1f));
+            var clip = track.Clips[0];
+            Assert.False(track.ValidateClip(track.CreateClip(0.5f, 1f)));
+            Assert.True(track.ValidateClip(track.CreateClip(1f, 1f)));
+
+            var drawable = animation.BuildAndInit<TrackGroupDrawable>().GetChildTracks().Single();
+            var undo = _container.Resolve<IUndoManager>();
+            var added = ActionTrackUIHelpers.AddDefaultClip(_container.Resolve<UITrackList>(), drawable, 0.5f, undo);
+
+            Assert.Equal(1f, added.Start, 3);
+            Assert.Equal(new[] { clip, added }, track.Clips);
+            undo.TryUndo();
+            Assert.Equal(new[] { clip }, track.Clips);
+        }
+
+        [Fact]
+        public void APreExtrapolationErrorIsFoundAndFixed()
+        {
+            var animation = XRAnimation.Create("Door");
+            var cube = XRNode.New<XRObject>("Cube");
+            var first = (ColorClip)ColorTrackOn(animation, cube, (0f, 1f)).Clips[0];
+            var second = (ColorClip)ColorTrackOn(animation, cube, (2f, 1f)).Clips[0];
+            first.SetPreExtrapolationEnabled(false);
+            second.SetPreExtrapolationEnabled(true);
+            var analyzer = _container.Resolve<AnimationAnalyzer>();
+
+            Assert.False(analyzer.Analyze(animation, out var errors));
+            Assert.Equal(2, errors.Count);
+
+            analyzer.FixAllErrors(animation);
+
+            Assert.True(first.HasPreExtrapolation);
+            Assert.False(second.HasPreExtrapolation);
+            Assert.True(analyzer.Analyze(animation, out errors));
+            Assert.Empty(errors);
+        }
+    }
+}
