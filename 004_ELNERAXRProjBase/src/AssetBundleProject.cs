@@ -23,15 +23,9 @@ namespace ELNERA.XRProjBase
         protected abstract Stream GetStream();
 
         /// <summary>
-        /// Reads metadata in the base constructor, so GetStream runs before a derived constructor
-        /// body has set its fields.
+        /// Called by a derived constructor once GetStream can run.
         /// </summary>
-        protected AssetBundleProject()
-        {
-            LoadMeta();
-        }
-
-        private void LoadMeta()
+        protected void LoadMeta()
         {
             var bundle    = LoadBundle();
             var metaAsset = bundle.LoadAsset<ProjectMetaAsset>("Meta");

@@ -24,12 +24,12 @@ namespace ELNERA.XRProjBase {
 		private ICameraPose _pose;
 
 		/// <summary>
-		/// Found once among the children and cached.
+		/// Found once among the children, active or not (a library template is inactive), and cached.
 		/// </summary>
 		public ICameraPose Pose {
 			get {
 				if (_pose == null) {
-					_pose = GetComponentInChildren<ICameraPose>();
+					_pose = GetComponentInChildren<ICameraPose>(true);
 				}
 				return _pose;
 			}

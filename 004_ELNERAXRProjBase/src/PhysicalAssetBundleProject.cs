@@ -12,6 +12,7 @@ namespace ELNERA.XRProjBase
         public PhysicalAssetBundleProject(string path)
         {
             Path = path;
+            LoadMeta();
         }
 
         protected override Stream GetStream()

@@ -12,6 +12,7 @@ namespace ELNERA.XRProjBase
         public VirtualAssetBundleProject(byte[] content)
         {
             _content = content;
+            LoadMeta();
         }
         
         protected override Stream GetStream()

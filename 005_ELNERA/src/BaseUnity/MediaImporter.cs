@@ -14,8 +14,8 @@ namespace ELNERA.BaseUnity
             var media = await ImportMedia(reader);
             // Names the media after the source file, extension included.
             media.name = reader.FileName;
-            // The asset gets a fresh id and the default "New…" name.
-            var asset = MediaAsset.Create<TAsset>(media);
+            // The asset keeps the id and name of its metadata.
+            var asset = MediaAsset.Create<TAsset>(media, Meta.Id, Meta.Name);
 
             return asset;
         }

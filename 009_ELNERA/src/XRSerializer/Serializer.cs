@@ -30,6 +30,8 @@ namespace ELNERA.XRSerializer
 
             var json = JsonConvert.SerializeObject(collection, settings);
             dependencies = assetConverter.Dependencies;
+            // A prefab instance depends on the asset it was made from.
+            dependencies.UnionWith(collection.OfType<PrefabInstanceData>().Select(d => d.AssetId));
             return json;
         }
 
