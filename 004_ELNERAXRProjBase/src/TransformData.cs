@@ -4,8 +4,8 @@ using UnityEngine;
 namespace ELNERA.XRProjBase
 {
     /// <summary>
-    /// A transform key's values: local position, rotation (euler angles) and scale, and whether
-    /// the key sets the position, the rotation and the scale.
+    /// A transform key's values: local position, rotation (euler angles) and scale, whether
+    /// the key sets the position, the rotation and the scale, and how the motion into the key eases.
     /// </summary>
     [Serializable]
     public class TransformData
@@ -16,6 +16,8 @@ namespace ELNERA.XRProjBase
         [SerializeField] private bool _usePosition;
         [SerializeField] private bool _useRotation;
         [SerializeField] private bool _useScale;
+        [SerializeField] private bool _easeIn;
+        [SerializeField] private bool _easeOut;
 
         public Vector3 Position
         {
@@ -51,6 +53,24 @@ namespace ELNERA.XRProjBase
         {
             get => _useScale;
             set => _useScale = value;
+        }
+
+        /// <summary>
+        /// The motion from the previous key to this one starts slowly (see <see cref="EaseFunctions.GetEase"/>).
+        /// </summary>
+        public bool EaseIn
+        {
+            get => _easeIn;
+            set => _easeIn = value;
+        }
+
+        /// <summary>
+        /// The motion from the previous key to this one ends slowly.
+        /// </summary>
+        public bool EaseOut
+        {
+            get => _easeOut;
+            set => _easeOut = value;
         }
     }
 }
