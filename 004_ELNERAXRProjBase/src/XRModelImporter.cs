@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using ELNERA.BaseUnity;
 using ELNERA.RuntimeUtilities;
 using Siccity.GLTFUtility;
@@ -13,6 +14,21 @@ namespace ELNERA.XRProjBase
     {
         public XRModelImporter(IFileReader reader, AssetMetadata meta) : base(reader, meta)
         {
+        }
+
+        /// <summary>
+        /// Reads the whole .glb, wraps what it holds as an XRModel with its clips, and gives it the id
+        /// and name of the metadata. Bytes that are not glTF throw to the caller.
+        /// </summary>
+        protected override async UniTask<XRModelAsset> Internal_Import(IFileReader reader)
+        {
+            var bytes = await reader.ReadBytesAsync(true);
+            var root  = Importer.LoadFromBytes(bytes, out var anims);
+            var model = Prepare(root);
+            AddAnimations(root, anims);
+            PrepareAnimations(model, anims);
+
+            return new XRModelAsset(model) { AssetId = Meta.Id, Name = Meta.Name };
         }
 
         /// <summary>
