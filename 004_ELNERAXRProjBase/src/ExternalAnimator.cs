@@ -10,7 +10,8 @@ namespace ELNERA.XRProjBase
     /// </summary>
     public class ExternalAnimator : MonoBehaviour
     {
-        private readonly List<ExternalAnimationInfo> _infos = new List<ExternalAnimationInfo>();
+        [SerializeField]
+        private List<ExternalAnimationInfo> _infos = new List<ExternalAnimationInfo>();
         private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 
         /// <summary>
@@ -34,11 +35,22 @@ namespace ELNERA.XRProjBase
         public ExternalAnimationInfo GetInfo(string clipName) => _infos.FirstOrDefault(i => i.Clip.name == clipName);
 
         /// <summary>
-        /// The play state of the clip; null for an unknown name.
+        /// The play state of the clip, made when first asked for on a copy of the model; null for an
+        /// unknown name.
         /// </summary>
         public AnimationState GetState(string clipName)
         {
-            return clipName != null && _states.TryGetValue(clipName, out var state) ? state : null;
+            if (clipName == null)
+            {
+                return null;
+            }
+
+            if (!_states.TryGetValue(clipName, out var state) && GetInfo(clipName) is ExternalAnimationInfo info)
+            {
+                _states[clipName] = state = new AnimationState(info.Clip);
+            }
+
+            return state;
         }
 
         /// <summary>

@@ -30,6 +30,8 @@ namespace ELNERA.XRSerializer
 
             var json = JsonConvert.SerializeObject(collection, settings);
             dependencies = assetConverter.Dependencies;
+            // A prefab instance depends on its asset, as a reference to an asset does.
+            dependencies.UnionWith(collection.OfType<PrefabInstanceData>().Select(data => data.AssetId));
             return json;
         }
 
