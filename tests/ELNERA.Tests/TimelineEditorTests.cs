@@ -29,6 +29,8 @@ namespace ELNERA.Tests
                 Container.Bind<IEventSystem>().To<XREventSystem>().AsSingle();
                 Container.BindInterfacesAndSelfTo<HotkeyManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
                 Container.BindInterfacesAndSelfTo<UndoManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+                Container.Bind<IDragAndDropService>().To<DragAndDropService>().FromNewComponentOnNewGameObject().AsSingle();
+                Container.Bind<ITypeIconService>().To<TrackIconService>().FromNewComponentOnNewGameObject().AsSingle();
             }
         }
 
@@ -54,6 +56,14 @@ namespace ELNERA.Tests
             grid.TextManager.Template = UI<GridTimeText>("Text", grid.TextManager.transform, t => t.gameObject.AddComponent<TextMeshProUGUI>());
 
             var tracksView = UI<VirtualizingTreeView>("Tracks", canvas.transform);
+            var trackRow = UI<TrackViewItem>("TrackRow", tracksView.transform, r =>
+            {
+                r.gameObject.AddComponent<ZenAutoInjecter>();
+                r.IconImage = r.gameObject.AddComponent<Image>();
+                r.DrawerContainer = (RectTransform)r.transform;
+            });
+            trackRow.gameObject.SetActive(false);
+            tracksView.ItemContainerPrefab = trackRow.gameObject;
             var trackList = UI<UITrackList>("TrackRows", canvas.transform, l =>
             {
                 l.HierarchyScroll = l.gameObject.AddComponent<VirtualizingScrollRect>();
