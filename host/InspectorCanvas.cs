@@ -31,7 +31,10 @@ namespace ELNERA.Host
 
             var drawers = Node("Drawers", view.transform, typeof(ComponentDrawerPool), typeof(AutoAddInspectors));
             drawers.GetComponent<AutoAddInspectors>().AutoInspectorPrefab = Node("AutoInspector", drawers.transform);
+            // The inspectors placed in the pool by hand: those that AutoAddInspectors does not add.
             BuildConstrainsInspector(drawers.transform);
+            Inactive(nameof(XRSceneInspector), drawers.transform, typeof(XRSceneInspector));
+            Inactive(nameof(MediaInspector), drawers.transform, typeof(MediaInspector));
             Set(view, "_componentDrawerPool", drawers.GetComponent<ComponentDrawerPool>());
 
             var list = Node("Components", view.transform, typeof(InspectorList)).GetComponent<InspectorList>();

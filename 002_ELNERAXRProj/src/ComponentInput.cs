@@ -136,7 +136,7 @@ namespace ELNERA.XRProj
                     }, () =>
                     {
                         SetTarget(current);
-                    });
+                    }, true);
                 }
             }
         }

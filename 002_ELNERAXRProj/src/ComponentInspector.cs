@@ -524,7 +524,7 @@ namespace ELNERA.XRProj
 
         protected override void InitComponent()
         {
-            _button = GetComponentInChildren<Button>();
+            _button = GetComponentInChildren<Button>(true);
             _button.onClick.AddListener(OnClick);
         }
 

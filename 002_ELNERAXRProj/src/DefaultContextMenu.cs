@@ -71,7 +71,8 @@ namespace ELNERA.XRProj
             var objs = _selection.Select(t => t.GetComponent<XRObject>()).ToArray();
             _undoManager.AddCommand(
                 () => objs.ForEach(o => o.IsActive = on),
-                () => objs.ForEach(o => o.IsActive = !on)
+                () => objs.ForEach(o => o.IsActive = !on),
+                true
             );
         }
         

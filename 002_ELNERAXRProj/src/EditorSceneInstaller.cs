@@ -87,6 +87,8 @@ namespace ELNERA.XRProj
 			SingletonBinding<ModelLibraryManager>();
 			// Each scene object is bound as its own concrete type.
 			Container.BindInstances(_editor, _converter, _pivotEditor, _gizmosHandler);
+			// The clip processors that move the camera (frame target, hotspot) move the viewport's.
+			Container.Bind<XRProjBase.FrameCamera>().To<EditorFrameCamera>().FromComponentInHierarchy().AsSingle();
 			InstallTargetWindow();
 			Container.Bind<IColorPicker>().To<FlexibleColorPicker>().FromInstance(_colorPicker);
 			Container.Bind<ITagSelectorWindow>().To<TagSelectorWindow>().FromInstance(_tagSelectorWindow);

@@ -345,7 +345,7 @@ namespace ELNERA.XRProj
                     }
                 }, "");
 
-                _undo.AddCommand(command);
+                _undo.AddCommand(command, true);
         }
 
         private void ObjectAddedCallback(Transform target)

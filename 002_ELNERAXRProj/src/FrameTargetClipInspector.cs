@@ -60,7 +60,8 @@ namespace ELNERA.XRProj
 				var oldDistance = FirstTarget.FocusDistance;
 				_undoManager.AddCommand(
 					() => FirstTarget.FocusDistance = newDistance,
-					() => FirstTarget.FocusDistance = oldDistance
+					() => FirstTarget.FocusDistance = oldDistance,
+					true
 					);
             } else
             {
@@ -112,16 +113,17 @@ namespace ELNERA.XRProj
 			// distance command is added when the raycast misses.
 			using (_undoManager.BeginGroupScope())
 			{
-				_undoManager.AddCommand(() => Set(newPos, newDir), () => Set(oldPos, oldDir));
+				_undoManager.AddCommand(() => Set(newPos, newDir), () => Set(oldPos, oldDir), true);
 
-				// This runs after the pose command is added, so the raycast presumably uses the
-				// new position and direction, assuming AddCommand applies the change immediately.
+				// This runs after the pose command is applied, so the raycast uses the new
+				// position and direction.
 				if (TryFindBestDistance(out var newDistance))
 				{
 					var oldDistance = FirstTarget.FocusDistance;
 					_undoManager.AddCommand(
 							() => FirstTarget.FocusDistance = newDistance,
-							() => FirstTarget.FocusDistance = oldDistance
+							() => FirstTarget.FocusDistance = oldDistance,
+							true
 							);
 				}
 			}

@@ -268,7 +268,7 @@ namespace ELNERA.XRProj
                     _selectedPoints = _selectedPoints.Where(i => i != index).Select(i => i > index ? i - 1 : i)
                         .ToHashSet();
                     _selectedPoints.Remove(index);
-                });
+                }, true);
         }
 
         protected virtual void DeleteSelection()
@@ -298,14 +298,14 @@ namespace ELNERA.XRProj
             IEnumerable<Vector3> beforePoints = Clone(_pointsBeforeModification).ToList();
 
             _undo.AddCommand(() => { ApplyPointsAndSelection(newPoints, newSelection); },
-                () => { ApplyPointsAndSelection(beforePoints, beforeSelection); });
+                () => { ApplyPointsAndSelection(beforePoints, beforeSelection); }, true);
         }
 
         protected void UndoableApplySelection(ICollection<int> newSelection)
         {
             IEnumerable<int> beforeSelection = Clone(_selectionBeforeModification).ToList();
             _undo.AddCommand(() => { SetSelection(newSelection); },
-                () => { SetSelection(beforeSelection); });
+                () => { SetSelection(beforeSelection); }, true);
         }
 
         private void ApplyPointsAndSelection(IEnumerable<Vector3> points, IEnumerable<int> selection)

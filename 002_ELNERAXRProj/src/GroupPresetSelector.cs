@@ -94,7 +94,7 @@ namespace ELNERA.XRProj
                 {
                     data.CreateFilePreset();
                     Create(data);
-                });
+                }, true);
         }
 
         private void ApplyRemove(GroupPresetObject data)

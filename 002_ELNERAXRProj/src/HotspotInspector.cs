@@ -49,7 +49,7 @@ namespace ELNERA.XRProj
             {
                 var oldDistance = FirstTarget.FocusDistance;
                 _undo.AddCommand(() => { FirstTarget.FocusDistance = newDistance; }, 
-                    () => { FirstTarget.FocusDistance = oldDistance; });
+                    () => { FirstTarget.FocusDistance = oldDistance; }, true);
             }
             else
                 _toast.Show("{Text.Focus.CouldNotHitAnyObject}".GetLocalizedText(), 1.5f);
@@ -66,7 +66,7 @@ namespace ELNERA.XRProj
                 var position = targetTransform.position;
                 var rotation = targetTransform.rotation;
                 _undo.AddCommand(() => SetPosition(cameraTransform.position, cameraTransform.rotation), 
-                    () => SetPosition(position, rotation));
+                    () => SetPosition(position, rotation), true);
                 
                 // The ray is cast from the pose after the command has moved the hotspot to the
                 // camera.
@@ -74,7 +74,7 @@ namespace ELNERA.XRProj
                 {
                     var oldDistance = FirstTarget.FocusDistance;
                     _undo.AddCommand(() => { FirstTarget.FocusDistance = newDistance; }, 
-                        () => { FirstTarget.FocusDistance = oldDistance; });
+                        () => { FirstTarget.FocusDistance = oldDistance; }, true);
                 }
                 
                 void SetPosition(Vector3 pos, Quaternion rot)

@@ -155,7 +155,7 @@ namespace ELNERA.XRProj
 				var oldData = CopyComponentUtility.Serialize(component);
 				var newData = CopyComponentUtility.CopiedComponent;
 
-				_undo.AddCommand(Redo, Undo);
+				_undo.AddCommand(Redo, Undo, true);
 				
 				void Redo()
 				{
@@ -193,7 +193,7 @@ namespace ELNERA.XRProj
 			
 			var handler = _handlerService.GetHandler(componentType);
 			
-			_undo.AddCommand(Redo, Undo);
+			_undo.AddCommand(Redo, Undo, true);
 			
 			void Redo()
 			{
@@ -233,7 +233,7 @@ namespace ELNERA.XRProj
 				
 			var handler = _handlerService.GetHandler(componentType);
 				
-			_undo.AddCommand(Redo, Undo);
+			_undo.AddCommand(Redo, Undo, true);
 				
 			void Redo()
 			{

@@ -16,8 +16,8 @@ namespace ELNERA.XRProj
             AddProperty<EnumProperty>(nameof(LayerClip.PostExtrapolate), false);
             AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.Hide), GetHide, SetHide, false);
             AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.XRay), GetXRay, SetXRay, false);
-            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.CutPlane), GetCut, SetCut, false);
-            AddProperty<GenericProperty<bool>>(nameof(XRLayerFlag.Identify), GetIdentification, SetIdentification, false);
+            AddProperty<GenericProperty<bool>>("Cut", GetCut, SetCut, false);
+            AddProperty<GenericProperty<bool>>("Identification", GetIdentification, SetIdentification, false);
         }
 
         private void SetIdentification(object instance, object value) => SetFlag(instance, value, XRLayerFlag.Identify);

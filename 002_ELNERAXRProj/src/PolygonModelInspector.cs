@@ -49,7 +49,7 @@ namespace ELNERA.XRProj
 				FirstTarget.UpdateMesh();
 			}
 			// Redo moves by the centre and undo moves back by its negation, so the pair cancels.
-			_undo.AddCommand(() => Move(center), () => Move(-center));
+			_undo.AddCommand(() => Move(center), () => Move(-center), true);
 		}
 
 

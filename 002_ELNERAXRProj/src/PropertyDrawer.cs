@@ -23,7 +23,8 @@ namespace ELNERA.XRProj
 
         protected override void InitComponent()
         {
-            Input = GetComponentInChildren<TInput>();
+            // Rows are loaded while still inactive, so inactive children are searched too.
+            Input = GetComponentInChildren<TInput>(true);
             // Inputs that support undo call back into this drawer to store values and create undo
             // actions.
             if (Input is IUndoInput undoInput)

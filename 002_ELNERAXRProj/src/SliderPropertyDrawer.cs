@@ -16,7 +16,7 @@ namespace ELNERA.XRProj
 
         protected override void InitComponent()
         {
-            _textInput = GetComponentInChildren<UndoInputField>();
+            _textInput = GetComponentInChildren<UndoInputField>(true);
             // Set before the base method so the text field's undo also goes through this drawer.
             _textInput.CustomUndo = this;
             base.InitComponent();

@@ -99,7 +99,7 @@ namespace ELNERA.XRProj {
 
                     // Each frame adds its own Execute and Undo pair, and these closures capture
                     // that frame's data.
-                    _undoManager.AddCommand(Execute, Undo);
+                    _undoManager.AddCommand(Execute, Undo, true);
                 }
             }
         }

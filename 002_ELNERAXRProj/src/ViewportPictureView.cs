@@ -70,7 +70,7 @@ namespace ELNERA.XRProj
 
             // The snapshot is applied through the undo manager, so it can be undone back to the
             // previous preview image.
-            _undo.AddCommand(() => Set(texture), () => Set(old));
+            _undo.AddCommand(() => Set(texture), () => Set(old), true);
             
             void Set(Texture2D t)
             {

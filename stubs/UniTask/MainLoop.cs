@@ -9,19 +9,11 @@ namespace Cysharp.Threading.Tasks
 {
     internal static class MainLoop
     {
-        private static SynchronizationContext _main;
-
         internal static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == StandInEngine.MainThreadId;
 
-        /// <summary>The engine's main-loop context, remembered from the main thread for calls from other threads.</summary>
-        internal static SynchronizationContext Context
-        {
-            get
-            {
-                if (IsMainThread && SynchronizationContext.Current != null) _main = SynchronizationContext.Current;
-                return _main ?? throw new InvalidOperationException("The stand-in engine's main loop is not running on any thread.");
-            }
-        }
+        /// <summary>The engine's main-loop context, also for calls from other threads.</summary>
+        internal static SynchronizationContext Context =>
+            IsMainThread && SynchronizationContext.Current != null ? SynchronizationContext.Current : StandInEngine.MainContext;
 
         /// <summary>
         /// Completes once <paramref name="done"/> holds, checking once per frame on the main loop (the

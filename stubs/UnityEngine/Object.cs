@@ -15,15 +15,26 @@ namespace UnityEngine
         private readonly int _instanceId = _nextId++;
         internal bool Destroyed;
 
+        // The engine object behind the managed one, as Unity keeps it: a zero pointer reads as
+        // destroyed (the editor's undoable delete clears and restores it).
+        private IntPtr m_CachedPtr;
+        private int m_InstanceID;
+
+        protected Object()
+        {
+            m_CachedPtr = (IntPtr)_instanceId;
+            m_InstanceID = _instanceId;
+        }
+
         public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return _instanceId; }
+        public int GetInstanceID() { return m_InstanceID; }
         public override int GetHashCode() { return _instanceId; }
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && Destroyed; }
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override string ToString() { return $"{name} ({GetType().FullName})"; }
 
-        private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.Destroyed; }
+        private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.Destroyed || o.m_CachedPtr == IntPtr.Zero; }
 
         public static bool operator ==(Object a, Object b)
         {

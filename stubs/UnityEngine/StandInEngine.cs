@@ -42,6 +42,9 @@ namespace UnityEngine
         }
 
         private static MainThreadContext _context = new MainThreadContext();
+
+        /// <summary>The main loop's SynchronizationContext (a new one after each Reset).</summary>
+        internal static SynchronizationContext MainContext => _context;
         private static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> Invokes = new List<InvokeEntry>();

@@ -29,7 +29,9 @@ namespace Zenject
             BindInfo.Source = BindSource.Instance;
             BindInfo.Instance = instance;
             if (BindInfo.ConcreteType == null && instance != null) BindInfo.ConcreteType = instance.GetType();
-            Container.QueueForInject(instance);
+            // An object under a GameObjectContext is injected by that context's container only.
+            var owner = instance is UnityEngine.Component component ? component.GetComponentInParent<GameObjectContext>(true) : null;
+            if (owner == null || owner.Container == Container) Container.QueueForInject(instance);
             return this;
         }
 

@@ -37,14 +37,25 @@ namespace Zenject
                 installer.InstallBindings();
             }
 
-            foreach (var behaviour in injectables)
+            // The objects under a GameObjectContext belong to it: it injects them from its own
+            // child container once this one is resolved.
+            var owned = injectables.Where(b => OwnerOf(b) == this as GameObjectContext).ToList();
+            foreach (var behaviour in owned)
                 if (!(behaviour is Context) && !(behaviour is MonoInstaller)) container.QueueForInject(behaviour);
             container.ResolveRoots();
+            foreach (var subContext in owned.OfType<GameObjectContext>())
+                subContext.Run(container, injectables);
 
             _initializables = container.ResolveAllLocal<IInitializable>();
             _tickables = container.ResolveAllLocal<ITickable>();
             _lateTickables = container.ResolveAllLocal<ILateTickable>();
             _disposables = container.ResolveAllLocal<IDisposable>();
+        }
+
+        private static GameObjectContext OwnerOf(MonoBehaviour behaviour)
+        {
+            var from = behaviour is GameObjectContext ? behaviour.transform.parent : behaviour.transform;
+            return from != null ? from.GetComponentInParent<GameObjectContext>(true) : null;
         }
 
         protected virtual void Start()

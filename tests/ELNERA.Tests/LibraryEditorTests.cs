@@ -18,6 +18,18 @@ namespace ELNERA.Tests
     {
         private readonly DiContainer _container = new DiContainer();
 
+        public LibraryEditorTests()
+        {
+            // The player's start: the JSON settings are set before the first scene.
+            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
+        }
+
+        public override void Dispose()
+        {
+            Newtonsoft.Json.JsonConvert.DefaultSettings = null;
+            base.Dispose();
+        }
+
         private string Source(string name, byte[] bytes)
         {
             var path = Path.Combine(DataPath, "Import", name);
@@ -95,6 +107,37 @@ namespace ELNERA.Tests
             var file = Assert.Single(reopened.Resolve<MediaLibraryManager>().Files.Values);
             Assert.Equal(image.Id, file.Id);
             Assert.Equal("beep.png", Path.GetFileName(file.Path));
+        }
+
+        [Fact]
+        public void AGlbIsImportedIntoTheModelLibraryWithAThumbnail()
+        {
+            var converter = new GameObject("Conversion").AddComponent<ConversionManager>();
+            _container.BindInstances(converter);
+            var library = Singleton<ModelLibraryManager>();
+            LibraryModelData converted = null;
+            library.OnFileConverted += data => converted = data;
+
+            library.Convert(Source("Pump.glb", ModelImportTests.BuildGlb()));
+            StepUntil(() => converted != null);
+
+            Assert.Equal("Pump", converted.Name);
+            Assert.NotNull(converted.Preview);
+            Assert.Contains("glb", ModelConverterUtils.SupportedFormats);
+            using (var zip = Ionic.Zip.ZipFile.Read(converted.Path))
+            {
+                Assert.True(zip.ContainsEntry("model.glb"));
+                Assert.True(zip.ContainsEntry("preview.png"));
+            }
+
+            // The archive is listed again at the next start.
+            StandInEngine.Reset();
+            var reopened = new DiContainer();
+            reopened.BindInstances(new GameObject("Conversion").AddComponent<ConversionManager>());
+            reopened.BindInterfacesAndSelfTo<ModelLibraryManager>().FromNewComponentOnNewGameObject().AsSingle();
+            var model = Assert.Single(reopened.Resolve<ModelLibraryManager>().Files.Values);
+            Assert.True(model.IsComplete);
+            Assert.Equal(converted.Id, model.Id);
         }
 
         [Fact]

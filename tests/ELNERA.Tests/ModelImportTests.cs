@@ -60,7 +60,7 @@ namespace ELNERA.Tests
         /// A "Pump" scene: a Body node with a red triangle, and a Door under it that the "Open"
         /// animation moves for two seconds.
         /// </summary>
-        private static byte[] BuildGlb()
+        internal static byte[] BuildGlb()
         {
             var model = ModelRoot.CreateModel();
             var body = model.UseScene("Pump").CreateNode("Body");

@@ -29,11 +29,15 @@ namespace ELNERA.Tests
                 Container.Bind<IEventSystem>().To<XREventSystem>().AsSingle();
                 Container.BindInterfacesAndSelfTo<HotkeyManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
                 Container.BindInterfacesAndSelfTo<UndoManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-                Container.Bind<IDragAndDropService>().To<DragAndDropService>().FromNewComponentOnNewGameObject().AsSingle();
-                Container.Bind<ITypeIconService>().To<TrackIconService>().FromNewComponentOnNewGameObject().AsSingle();
+                Container.Bind<IHierarchyIconService>().FromInstance(
+                    Create<HierarchyIconService>("HierarchyIcons", h => h.Icons = new HierarchyIconService.IconData[0]));
+                Container.Bind<ITypeIconService>().FromInstance(
+                    Create<TrackIconService>("TrackIcons", h => h.Icons = new TrackIconService.IconData[0]));
+                Container.Bind<IDragAndDropService>().FromInstance(DragAndDrop);
             }
         }
 
+        private static IDragAndDropService DragAndDrop;
         private readonly DiContainer _container;
         private readonly TimelineDrawer _drawer;
         private readonly ClipDragAndDropManager _dragAndDrop;
@@ -55,7 +59,8 @@ namespace ELNERA.Tests
             grid.TextManager = UI<GridTextManager>("Texts", grid.transform);
             grid.TextManager.Template = UI<GridTimeText>("Text", grid.TextManager.transform, t => t.gameObject.AddComponent<TextMeshProUGUI>());
 
-            var tracksView = UI<VirtualizingTreeView>("Tracks", canvas.transform);
+            DragAndDrop = UI<DragAndDropService>("DragIcon", canvas.transform, d => SetField(d, "Image", d.gameObject.AddComponent<Image>()));
+            var tracksView = UI<VirtualizingTreeView>("Tracks", canvas.transform, t => t.gameObject.AddComponent<VirtualizingScrollRect>());
             var trackRow = UI<TrackViewItem>("TrackRow", tracksView.transform, r =>
             {
                 r.gameObject.AddComponent<ZenAutoInjecter>();
@@ -66,12 +71,12 @@ namespace ELNERA.Tests
             tracksView.ItemContainerPrefab = trackRow.gameObject;
             var trackList = UI<UITrackList>("TrackRows", canvas.transform, l =>
             {
-                l.HierarchyScroll = l.gameObject.AddComponent<VirtualizingScrollRect>();
+                l.HierarchyScroll = tracksView.GetComponent<VirtualizingScrollRect>();
                 l.ItemContainer = l.transform;
                 var row = UI<UITrackItem>("Row", l.transform, r =>
                 {
                     r.Graphic = r.gameObject.AddComponent<Image>();
-                    var clips = r.gameObject.AddComponent<UIClipList>();
+                    var clips = r.GetComponent<UIClipList>();
                     clips.ItemContainer = r.transform;
                     clips.ItemPrefab = UI<UIClipItem>("Clip", r.transform, c => c.Graphic = c.gameObject.AddComponent<Image>());
                 });
@@ -100,7 +105,10 @@ namespace ELNERA.Tests
             var context = TimelineTests.OpenAnimationScene(root, player,
                 root.AddComponent<EditorServicesInstaller>(), timeline, root.AddComponent<AnimationAnalyzerInstaller>());
             _container = context.Container;
-            _dragAndDrop = (ClipDragAndDropManager)_container.InstantiateComponent(typeof(ClipDragAndDropManager), new GameObject("DragAndDrop"));
+            var dragAndDrop = new GameObject("ClipDragAndDrop");
+            dragAndDrop.SetActive(false);
+            _dragAndDrop = (ClipDragAndDropManager)_container.InstantiateComponent(typeof(ClipDragAndDropManager), dragAndDrop);
+            dragAndDrop.SetActive(true);
             StandInEngine.Step();
         }
 
@@ -211,6 +219,132 @@ namespace ELNERA.Tests
             Assert.False(second.HasPreExtrapolation);
             Assert.True(analyzer.Analyze(animation, out errors));
             Assert.Empty(errors);
+        }
+    }
+}
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The animations view of the editor as the Lobby scene holds it (its own context with the
+    /// TimelineInstaller and AnimationViewInstaller): an animation created and given a track from a
+    /// template, a clip duplicated with Ctrl+D, both undone with Ctrl+Z.
+    /// </summary>
+    public class AnimationsViewTests : EditorSceneTest
+    {
+        private static void Press(KeyCode key, KeyCode modifier)
+        {
+            StandInInput.SetKey(modifier, true);
+            StandInInput.SetKey(key, true);
+            StandInEngine.Step();
+            StandInInput.SetKey(key, false);
+            StandInInput.SetKey(modifier, false);
+            StandInEngine.Step();
+        }
+
+        private static T Field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+
+        [Fact]
+        public void AnAnimationGetsATrackFromATemplateAndADuplicatedClipAndUndoTakesThemBack()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var ui = timeline.Resolve<AnimationUIManager>();
+
+            ui.CreateAnimation();
+            StandInEngine.Step();
+            var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
+            Assert.Equal(animation, timeline.Resolve<ITimelineDrawer>().Timeline.DataItem);
+
+            // The template's target window opens on the selected object; confirming it adds the track.
+            Select(Selection, cube.transform);
+            ui.AddNewTrack(timeline.Resolve<System.Collections.Generic.List<ITrackTemplate>>().First(t => t.Name == nameof(ColorTrack)));
+            Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
+            StandInEngine.Step();
+            StandInEngine.Step();
+            var track = Assert.IsType<ColorTrack>(Assert.Single(animation.Children));
+            Assert.Equal(cube, track.Target);
+            var clip = Assert.Single(track.Clips);
+
+            var selection = timeline.Resolve<ITimelineSelection>();
+            selection.Modify(SelectionType.CLIP, () => selection.Add(clip));
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.D, KeyCode.LeftControl);
+            Assert.Equal(2, track.Clips.Count);
+            Assert.Equal(clip.GetEndTime(), track.Clips[1].Start, 3);
+
+            Press(KeyCode.Z, KeyCode.LeftControl);
+            Assert.Single(track.Clips);
+            Press(KeyCode.Z, KeyCode.LeftControl); // the clip's selection
+            Press(KeyCode.Z, KeyCode.LeftControl);
+            Assert.Empty(animation.Children);
+        }
+
+        [Fact]
+        public void AGroupSavedAsAPresetIsAppliedToAnotherObject()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            var sphere = AddObject<XRObject>("Sphere");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var ui = timeline.Resolve<AnimationUIManager>();
+            ui.CreateAnimation();
+            StandInEngine.Step();
+            var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
+            var group = animation.Add<TrackGroup>();
+            group.name = "Blink";
+            group.Add<ColorTrack>().Target = cube;
+            var selection = timeline.Resolve<ITimelineSelection>();
+            selection.Modify(SelectionType.TRACK, () => selection.Add(group));
+
+            ui.SaveTemplate();
+            var presets = timeline.Resolve<IGroupPresetSelector>();
+            var preset = Assert.Single(presets.GetCollection().GroupPreset);
+            Assert.Equal("Blink", preset.Id);
+
+            // Browsing the presets and picking one applies it to the selected object.
+            Select(Selection, sphere.transform);
+            ui.LoadGroup();
+            var item = ((Component)presets).GetComponentInChildren<GroupPresetItem>();
+            Assert.Equal("Blink", item.name);
+            Field<Button>(item, "_selectButton").onClick.Invoke();
+            Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
+            StandInEngine.Step();
+
+            var applied = animation.Children.OfType<TrackGroup>().Last();
+            Assert.NotSame(group, applied);
+            Assert.Equal(sphere, applied.GetComponentInChildren<ColorTrack>().Target);
+        }
+
+        [Fact]
+        public void AnimationsDroppedOnTheProceduresViewBecomeTheStepsOfANewTask()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var open = XRAnimation.Create("Open");
+            var close = XRAnimation.Create("Close");
+            SceneManager.AddObject(open);
+            SceneManager.AddObject(close);
+            var view = View<ProceduresView>();
+            view.Show();
+            var drop = view.GetComponentInChildren<ProcedureDropHandler>();
+            var dropped = new[] { open.transform, close.transform };
+
+            Assert.True(drop.CanDrop(dropped));
+            drop.OnDrop(Vector2.zero, dropped);
+            StandInEngine.Step();
+
+            var procedure = view.GetComponent<GameObjectContext>().Container.Resolve<ProceduresUIManager>().Procedure;
+            var task = Assert.Single(procedure.Tasks);
+            Assert.Equal(new[] { open, close }, task.Steps.Select(step => step.Target));
+            Undo.TryUndo();
+            Assert.Empty(procedure.Tasks);
         }
     }
 }

@@ -20,7 +20,19 @@ namespace Battlehub.UIControls
         }
 
         public int RoundedIndex => Index;
-        public int VisibleItemsCount { get; set; } = int.MaxValue / 2;
+        private int? _visibleItemsCount;
+
+        /// <summary>Every row from Index on is in view: those of the tree view it scrolls (on its object or a parent), unless set.</summary>
+        public int VisibleItemsCount
+        {
+            get
+            {
+                if (_visibleItemsCount.HasValue) return _visibleItemsCount.Value;
+                var tree = GetComponentInParent<VirtualizingTreeView>();
+                return tree != null ? System.Math.Max(0, tree.VisibleItemsCount - Index) : int.MaxValue / 2;
+            }
+            set => _visibleItemsCount = value;
+        }
         public UnityEvent<Vector2> onValueChanged { get; } = new UnityEvent<Vector2>();
     }
 }

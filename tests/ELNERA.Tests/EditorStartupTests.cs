@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using System.Linq;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The editor's start-up in the Lobby scene (issue 22): its views bound, the dirty flag and
+    /// title following the undo stack and saving, and the save prompt before quitting.
+    /// </summary>
+    public class EditorStartupTests : EditorSceneTest
+    {
+        private EditorScene Editor => Container.Resolve<EditorScene>();
+
+        [Fact]
+        public void TheLobbyLoadsWithTheEditorsViewsBoundAndAProjectShowsTheSceneViews()
+        {
+            OpenEditor();
+
+            var views = Container.Resolve<IReadOnlyList<EditorView>>();
+            foreach (var type in new[] { typeof(HierarchyView), typeof(LayersView), typeof(ViewportView), typeof(InspectorView),
+                         typeof(PresentationView), typeof(Html5RunnerWindow), typeof(AnimationsView), typeof(ProceduresView),
+                         typeof(LibraryMediaView), typeof(LibraryModelView), typeof(SceneLibraryView) })
+                Assert.Contains(views, v => v.GetType() == type);
+            // Scene views stay hidden until a project is open.
+            Assert.False(View<HierarchyView>().IsVisible);
+            Assert.DoesNotContain(" - ", Editor.AppTitleText.text);
+
+            CreateProject("Plant");
+
+            Assert.True(View<HierarchyView>().IsVisible);
+            Assert.True(View<ViewportView>().IsVisible);
+            Assert.EndsWith(" - Plant", Editor.AppTitleText.text);
+        }
+
+        [Fact]
+        public void AnEditMarksTheSceneDirtyUndoAndSavingClearIt()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            Assert.False(SceneManager.IsSceneDirty);
+
+            AddObject<XRObject>("Pump");
+            Assert.True(SceneManager.IsSceneDirty);
+            Assert.EndsWith(" - Plant*", Editor.AppTitleText.text);
+            Undo.TryUndo();
+            Assert.False(SceneManager.IsSceneDirty);
+            Undo.TryRedo();
+            Assert.True(SceneManager.IsSceneDirty);
+
+            var saving = SceneManager.Save();
+            Assert.True(StandInEngine.RunUntil(() => saving.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending));
+            Assert.False(SceneManager.IsSceneDirty);
+            Assert.EndsWith(" - Plant", Editor.AppTitleText.text);
+        }
+
+        private static Button Close => Object.FindObjectOfType<EditorWindowActions>().transform.Find("Close").GetComponent<Button>();
+
+        private static Button DialogButton(string text) =>
+            Object.FindObjectsOfType<ButtonFX>().Single(b => b.gameObject.activeSelf && b.Text == text).GetButton();
+
+        [Fact]
+        public void QuittingWithUnsavedChangesAsksCancelStaysAndYesSavesThenQuits()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<XRObject>("Pump");
+
+            Close.onClick.Invoke();
+            Assert.False(StandInEngine.QuitRequested);
+            DialogButton("{Text.Warning.Cancel}").onClick.Invoke();
+            Assert.False(StandInEngine.QuitRequested);
+            Assert.True(SceneManager.IsSceneDirty);
+
+            Close.onClick.Invoke();
+            DialogButton("{Text.Warning.Yes}").onClick.Invoke();
+            Assert.True(StandInEngine.RunUntil(() => StandInEngine.QuitRequested));
+            Assert.False(SceneManager.IsSceneDirty);
+        }
+
+        [Fact]
+        public void AnsweringNoQuitsWithoutSaving()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<XRObject>("Pump");
+
+            Close.onClick.Invoke();
+            DialogButton("{Text.Warning.No}").onClick.Invoke();
+
+            Assert.True(StandInEngine.QuitRequested);
+            Assert.True(SceneManager.IsSceneDirty);
+        }
+    }
+}
