@@ -39,6 +39,7 @@ namespace ELNERA.BaseVR
 			// A separate object the hand is parented to while pressing a menu, so it can be posed
 			// where the pointer meets the surface.
 			_handLocator = new GameObject("HandLocator").transform;
+			Sync<bool>(NetGetIsHitting, NetSetIsHitting);
 		}
 		
 		private bool CheckTrigger(Collider other) =>

@@ -1,6 +1,7 @@
 // Stand-in for Photon.Pun.PhotonView: a networked object's id, owner and RPCs in the local room.
 // RPCs reach the local player only (it is alone in its room), as PUN runs them: by name, on every
-// component of the object that has a [PunRPC] method of that name.
+// component of the object that has a [PunRPC] method of that name. The owner's observed components
+// are serialized each frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +48,22 @@ namespace Photon.Pun
         }
 
         private void OnDestroy() { PhotonNetwork.LocalCleanPhotonView(this); }
+
+        /// <summary>The room serializes the owner's views each frame; with no other player, the stream reaches nobody.</summary>
+        private void LateUpdate()
+        {
+            if (PhotonNetwork.InRoom && IsMine && ObservedComponents.Count > 0)
+                SerializeView(new PhotonStream(true, null), new PhotonMessageInfo(PhotonNetwork.LocalPlayer, PhotonNetwork.Time, this));
+        }
+
+        /// <summary>Each observed component writes its values into the stream, in the list's order.</summary>
+        public void SerializeView(PhotonStream stream, PhotonMessageInfo info)
+        {
+            foreach (var component in ObservedComponents) (component as IPunObservable)?.OnPhotonSerializeView(stream, info);
+        }
+
+        /// <summary>Each observed component reads back what its counterpart on the owner wrote.</summary>
+        public void DeserializeView(PhotonStream stream, PhotonMessageInfo info) { SerializeView(stream, info); }
 
         public static PhotonView Find(int viewID) { return PhotonNetwork.FindView(viewID); }
 

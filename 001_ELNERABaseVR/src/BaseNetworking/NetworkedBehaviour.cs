@@ -9,11 +9,11 @@ namespace ELNERA.BaseNetworking
 {
     /// <summary>
     /// Base of every networked script: it reaches the object's PhotonView, sends RPCs through it,
-    /// tells whether this client owns the object, and calls NetworkStart once the client is in a
-    /// room with its message queue running.
+    /// tells whether this client owns the object, calls NetworkStart once the client is in a
+    /// room with its message queue running, and shares its synced values through the view's stream.
     /// </summary>
     [RequireComponent(typeof(PhotonView))]
-    public abstract class NetworkedBehaviour : MonoBehaviour
+    public abstract class NetworkedBehaviour : MonoBehaviour, IPunObservable
     {
         /// <summary>Behaviours that replicate state for this object (for example its NetworkedTransform).</summary>
         public List<MonoBehaviour> ReplicatorBehaviours;
@@ -68,6 +68,7 @@ namespace ELNERA.BaseNetworking
 
         protected virtual void Start()
         {
+            if (!NetView.ObservedComponents.Contains(this)) NetView.ObservedComponents.Add(this);
             StartCoroutine(NetworkStartRoutine());
         }
 
@@ -129,6 +130,13 @@ namespace ELNERA.BaseNetworking
         {
             if (IsOwner) return;
             for (var i = 0; i < values.Length && i < _synced.Count; i++) _synced[i].Write(values[i]);
+        }
+
+        /// <summary>The owner writes its synced values each time the room serializes; the others read and apply them.</summary>
+        public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+        {
+            if (stream.IsWriting) stream.SendNext(ReadSyncedValues());
+            else WriteSyncedValues((object[])stream.ReceiveNext());
         }
 
         /// <summary>Sends the RPC, without parameters, to every client in the room, this one included.</summary>

@@ -15,6 +15,16 @@ namespace ELNERA.BaseNetworking
         /// <summary>Seconds that remote copies stay behind the owner.</summary>
         public float Interpolation => _interpolation;
 
+        /// <summary>The owner shares the local pose; while sync is on, the others follow it.</summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            SyncInterpolatable(new SplineInterpolation<Vector3>(() => transform.localPosition,
+                position => { if (_syncEnabled) transform.localPosition = position; }, Vector3.Lerp, _interpolation));
+            SyncInterpolatable(new SplineInterpolation<Quaternion>(() => transform.localRotation,
+                rotation => { if (_syncEnabled) transform.localRotation = rotation; }, Quaternion.Slerp, _interpolation));
+        }
+
         public bool IsSyncEnabled() => _syncEnabled;
 
         public void EnableSync() => _syncEnabled = true;
