@@ -36,7 +36,7 @@ namespace ELNERA.BaseVR
                 Path.Combine(Application.streamingAssetsPath, Folder));
 
             // Keeps only the files an importer can handle; the others are skipped.
-            files = files.Where(AssetUtils.CanImport).ToArray();
+            files = files.Where(file => AssetUtils.CanImport(Path.GetExtension(file))).ToArray();
 
             StartCoroutine(LoadMedia(files).ToCoroutine());
         }

@@ -90,8 +90,8 @@ namespace ELNERA.BaseVR
             for (int i = 0; i < ButtonIds.Length; i++)
             {
                 var button = source.GetButton(ButtonIds[i]);
-                // The same Buttons, Singles and Vectors arrays are reused every call and stored by
-                // reference, so all recorded frames share one array and hold the latest values.
+                // The Buttons, Singles and Vectors arrays are reused every call; each frame keeps
+                // copies of them.
                 Buttons[i] = button;
             }
 
@@ -109,9 +109,9 @@ namespace ELNERA.BaseVR
 
             ViveControllerFrame frame = new()
             {
-                ButtonStates = Buttons,
-                SingleStates = Singles,
-                VectorStates = Vectors,
+                ButtonStates = (ButtonState[])Buttons.Clone(),
+                SingleStates = (SingleAxisState[])Singles.Clone(),
+                VectorStates = (VectorAxisState[])Vectors.Clone(),
                 PoseState = source.GetPose()
             };
             

@@ -21,15 +21,12 @@ namespace ELNERA.BaseUnity
         private MediaPlayback[] Playbacks => _playbacks ??= GetComponentsInChildren<MediaPlayback>(true);
 
         /// <summary>
-        /// Returns false, leaving the current media, when no playback takes this kind of media.
+        /// Returns false, leaving the current media, when there is no media or no playback takes its kind.
         /// </summary>
         public bool Open(IMedia media)
         {
             if (media == null)
-            {
-                Dispose();
                 return false;
-            }
 
             var playback = Array.Find(Playbacks, p => p.MediaType.IsInstanceOfType(media));
             if (playback == null)
