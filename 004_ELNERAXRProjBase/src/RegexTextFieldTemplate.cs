@@ -9,7 +9,7 @@ namespace ELNERA.XRProjBase
     public class RegexTextFieldTemplate : TextFieldTemplate
     {
         public string Pattern { get; set; }
-        private string Message { get; set; }
+        [Newtonsoft.Json.JsonProperty] private string Message { get; set; }
 
         public override bool Validate(string input, out string message)
         {
