@@ -9,7 +9,7 @@ namespace ELNERA.Host
     /// Unity's part of starting the program: opens the License scene and runs the player loop, one
     /// frame per frame time, until Application.Quit or the frame limit (the first argument, default
     /// 300). The REST address (RestInstaller._apiUrl) is set to the refusing stand-in of the licence
-    /// service on this machine.
+    /// service on this machine, whose storage path the project storage's replacement answers.
     /// </summary>
     public static class Program
     {
@@ -20,6 +20,9 @@ namespace ELNERA.Host
             StandInEngine.UseCurrentThread();
             using var licenseService = new RefusingLicenseService();
             Console.WriteLine($"[host] licence service stand-in at {licenseService.ApiUrl} (refuses every request); running up to {frameLimit} frames");
+            using var storage = new ProjectStorage.ProjectStorageService(licenseService.ApiUrl + "/v1/storage", System.IO.Path.Combine(Application.persistentDataPath, "ProjectStorage"));
+            storage.AddStorage("projects", "Projects");
+            Console.WriteLine($"[host] project storage at {storage.Url}, its files in {storage.Folder}");
             LicenseScene.Open(licenseService.ApiUrl);
 
             var clock = Stopwatch.StartNew();

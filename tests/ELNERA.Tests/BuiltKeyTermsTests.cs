@@ -21,7 +21,7 @@ namespace ELNERA.Tests
             var kinds = new Dictionary<string, IEnumerable<string>>
             {
                 // LicenseManagerUI and XRProjectLibrary: the codes named in the code and the one the licence service stand-in sends.
-                ["rest errors"] = Keys("{{Text.Rest.Error.{0}}}", "ConnectionError", "InvalidGrant", "UserNotLoggedIn", "ServiceUnavailable"),
+                ["rest errors"] = Keys("{{Text.Rest.Error.{0}}}", "ConnectionError", "InvalidGrant", "UserNotLoggedIn", "ServiceUnavailable", "NotFound", "BadRequest"),
                 // InputErrorDisplay: the codes of the validators that the License scene's views give and that can refuse.
                 ["validators"] = Keys("• {{Text.Validation.{0}}}", "EMAIL.NotEmpty", "PASS.NotEmpty", "NAME.NotEmpty", "PASS.Length", "PASS.MustContain", "CONFIRM_PASS.MustMatch"),
                 // LicenseManagerUI.ShowProgress: the steps of the views and of the licence request.
