@@ -1,3 +1,4 @@
+using ELNERA.BaseNetworking.Zenject;
 using Zenject;
 
 namespace ELNERA.BaseVR
@@ -11,6 +12,9 @@ namespace ELNERA.BaseVR
 				.Bind<SceneLoaderService>()
 				.FromNewComponentOnNewGameObject()
 				.AsSingle();
+
+			// The players that the loaded scenes spawn through Photon are copied with injection.
+			Photon.Pun.PhotonNetwork.PrefabPool = new ZenjectPrefabPool(Container);
 		}
 	}
 }

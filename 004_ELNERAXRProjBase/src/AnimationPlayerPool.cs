@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ELNERA.BaseUnity;
 using UnityEngine;
 using Zenject;
 
@@ -6,9 +7,10 @@ namespace ELNERA.XRProjBase
 {
     /// <summary>
     /// Lends animation players to scene objects that play an animation of their own (triggers,
-    /// player tools). Players are created as children of the pool, injected, and reused once given back.
+    /// player tools), who find it as the scene's single instance. Players are created as children of the
+    /// pool, injected, and reused once given back.
     /// </summary>
-    public class AnimationPlayerPool : MonoBehaviour
+    public class AnimationPlayerPool : SingletonBehaviour<AnimationPlayerPool>
     {
         [Inject]
         private IInstantiator _instantiator;

@@ -30,11 +30,13 @@ namespace UnityEngine
             if (rect) ReplaceTransform(new RectTransform());
         }
 
+        /// <summary>As under Unity, the new transform (a RectTransform) takes the old one's place: its parent, sibling index, local pose and children.</summary>
         internal void ReplaceTransform(Transform t)
         {
-            var old = Components[0];
-            old.Destroyed = true;
+            var old = (Transform)Components[0];
             t.Attach(this);
+            t.TakePlaceOf(old);
+            old.Destroyed = true;
             Components[0] = t;
         }
 
@@ -101,27 +103,42 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
+        /// <summary>
+        /// Asked from an object that is not active in the hierarchy (a template, or a prefab copy that
+        /// a container injects before it wakes), the object itself and the children switched on below
+        /// it are searched, as under Unity.
+        /// </summary>
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             var result = new List<Component>();
-            Collect(this, type, includeInactive, result);
+            if (includeInactive || activeInHierarchy) Collect(this, type, includeInactive, result);
+            else
+            {
+                result.AddRange(GetComponents(type));
+                foreach (var child in transform.Children.ToArray()) Collect(child.gameObject, type, includeInactive, result, true);
+            }
             return result.ToArray();
         }
 
-        private static void Collect(GameObject go, Type type, bool includeInactive, List<Component> result)
+        private static void Collect(GameObject go, Type type, bool includeInactive, List<Component> result, bool bySelf = false)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !(bySelf ? go.activeSelf : go.activeInHierarchy)) return;
             result.AddRange(go.GetComponents(type));
-            foreach (var child in go.transform.Children.ToArray()) Collect(child.gameObject, type, includeInactive, result);
+            foreach (var child in go.transform.Children.ToArray()) Collect(child.gameObject, type, includeInactive, result, bySelf);
         }
 
         public T GetComponentInParent<T>(bool includeInactive = false) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
         public Component GetComponentInParent(Type type, bool includeInactive = false) { return GetComponentsInParent(type, includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
+        /// <summary>
+        /// Asked from an object that is not active in the hierarchy (a prefab copy that a container
+        /// injects before it wakes), the search takes in its parents, as under Unity.
+        /// </summary>
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
         {
             var result = new List<Component>();
+            includeInactive |= !activeInHierarchy;
             for (var t = transform; t != null; t = t.parent)
                 if (includeInactive || t.gameObject.activeInHierarchy) result.AddRange(t.gameObject.GetComponents(type));
             return result.ToArray();

@@ -128,6 +128,19 @@ namespace UnityEngine
             StandInEngine.NotifyParentChanged(this);
         }
 
+        internal void TakePlaceOf(Transform old)
+        {
+            _localPosition = old._localPosition;
+            _localRotation = old._localRotation;
+            _localScale = old._localScale;
+            _parent = old._parent;
+            if (_parent != null) _parent.Children[_parent.Children.IndexOf(old)] = this;
+            foreach (var child in old.Children) child._parent = this;
+            Children.AddRange(old.Children);
+            old.Children.Clear();
+            old._parent = null;
+        }
+
         /// <summary>The world-space box around the eight corners of a box in this transform's space.</summary>
         internal Bounds WorldBounds(Bounds local)
         {

@@ -188,8 +188,9 @@ namespace Zenject
                 onCreated?.Invoke(component);
                 Inject(component, extraArgs);
             }
+            // What lies under a GameObjectContext is injected by that context's own container.
             foreach (var behaviour in copy.GetComponentsInChildren<MonoBehaviour>(true))
-                if (!ReferenceEquals(behaviour, component)) Inject(behaviour);
+                if (!ReferenceEquals(behaviour, component) && (behaviour is GameObjectContext || behaviour.GetComponentInParent<GameObjectContext>(true) == null)) Inject(behaviour);
             Release(copy, holder, parent);
             return (copy, component);
         }

@@ -126,11 +126,10 @@ namespace ELNERA.Tests
         }
 
         /// <summary>The meeting scene: a spawner of the VR player prefab and its home point.</summary>
-        private static void RegisterMeetingScene()
+        private static IPunPrefabPool RegisterMeetingScene()
         {
             var prefab = TeleportTests.PlayerPrefab();
             UnityEngine.Object.DontDestroyOnLoad(prefab);
-            PhotonNetwork.PrefabPool = new TeleportTests.PlayerPool { Prefab = prefab };
             UnityEngine.SceneManagement.SceneManager.RegisterScene(1, "Meeting", () =>
             {
                 var home = new GameObject("Home");
@@ -150,18 +149,20 @@ namespace ELNERA.Tests
                 SetField(spawner.AddComponent<PlayerSpawner>(), "_home", point);
                 spawner.SetActive(true);
             });
+            return new TeleportTests.PlayerPool { Prefab = prefab };
         }
 
         [Fact]
         public void OfflineTheConnectionWindowOpensARoomLoadsTheMeetingAndSpawnsThePlayerAtHome()
         {
-            RegisterMeetingScene();
+            var pool = RegisterMeetingScene();
             // The connection and the scene loader outlive the connection scene.
             var project = new GameObject("ProjectContext");
             project.SetActive(false);
             var installers = new Zenject.MonoInstaller[] { project.AddComponent<ConnectionInstaller>(), project.AddComponent<SceneLoaderInstaller>() };
             project.AddComponent<Zenject.ProjectContext>().Installers = installers;
             project.SetActive(true);
+            PhotonNetwork.PrefabPool = pool;
             var root = new GameObject("Connection");
             root.SetActive(false);
             root.AddComponent<Zenject.SceneContext>();

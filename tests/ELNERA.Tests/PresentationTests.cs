@@ -22,8 +22,8 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// Opening a presentation behind the licence: the application's installers as the License scene
-    /// creates them, with the presentation loader's and the connection's installers beside them, as
-    /// in the application's project context. The Lobby and Presentation scenes hold nothing else.
+    /// creates them (the presentation loader's and the connection's among them). The Lobby and
+    /// Presentation scenes are empty here: the tasks alone are tried.
     /// </summary>
     public class PresentationTests : LicenseSceneTest
     {
@@ -36,21 +36,7 @@ namespace ELNERA.Tests
             SceneManager.RegisterScene((int)XRAppScene.Lobby, "Lobby", () => { });
             SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
 
-            var go = new GameObject("Installers");
-            go.SetActive(false);
-            var loaderInstaller = go.AddComponent<PresentationLoaderInstaller>();
-            var loaderPrefab = new GameObject("PresentationLoader").AddComponent<PresentationLoader>();
-            var libraryPrefab = new GameObject("LibraryManager").AddComponent<LibraryManager>();
-            libraryPrefab.Objects = new LibraryObject[0];
-            SetField(loaderInstaller, "_presentationPrefab", loaderPrefab);
-            SetField(loaderInstaller, "_libManagerPrefab", libraryPrefab);
             var container = ProjectContext.Instance.Container;
-            foreach (var installer in new MonoInstaller[] { loaderInstaller, go.AddComponent<ConnectionInstaller>() })
-            {
-                container.Inject(installer);
-                installer.InstallBindings();
-            }
-
             _loader = container.Resolve<PresentationLoader>();
             _loader.OnChangeStatus.AddListener(_steps.Add);
         }

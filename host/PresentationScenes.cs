@@ -1,0 +1,126 @@
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+using static ELNERA.Host.LicenseScene;
+using static ELNERA.Host.Prefabs;
+using PresentationScene = ELNERA.XRPlatform.PresentationScene;
+
+namespace ELNERA.Host
+{
+    /// <summary>
+    /// Unity's part of the Presentation scene (build index 2), which a presentation loads before its
+    /// project, and of the sub-scene that a scene loader loads by name ("Meeting", index 3): the
+    /// scene context with the scene's installers, the objects they bind, and the player spawner,
+    /// with their serialized references set. The application gives the player prefab, which the
+    /// spawner's resolver names.
+    /// </summary>
+    public static class PresentationScenes
+    {
+        public const string Meeting = "Meeting";
+
+        public static void Register()
+        {
+            SceneManager.RegisterScene((int)XRAppScene.Presentation, XRAppScene.Presentation.ToString(), BuildPresentation);
+            SceneManager.RegisterScene((int)XRAppScene.Presentation + 1, Meeting, BuildMeeting);
+        }
+
+        private static void BuildPresentation()
+        {
+            var context = new GameObject("SceneContext");
+            context.SetActive(false);
+            var sceneContext = context.AddComponent<SceneContext>();
+            var root = new GameObject("Presentation");
+            root.SetActive(false);
+
+            var scene = root.AddComponent<PresentationScene>();
+            var sceneInstaller = context.AddComponent<PresentationSceneInstaller>();
+            Set(sceneInstaller, "_scene", scene);
+
+            var baseVR = context.AddComponent<BaseVRSceneInstaller>();
+            Set(baseVR, "_canvasScreen", BuildCanvasScreen(root.transform));
+            Set(baseVR, "_mediaManager", Object3D("MediaManager", root.transform, typeof(MediaManager)).GetComponent<MediaManager>());
+            Set(baseVR, "_remoteActions", Object3D("MeetingController", root.transform, typeof(MeetingController)).GetComponent<MeetingController>());
+
+            // The procedures player drives the scene's animation player.
+            var players = Object3D("Players", root.transform, typeof(AnimationPlayer), typeof(ProceduresPlayer));
+            var animation = context.AddComponent<AnimationPlayerInstaller>();
+            Set(animation, "_player", players.GetComponent<AnimationPlayer>());
+            Set(animation, "_pool", Object3D("Pools", root.transform, typeof(XRPoolService)).GetComponent<XRPoolService>());
+            var procedures = context.AddComponent<ProceduresPlayerInstaller>();
+            Set(procedures, "_player", players.GetComponent<ProceduresPlayer>());
+            Object3D("AnimationPlayerPool", root.transform, typeof(AnimationPlayerPool));
+
+            var extras = context.AddComponent<ProcedureExtrasInstaller>();
+            Set(extras, "_procedureTemplate", Resources.Load<TextAsset>("ProcedureTemplate"));
+            var hints = Object3D("ProcedureHints", root.transform, typeof(ProcedureHintsService));
+            hints.SetActive(false);
+            Set(extras, "_hintsPrefab", hints.GetComponent<ProcedureHintsService>());
+
+            var paint = context.AddComponent<Paint3DInstaller>();
+            Set(paint, "_strokePool", Object3D("Strokes", root.transform, typeof(StrokePoolService)).GetComponent<StrokePoolService>());
+            Set(paint, "_canvas", Object3D("PaintCanvas", root.transform, typeof(PaintCanvas3D)).GetComponent<PaintCanvas3D>());
+            var rulers = Object3D("Rulers", root.transform, typeof(Ruler3DPool)).GetComponent<Ruler3DPool>();
+            var ruler = Object3D("Ruler", rulers.transform, typeof(Ruler3D));
+            ruler.SetActive(false);
+            Set(rulers, "_prefab", ruler.GetComponent<Ruler3D>());
+            Set(paint, "_rulerPool", rulers);
+
+            BuildSpawner(root.transform, null);
+            sceneContext.Installers = new MonoInstaller[] { sceneInstaller, baseVR, animation, procedures, extras, paint };
+            context.SetActive(true);
+            root.SetActive(true);
+        }
+
+        /// <summary>The shared screen: its collider, its canvas with a display group, the media player and the broadcast camera.</summary>
+        private static CanvasScreen BuildCanvasScreen(Transform parent)
+        {
+            var screen = Object3D("CanvasScreen", parent, typeof(BoxCollider), typeof(CanvasScreen)).GetComponent<CanvasScreen>();
+            Child("Canvas", screen.transform, typeof(Canvas), typeof(DisplayGroup));
+            Set(screen, "_player", Object3D("MediaPlayer", screen.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>());
+            screen.BroadcastCamera = Object3D("BroadcastCamera", screen.transform, typeof(Camera), typeof(BroadcastCamera)).GetComponent<BroadcastCamera>();
+            return screen;
+        }
+
+        /// <summary>The spawner, whose resolver gives the monitor player; its home, if any, is where players start.</summary>
+        private static void BuildSpawner(Transform parent, TeleportPoint home)
+        {
+            var spawner = Object3D("PlayerSpawner", parent);
+            spawner.SetActive(false);
+            var resolver = spawner.AddComponent<BasePlayerResolver>();
+            Set(resolver, "_monitorPlayerPrefab", ScreenPlayerPrefab());
+            Set(spawner.AddComponent<PlayerSpawner>(), "_home", home);
+            spawner.SetActive(true);
+        }
+
+        /// <summary>The application's player prefab, as the prefab pool holds it by name.</summary>
+        private static GameObject ScreenPlayerPrefab()
+        {
+            var pool = Photon.Pun.PhotonNetwork.PrefabPool as BaseNetworking.Zenject.ZenjectPrefabPool;
+            return pool != null && pool.ResourceCache.TryGetValue("ScreenPlayer", out var prefab) ? prefab : null;
+        }
+
+        /// <summary>
+        /// The sub-scene that a scene loader opens by name once a room is joined: its context, a
+        /// home point tagged "Home", and the spawner that puts the player there.
+        /// </summary>
+        private static void BuildMeeting()
+        {
+            var context = new GameObject("SceneContext");
+            context.SetActive(false);
+            context.AddComponent<SceneContext>();
+            var home = Object3D("Home", null);
+            home.SetActive(false);
+            home.tag = "Home";
+            var point = home.AddComponent<TeleportPoint>();
+            Set(point, "_arrowPointer", Marker("Arrow", home.transform));
+            Set(point, "_groundMarker", Marker("Ground", home.transform));
+            context.SetActive(true);
+            home.SetActive(true);
+            BuildSpawner(null, point);
+        }
+    }
+}

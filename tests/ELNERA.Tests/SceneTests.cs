@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
+using Ionic.Zip;
+using Newtonsoft.Json;
+using Photon.Pun;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using XRProj.Project;
+using Zenject;
+using Object = UnityEngine.Object;
+using PresentationScene = ELNERA.XRPlatform.PresentationScene;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The scenes behind the licence as the host builds them, loaded as the application loads them
+    /// after an activation (nothing activates one here).
+    /// </summary>
+    public class SceneTests : LicenseSceneTest
+    {
+        /// <summary>An .xrf as the editor saves a new project: a scene made empty, with its cut plane and its home hotspot.</summary>
+        private static string WriteProject(string folder, string id, string name)
+        {
+            var scene = XRSceneEditorUtils.CreateEmptyScene(name);
+            var json = new Serializer().Serialize(scene.gameObject, out _);
+            Object.DestroyImmediate(scene.gameObject);
+            var path = Path.Combine(folder, id + ".xrf");
+            using var zip = new ZipFile();
+            zip.AddEntry(XRFileProject.PROJ_META_ENTRY, JsonConvert.SerializeObject(new XRProjectMeta { Id = id, Name = name, DateModified = DateTime.Now }));
+            zip.AddEntry(XRFileProject.PROJ_PREVIEW_ENTRY, new Texture2D(2, 2).EncodeToPNG());
+            var meta = new AssetMetadata(id, name + ".xrs") { SerializedVersion = AssetUtils.GetImporterVersion(typeof(XRSceneImporter)) };
+            zip.AddEntry($"Assets/{id}_{name}.xrs", Encoding.UTF8.GetBytes(json));
+            zip.AddEntry($"Assets/{id}_{name}.xrs.meta", JsonConvert.SerializeObject(meta));
+            zip.Save(path);
+            return path;
+        }
+
+        private void Load(XRAppScene scene)
+        {
+            App.LoadScene(scene);
+            Assert.True(Pump(() => App.Scene == scene));
+        }
+
+        private static DiContainer SceneContainer => Object.FindObjectOfType<SceneContext>().Container;
+
+        [Fact]
+        public void TheLobbyLoadsWithItsInstallersAndListsTheProjectsOfTheScenesFolder()
+        {
+            StartScene();
+            WriteProject(FileUtils.GetLocalFolder("Scenes"), "plant", "Plant");
+
+            Load(XRAppScene.Lobby);
+
+            var library = Object.FindObjectOfType<XRCachedProjectLibrary>();
+            Assert.Same(library, SceneContainer.Resolve<IXRProjectLibrary>());
+            Assert.NotNull(SceneContainer.Resolve<IXRProjectRepositoryService>());
+            Assert.Equal("Plant", library["plant"].Name);
+            Assert.True(library.TryGetFile("plant", out var file));
+            Assert.Equal("Plant", file.Name);
+            Assert.NotNull(Camera.main);
+        }
+
+        [Fact]
+        public void TheMeetingLobbyShowsAProjectAndItsCreateButtonJoinsWithTheTypedNickname()
+        {
+            StartScene();
+            Load(XRAppScene.Lobby);
+            var view = Object.FindObjectOfType<MeetingLobbyView>();
+            var project = new PhysicalXRFileProject(WriteProject(DataPath, "plant", "Plant"));
+            JoinPresentationOptions? joined = null;
+            view.OnClickJoin += options => joined = options;
+
+            view.Show(project);
+
+            Assert.Equal("Plant", view.transform.Find("ProjectName").GetComponent<TMPro.TextMeshProUGUI>().text);
+            // No Photon cloud answers here: the lobby stays locked while it retries.
+            Assert.False(view.transform.Find("Interaction/CreateRoom/CreateButton").GetComponent<Button>().interactable);
+            view.transform.Find("Nickname").GetComponent<TMPro.TMP_InputField>().text = "Ana";
+            view.transform.Find("Interaction/CreateRoom/CreateButton").GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal(JoinPresentationMode.Create, joined.Value.Mode);
+            Assert.False(string.IsNullOrEmpty(joined.Value.RoomCode));
+            Assert.Equal("Ana", PhotonNetwork.LocalPlayer.NickName);
+        }
+
+        [Fact]
+        public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndExitsToTheLobby()
+        {
+            StartScene();
+            var project = new PhysicalXRFileProject(WriteProject(DataPath, "plant", "Plant"));
+            var loader = ProjectContext.Instance.Container.Resolve<PresentationLoader>();
+
+            // The extra data tells the player's resolver whether a headset is in use.
+            loader.LoadProject(project, JoinPresentationOptions.Offline, false);
+
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            var presentation = Object.FindObjectOfType<PresentationScene>();
+            Assert.True(presentation.Initialized);
+            Assert.Equal("Plant", presentation.ActiveScene.name);
+            var player = Assert.IsType<ScreenPlayer>(PlayerController.Owner);
+            // Its own context gave the player its eye and head before it woke.
+            Assert.Same(player.GetComponentInChildren<PlayerHead>(), player.Head);
+            Assert.Same(player.Eye, Camera.main);
+            var home = presentation.ActiveScene.Home.GetPosition();
+            Assert.True(Pump(() => Vector3.Distance(Flat(player.EyeTransform.position), Flat(home)) < 1e-3f, 5));
+
+            presentation.Exit();
+
+            Assert.True(Pump(() => App.Scene == XRAppScene.Lobby && !Loading.IsVisible, 30));
+            Assert.Null(loader.ActiveProject);
+            Assert.False(PhotonNetwork.InRoom);
+            Assert.True(PlayerController.Owner == null);
+        }
+
+        private static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+    }
+}
