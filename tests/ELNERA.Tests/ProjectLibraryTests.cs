@@ -8,17 +8,16 @@ using ELNERA.XRProjBase;
 using Ionic.Zip;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using XRProj.Project;
-using Zenject;
+using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The lobby's project library behind the licence: the application's installers as the License
-    /// scene creates them, then the Lobby scene's library through its SceneLibraryInstaller. The
-    /// storage service is reached only by a signed-in user, and no one can sign in.
+    /// The lobby's project library behind the licence: the Lobby scene as the host builds it, with
+    /// its SceneLibraryInstaller. The storage service is reached only by a signed-in user, and no one
+    /// can sign in.
     /// </summary>
     public class ProjectLibraryTests : LicenseSceneTest
     {
@@ -35,28 +34,13 @@ namespace ELNERA.Tests
             return path;
         }
 
-        /// <summary>The Lobby scene's library: its scene context and installer, and the library object.</summary>
+        /// <summary>The Lobby scene as the host builds it, loaded as after an activation; its project library.</summary>
         private XRCachedProjectLibrary OpenLobby()
         {
             StartScene();
-            XRCachedProjectLibrary library = null;
-            SceneManager.RegisterScene((int)XRAppScene.Lobby, XRAppScene.Lobby.ToString(), () =>
-            {
-                var context = new GameObject("SceneContext");
-                context.SetActive(false);
-                var sceneContext = context.AddComponent<SceneContext>();
-                var installer = context.AddComponent<SceneLibraryInstaller>();
-                var go = new GameObject("ProjectLibrary");
-                go.SetActive(false);
-                library = go.AddComponent<XRCachedProjectLibrary>();
-                SetField(installer, "_library", library);
-                sceneContext.Installers = new MonoInstaller[] { installer };
-                context.SetActive(true);
-                go.SetActive(true);
-            });
             App.LoadScene(XRAppScene.Lobby);
-            Assert.True(Pump(() => library != null));
-            return library;
+            Assert.True(Pump(() => Object.FindObjectOfType<XRCachedProjectLibrary>() != null));
+            return Object.FindObjectOfType<XRCachedProjectLibrary>();
         }
 
         [Fact]

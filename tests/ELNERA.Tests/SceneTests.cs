@@ -121,6 +121,22 @@ namespace ELNERA.Tests
             Assert.True(PlayerController.Owner == null);
         }
 
+        [Fact]
+        public void TheSceneLoaderOpensTheMeetingByNameAndSpawnsTheNamedPlayerAtItsHome()
+        {
+            StartScene();
+            NetworkingTests.EnterOfflineRoom();
+
+            ProjectContext.Instance.Container.Resolve<SceneLoaderService>().Load(ELNERA.Host.PresentationScenes.Meeting, false, "Ana");
+            Assert.True(Pump(() => GameObject.FindGameObjectWithTag("Home") != null));
+            GameObject.FindGameObjectWithTag("Home").transform.position = new Vector3(2, 0, 3);
+
+            Assert.True(Pump(() => PlayerController.Owner != null));
+            Assert.IsType<ScreenPlayer>(PlayerController.Owner);
+            Assert.Equal("Ana", PlayerController.Owner.UserName);
+            Assert.True(Pump(() => Vector3.Distance(Flat(PlayerController.Owner.EyeTransform.position), new Vector3(2, 0, 3)) < 1e-3f, 5));
+        }
+
         private static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
     }
 }
