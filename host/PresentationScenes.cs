@@ -69,10 +69,95 @@ namespace ELNERA.Host
             Set(rulers, "_prefab", ruler.GetComponent<Ruler3D>());
             Set(paint, "_rulerPool", rulers);
 
+            Object3D("PresentationConnection", root.transform, typeof(PresentationConnection));
+            var canvas = Root("Canvas", typeof(Canvas));
+            BuildMenu(canvas.transform);
+
             BuildSpawner(root.transform, null);
             sceneContext.Installers = new MonoInstaller[] { sceneInstaller, baseVR, animation, procedures, extras, paint };
             context.SetActive(true);
             root.SetActive(true);
+            canvas.SetActive(true);
+        }
+
+        /// <summary>
+        /// The presentation's menu: exit and reset, and a button for each section of its side panel
+        /// (the sections that the presentation's views bring).
+        /// </summary>
+        private static void BuildMenu(Transform canvas)
+        {
+            var menu = Child("PresentationMenu", canvas, typeof(PresentationMenu)).GetComponent<PresentationMenu>();
+            var panel = Child("SidePanel", canvas, typeof(PresentationMenuPanel)).GetComponent<PresentationMenuPanel>();
+            Set(panel, "_header", MenuButton("Header", panel.transform));
+            Set(menu, "_sidePanel", panel);
+            BuildLocations(Section("Locations", panel.transform));
+            BuildLayers(Section("Layers", panel.transform));
+            var prefab = MenuButton("MenuButton", menu.transform);
+            prefab.gameObject.SetActive(false);
+            Set(menu, "_buttonPrefab", prefab);
+            Set(menu, "_optionsContainer", Child("Options", menu.transform).GetComponent<RectTransform>());
+            Set(menu, "_exitButton", Button("ExitButton", menu.transform, "Exit"));
+            Set(menu, "_resetButton", Button("ResetButton", menu.transform, "Reset"));
+        }
+
+        private static Transform Section(string name, Transform panel)
+        {
+            var section = Child(name, panel, typeof(PresentationMenuContent)).GetComponent<PresentationMenuContent>();
+            section.Descrption = name;
+            return section.transform;
+        }
+
+        /// <summary>The scene's hotspots: a click takes the player there (and, if chosen, everyone).</summary>
+        private static void BuildLocations(Transform section)
+        {
+            var panel = Child("LocationPanel", section, typeof(CanvasGroup), typeof(LocationPanel)).GetComponent<LocationPanel>();
+            var list = Child("Hotspots", panel.transform, typeof(HotspotList)).GetComponent<HotspotList>();
+            var item = Child("HotspotItem", list.transform, typeof(HotspotListItem)).GetComponent<HotspotListItem>();
+            item.gameObject.SetActive(false);
+            item.NameText = Label("Name", item.transform, "");
+            item.IconImage = Child("Icon", item.transform, typeof(UnityEngine.UI.RawImage)).GetComponent<UnityEngine.UI.RawImage>();
+            list.ItemPrefab = item;
+            list.ItemContainer = list.transform;
+            Set(panel, "_hotspotList", list);
+            Set(panel, "_teleportAll", Child("TeleportAll", panel.transform, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>());
+            Set(panel, "_spaced", Child("Spaced", panel.transform, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>());
+            Set(panel, "_canvasGroup", panel.GetComponent<CanvasGroup>());
+        }
+
+        /// <summary>The scene's layers, each with its flags, and the buttons that change them all.</summary>
+        private static void BuildLayers(Transform section)
+        {
+            var panel = Child("LayersPanel", section, typeof(PresentationLayersPanel)).GetComponent<PresentationLayersPanel>();
+            var list = Child("Layers", panel.transform, typeof(PresentationLayersListView)).GetComponent<PresentationLayersListView>();
+            var item = Child("LayerItem", list.transform, typeof(PresentationLayerItem)).GetComponent<PresentationLayerItem>();
+            item.gameObject.SetActive(false);
+            item._nameText = Label("Name", item.transform, "");
+            item._hideToggle = Toggle("Hide", item.transform);
+            item._xRayToggle = Toggle("XRay", item.transform);
+            item._cutToggle = Toggle("Cut", item.transform);
+            Set(item, "_identityToggle", Toggle("Identify", item.transform));
+            list.ItemPrefab = item;
+            list.ItemContainer = list.transform;
+            panel.LayersList = list;
+            panel.ResetButton = Button("ResetButton", panel.transform, "Reset");
+            panel.CutPlaneToggle = Toggle("CutPlane", panel.transform);
+            panel.InvertHideButton = Button("InvertHide", panel.transform, "Hide");
+            panel.InvertXrayButton = Button("InvertXray", panel.transform, "X-ray");
+            panel.InvertCutPlaneButton = Button("InvertCutPlane", panel.transform, "Cut");
+            panel.InvertIndentifyButton = Button("InvertIdentify", panel.transform, "Identify");
+        }
+
+        private static UnityEngine.UI.Toggle Toggle(string name, Transform parent)
+        {
+            return Child(name, parent, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+        }
+
+        private static PresentationMenuButton MenuButton(string name, Transform parent)
+        {
+            var button = Child(name, parent, typeof(PresentationMenuButton)).GetComponent<PresentationMenuButton>();
+            Set(button, "_nameText", Label("Name", button.transform, ""));
+            Set(button, "_iconImage", Child("Icon", button.transform, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
+            return button;
         }
 
         /// <summary>The shared screen: its collider, its canvas with a display group, the media player and the broadcast camera.</summary>

@@ -93,7 +93,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndExitsToTheLobby()
+        public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndItsMenuExitsToTheLobby()
         {
             StartScene();
             var project = new PhysicalXRFileProject(WriteProject(DataPath, "plant", "Plant"));
@@ -112,8 +112,13 @@ namespace ELNERA.Tests
             Assert.Same(player.Eye, Camera.main);
             var home = presentation.ActiveScene.Home.GetPosition();
             Assert.True(Pump(() => Vector3.Distance(Flat(player.EyeTransform.position), Flat(home)) < 1e-3f, 5));
+            // The menu's sections show the scene: its locations and its layers.
+            Assert.Equal(1, Object.FindObjectOfType<HotspotList>(true).Count);
+            var layers = presentation.ActiveScene.LayerManager.Layers.Select(layer => layer.Id).ToArray();
+            Assert.NotEmpty(layers);
+            Assert.Equal(layers, Object.FindObjectOfType<PresentationLayersListView>(true).Items.Keys);
 
-            presentation.Exit();
+            Object.FindObjectOfType<PresentationMenu>().transform.Find("ExitButton").GetComponent<Button>().onClick.Invoke();
 
             Assert.True(Pump(() => App.Scene == XRAppScene.Lobby && !Loading.IsVisible, 30));
             Assert.Null(loader.ActiveProject);
