@@ -41,11 +41,12 @@ namespace ELNERA.Host
             // The editor's views (002) join under this canvas, where ViewsInstaller binds each
             // EditorView, and the editor's installers (EditorSceneInstaller, EditorProjectManagerInstaller,
             // whose EditorSceneManager needs the former's services, and the timeline installers)
-            // join the list below; the editor's project library then takes the place of this one.
+            // join the list below; the editor's project library then takes the place of this one,
+            // and its presentation view's join view takes this meeting lobby.
             var canvas = Root("Canvas", typeof(Canvas));
             var viewsInstaller = context.AddComponent<ViewsInstaller>();
             Set(viewsInstaller, "_canvas", canvas.GetComponent<Canvas>());
-            BuildMeetingLobby(canvas.transform);
+            var meetingLobby = BuildMeetingLobby(canvas.transform);
 
             sceneContext.Installers = new MonoInstaller[] { libraryInstaller, viewsInstaller };
             context.SetActive(true);

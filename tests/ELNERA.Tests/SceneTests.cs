@@ -52,6 +52,15 @@ namespace ELNERA.Tests
 
         private static DiContainer SceneContainer => Object.FindObjectOfType<SceneContext>().Container;
 
+        /// <summary>
+        /// Nothing in the scenes fails as they start: the only errors are the storage's refusal
+        /// (nobody is signed in) and terms missing from the localization data.
+        /// </summary>
+        private void AssertNoOtherErrors()
+        {
+            Assert.All(Errors, e => Assert.True(e == "RestException: UserNotLoggedIn" || e.StartsWith("[ELNERA Localizer]"), e));
+        }
+
         [Fact]
         public void TheLobbyLoadsWithItsInstallersAndListsTheProjectsOfTheScenesFolder()
         {
@@ -67,6 +76,7 @@ namespace ELNERA.Tests
             Assert.True(library.TryGetFile("plant", out var file));
             Assert.Equal("Plant", file.Name);
             Assert.NotNull(Camera.main);
+            AssertNoOtherErrors();
         }
 
         [Fact]
@@ -124,6 +134,7 @@ namespace ELNERA.Tests
             Assert.Null(loader.ActiveProject);
             Assert.False(PhotonNetwork.InRoom);
             Assert.True(PlayerController.Owner == null);
+            AssertNoOtherErrors();
         }
 
         [Fact]
