@@ -92,9 +92,11 @@ namespace ELNERA.Host
             Set(menu, "_sidePanel", panel);
             BuildLocations(Section("Locations", panel.transform));
             BuildLayers(Section("Layers", panel.transform));
-            var prefab = MenuButton("MenuButton", menu.transform);
-            prefab.gameObject.SetActive(false);
-            Set(menu, "_buttonPrefab", prefab);
+            BuildProcedures(Section("Procedures", panel.transform));
+            // The button prefab waits, switched on, under a holder that is off, as an asset would.
+            var templates = Child("Templates", menu.transform);
+            templates.SetActive(false);
+            Set(menu, "_buttonPrefab", MenuButton("MenuButton", templates.transform));
             Set(menu, "_optionsContainer", Child("Options", menu.transform).GetComponent<RectTransform>());
             Set(menu, "_exitButton", Button("ExitButton", menu.transform, "Exit"));
             Set(menu, "_resetButton", Button("ResetButton", menu.transform, "Reset"));
@@ -145,6 +147,23 @@ namespace ELNERA.Host
             panel.InvertXrayButton = Button("InvertXray", panel.transform, "X-ray");
             panel.InvertCutPlaneButton = Button("InvertCutPlane", panel.transform, "Cut");
             panel.InvertIndentifyButton = Button("InvertIdentify", panel.transform, "Identify");
+        }
+
+        /// <summary>The scene's procedures to choose from, and the chosen one's tasks as bookmarks.</summary>
+        private static void BuildProcedures(Transform section)
+        {
+            var dropdown = Child("ProceduresDropdown", section, typeof(TMPro.TMP_Dropdown), typeof(ProceduresDropdown)).GetComponent<ProceduresDropdown>();
+            var list = Child("Bookmarks", section, typeof(BookmarkList)).GetComponent<BookmarkList>();
+            var item = Child("Bookmark", list.transform, typeof(BookmarkListItem)).GetComponent<BookmarkListItem>();
+            item.gameObject.SetActive(false);
+            item.NameText = Label("Name", item.transform, "");
+            item.IconImage = Child("Icon", item.transform, typeof(UnityEngine.UI.RawImage)).GetComponent<UnityEngine.UI.RawImage>();
+            Set(item, "_defaultBookmarkIcon", new Texture2D(1, 1));
+            list.ItemPrefab = item;
+            list.ItemContainer = list.transform;
+            var manager = Child("BookmarkManager", section, typeof(BookmarkManager)).GetComponent<BookmarkManager>();
+            Set(manager, "_bookmarkList", list);
+            Set(manager, "_proceduresDropdown", dropdown);
         }
 
         private static UnityEngine.UI.Toggle Toggle(string name, Transform parent)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
@@ -17,6 +18,7 @@ using Xunit;
 using XRProj.Project;
 using Zenject;
 using Object = UnityEngine.Object;
+using PresentationScene = ELNERA.XRPlatform.PresentationScene;
 
 namespace ELNERA.Tests
 {
@@ -188,54 +190,19 @@ namespace ELNERA.Tests
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The presentation's bookmarks: the tasks of the procedure chosen in the procedures dropdown,
-    /// each one seeking the procedures player to its first step.
+    /// The presentation's bookmarks, in the Presentation scene's menu: the tasks of the procedure
+    /// chosen in the procedures dropdown, each one seeking the procedures player to its first step.
     /// </summary>
-    public class BookmarkTests : StandInTest
+    public class BookmarkTests : LicenseSceneTest
     {
-        private static T Child<T>(string name, GameObject parent) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         [Fact]
         public void ChoosingAProcedureListsItsTasksAsBookmarksAndABookmarkSeeksToItsFirstStep()
         {
-            var root = new GameObject("Presentation");
-            root.SetActive(false);
-            root.AddComponent<AnimationPlayer>();
-            var procedures = root.AddComponent<ProceduresPlayer>();
-            var animationInstaller = root.AddComponent<AnimationPlayerInstaller>();
-            SetField(animationInstaller, "_player", root.GetComponent<AnimationPlayer>());
-            SetField(animationInstaller, "_pool", root.AddComponent<XRPoolService>());
-            var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
-            SetField(proceduresInstaller, "_player", procedures);
-            root.AddComponent<SceneContext>().Installers = new MonoInstaller[] { animationInstaller, proceduresInstaller };
-
-            // The dropdown stays asleep: its choice is raised as the dropdown raises it.
-            var dropdown = new GameObject("ProceduresDropdown");
-            dropdown.SetActive(false);
-            var procedureDropdown = dropdown.AddComponent<ProceduresDropdown>();
-            var item = new GameObject("Bookmark");
-            item.SetActive(false);
-            item.transform.SetParent(root.transform, false);
-            item.AddComponent<Button>();
-            var bookmark = item.AddComponent<BookmarkListItem>();
-            bookmark.NameText = item.AddComponent<TMPro.TextMeshProUGUI>();
-            bookmark.IconImage = new GameObject("Icon").AddComponent<RawImage>();
-            bookmark.IconImage.transform.SetParent(item.transform, false);
-            var icon = new Texture2D(1, 1);
-            SetField(bookmark, "_defaultBookmarkIcon", icon);
-            var list = Child<BookmarkList>("Bookmarks", root);
-            list.ItemPrefab = bookmark;
-            list.ItemContainer = list.transform;
-            var manager = Child<BookmarkManager>("BookmarkManager", root);
-            SetField(manager, "_bookmarkList", list);
-            SetField(manager, "_proceduresDropdown", procedureDropdown);
-            root.SetActive(true);
-
+            StartScene();
+            var loader = ProjectContext.Instance.Container.Resolve<PresentationLoader>();
+            loader.LoadProject(new PhysicalXRFileProject(SceneTests.WriteProject(DataPath, "plant", "Plant")), JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            var presentation = Object.FindObjectOfType<PresentationScene>();
             var procedure = ProcedureUtil.GetBuilder("Assembly")
                 .AddTask("Prepare").AddStep("Open").AddStep("Check")
                 .AddTask("Fit").AddStep("Insert")
@@ -247,21 +214,30 @@ namespace ELNERA.Tests
                 step.SetTarget(animation);
             }
             procedure[1].SetTextField("task_name", "Fit the pump");
-            procedures.Open(procedure);
+            procedure.transform.SetParent(presentation.ActiveScene.transform, false);
+            // Selecting the scene again lists its procedures anew, the one just added among them.
+            presentation.SetSelection(0);
+            var menu = Object.FindObjectOfType<PresentationMenu>();
+            menu.GetComponentsInChildren<PresentationMenuButton>().Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Procedures").onClick.Invoke();
+            var dropdown = Object.FindObjectOfType<ProceduresDropdown>();
+            var list = Object.FindObjectOfType<BookmarkList>();
+            var procedures = Object.FindObjectOfType<ProceduresPlayer>();
 
-            procedureDropdown.OnClipSelected.Invoke(procedure);
+            dropdown.Dropdown.value = 1;
 
+            Assert.Same(procedure, procedures.Clip);
             Assert.Equal(2, list.Count);
             var fit = list.GetItem(procedure[1].GetInstanceID());
             Assert.Equal("Fit the pump", fit.NameText.text);
-            Assert.Same(icon, fit.IconImage.texture);
+            Assert.NotNull(fit.IconImage.texture);
             Assert.Equal("Open", procedures.CurrentStep.name);
 
             fit.GetComponent<Button>().onClick.Invoke();
             Assert.Equal("Insert", procedures.CurrentStep.name);
 
-            procedureDropdown.OnClipSelected.Invoke(null);
+            dropdown.Dropdown.value = 0;
             Assert.Equal(0, list.Count);
+            Assert.Null(procedures.Clip);
         }
     }
 }

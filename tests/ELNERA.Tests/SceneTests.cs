@@ -28,7 +28,7 @@ namespace ELNERA.Tests
     public class SceneTests : LicenseSceneTest
     {
         /// <summary>An .xrf as the editor saves a new project: a scene made empty, with its cut plane and its home hotspot.</summary>
-        private static string WriteProject(string folder, string id, string name)
+        internal static string WriteProject(string folder, string id, string name)
         {
             var scene = XRSceneEditorUtils.CreateEmptyScene(name);
             var json = new Serializer().Serialize(scene.gameObject, out _);
