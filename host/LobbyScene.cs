@@ -38,11 +38,12 @@ namespace ELNERA.Host
             var libraryInstaller = context.AddComponent<SceneLibraryInstaller>();
             Set(libraryInstaller, "_library", library.AddComponent<XRCachedProjectLibrary>());
 
-            // The editor's views (002) join under this canvas, where ViewsInstaller binds each
-            // EditorView, and the editor's installers (EditorSceneInstaller, EditorProjectManagerInstaller,
-            // whose EditorSceneManager needs the former's services, and the timeline installers)
-            // join the list below; the editor's project library then takes the place of this one,
-            // and its presentation view's join view takes this meeting lobby.
+            // The editor (002) joins here: its views under this canvas, where ViewsInstaller binds
+            // each EditorView, with the context menu panel; its installers in the list below
+            // (EditorSceneInstaller; EditorProjectManagerInstaller, whose EditorSceneManager needs the
+            // former's services, the editor's animation and procedures players and the animation
+            // analyzer; the timeline installers). Its project library then takes the place of this
+            // one, and its presentation view's join view takes this meeting lobby.
             var canvas = Root("Canvas", typeof(Canvas));
             var viewsInstaller = context.AddComponent<ViewsInstaller>();
             Set(viewsInstaller, "_canvas", canvas.GetComponent<Canvas>());
