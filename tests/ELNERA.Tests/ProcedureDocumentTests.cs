@@ -63,7 +63,7 @@ namespace ELNERA.Tests
         }
 
         /// <summary>
-        /// The application with the presentation loader, a project (with its own SOP template when
+        /// The application (its presentation loader as the License scene installs it), a project (with its own SOP template when
         /// given) loaded offline, and a scene holding the procedures player, the procedure extras with
         /// the default template, and the document view.
         /// </summary>
@@ -72,20 +72,7 @@ namespace ELNERA.Tests
             StartScene();
             SceneManager.RegisterScene((int)XRAppScene.Lobby, "Lobby", () => { });
             SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
-            var installers = new GameObject("Installers");
-            installers.SetActive(false);
-            var loaderInstaller = installers.AddComponent<PresentationLoaderInstaller>();
-            var libraryPrefab = new GameObject("LibraryManager").AddComponent<LibraryManager>();
-            libraryPrefab.Objects = new LibraryObject[0];
-            SetField(loaderInstaller, "_presentationPrefab", new GameObject("PresentationLoader").AddComponent<PresentationLoader>());
-            SetField(loaderInstaller, "_libManagerPrefab", libraryPrefab);
             var container = ProjectContext.Instance.Container;
-            foreach (var installer in new MonoInstaller[] { loaderInstaller, installers.AddComponent<ConnectionInstaller>() })
-            {
-                container.Inject(installer);
-                installer.InstallBindings();
-            }
-
             var loader = container.Resolve<PresentationLoader>();
             XRScene loaded = null;
             loader.OnFinishLoad.AddListener((scene, data) => loaded = scene);
