@@ -52,8 +52,9 @@ namespace ELNERA.Tests
             Undo.TryRedo();
             Assert.True(SceneManager.IsSceneDirty);
 
-            var saving = SceneManager.Save();
-            Assert.True(StandInEngine.RunUntil(() => saving.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending));
+            var saving = SceneManager.Save().AsTask();
+            Assert.True(StandInEngine.RunUntil(() => saving.IsCompleted));
+            saving.GetAwaiter().GetResult();
             Assert.False(SceneManager.IsSceneDirty);
             Assert.EndsWith(" - Plant", Editor.AppTitleText.text);
         }
