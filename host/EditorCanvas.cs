@@ -19,21 +19,21 @@ namespace ELNERA.Host
 {
     /// <summary>
     /// Unity's part of the editor in the Lobby scene: what the scene file holds of it. The editor's
-    /// objects and canvas (each EditorView that ViewsInstaller binds, with the objects that their
-    /// serialized fields reference) go under the parent, in their plainest working form; Build
-    /// returns the editor's installers for the scene context, in order. The context menu panel,
-    /// a singleton that EditorSceneInstaller reads while it installs, is made first, awake.
+    /// objects go under the parent and its views (each EditorView that ViewsInstaller binds, with
+    /// the objects that their serialized fields reference) under the Lobby's canvas, in their
+    /// plainest working form; the presentation view joins through the Lobby's meeting lobby. Build
+    /// returns the scene context's installers, in order. The context menu panel, a singleton that
+    /// EditorSceneInstaller reads while it installs, is made first, awake.
     /// </summary>
     public static class EditorCanvas
     {
-        public static MonoInstaller[] Build(Transform parent)
+        public static MonoInstaller[] Build(Transform parent, Canvas canvas, MeetingLobbyView meetingLobby)
         {
             if (ContextMenuPanel.Instance == null)
                 BuildContextMenuPanel();
 
             var editor = Node("Editor", parent);
             Node("EventSystem", parent, typeof(UnityEngine.EventSystems.EventSystem));
-            var canvas = Node("EditorCanvas", parent, typeof(Canvas)).GetComponent<Canvas>();
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
             var windows = (RectTransform)Node("Windows", canvas.transform).transform;
 
@@ -57,6 +57,8 @@ namespace ELNERA.Host
             Set(window, "_minimizeButton", Button("Minimize", window.transform, "_"));
             Set(window, "_fullScreenToggle", Node("FullScreen", window.transform, typeof(Toggle)).GetComponent<Toggle>());
 
+            // XR starts off; a VR player of this machine turns it on (none can start here).
+            Node("DynamicVR", editor.transform, typeof(DynamicVRService));
             var viewportCamera = BuildViewportCamera(editor.transform);
             var gizmo = BuildGizmo(editor.transform, viewportCamera.GetComponent<Camera>());
 
@@ -76,14 +78,19 @@ namespace ELNERA.Host
             Set(sceneInstaller, "_inspectorItemPrefab", itemPrefab);
             Set(sceneInstaller, "_targetWindowPrefab", InspectorCanvas.TargetWindowPrefab(editor.transform));
 
+            BuildMainMenu(canvas.transform);
+
             // The views.
             var views = (RectTransform)Node("Views", canvas.transform).transform;
             BuildHierarchy(views);
             BuildLayers(views);
             BuildViewport(views, viewportCamera, gizmo);
             InspectorCanvas.Build(views, itemPrefab);
-            BuildPresentation(views, canvas.transform);
+            BuildPresentation(views, meetingLobby);
             BuildHtml5Runner(views);
+            // The File menu: save, export for the web, close.
+            var fileMenu = Node("FileMenu", canvas.transform, typeof(Battlehub.UIControls.MenuControl.Menu), typeof(SceneFileMenuBuilder)).GetComponent<SceneFileMenuBuilder>();
+            Set(fileMenu, "_savedToast", Toast(canvas.transform));
             TimelineCanvas.Build(views);
             BuildLibraries(views, editor.transform);
 
@@ -94,16 +101,42 @@ namespace ELNERA.Host
             var viewsInstaller = editor.AddComponent<ViewsInstaller>();
             Set(viewsInstaller, "_canvas", canvas);
 
+            // The procedure document's template and hints, which the procedure inspectors use.
+            var extras = editor.AddComponent<ProcedureExtrasInstaller>();
+            Set(extras, "_procedureTemplate", Resources.Load<TextAsset>("ProcedureTemplate"));
+            var hints = Inactive("ProcedureHints", editor.transform, typeof(ProcedureHintsService));
+            Set(extras, "_hintsPrefab", hints.GetComponent<ProcedureHintsService>());
+
             return new MonoInstaller[]
             {
                 animationInstaller,
                 proceduresInstaller,
+                extras,
                 sceneInstaller,
                 libraryInstaller,
                 editor.AddComponent<EditorProjectManagerInstaller>(),
                 viewsInstaller,
                 editor.AddComponent<AnimationAnalyzerInstaller>()
             };
+        }
+
+        /// <summary>
+        /// The main menu bar: its File menu (save, HTML5 export, close) and the menu that gathers
+        /// the bar's menus under their labels (as the viewport's right click shows them).
+        /// </summary>
+        private static void BuildMainMenu(Transform canvas)
+        {
+            var bar = Node("MainMenu", canvas);
+            var file = Node("File", bar.transform, typeof(MainMenuButton));
+            Label("Label", file.transform, "File");
+            var fileMenu = Node("FileMenu", bar.transform, typeof(Battlehub.UIControls.MenuControl.Menu), typeof(SceneFileMenuBuilder));
+            Set(fileMenu.GetComponent<SceneFileMenuBuilder>(), "_savedToast", Toast(fileMenu.transform));
+            file.GetComponent<MainMenuButton>().Menu = fileMenu.GetComponent<Battlehub.UIControls.MenuControl.Menu>();
+
+            var all = Node("AllMenus", bar.transform, typeof(Battlehub.UIControls.MenuControl.Menu), typeof(CopyContextMenuItems));
+            var copy = all.GetComponent<CopyContextMenuItems>();
+            copy.Buttons = new[] { file.GetComponent<MainMenuButton>() };
+            Set(copy, "_dynamic", true);
         }
 
         /// <summary>
@@ -134,6 +167,8 @@ namespace ELNERA.Host
         {
             var camera = Node("ViewportCamera", parent, typeof(Camera), typeof(NavigationCamera), typeof(ViewportCameraInput), typeof(PivotEditor));
             camera.tag = "MainCamera";
+            // The editor's main camera is the viewport's.
+            camera.GetComponent<Camera>().depth = -1;
             camera.transform.position = new Vector3(0, 0, -10);
             return camera;
         }
@@ -259,6 +294,24 @@ namespace ELNERA.Host
                 Tool = b.Id,
                 Toggle = Node(b.Id + "Tool", toolbar.transform, typeof(Toggle)).GetComponent<Toggle>()
             }).ToArray());
+            var visibility = Node("Visibility", toolbar.transform, typeof(ViewportVisibilityToolbar)).GetComponent<ViewportVisibilityToolbar>();
+            Set(visibility, "_isolateButton", Button("Isolate", visibility.transform, "Isolate"));
+            Set(visibility, "_showAllButton", Button("ShowAll", visibility.transform, "Show all"));
+            Set(visibility, "_hideButton", Button("Hide", visibility.transform, "Hide"));
+            Set(visibility, "_safeFrameToggle", Node("SafeFrame", visibility.transform, typeof(Toggle)).GetComponent<Toggle>());
+            var safeFrame = Node("SafeFrameArea", view.transform);
+            Set(visibility, "_safeFrame", safeFrame);
+            Set(visibility, "_popupViewport", (RectTransform)Node("PopupViewport", view.transform).transform);
+            Set(visibility, "_popupViewportParentWithSafeFrame", (RectTransform)safeFrame.transform);
+
+            var picture = Node("Picture", toolbar.transform, typeof(ViewportPictureView)).GetComponent<ViewportPictureView>();
+            picture.ExpandButton = Button("Expand", picture.transform, "v");
+            picture.SnapshotButton = Button("Snapshot", picture.transform, "Snapshot");
+            picture.PreviewContainer = (RectTransform)Node("Preview", picture.transform).transform;
+            picture.PreviewImage = Node("Image", picture.PreviewContainer, typeof(RawImage)).GetComponent<RawImage>();
+            Node("SelectionOutline", view.transform, typeof(SelectionOutline));
+            BuildOrientationCube(view.transform, camera);
+
             var space = Node("Space", toolbar.transform, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>();
             space.options.Add(new TMP_Dropdown.OptionData("Local"));
             space.options.Add(new TMP_Dropdown.OptionData("Global"));
@@ -267,10 +320,51 @@ namespace ELNERA.Host
         }
 
         /// <summary>
+        /// The orientation cube: a camera of its own, far from the scene, looks at the cube model
+        /// (a centre and six axis faces, turned against the viewport camera) and draws it into the
+        /// viewport's top left corner; a click on a face turns the viewport camera to look along it.
+        /// </summary>
+        private static void BuildOrientationCube(Transform viewport, GameObject viewportCamera)
+        {
+            var image = (RectTransform)Node("OrientationCube", viewport, typeof(RawImage)).transform;
+            image.pivot = new Vector2(0, 1);
+            image.sizeDelta = new Vector2(100, 100);
+
+            var pivot = new GameObject("CenterOfInterest").transform;
+            pivot.SetParent(viewportCamera.transform.parent, false);
+            viewportCamera.GetComponent<NavigationCamera>().CenterOrInterest = pivot;
+
+            var cube = Inactive("OrientationCamera", viewportCamera.transform.parent, typeof(Camera), typeof(XRSceneGizmo));
+            cube.transform.position = new Vector3(10000, 10000, 0);
+            var model = Node("Model", cube.transform, typeof(Camera), typeof(XRSceneGizmoModel)).GetComponent<XRSceneGizmoModel>();
+            model.transform.localPosition = new Vector3(0, 0, 3);
+            Set(model, "_centerPart", CubePart("Center", model.transform));
+            var prefabs = Inactive("Prefabs", cube.transform);
+            Set(model, "_axisPrefab", CubePart("Axis", prefabs.transform));
+
+            var gizmo = cube.GetComponent<XRSceneGizmo>();
+            Set(gizmo, "_model", model);
+            Set(gizmo, "_viewport", image);
+            Set(gizmo, "_pivot", pivot);
+            Set(gizmo, "_ortographicToggle", Node("Orthographic", viewport, typeof(Toggle)).GetComponent<Toggle>());
+            cube.SetActive(true);
+        }
+
+        private static XRSceneGizmoPart CubePart(string name, Transform parent)
+        {
+            var part = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+            part.transform.SetParent(parent, false);
+            part.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+            part.GetComponent<MeshRenderer>().material = new Material((Shader)null);
+            part.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            return part.AddComponent<XRSceneGizmoPart>();
+        }
+
+        /// <summary>
         /// The presentations view: the VR switch, the import button and the join view with its
         /// meeting lobby.
         /// </summary>
-        private static void BuildPresentation(Transform views, Transform canvas)
+        private static void BuildPresentation(Transform views, MeetingLobbyView meetingLobby)
         {
             var view = Inactive("Presentations", views, typeof(PresentationView));
             var presentation = view.GetComponent<PresentationView>();
@@ -279,52 +373,9 @@ namespace ELNERA.Host
             Set(presentation, "_importButton", Button("Import", view.transform, "Import"));
 
             var join = Node("Join", view.transform, typeof(JoinPresentationView)).GetComponent<JoinPresentationView>();
-            Set(join, "_meetingLobby", MeetingLobby(canvas));
+            Set(join, "_meetingLobby", meetingLobby);
             Set(presentation, "_joinView", join);
             view.SetActive(true);
-        }
-
-        private static MeetingLobbyView MeetingLobby(Transform parent)
-        {
-            var lobby = Inactive("MeetingLobby", parent, typeof(DisplayGroup), typeof(MeetingLobbyView)).GetComponent<MeetingLobbyView>();
-            var t = lobby.transform;
-            Set(lobby, "_closeButton", Button("Close", t, "x"));
-            Set(lobby, "_projectNameText", Label("ProjectName", t, ""));
-            Set(lobby, "_projectDateText", Label("ProjectDate", t, ""));
-            Set(lobby, "_nicknameInput", Input("Nickname", t));
-            Set(lobby, "_statusText", Label("Status", t, ""));
-            Set(lobby, "_interactionPanel", Node("Interaction", t, typeof(InteractableUIGroup)).GetComponent<InteractableUIGroup>());
-
-            var rooms = Node("Rooms", t, typeof(RoomList)).GetComponent<RoomList>();
-            rooms.ItemContainer = rooms.transform;
-            var room = Inactive("Room", rooms.transform, typeof(RoomItem)).GetComponent<RoomItem>();
-            Set(room, "_nameText", Label("Name", room.transform, ""));
-            Set(room, "_counterText", Label("Counter", room.transform, ""));
-            Set(room, "_isPrivateToggle", Node("Private", room.transform, typeof(Toggle)).GetComponent<Toggle>());
-            Set(room, "_codeText", Label("Code", room.transform, ""));
-            Set(room, "_joinButton", Button("Join", room.transform, "Join"));
-            rooms.ItemPrefab = room;
-            Set(lobby, "_roomList", rooms);
-
-            var create = Node("CreateRoom", t, typeof(CreateRoomPanel)).GetComponent<CreateRoomPanel>();
-            Set(create, "_nameInput", Input("Name", create.transform));
-            Set(create, "_codeText", Label("Code", create.transform, ""));
-            Set(create, "_toast", Toast(create.transform));
-            Set(create, "_isPrivateToggle", Node("Private", create.transform, typeof(Toggle)).GetComponent<Toggle>());
-            Set(create, "_copyCodeButton", Button("CopyCode", create.transform, "Copy"));
-            Set(create, "_createButton", Button("Create", create.transform, "Create"));
-            Set(lobby, "_createRoomPanel", create);
-
-            var join = Node("PrivateRoom", t, typeof(PrivateRoomPanel)).GetComponent<PrivateRoomPanel>();
-            Set(join, "_nameText", Label("Name", join.transform, ""));
-            Set(join, "_pasteCodeButton", Button("Paste", join.transform, "Paste"));
-            Set(join, "_isPrivateToggle", Node("Private", join.transform, typeof(Toggle)).GetComponent<Toggle>());
-            Set(join, "_playerCountText", Label("Players", join.transform, ""));
-            Set(join, "_codeInput", Input("Code", join.transform));
-            Set(join, "_joinButton", Button("Join", join.transform, "Join"));
-            Set(lobby, "_privateRoomPanel", join);
-            lobby.gameObject.SetActive(true);
-            return lobby;
         }
 
         private static void BuildHtml5Runner(Transform views)
@@ -400,7 +451,8 @@ namespace ELNERA.Host
             Set(list, "_tagButton", tag.GetComponent<Button>());
             Set(list, "ItemContainer", list.transform);
 
-            var item = Inactive("Item", list.transform, typeof(UnityEngine.EventSystems.EventTrigger), typeof(TItem)).GetComponent<TItem>();
+            var item = Inactive("Item", list.transform, typeof(UnityEngine.EventSystems.EventTrigger), typeof(CanvasGroup), typeof(DraggableObject), typeof(TItem)).GetComponent<TItem>();
+            item.GetComponent<DraggableObject>().HoverImage = Node("Hover", item.transform, typeof(Image)).GetComponent<Image>();
             Set(item, "_previewImage", Node("Preview", item.transform, typeof(RawImage)).GetComponent<RawImage>());
             var renamer = Node("Name", item.transform, typeof(UITextRenamer)).GetComponent<UITextRenamer>();
             renamer.LabelText = Label("Label", renamer.transform, "");

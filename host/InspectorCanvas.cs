@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using ELNERA.BaseUnity;
 using ELNERA.XRProj;
@@ -26,23 +27,25 @@ namespace ELNERA.Host
         public static InspectorView Build(Transform parent, InspectorItem itemPrefab)
         {
             RegisterPrefabs();
-            var view = Inactive("Inspector", parent, typeof(InteractableUIGroup), typeof(InspectorView)).GetComponent<InspectorView>();
-            Set(view, "_contentGroup", view.GetComponent<InteractableUIGroup>());
+            var view = Inactive("Inspector", parent, typeof(InspectorView)).GetComponent<InspectorView>();
+            // The group that the view enables holds the selection's rows, not the add-component button.
+            var content = Node("Content", view.transform, typeof(InteractableUIGroup));
+            Set(view, "_contentGroup", content.GetComponent<InteractableUIGroup>());
 
             var drawers = Node("Drawers", view.transform, typeof(ComponentDrawerPool), typeof(AutoAddInspectors));
             drawers.GetComponent<AutoAddInspectors>().AutoInspectorPrefab = Node("AutoInspector", drawers.transform);
             // The inspectors placed in the pool by hand: those that AutoAddInspectors does not add.
             BuildConstrainsInspector(drawers.transform);
             Inactive(nameof(XRSceneInspector), drawers.transform, typeof(XRSceneInspector));
-            Inactive(nameof(MediaInspector), drawers.transform, typeof(MediaInspector));
+            BuildMediaInspector(drawers.transform);
             Set(view, "_componentDrawerPool", drawers.GetComponent<ComponentDrawerPool>());
 
-            var list = Node("Components", view.transform, typeof(InspectorList)).GetComponent<InspectorList>();
+            var list = Node("Components", content.transform, typeof(InspectorList)).GetComponent<InspectorList>();
             list.ItemPrefab = itemPrefab;
             list.ItemContainer = list.transform;
             view.InspectorList = list;
 
-            var name = Row<TextPropertyDrawer>("Name", view.transform);
+            var name = Row<TextPropertyDrawer>("Name", content.transform);
             InputField("Input", name.transform);
             Set(name, "_multiValueIndicator", Indicator("MultiValue", name.transform));
             Set(view, "_nameDrawer", name);
@@ -58,11 +61,12 @@ namespace ELNERA.Host
 
         /// <summary>
         /// A component's section in the inspector (also the sub-inspectors' accordion): header,
-        /// expand toggle, options button and the container the drawer goes in. Inactive.
+        /// expand toggle, options button and the container the drawer goes in. Kept under an
+        /// inactive holder, so it does not wake and its copies are active, as a prefab's are.
         /// </summary>
         public static InspectorItem ItemPrefab(Transform parent)
         {
-            var item = Inactive("InspectorItem", parent, typeof(InspectorItem)).GetComponent<InspectorItem>();
+            var item = Inactive("InspectorItem", PrefabHolder(parent), typeof(InspectorItem)).GetComponent<InspectorItem>();
             var header = Node("Header", item.transform, typeof(InspectorItemHeader));
             Set(header.GetComponent<InspectorItemHeader>(), "inspectorItem", item);
             Set(item, "_nameText", Label("Name", header.transform, ""));
@@ -72,16 +76,17 @@ namespace ELNERA.Host
             Set(item, "_toggleImage", toggle.GetComponent<Image>());
             Set(item, "_multiObjectNotSupportedMessage", Label("MultiObjectNotSupported", item.transform, "Multi-object editing not supported").gameObject);
             item.Container = (RectTransform) Node("Container", item.transform).transform;
+            item.gameObject.SetActive(true);
             return item;
         }
 
         /// <summary>
-        /// The window that picks a scene component: search box, target list and its buttons.
-        /// Inactive.
+        /// The window that picks a scene component: search box, target list and its buttons. Kept
+        /// under an inactive holder, as the item prefab.
         /// </summary>
         public static SelectTargetWindow TargetWindowPrefab(Transform parent)
         {
-            var window = Inactive("SelectTargetWindow", parent, typeof(SelectTargetWindow)).GetComponent<SelectTargetWindow>();
+            var window = Inactive("SelectTargetWindow", PrefabHolder(parent), typeof(SelectTargetWindow)).GetComponent<SelectTargetWindow>();
             var panel = Node("Panel", window.transform);
             Set(window, "_innerPanel", panel.transform);
             Set(window, "_searchBox", InputField("Search", panel.transform).Input);
@@ -98,6 +103,7 @@ namespace ELNERA.Host
             item.BackgroundImage = item.GetComponent<Image>();
             list.ItemPrefab = item;
             Set(window, "_targetList", list);
+            window.gameObject.SetActive(true);
             return window;
         }
 
@@ -206,17 +212,30 @@ namespace ELNERA.Host
             }
         }
 
+        /// <summary>
+        /// The media objects' inspector: a preview player with an image, a video and an audio
+        /// playback, and its playback controls.
+        /// </summary>
+        private static void BuildMediaInspector(Transform pool)
+        {
+            var inspector = Inactive(nameof(MediaInspector), pool, typeof(MediaInspector)).GetComponent<MediaInspector>();
+            var player = Node("Player", inspector.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>();
+            Node("Image", player.transform, typeof(RawImage), typeof(ImagePlayback));
+            Node("Video", player.transform, typeof(VideoPlayback));
+            Node("Audio", player.transform, typeof(AudioPlayback));
+            Set(inspector, "_player", player);
+            Set(inspector, "_controls", Node("Controls", inspector.transform, typeof(PlaybackControlsManager)).GetComponent<PlaybackControlsManager>());
+        }
+
         private static AxisLimitPanel AxisPanel(ELNERA.XRProjBase.TransformAxis axis, Transform parent)
         {
             var panel = Node(axis.ToString(), parent, typeof(InteractableUIGroup), typeof(AxisLimitPanel)).GetComponent<AxisLimitPanel>();
             panel.Axis = axis;
             panel.AxisText = Label("Axis", panel.transform, "");
             panel.ModeDropdown = Dropdown("Mode", panel.transform);
-            panel.ModeDropdown.Input.options = new System.Collections.Generic.List<TMP_Dropdown.OptionData>
-            {
-                new TMP_Dropdown.OptionData(nameof(ELNERA.XRProjBase.ConstrainMode.Free)),
-                new TMP_Dropdown.OptionData(nameof(ELNERA.XRProjBase.ConstrainMode.Locked)),
-            };
+            // One option per mode, in the enum's order, as the panel reads the index as the mode.
+            panel.ModeDropdown.Input.options = Enum.GetNames(typeof(ELNERA.XRProjBase.ConstrainMode))
+                .Select(mode => new TMP_Dropdown.OptionData(mode)).ToList();
             panel.MinGroup = Limit("Min", panel.transform);
             panel.MaxGroup = Limit("Max", panel.transform);
             return panel;
@@ -277,6 +296,14 @@ namespace ELNERA.Host
             go.SetActive(false);
             foreach (var type in components) go.AddComponent(type);
             return go;
+        }
+
+        private static Transform PrefabHolder(Transform parent)
+        {
+            var holder = new GameObject("[Prefab]");
+            holder.SetActive(false);
+            holder.transform.SetParent(parent, false);
+            return holder.transform;
         }
 
         /// <summary>An object that stays inactive (a template, or woken later), so nothing wakes before its references are set.</summary>

@@ -12,9 +12,10 @@ namespace ELNERA.Host
 {
     /// <summary>
     /// Unity's part of the Lobby scene (build index 1), which the application loads once a licence
-    /// is active: the scene context with the lobby's installers, the project library (the local
-    /// projects of the "Scenes" folder, and the cloud's), the main camera, and the canvas with the
-    /// multi-user lobby of a project, with their serialized references set.
+    /// is active: the scene context with the lobby's installers, the main camera, the canvas with
+    /// the multi-user lobby of a project, and the editor (host/EditorCanvas.cs) with its project
+    /// library (the local projects of the "Scenes" folder, and the cloud's), with their serialized
+    /// references set.
     /// </summary>
     public static class LobbyScene
     {
@@ -33,26 +34,17 @@ namespace ELNERA.Host
             camera.SetActive(false);
             camera.AddComponent<Camera>();
 
-            var library = new GameObject("ProjectLibrary");
-            library.SetActive(false);
-            var libraryInstaller = context.AddComponent<SceneLibraryInstaller>();
-            Set(libraryInstaller, "_library", library.AddComponent<XRCachedProjectLibrary>());
-
-            // The editor (002) joins here: its views under this canvas, where ViewsInstaller binds
-            // each EditorView, with the context menu panel; its installers in the list below
-            // (EditorSceneInstaller; EditorProjectManagerInstaller, whose EditorSceneManager needs the
-            // former's services, the editor's animation and procedures players and the animation
-            // analyzer; the timeline installers). Its project library then takes the place of this
-            // one, and its presentation view's join view takes this meeting lobby.
+            // The editor (002): its objects, its views under this canvas (where its ViewsInstaller
+            // binds each EditorView), its project library (the editor's) and its installers; its
+            // presentation view joins through this meeting lobby.
             var canvas = Root("Canvas", typeof(Canvas));
-            var viewsInstaller = context.AddComponent<ViewsInstaller>();
-            Set(viewsInstaller, "_canvas", canvas.GetComponent<Canvas>());
             var meetingLobby = BuildMeetingLobby(canvas.transform);
+            var editor = Root("Editor");
+            sceneContext.Installers = EditorCanvas.Build(editor.transform, canvas.GetComponent<Canvas>(), meetingLobby);
 
-            sceneContext.Installers = new MonoInstaller[] { libraryInstaller, viewsInstaller };
             context.SetActive(true);
             camera.SetActive(true);
-            library.SetActive(true);
+            editor.SetActive(true);
             canvas.SetActive(true);
         }
 

@@ -7,15 +7,16 @@ namespace ELNERA.XRProj
 {
     /// <summary>
     /// A group row over a data node of type TGroup whose children are of type TTrack. The group is
-    /// drawn as one clip spanning its children. Child drawables are built from the data's children
-    /// and kept, so the same child gives the same drawable each time; child nodes of type TGroup
-    /// become groups, the others tracks.
+    /// drawn as one clip spanning its children. A drawable is built for each data child it does not
+    /// show yet (a TGroup child becomes a group, the others tracks) and kept, so the same child gives
+    /// the same drawable each time; a child drawable leaves only through RemoveTrack, so a track
+    /// whose data was taken out first can still be found and removed.
     /// </summary>
     public abstract class BaseGroupTrackDrawable<TGroup, TTrack> : IGroupDrawable
         where TGroup : TimelineNode
         where TTrack : TimelineNode
     {
-        private readonly Dictionary<TimelineNode, ITrackDrawable> _children = new Dictionary<TimelineNode, ITrackDrawable>();
+        private readonly List<ITrackDrawable> _children = new List<ITrackDrawable>();
         private IClipDrawable _clip;
 
         protected TGroup GenericData { get; private set; }
@@ -26,7 +27,7 @@ namespace ELNERA.XRProj
 
         public bool IsExpanded { get; private set; }
 
-        public int ChildCount => GetDataChildren().Count();
+        public int ChildCount => GetChildTracks().Count();
 
         public virtual void Init()
         {
@@ -76,59 +77,54 @@ namespace ELNERA.XRProj
 
         public void InsertTrack(int index, ITrackDrawable drawable)
         {
+            GetChildTracks();
             Data_InsertTrack(index, (TTrack)drawable.DataItem);
-            Attach(drawable);
+            Attach(drawable, index);
         }
 
         public void AddTrack(ITrackDrawable drawable)
         {
+            GetChildTracks();
             Data_AddTrack((TTrack)drawable.DataItem);
-            Attach(drawable);
+            Attach(drawable, _children.Count);
         }
 
         public void RemoveTrack(ITrackDrawable drawable)
         {
             Data_RemoveTrack((TTrack)drawable.DataItem);
-            _children.Remove(drawable.DataItem);
+            _children.Remove(drawable);
             if (drawable.Parent == this)
             {
                 drawable.Parent = null;
             }
         }
 
-        private void Attach(ITrackDrawable drawable)
+        private void Attach(ITrackDrawable drawable, int index)
         {
+            _children.RemoveAll(child => child == drawable || child.DataItem == drawable.DataItem);
             drawable.Parent = this;
-            _children[drawable.DataItem] = drawable;
+            _children.Insert(Math.Min(index, _children.Count), drawable);
         }
 
         public IEnumerable<ITrackDrawable> GetChildTracks()
         {
-            var data = GetDataChildren().ToArray();
-            foreach (var removed in _children.Keys.Except(data).ToArray())
+            var data = GetDataChildren().ToList();
+            for (var i = 0; i < data.Count; i++)
             {
-                _children.Remove(removed);
-            }
-
-            var tracks = new List<ITrackDrawable>(data.Length);
-            foreach (var node in data)
-            {
-                if (!_children.TryGetValue(node, out var track))
+                if (_children.All(child => child.DataItem != data[i]))
                 {
-                    track = BuildTrack(node);
-                    _children.Add(node, track);
+                    var track = BuildTrack(data[i]);
+                    track.Parent = this;
+                    _children.Insert(Math.Min(i, _children.Count), track);
                 }
-
-                track.Parent = this;
-                tracks.Add(track);
             }
 
-            return tracks;
+            return _children.ToArray();
         }
 
         public ITrackDrawable GetTrack(int index) => GetChildTracks().ElementAt(index);
 
-        public int GetTrackIndex(ITrackDrawable child) => GetDataChildren().ToList().IndexOf(child.DataItem);
+        public int GetTrackIndex(ITrackDrawable child) => Array.IndexOf(GetChildTracks().ToArray(), child);
 
         public void SetExpand(bool expand)
         {

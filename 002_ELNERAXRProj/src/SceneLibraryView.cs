@@ -35,6 +35,29 @@ namespace ELNERA.XRProj {
 
         private static readonly String[] SceneFiles = { "xrf" };
 
+        /// <summary>
+        /// Lists the library's local projects and follows its imports, saves and deletions. A trial
+        /// licence may not import projects.
+        /// </summary>
+        private void Start() {
+            _lib.OnBeginImport.AddListener(Lib_OnBeginImport);
+            _lib.OnUpdateLocal.AddListener(Lib_OnUpdateScene);
+            _lib.OnDeleteLocal.AddListener(Lib_OnDeleteScene);
+            _importButton.interactable = !_license.IsTrial;
+            _importButton.onClick.AddListener(ImportProjects);
+            _createButton.onClick.AddListener(CheckProject);
+
+            foreach (var file in _lib.GetLocalFiles()) {
+                Lib_OnUpdateScene(file);
+            }
+        }
+
+        private void Lib_OnDeleteScene(string sceneId) {
+            if (_projectList.HasItem(sceneId)) {
+                _projectList.RemoveItem(sceneId);
+            }
+        }
+
         private void Lib_OnBeginImport(PhysicalXRFileProject file) {
             // The item is added immediately and shows import progress before the import finishes.
             _projectList.AddItem(file).BeginOperation("{Text.Importing}");

@@ -23,7 +23,7 @@ namespace ELNERA.XRProjBase
         /// </summary>
         public bool AllowScreenMode { get; set; } = true;
 
-        public bool InScreenSpace => AllowScreenMode && _settings != null && _settings.ScreenSpace;
+        private bool InScreenSpace => AllowScreenMode && _settings != null && _settings.ScreenSpace;
         public bool IsVisible { get; private set; }
 
         /// <summary>

@@ -34,7 +34,8 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override string ToString() { return $"{name} ({GetType().FullName})"; }
 
-        private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.Destroyed || o.m_CachedPtr == IntPtr.Zero; }
+        // An object made without its constructor (a copy's shell) has no id, and no pointer to clear.
+        private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.Destroyed || (o.m_CachedPtr == IntPtr.Zero && o.m_InstanceID != 0); }
 
         public static bool operator ==(Object a, Object b)
         {

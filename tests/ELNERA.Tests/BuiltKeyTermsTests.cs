@@ -33,9 +33,12 @@ namespace ELNERA.Tests
                 ["lobby status"] = Keys("{{Text.Status.{0}}}", "Connecting", "Connected"),
                 // ContextMenuButtton.ItemSetup: ids given to ContextMenuPanel.AddNewItem.
                 ["context menu"] = Keys("{{Text.Context.{0}}}", "Rename", "Tags", "Delete", "Load", "VRPreview", "ExportFile", "ArchiveFile",
-                    "MoveUp", "MoveDown", "GoToTop", "GoToBottom", "Timeline.AddNewClip"),
+                    "MoveUp", "MoveDown", "GoToTop", "GoToBottom", "Timeline.AddNewClip", "CopyComponent", "PasteComponent", "RemoveComponent"),
                 // InspectorPropertyDrawer: names of the inspectors' properties, buttons, labels and sub-inspectors.
                 ["inspector properties"] = Keys("{{Text.Property.{0}}}", "FocusDistance", "Zero", "IsInteractable", "Sop", "ArrowData", "PreExtrapolate"),
+                // EnumPropertyDrawer: the members of the enums that the inspectors' drop-downs show.
+                ["inspector choices"] = new System.Enum[] { ELNERA.XRProj.LayoutMode.Custom, ELNERA.XRProjBase.SkyboxMode.SingleColor, TextAnchor.LowerRight, ELNERA.XRProjBase.LoopMode.PingPong }
+                    .Select(value => value.LocalizationId()),
             };
 
             foreach (var language in new[] { "en-US", "pt-BR" })

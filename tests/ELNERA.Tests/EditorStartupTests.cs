@@ -43,6 +43,7 @@ namespace ELNERA.Tests
             OpenEditor();
             CreateProject("Plant");
             Assert.False(SceneManager.IsSceneDirty);
+            Assert.NotNull(ActiveScene.PreviewImage);
 
             AddObject<XRObject>("Pump");
             Assert.True(SceneManager.IsSceneDirty);
@@ -61,8 +62,12 @@ namespace ELNERA.Tests
 
         private static Button Close => Object.FindObjectOfType<EditorWindowActions>().transform.Find("Close").GetComponent<Button>();
 
-        private static Button DialogButton(string text) =>
-            Object.FindObjectsOfType<ButtonFX>().Single(b => b.gameObject.activeSelf && b.Text == text).GetButton();
+        /// <summary>The open dialog's button (the buttons of a dialog shown before go at the frame's end).</summary>
+        private static Button DialogButton(string text)
+        {
+            StandInEngine.Step();
+            return Object.FindObjectsOfType<ButtonFX>().Single(b => b.gameObject.activeSelf && b.Text == text).GetButton();
+        }
 
         [Fact]
         public void QuittingWithUnsavedChangesAsksCancelStaysAndYesSavesThenQuits()
@@ -74,6 +79,7 @@ namespace ELNERA.Tests
             Close.onClick.Invoke();
             Assert.False(StandInEngine.QuitRequested);
             DialogButton("{Text.Warning.Cancel}").onClick.Invoke();
+            StandInEngine.Step();
             Assert.False(StandInEngine.QuitRequested);
             Assert.True(SceneManager.IsSceneDirty);
 

@@ -6,6 +6,7 @@ using ELNERA.XRProjBase;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
@@ -84,6 +85,20 @@ namespace ELNERA.Tests
 
             var created = folder.GetComponentsInChildren<XRFolder>().Single(f => f.name == "New Folder");
             Assert.Equal(folder.transform, created.transform.parent);
+        }
+
+        [Fact]
+        public void TheMainMenusItemsAreCopiedUnderItsLabelsAndRunFromThere()
+        {
+            var menu = Object.FindObjectOfType<CopyContextMenuItems>().Target;
+            AddObject<XRObject>("Pump");
+            Assert.True(SceneManager.IsSceneDirty);
+
+            menu.Open();
+            Assert.Equal(new[] { "File/Save", "File/ExportHtml5", "File/Close" }, menu.Items.Select(i => i.Path));
+            Assert.True(menu.Click("File/Save"));
+
+            Assert.True(StandInEngine.RunUntil(() => !SceneManager.IsSceneDirty));
         }
 
         [Fact]

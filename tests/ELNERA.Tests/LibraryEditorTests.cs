@@ -7,6 +7,7 @@ using ELNERA.XRProj;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
@@ -161,6 +162,73 @@ namespace ELNERA.Tests
             var log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "ConversionLogs.txt"));
             Assert.Contains("pump - Converting", log);
             Assert.Contains("pump - Error on step", log);
+        }
+    }
+}
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The projects library of the editor as the Lobby scene holds it: a project archived to a
+    /// file of the user's choice leaves the library.
+    /// </summary>
+    public class ProjectsLibraryViewTests : EditorSceneTest
+    {
+        [Fact]
+        public void AProjectExportedForTheWebHoldsThePlayerAndItsWebJson()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<ELNERA.XRProjBase.XRObject>("Cube");
+            // The folder dialog answers an empty folder.
+            var folder = Directory.CreateDirectory(Path.Combine(DataPath, "WebExport")).FullName;
+            var menu = Object.FindObjectOfType<SceneFileMenuBuilder>();
+
+            SFB.StandaloneFileBrowser.QueueAnswer(folder);
+            menu.Target.Open();
+            Assert.True(menu.Target.Click("ExportHtml5"));
+            var webJson = Path.Combine(folder, "project", "web.json");
+            for (var i = 0; i < 300 && !File.Exists(webJson); i++)
+            {
+                StandInEngine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+
+            Assert.True(File.Exists(Path.Combine(folder, "home.html")));
+            Assert.Contains("AssetMap", File.ReadAllText(webJson));
+            Assert.True(View<Html5RunnerWindow>().Tab.IsSelected);
+        }
+
+        [Fact]
+        public void AnArchivedProjectIsExportedToTheChosenFileAndLeavesTheLibrary()
+        {
+            // A project saved earlier into the library's folder.
+            using (var zip = new Ionic.Zip.ZipFile())
+            {
+                zip.AddEntry(ELNERA.XRProjBase.XRFileProject.PROJ_META_ENTRY, Newtonsoft.Json.JsonConvert.SerializeObject(
+                    new global::XRProj.Project.XRProjectMeta { Id = "p1", Name = "Plant", DateModified = DateTime.Now }));
+                zip.AddEntry(ELNERA.XRProjBase.XRFileProject.PROJ_PREVIEW_ENTRY, new Texture2D(4, 2).EncodeToPNG());
+                zip.Save(Path.Combine(FileUtils.GetLocalFolder("Scenes"), "p1.xrf"));
+            }
+
+            OpenEditor();
+            var library = Container.Resolve<XREditorProjectLibrary>();
+            var item = View<SceneLibraryView>().GetComponentsInChildren<SceneFileItem>(true).Single(i => i.Data?.Name == "Plant");
+            var project = item.Data;
+            var archive = Path.Combine(DataPath, "Archive", "Plant.xrf");
+            Directory.CreateDirectory(Path.GetDirectoryName(archive));
+
+            SFB.StandaloneFileBrowser.QueueAnswer(archive);
+            item.ArchiveFile();
+            for (var i = 0; i < 300 && library.Items.ContainsKey(project.Id); i++)
+            {
+                StandInEngine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+
+            Assert.True(File.Exists(archive));
+            Assert.False(library.Items.ContainsKey(project.Id));
+            Assert.False(File.Exists(project.Path));
         }
     }
 }

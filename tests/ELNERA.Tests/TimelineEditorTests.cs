@@ -261,12 +261,8 @@ namespace ELNERA.Tests
             Assert.Equal(animation, timeline.Resolve<ITimelineDrawer>().Timeline.DataItem);
 
             // The template's target window opens on the selected object; confirming it adds the track.
-            Select(Selection, cube.transform);
-            ui.AddNewTrack(timeline.Resolve<System.Collections.Generic.List<ITrackTemplate>>().First(t => t.Name == nameof(ColorTrack)));
-            Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
-            StandInEngine.Step();
-            StandInEngine.Step();
-            var track = Assert.IsType<ColorTrack>(Assert.Single(animation.Children));
+            var track = AddColorTrack(timeline, cube);
+            Assert.Equal(track, Assert.Single(animation.Children));
             Assert.Equal(cube, track.Target);
             var clip = Assert.Single(track.Clips);
 
@@ -284,8 +280,18 @@ namespace ELNERA.Tests
             Assert.Empty(animation.Children);
         }
 
+        /// <summary>Adds a colour track for the target through its template and the target window.</summary>
+        private ColorTrack AddColorTrack(DiContainer timeline, XRObject target)
+        {
+            Select(Selection, target.transform);
+            timeline.Resolve<AnimationUIManager>().AddNewTrack(timeline.Resolve<System.Collections.Generic.List<ITrackTemplate>>().First(t => t.Name == nameof(ColorTrack)));
+            Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
+            StandInEngine.Step();
+            return (ColorTrack)timeline.Resolve<ITimelineSelection>()[0];
+        }
+
         [Fact]
-        public void AGroupSavedAsAPresetIsAppliedToAnotherObject()
+        public void ATrackGroupedWithCtrlGAndSavedAsAPresetIsAppliedToAnotherObject()
         {
             OpenEditor();
             CreateProject("Plant");
@@ -297,29 +303,87 @@ namespace ELNERA.Tests
             ui.CreateAnimation();
             StandInEngine.Step();
             var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
-            var group = animation.Add<TrackGroup>();
-            group.name = "Blink";
-            group.Add<ColorTrack>().Target = cube;
-            var selection = timeline.Resolve<ITimelineSelection>();
-            selection.Modify(SelectionType.TRACK, () => selection.Add(group));
+            var track = AddColorTrack(timeline, cube);
+
+            // The new track is selected; Ctrl+G puts it in a new group, which is then selected.
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.G, KeyCode.LeftControl);
+            var group = Assert.IsType<TrackGroup>(Assert.Single(animation.Children));
+            Assert.Equal(group, track.GetParent());
 
             ui.SaveTemplate();
             var presets = timeline.Resolve<IGroupPresetSelector>();
             var preset = Assert.Single(presets.GetCollection().GroupPreset);
-            Assert.Equal("Blink", preset.Id);
+            Assert.Equal(group.name, preset.Id);
 
             // Browsing the presets and picking one applies it to the selected object.
             Select(Selection, sphere.transform);
             ui.LoadGroup();
             var item = ((Component)presets).GetComponentInChildren<GroupPresetItem>();
-            Assert.Equal("Blink", item.name);
+            Assert.Equal(preset.Id, item.name);
             Field<Button>(item, "_selectButton").onClick.Invoke();
             Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
             StandInEngine.Step();
 
-            var applied = animation.Children.OfType<TrackGroup>().Last();
-            Assert.NotSame(group, applied);
-            Assert.Equal(sphere, applied.GetComponentInChildren<ColorTrack>().Target);
+            // A copy of the group, its track on the sphere, goes into the selected group.
+            var copy = Assert.IsType<TrackGroup>(Assert.Single(group.Children, c => c != track));
+            Assert.NotEqual(group, copy);
+            Assert.Equal(sphere, copy.GetComponentInChildren<ColorTrack>().Target);
+            Assert.Equal(cube, track.Target);
+        }
+
+        [Fact]
+        public void ATracksTargetIsChosenInItsRowAndUndoPutsTheFormerBack()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            var sphere = AddObject<XRObject>("Sphere");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            timeline.Resolve<AnimationUIManager>().CreateAnimation();
+            StandInEngine.Step();
+            var track = AddColorTrack(timeline, cube);
+            StandInEngine.Step();
+
+            // The row's drawer opens the target window on the track's target type; a double click picks.
+            var row = View<AnimationsView>().GetComponentsInChildren<ActionTrackDrawer>().Single(d => d.Target == track);
+            Assert.Equal(cube, row.Input.Value);
+            row.Input.ChooseButton.onClick.Invoke();
+            var window = Container.Resolve<SelectTargetWindow>();
+            window.Targets.Single(item => item.Data == sphere).OnPointerClick(new PointerEventData(null) { clickCount = 2 });
+
+            Assert.Equal(sphere, track.Target);
+            Assert.Equal(sphere, row.Input.Value);
+            Undo.TryUndo();
+            Assert.Equal(cube, track.Target);
+        }
+
+        [Fact]
+        public void RecordingIntoAnAudioTrackWithoutAMicrophoneEndsWithNothingRecorded()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var speaker = AddObject<XRObject>("Speaker");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var ui = timeline.Resolve<AnimationUIManager>();
+            ui.CreateAnimation();
+            StandInEngine.Step();
+            var track = (AudioTrack)ui.AddNewTrack(new GenericTrackTemplate<AudioTrack, AxisTransform>("Track").CreateTrack(speaker.GetComponent<AxisTransform>())).DataItem;
+            StandInEngine.Step();
+
+            // The record button shows while the track alone is selected.
+            var row = View<AnimationsView>().GetComponentsInChildren<AudioTrackDrawer>().Single(d => d.Target == track);
+            Assert.True(row.RecordButton.gameObject.activeSelf);
+            var clips = track.Clips.Count;
+            row.RecordButton.SetSelected(true, true);
+            Assert.True(View<AnimationsView>().IsRecording);
+            row.RecordButton.SetSelected(false, true);
+
+            Assert.False(View<AnimationsView>().IsRecording);
+            Assert.Contains("There is nothing being recorded now", Errors);
+            Assert.Equal(clips, track.Clips.Count);
         }
 
         [Fact]
