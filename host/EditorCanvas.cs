@@ -88,9 +88,6 @@ namespace ELNERA.Host
             InspectorCanvas.Build(views, itemPrefab);
             BuildPresentation(views, meetingLobby);
             BuildHtml5Runner(views);
-            // The File menu: save, export for the web, close.
-            var fileMenu = Node("FileMenu", canvas.transform, typeof(Battlehub.UIControls.MenuControl.Menu), typeof(SceneFileMenuBuilder)).GetComponent<SceneFileMenuBuilder>();
-            Set(fileMenu, "_savedToast", Toast(canvas.transform));
             TimelineCanvas.Build(views);
             BuildLibraries(views, editor.transform);
 

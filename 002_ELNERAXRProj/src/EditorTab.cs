@@ -3,12 +3,17 @@ using UnityEngine;
 namespace ELNERA.XRProj
 {
     /// <summary>
-    /// The tab of an editor view in the window layout. Selecting a tab deselects the other tabs
-    /// that share its parent.
+    /// The tab of an editor view in the window layout. Selecting a tab shows its view and deselects
+    /// the other tabs that share its parent.
     /// </summary>
     public class EditorTab : MonoBehaviour
     {
         public bool IsSelected { get; private set; }
+
+        /// <summary>
+        /// The view this tab brings up when it is selected.
+        /// </summary>
+        public EditorView View { get; set; }
 
         public void Select()
         {
@@ -21,6 +26,10 @@ namespace ELNERA.XRProj
             }
 
             IsSelected = true;
+            if (View != null && !View.IsVisible)
+            {
+                View.Show();
+            }
         }
     }
 }

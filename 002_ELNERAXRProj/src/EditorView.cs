@@ -11,7 +11,20 @@ namespace ELNERA.XRProj
         public abstract string Id { get; }
 
         public bool IsMouseOver { get; private set; }
-        public EditorTab Tab { get; set; }
+        private EditorTab _tab;
+
+        /// <summary>
+        /// The view's tab in the window layout; selecting it brings the view up.
+        /// </summary>
+        public EditorTab Tab
+        {
+            get => _tab;
+            set
+            {
+                _tab = value;
+                if (value != null) value.View = this;
+            }
+        }
 
         public event Action<string> OnClicked;
 

@@ -91,7 +91,7 @@ namespace ELNERA.XRProj
                 {
                     case UndoTask.Do: SetComponentName(newText);
                         break;
-                    // Any task other than Redo restores the old name.
+                    // Any task other than Do restores the old name.
                     default: SetComponentName(oldText);
                         break;
 

@@ -196,6 +196,16 @@ namespace DG.Tweening
 
         internal static void Remove(Tween tween) { Tweens.Remove(tween); }
 
+        /// <summary>
+        /// The stand-in reset forgets the driver and its tweens: one made while the old world was
+        /// being destroyed (a tween started by an OnDisable) would outlive it without running.
+        /// </summary>
+        internal static void ResetStandIn()
+        {
+            Tweens.Clear();
+            _component = null;
+        }
+
         internal static void Update(float deltaTime)
         {
             foreach (var tween in Tweens.ToArray())

@@ -92,6 +92,7 @@ namespace UnityEngine
             GUIUtility.systemCopyBuffer = "";
             SFB.StandaloneFileBrowser.ClearAnswers();
             Battlehub.RTCommon.IOC.Reset();
+            DG.Tweening.DOTween.ResetStandIn();
         }
 
         /// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>

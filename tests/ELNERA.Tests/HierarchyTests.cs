@@ -56,6 +56,21 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void TheSearchListsTheMatchingObjectsFlatAndClearingItBringsTheTreeBack()
+        {
+            AddObject<XRObject>("Pump");
+            AddObject<XRObject>("Valve");
+            var search = Hierarchy.GetComponentInChildren<TMPro.TMP_InputField>();
+
+            search.text = "pu";
+            Assert.Equal(new[] { "Pump" }, Hierarchy.TreeView.Items.Cast<Transform>().Select(t => t.name));
+
+            search.text = "";
+            Assert.Equal(ActiveScene.transform, Hierarchy.TreeView.Items.Cast<Transform>().First());
+            Assert.True(Hierarchy.TreeView.IsExpanded(ActiveScene.transform));
+        }
+
+        [Fact]
         public void F2RenamesTheSelectedObjectInItsRow()
         {
             var pump = AddObject<XRObject>("Pump");

@@ -174,6 +174,40 @@ namespace ELNERA.Tests
     /// </summary>
     public class ProjectsLibraryViewTests : EditorSceneTest
     {
+        private static T Field<T>(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (field != null) return (T)field.GetValue(target);
+            }
+
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        [Fact]
+        public void MediaImportedThroughTheMediaViewIsListedSearchedAndSorted()
+        {
+            OpenEditor();
+            var view = View<LibraryMediaView>();
+            var import = Path.Combine(DataPath, "Import");
+            Directory.CreateDirectory(import);
+            File.WriteAllBytes(Path.Combine(import, "logo.png"), new Texture2D(4, 2).EncodeToPNG());
+            File.WriteAllBytes(Path.Combine(import, "alarm.png"), new Texture2D(2, 2).EncodeToPNG());
+
+            SFB.StandaloneFileBrowser.QueueAnswer(Path.Combine(import, "logo.png"), Path.Combine(import, "alarm.png"));
+            view.ImportButton.onClick.Invoke();
+            var library = Container.Resolve<MediaLibraryManager>();
+            Assert.True(StandInEngine.RunUntil(() => library.Files.Count == 2 && library.Files.Values.All(f => f.IsLoaded)));
+
+            var items = view.MediaList.Items.Values.ToList();
+            Assert.Equal(new[] { "alarm.png", "logo.png" }, items.OrderBy(i => i.GetIndex()).Select(i => i.GetName()));
+            Field<TMPro.TMP_InputField>(view.MediaList, "_searchInput").text = "LOG";
+            Assert.Equal(new[] { "logo.png" }, items.Where(i => i.gameObject.activeSelf).Select(i => i.GetName()));
+            Field<UnityEngine.UI.Toggle>(view.MediaList, "_sortReverseToggle").isOn = true;
+            Assert.Equal(new[] { "logo.png", "alarm.png" }, items.OrderBy(i => i.GetIndex()).Select(i => i.GetName()));
+        }
+
         [Fact]
         public void AProjectExportedForTheWebHoldsThePlayerAndItsWebJson()
         {

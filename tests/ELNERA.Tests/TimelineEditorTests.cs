@@ -330,6 +330,13 @@ namespace ELNERA.Tests
             Assert.NotEqual(group, copy);
             Assert.Equal(sphere, copy.GetComponentInChildren<ColorTrack>().Target);
             Assert.Equal(cube, track.Target);
+
+            // Removing the preset deletes it; undo brings it back.
+            ui.LoadGroup();
+            Field<Button>(((Component)presets).GetComponentInChildren<GroupPresetItem>(), "_removeButton").onClick.Invoke();
+            Assert.Empty(presets.GetCollection().GroupPreset);
+            Undo.TryUndo();
+            Assert.Equal(preset.Id, Assert.Single(presets.GetCollection().GroupPreset).Id);
         }
 
         [Fact]
@@ -377,13 +384,143 @@ namespace ELNERA.Tests
             var row = View<AnimationsView>().GetComponentsInChildren<AudioTrackDrawer>().Single(d => d.Target == track);
             Assert.True(row.RecordButton.gameObject.activeSelf);
             var clips = track.Clips.Count;
-            row.RecordButton.SetSelected(true, true);
+            ExecuteEvents.Execute(row.RecordButton.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
             Assert.True(View<AnimationsView>().IsRecording);
-            row.RecordButton.SetSelected(false, true);
+            ExecuteEvents.Execute(row.RecordButton.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
 
             Assert.False(View<AnimationsView>().IsRecording);
             Assert.Contains("There is nothing being recorded now", Errors);
             Assert.Equal(clips, track.Clips.Count);
+        }
+
+        [Fact]
+        public void RecordingATransformTrackWritesTheObjectsMoveIntoTheKeyAtThePlayHead()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            var axis = cube.gameObject.AddComponent<AxisTransform>();
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var ui = timeline.Resolve<AnimationUIManager>();
+            ui.CreateAnimation();
+            StandInEngine.Step();
+            Select(Selection, cube.transform);
+            ui.AddNewTrack(timeline.Resolve<System.Collections.Generic.List<ITrackTemplate>>().OfType<TransformTrackTemplate>().Single());
+            Field<Button>(Container.Resolve<SelectTargetWindow>(), "_confirmButton").onClick.Invoke();
+            StandInEngine.Step();
+            var track = (TransformTrack)timeline.Resolve<ITimelineSelection>()[0];
+            var row = View<AnimationsView>().GetComponentsInChildren<TransformTrackDrawer>().Single(d => d.Target == track);
+
+            ExecuteEvents.Execute(row.RecordButton.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            Assert.True(View<AnimationsView>().IsRecording);
+            axis.LocalPosition = new Vector3(1, 2, 3);
+            StandInEngine.Step();
+            StandInEngine.Step();
+            ExecuteEvents.Execute(row.RecordButton.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+
+            Assert.False(View<AnimationsView>().IsRecording);
+            var key = ((TransformClip)track.Clips[0]).Keys.First();
+            Assert.Equal(0f, key.NormalizedTime);
+            Assert.Equal(new Vector3(1, 2, 3), key.Data.Position);
+        }
+
+        [Fact]
+        public void F2RenamesTheSelectedGroupInItsRowAndUndoTakesTheNameBack()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            timeline.Resolve<AnimationUIManager>().CreateAnimation();
+            StandInEngine.Step();
+            var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
+            var selection = timeline.Resolve<ITimelineSelection>();
+            selection.Modify(SelectionType.TRACK, () => selection.Add(animation));
+
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.F2, KeyCode.None);
+            var name = View<AnimationsView>().GetComponentsInChildren<TrackGroupDrawer>().Single(d => d.Target == animation).NameText;
+            Assert.True(name.IsBeenEdited);
+            name.EditInput.Input.text = "Door opens";
+            name.EditInput.Input.onEndEdit.Invoke("Door opens");
+
+            Assert.Equal("Door opens", animation.name);
+            Undo.TryUndo();
+            Assert.Equal("New Animation", animation.name);
+        }
+
+        [Fact]
+        public void SpacePlaysTheOpenAnimationAndPausesIt()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            timeline.Resolve<AnimationUIManager>().CreateAnimation();
+            StandInEngine.Step();
+            AddColorTrack(timeline, cube);
+            var player = timeline.Resolve<IAnimationPlayer>();
+
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.Space, KeyCode.None);
+            Assert.True(player.IsPlaying);
+            Press(KeyCode.Space, KeyCode.None);
+            Assert.False(player.IsPlaying);
+        }
+
+        [Fact]
+        public void OpenInTheHierarchysMenuShowsTheAnimationInItsView()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var animation = XRAnimation.Create("Door");
+            SceneManager.AddObject(animation);
+            Select(Selection, animation.transform);
+
+            var menu = View<HierarchyView>().GetComponentInChildren<Battlehub.UIControls.MenuControl.Menu>();
+            menu.Open();
+            Assert.True(menu.Click("Open"));
+            StandInEngine.Step();
+            StandInEngine.Step();
+
+            Assert.True(View<AnimationsView>().IsVisible);
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            Assert.Equal(animation, timeline.Resolve<ITimelineDrawer>().Timeline.DataItem);
+        }
+
+        [Fact]
+        public void AStepsAnimationIsEditedInTheAnimationsViewAndCompletingItReturnsToTheProcedure()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var open = XRAnimation.Create("Open");
+            SceneManager.AddObject(open);
+            var procedures = View<ProceduresView>();
+            procedures.Show();
+            procedures.GetComponentInChildren<ProcedureDropHandler>().OnDrop(Vector2.zero, new[] { open.transform });
+            StandInEngine.Step();
+            var container = procedures.GetComponent<GameObjectContext>().Container;
+            var step = container.Resolve<ProceduresUIManager>().Procedure.Tasks[0].Steps[0];
+            var selection = container.Resolve<ITimelineSelection>();
+            selection.Modify(SelectionType.TRACK, () => { selection.Clear(); selection.Add(step); });
+            StandInEngine.Step();
+
+            var row = procedures.GetComponentsInChildren<StepTrackDrawer>().Single(d => d.Target == step);
+            var edit = Field<Button>(row, "_editButton");
+            Assert.True(edit.gameObject.activeSelf);
+            edit.onClick.Invoke();
+            StandInEngine.Step();
+            StandInEngine.Step();
+            var animations = View<AnimationsView>();
+            Assert.True(animations.IsVisible && animations.IsEditing);
+            Assert.Equal(open, animations.GetComponent<GameObjectContext>().Container.Resolve<ITimelineDrawer>().Timeline.DataItem);
+
+            Field<Button>(animations, "_completeButton").onClick.Invoke();
+            StandInEngine.Step();
+            Assert.False(animations.IsEditing);
+            Assert.True(procedures.Tab.IsSelected);
         }
 
         [Fact]

@@ -58,6 +58,21 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AClickSelectsTheObjectUnderThePointerAndAClickOnNothingClears()
+        {
+            var pump = Cube("Pump", Vector3.zero);
+            var selection = View<ViewportView>().GetComponent<ViewportSelection>();
+
+            StandInInput.MoveMouse(Screen(0.5f, 0.5f));
+            selection.OnPointerClick(Pointer(Screen(0.5f, 0.5f)));
+            Assert.Equal(new[] { pump.transform }, Selection.Selected);
+
+            StandInInput.MoveMouse(Screen(0.9f, 0.9f));
+            selection.OnPointerClick(Pointer(Screen(0.9f, 0.9f)));
+            Assert.Empty(Selection.Selected);
+        }
+
+        [Fact]
         public void ARectangleSelectsTheObjectsInsideIt()
         {
             var pump = Cube("Pump", new Vector3(-1, 0, 0));
@@ -133,9 +148,6 @@ namespace ELNERA.Tests
             var screen = new Vector2(onCube.x * 100, UnityEngine.Screen.height - 100 + onCube.y * 100);
 
             Mouse(screen, true);
-            var dbgMain = (UnityEngine.Camera)typeof(XRSceneGizmo).GetField("_mainCamera", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gizmo);
-            var dbgOp = typeof(XRSceneGizmo).GetField("_ongoingOperation", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gizmo);
-            System.IO.File.WriteAllText("/tmp/gamma_dbg.txt", "main=" + (dbgMain == null ? "null" : dbgMain.name + dbgMain.GetInstanceID()) + " view=" + Camera.name + Camera.GetComponent<UnityEngine.Camera>().GetInstanceID() + " op=" + dbgOp + " onCube=" + onCube + " frame=" + Time.frameCount);
             Mouse(screen, false);
             StandInEngine.Run(60);
 
@@ -198,8 +210,10 @@ namespace ELNERA.Tests
 
             drag.BeginDrag(new DragData(new[] { item.transform }));
             drag.EndDrag(Over(viewport));
-            var added = Assert.Single(ActiveScene.GetComponentsInChildren<XRNode>(true).Except(before));
-            Assert.IsAssignableFrom<MediaObject>(added);
+            // The image comes filed under the folders of its type.
+            var added = Assert.Single(ActiveScene.GetComponentsInChildren<XRNode>(true).Except(before).OfType<MediaObject>());
+            Assert.IsType<ImageMediaObject>(added);
+            Assert.Equal("logo.png", added.name);
             Undo.TryUndo();
             Assert.True(added == null);
         }

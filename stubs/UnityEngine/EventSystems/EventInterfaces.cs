@@ -38,7 +38,12 @@ namespace UnityEngine.EventSystems
                 if (c is Behaviour b && !b.isActiveAndEnabled) continue;
                 handlers.Add(c);
             }
-            foreach (var h in handlers) functor(h, eventData);
+            // As Unity's, a handler that throws is logged and the others still run.
+            foreach (var h in handlers)
+            {
+                try { functor(h, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
             return handlers.Count > 0;
         }
 
