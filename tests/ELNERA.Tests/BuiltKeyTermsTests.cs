@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using ELNERA.BaseUnity;
 using ELNERA.Localization;
 using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +18,9 @@ namespace ELNERA.Tests
     public class BuiltKeyTermsTests : StandInTest
     {
         private static IEnumerable<string> Keys(string format, params string[] codes) => codes.Select(c => string.Format(format, c));
+
+        // The key of each member of these enums, as EnumExtensions.LocalizationId builds it for a dropdown.
+        private static IEnumerable<string> EnumKeys(params Type[] enums) => enums.SelectMany(e => Enum.GetValues(e).Cast<Enum>()).Select(v => v.LocalizationId());
 
         [Fact]
         public void EachKindOfBuiltKeyResolvesToItsTermInBothLanguages()
@@ -35,7 +42,26 @@ namespace ELNERA.Tests
                 ["context menu"] = Keys("{{Text.Context.{0}}}", "Rename", "Tags", "Delete", "Load", "VRPreview", "ExportFile", "ArchiveFile",
                     "MoveUp", "MoveDown", "GoToTop", "GoToBottom", "Timeline.AddNewClip"),
                 // InspectorPropertyDrawer: names of the inspectors' properties, buttons, labels and sub-inspectors.
-                ["inspector properties"] = Keys("{{Text.Property.{0}}}", "FocusDistance", "Zero", "IsInteractable", "Sop", "ArrowData", "PreExtrapolate"),
+                ["inspector properties"] = Keys("{{Text.Property.{0}}}", "FocusDistance", "Zero", "IsInteractable", "Sop", "ArrowData", "PreExtrapolate",
+                    "Closed", "WidthMultiplier", "StopEdit", "Type"),
+                // ContextMenuBuilder.AddOption: each part of the paths that the menus add, and the track templates' groups and names.
+                ["menu paths"] = Keys("{{Text.Context.{0}}}", "Save", "ExportHtml5", "Close", "Activate", "Deactivate", "Copy", "Paste", "Duplicate",
+                        "Invert", "Target", "UseSelected", "Choose", "ReplaceModel", "NewAnimation", "Group", "Template", "ViewAll", "SaveSelection",
+                        "Open", "Create", "Folder", "EmptyObject", "NewProcedure", "Task", "Step", "StaticStep", "Track")
+                    .Concat(new[] { typeof(TransformTrack), typeof(LayerTrack), typeof(ColorTrack), typeof(UVTrack), typeof(SpinTrack), typeof(VisibilityTrack),
+                        typeof(HighlightTrack), typeof(HotspotTrack), typeof(FrameTargetTrack), typeof(PopupTrack), typeof(AudioTrack), typeof(ExternalAnimationTrack) }
+                        .Select(track => $"{{Text.Context.{track.Name}}}")),
+                // LibraryMediaView: the reasons that MediaLibraryManager.AddMedia gives.
+                ["file errors"] = Keys("{{Text.File.Error.{0}}}", "NotFound", "NotSupported"),
+                // TransformTrackInspector's loop dropdowns.
+                ["loop modes"] = Enum.GetValues(typeof(LoopMode)).Cast<LoopMode>().Select(mode => "{Text.Loop." + mode + "}"),
+                // LibraryListView's sort dropdowns.
+                ["sort keys"] = EnumKeys(typeof(ModelSortKey), typeof(MediaSortKey), typeof(ProjectSortMode)),
+                // EnumPropertyDrawer: the enums of the inspectors' enum properties that localize their values.
+                ["inspector enum values"] = EnumKeys(typeof(SkyboxMode), typeof(MatCapMode), typeof(SurfaceType), typeof(PrimitiveType),
+                    typeof(LayerClipExtrapolation), typeof(ColorClipExtrapolation), typeof(TriggerAnimationExitBehaviour), typeof(TriggerMode),
+                    typeof(AreaHighlightMode), typeof(PopupMediaType), typeof(MediaType), typeof(LoopMode), typeof(TransformAxis), typeof(CameraPoseMode),
+                    typeof(SpinArrowMode), typeof(ActivationMode), typeof(LayoutMode), typeof(TextAnchor), typeof(PopupConnectionPoint)),
             };
 
             foreach (var language in new[] { "en-US", "pt-BR" })
