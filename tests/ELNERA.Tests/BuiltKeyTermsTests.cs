@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Battlehub.RTCommon;
 using ELNERA.BaseUnity;
 using ELNERA.Localization;
 using ELNERA.XRPlatform;
@@ -43,7 +44,7 @@ namespace ELNERA.Tests
                     "MoveUp", "MoveDown", "GoToTop", "GoToBottom", "Timeline.AddNewClip"),
                 // InspectorPropertyDrawer: names of the inspectors' properties, buttons, labels and sub-inspectors.
                 ["inspector properties"] = Keys("{{Text.Property.{0}}}", "FocusDistance", "Zero", "IsInteractable", "Sop", "ArrowData", "PreExtrapolate",
-                    "Closed", "WidthMultiplier", "StopEdit", "Type"),
+                    "Closed", "WidthMultiplier", "StopEdit", "Type", nameof(QrCodeLibObject.QrCodeData)),
                 // ContextMenuBuilder.AddOption: each part of the paths that the menus add, and the track templates' groups and names.
                 ["menu paths"] = Keys("{{Text.Context.{0}}}", "Save", "ExportHtml5", "Close", "Activate", "Deactivate", "Copy", "Paste", "Duplicate",
                         "Invert", "Target", "UseSelected", "Choose", "ReplaceModel", "NewAnimation", "Group", "Template", "ViewAll", "SaveSelection",
@@ -62,6 +63,15 @@ namespace ELNERA.Tests
                     typeof(LayerClipExtrapolation), typeof(ColorClipExtrapolation), typeof(TriggerAnimationExitBehaviour), typeof(TriggerMode),
                     typeof(AreaHighlightMode), typeof(PopupMediaType), typeof(MediaType), typeof(LoopMode), typeof(TransformAxis), typeof(CameraPoseMode),
                     typeof(SpinArrowMode), typeof(ActivationMode), typeof(LayoutMode), typeof(TextAnchor), typeof(PopupConnectionPoint)),
+                // HotkeyCommandItem: the ids of the visible commands given to IHotkeyManager.RegisterCommand, the gizmo's among them
+                // (its tool bindings, which the host's editor gives).
+                ["hotkey commands"] = Keys("{{Text.Hotkey.{0}}}", "SaveScene", "Undo", "Redo", "FrameSelection", "Pan", "Zoom", "Orbit", "Drop",
+                        "TogglePlay", "Isolate", "ToggleVisibility", "FrameAll", "Rename", "Delete", "Duplicate", "GroupSelection")
+                    .Concat(new[] { RuntimeTool.Move, RuntimeTool.Rotate, RuntimeTool.Scale }.Select(tool => $"{{Text.Hotkey.{tool}}}")),
+                // HotkeySectionItem: the commands' contexts (the views' ids, and Global for an empty one).
+                ["hotkey sections"] = Keys("{{Text.Hotkey.Context.{0}}}", "Global", ViewportView.VIEW_ID, AnimationsView.ID, ProceduresView.ID, HierarchyView.ID),
+                // CPToolItem: the tools that MeetingControlPanel and VRMonitorPanel list.
+                ["control panel tools"] = Keys("{{Text.Tool.{0}}}", "user_menu", "teleporter", "laser", "snapshot", "paint3d"),
             };
 
             foreach (var language in new[] { "en-US", "pt-BR" })
