@@ -523,6 +523,44 @@ namespace ELNERA.Tests
             Assert.True(procedures.Tab.IsSelected);
         }
 
+        private static void Click(UIClipItem clip)
+        {
+            var pointer = new PointerEventData(null) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.Execute(clip.gameObject, pointer, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(clip.gameObject, pointer, ExecuteEvents.pointerUpHandler);
+        }
+
+        [Fact]
+        public void ClipsClickedWithCtrlAreSelectedTogetherAndDeleteRemovesThemUntilUndone()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            timeline.Resolve<AnimationUIManager>().CreateAnimation();
+            StandInEngine.Step();
+            var track = AddColorTrack(timeline, cube);
+            ActionTrackUIHelpers.AddDefaultClip(timeline.Resolve<UITrackList>(), timeline.Resolve<Battlehub.UIControls.VirtualizingTreeView>().FindDrawable(track), 2f, Undo);
+            StandInEngine.Step();
+            var first = track.Clips[0];
+            var second = track.Clips[1];
+            UIClipItem Item(TimelineClip clip) => View<AnimationsView>().GetComponentsInChildren<UIClipItem>().Single(i => i.Item == clip);
+
+            Click(Item(first));
+            StandInInput.SetKey(KeyCode.LeftControl, true);
+            Click(Item(second));
+            StandInInput.SetKey(KeyCode.LeftControl, false);
+            var selection = timeline.Resolve<ITimelineSelection>();
+            Assert.Equal(new TimelineNode[] { first, second }, selection.Selected);
+
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.Delete, KeyCode.None);
+            Assert.Empty(track.Clips);
+            Press(KeyCode.Z, KeyCode.LeftControl);
+            Assert.Equal(new[] { first, second }, track.Clips);
+        }
+
         [Fact]
         public void AnimationsDroppedOnTheProceduresViewBecomeTheStepsOfANewTask()
         {
