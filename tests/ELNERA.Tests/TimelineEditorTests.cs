@@ -549,8 +549,10 @@ namespace ELNERA.Tests
 
             Click(Item(first));
             StandInInput.SetKey(KeyCode.LeftControl, true);
+            StandInEngine.Step();
             Click(Item(second));
             StandInInput.SetKey(KeyCode.LeftControl, false);
+            StandInEngine.Step();
             var selection = timeline.Resolve<ITimelineSelection>();
             Assert.Equal(new TimelineNode[] { first, second }, selection.Selected);
 
@@ -559,6 +561,83 @@ namespace ELNERA.Tests
             Assert.Empty(track.Clips);
             Press(KeyCode.Z, KeyCode.LeftControl);
             Assert.Equal(new[] { first, second }, track.Clips);
+        }
+
+        [Fact]
+        public void TheEditMenuCopiesAndPastesATrackAndGivesThePasteTheSelectedObjectUntilUndone()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            var sphere = AddObject<XRObject>("Sphere");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            timeline.Resolve<AnimationUIManager>().CreateAnimation();
+            StandInEngine.Step();
+            var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
+            var track = AddColorTrack(timeline, cube);
+            var menu = View<AnimationsView>().GetComponentInChildren<AnimationContextMenuEditOptions>().Target;
+
+            menu.Open();
+            Assert.True(menu.Click("Copy"));
+            menu.Open();
+            Assert.True(menu.Click("Paste"));
+            var paste = (ColorTrack)animation.Children.Single(c => c != track);
+            Assert.Equal(cube, paste.Target);
+            Assert.Equal(track.Clips.Count, paste.Clips.Count);
+
+            Select(Selection, sphere.transform);
+            menu.Open();
+            Assert.True(menu.Click("Target/UseSelected"));
+            Assert.Equal(sphere, paste.Target);
+            Undo.TryUndo();
+            Assert.Equal(cube, paste.Target);
+        }
+
+        [Fact]
+        public void APresetSavedUnderANameInUseGetsANumberAndTheSearchFindsIt()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            View<AnimationsView>().Show();
+            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var ui = timeline.Resolve<AnimationUIManager>();
+            ui.CreateAnimation();
+            StandInEngine.Step();
+            AddColorTrack(timeline, cube);
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(AnimationsView.ID));
+            Press(KeyCode.G, KeyCode.LeftControl);
+
+            ui.SaveTemplate();
+            ui.SaveTemplate();
+            var presets = timeline.Resolve<IGroupPresetSelector>();
+            Assert.Equal(new[] { "New group", "New group (1)" }, presets.GetCollection().GroupPreset.Select(p => p.Id));
+
+            ui.LoadGroup();
+            Field<TMPro.TMP_InputField>(presets, "_searchBox").text = "(1)";
+            var shown = ((Component)presets).GetComponentsInChildren<GroupPresetItem>().Select(i => i.name);
+            Assert.Equal(new[] { "New group (1)" }, shown);
+        }
+
+        [Fact]
+        public void AnObjectDroppedOnTheTimelineGetsATrackOfTheTemplatePickedInTheDropMenu()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var cube = AddObject<XRObject>("Cube");
+            var view = View<AnimationsView>();
+            view.Show();
+
+            // With no animation open, the drop creates one; the menu lists the templates the object takes.
+            view.GetComponentInChildren<AnimationDropHandler>().OnDrop(Vector2.zero, new[] { cube.transform });
+            var menu = view.GetComponentInChildren<TimelineDropMenuBuilder>().Target;
+            Assert.True(menu.IsOpened);
+            Assert.DoesNotContain(menu.Items, i => i.Path == "Track/" + nameof(TransformTrack));
+            Assert.True(menu.Click("Track/" + nameof(ColorTrack)));
+
+            var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
+            Assert.Equal(cube, Assert.IsType<ColorTrack>(Assert.Single(animation.Children)).Target);
         }
 
         [Fact]
