@@ -217,8 +217,11 @@ namespace ELNERA.XRProj {
             }
         }
 
-        private async void ReallyLoadScene() {
-            await _projManager.LoadProjectAsync(Data);
+        /// <summary>
+        /// Unsaved changes of the open scene are asked about first, as for any other project change.
+        /// </summary>
+        private void ReallyLoadScene() {
+            _editor.CheckIfCanExecute(async () => await _projManager.LoadProjectAsync(Data));
         }
 
         void IPointerClickHandler.OnPointerClick(PointerEventData eventData) {

@@ -209,6 +209,59 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AModelChosenInTheModelViewsDialogIsConvertedAndListedWithItsThumbnail()
+        {
+            OpenEditor();
+            var view = View<LibraryModelView>();
+            var glb = Path.Combine(DataPath, "Import", "Pump.glb");
+            Directory.CreateDirectory(Path.GetDirectoryName(glb));
+            File.WriteAllBytes(glb, ModelImportTests.BuildGlb());
+
+            SFB.StandaloneFileBrowser.QueueAnswer(glb);
+            Field<UnityEngine.UI.Button>(view, "_importButton").onClick.Invoke();
+            var item = Assert.Single(view.GetModels());
+            Assert.True(Field<GameObject>(item, "_operationPanel").activeSelf);
+            Assert.True(StandInEngine.RunUntil(() => item.Data.IsComplete && !Field<GameObject>(item, "_operationPanel").activeSelf));
+
+            Assert.Equal("Pump.glb", item.GetName());
+            Assert.NotNull(Field<UnityEngine.UI.RawImage>(item, "_previewImage").texture);
+            Assert.True(File.Exists(item.Data.Path));
+        }
+
+        /// <summary>The open dialog's button (the buttons of a dialog shown before go at the frame's end).</summary>
+        private static UnityEngine.UI.Button DialogButton(string text)
+        {
+            StandInEngine.Step();
+            return Object.FindObjectsOfType<ELNERA.XRProjBase.ButtonFX>().Single(b => b.gameObject.activeSelf && b.Text == text).GetButton();
+        }
+
+        [Fact]
+        public void AProjectSavedFromTheFileMenuIsListedAndReopeningItAsksAboutUnsavedChanges()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<ELNERA.XRProjBase.XRObject>("Cube");
+            var menu = Object.FindObjectOfType<SceneFileMenuBuilder>();
+
+            menu.Target.Open();
+            Assert.True(menu.Target.Click("Save"));
+            SceneFileItem Item() => View<SceneLibraryView>().GetComponentsInChildren<SceneFileItem>(true).SingleOrDefault(i => i.Data?.Name == "Plant");
+            Assert.True(StandInEngine.RunUntil(() => !SceneManager.IsSceneDirty && Item() != null));
+            var item = Item();
+            Assert.True(File.Exists(item.Data.Path));
+
+            AddObject<ELNERA.XRProjBase.XRObject>("Pump");
+            item.LoadScene();
+            Assert.NotNull(ActiveScene.transform.Find("Pump"));
+            DialogButton("{Text.Warning.No}").onClick.Invoke();
+            Assert.True(StandInEngine.RunUntil(() => ActiveScene != null && ActiveScene.transform.Find("Cube") != null));
+
+            Assert.Null(ActiveScene.transform.Find("Pump"));
+            Assert.False(SceneManager.IsSceneDirty);
+            Assert.Equal(0.5f, item.GetComponent<CanvasGroup>().alpha);
+        }
+
+        [Fact]
         public void AProjectExportedForTheWebHoldsThePlayerAndItsWebJson()
         {
             OpenEditor();
