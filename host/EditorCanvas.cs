@@ -72,7 +72,7 @@ namespace ELNERA.Host
             Set(sceneInstaller, "_dragAndDropService", DragAndDrop(canvas.transform));
             Set(sceneInstaller, "_hierarchyIconService", scene.GetComponent<HierarchyIconService>());
             Set(sceneInstaller, "_colorPicker", Inactive("ColorPicker", windows, typeof(FlexibleColorPicker), typeof(Image)).GetComponent<FlexibleColorPicker>());
-            Set(sceneInstaller, "_tagSelectorWindow", Inactive("TagSelectorWindow", windows, typeof(TagSelectorWindow)).GetComponent<TagSelectorWindow>());
+            Set(sceneInstaller, "_tagSelectorWindow", TagSelectorCanvas.Build(windows));
             Set(sceneInstaller, "_createProjectDialog", CreateProjectDialog(windows));
             var itemPrefab = InspectorCanvas.ItemPrefab(editor.transform);
             Set(sceneInstaller, "_inspectorItemPrefab", itemPrefab);
@@ -459,6 +459,7 @@ namespace ELNERA.Host
             var tags = Node("TagMarks", item.transform, typeof(TagMarkView)).GetComponent<TagMarkView>();
             tags.ItemContainer = tags.transform;
             tags.ItemPrefab = Inactive("Mark", tags.transform, typeof(Image), typeof(TagMark)).GetComponent<TagMark>();
+            tags.ItemPrefab.Image = tags.ItemPrefab.GetComponent<Image>();
             Set(item, "_tagsPanel", tags);
             var operation = Node("Operation", item.transform);
             Set(item, "_operationPanel", operation);

@@ -169,8 +169,9 @@ namespace ELNERA.Tests
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The projects library of the editor as the Lobby scene holds it: a project archived to a
-    /// file of the user's choice leaves the library.
+    /// The editor's library views as the Lobby scene holds them: media listed, searched, sorted,
+    /// tagged and deleted together; a model imported through the model view; projects saved,
+    /// reopened, imported over one in the library, exported for the web and archived.
     /// </summary>
     public class ProjectsLibraryViewTests : EditorSceneTest
     {
@@ -206,6 +207,70 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { "logo.png" }, items.Where(i => i.gameObject.activeSelf).Select(i => i.GetName()));
             Field<UnityEngine.UI.Toggle>(view.MediaList, "_sortReverseToggle").isOn = true;
             Assert.Equal(new[] { "logo.png", "alarm.png" }, items.OrderBy(i => i.GetIndex()).Select(i => i.GetName()));
+        }
+
+        private static void Click(Component item)
+        {
+            var trigger = item.GetComponent<UnityEngine.EventSystems.EventTrigger>();
+            trigger.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            trigger.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
+        private static void MenuEntry(Component item, string entry)
+        {
+            Field<UnityEngine.UI.Button>(item, "_menuButton").onClick.Invoke();
+            ELNERA.XRPlatform.ContextMenuPanel.Instance.ItemList.Items[entry].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
+
+        [Fact]
+        public void MediaItemsAreTaggedFilteredByTagAndDeletedTogether()
+        {
+            OpenEditor();
+            var view = View<LibraryMediaView>();
+            var library = Container.Resolve<MediaLibraryManager>();
+            var import = Directory.CreateDirectory(Path.Combine(DataPath, "Import")).FullName;
+            var files = new[] { "alarm.png", "logo.png", "pump.png" }.Select(n => Path.Combine(import, n)).ToArray();
+            foreach (var file in files) File.WriteAllBytes(file, new Texture2D(2, 2).EncodeToPNG());
+            SFB.StandaloneFileBrowser.QueueAnswer(files);
+            view.ImportButton.onClick.Invoke();
+            Assert.True(StandInEngine.RunUntil(() => library.Files.Count == 3 && library.Files.Values.All(f => f.IsLoaded)));
+            var items = view.MediaList.Items.Values.ToDictionary(i => i.GetName());
+            var window = Object.FindObjectOfType<TagSelectorWindow>(true);
+            var tags = window.GetComponentInChildren<TagListView>(true);
+
+            // A new tag, made in the tag window of the logo's menu, marks the logo.
+            Click(items["logo.png"]);
+            MenuEntry(items["logo.png"], "Tags");
+            Assert.True(window.IsVisible);
+            Field<UnityEngine.UI.Button>(window, "_addButton").onClick.Invoke();
+            var edit = window.GetComponentInChildren<TagEditPanel>();
+            Field<TMPro.TMP_InputField>(edit, "_nameInput").text = "Brand";
+            Field<UnityEngine.UI.Button>(edit, "_saveButton").onClick.Invoke();
+            Field<UnityEngine.UI.Button>(Assert.Single(tags.Items.Values), "_selectButton").onClick.Invoke();
+            Assert.Equal("Brand", Assert.Single(items["logo.png"].GetComponentInChildren<TagMarkView>().Items.Values).Data.Name);
+            window.Hide();
+
+            // The list's tag filter shows only the items marked with it.
+            Field<UnityEngine.UI.Button>(view.MediaList, "_tagButton").onClick.Invoke();
+            Field<UnityEngine.UI.Button>(Assert.Single(tags.Items.Values), "_selectButton").onClick.Invoke();
+            Assert.Equal(new[] { "logo.png" }, items.Values.Where(i => i.gameObject.activeSelf).Select(i => i.GetName()));
+            Field<UnityEngine.UI.Button>(Assert.Single(tags.Items.Values), "_selectButton").onClick.Invoke();
+            window.Hide();
+            Assert.Equal(3, items.Values.Count(i => i.gameObject.activeSelf));
+
+            // Two items chosen with control held are deleted by one action.
+            Click(items["alarm.png"]);
+            StandInInput.SetKey(KeyCode.LeftControl, true);
+            StandInEngine.Step();
+            Click(items["pump.png"]);
+            StandInInput.SetKey(KeyCode.LeftControl, false);
+            StandInEngine.Step();
+            Assert.Equal(new[] { "alarm.png", "pump.png" }, view.MediaList.SelectedItems.Select(i => i.GetName()));
+            MenuEntry(items["pump.png"], "Delete");
+            DialogButton("{Text.Warning.Yes}").onClick.Invoke();
+
+            Assert.Equal("logo.png", Path.GetFileName(Assert.Single(library.Files.Values).Path));
+            Assert.False(File.Exists(items["alarm.png"].Data.Path));
         }
 
         [Fact]
@@ -259,6 +324,35 @@ namespace ELNERA.Tests
             Assert.Null(ActiveScene.transform.Find("Pump"));
             Assert.False(SceneManager.IsSceneDirty);
             Assert.Equal(0.5f, item.GetComponent<CanvasGroup>().alpha);
+        }
+
+        [Fact]
+        public void AProjectImportedOverOneAlreadyInTheLibraryIsKeptAsACopyUnderANewIdAndName()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            var saving = SceneManager.Save().AsTask();
+            var library = Container.Resolve<XREditorProjectLibrary>();
+            Assert.True(StandInEngine.RunUntil(() => saving.IsCompleted && library.Items.Count == 1));
+            var original = library.GetLocalFiles().Single();
+            var import = Path.Combine(DataPath, "Import", "Plant.xrf");
+            Directory.CreateDirectory(Path.GetDirectoryName(import));
+            File.Copy(original.Path, import);
+
+            SFB.StandaloneFileBrowser.QueueAnswer(import);
+            Field<UnityEngine.UI.Button>(View<SceneLibraryView>(), "_importButton").onClick.Invoke();
+            DialogButton("{Text.CreateNew}").onClick.Invoke();
+            for (var i = 0; i < 1000 && library.GetLocalFiles().Count() < 2; i++)
+            {
+                StandInEngine.Step();
+                System.Threading.Thread.Sleep(10);
+            }
+
+            var copy = library.GetLocalFiles().Single(f => f.Id != original.Id);
+            Assert.Equal("Plant (new)", copy.Name);
+            Assert.True(File.Exists(copy.Path) && File.Exists(original.Path));
+            Assert.Equal(new[] { "Plant", "Plant (new)" }, View<SceneLibraryView>().GetComponentsInChildren<SceneFileItem>(true)
+                .Where(i => i.Data != null).Select(i => i.GetName()).OrderBy(n => n));
         }
 
         [Fact]
