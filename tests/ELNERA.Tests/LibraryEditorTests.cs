@@ -316,7 +316,7 @@ namespace ELNERA.Tests
             Assert.True(File.Exists(item.Data.Path));
 
             AddObject<ELNERA.XRProjBase.XRObject>("Pump");
-            item.LoadScene();
+            MenuEntry(item, "Load");
             Assert.NotNull(ActiveScene.transform.Find("Pump"));
             DialogButton("{Text.Warning.No}").onClick.Invoke();
             Assert.True(StandInEngine.RunUntil(() => ActiveScene != null && ActiveScene.transform.Find("Cube") != null));
