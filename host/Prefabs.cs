@@ -78,8 +78,8 @@ namespace ELNERA.Host
         }
 
         /// <summary>
-        /// The monitor player: its eye is the navigation camera; its own context (BasePlayerInstaller)
-        /// gives the player its eye and head.
+        /// The monitor player: its eye is the navigation camera, and its voice in the call; its own
+        /// context (BasePlayerInstaller) gives the player its eye, head and voice.
         /// </summary>
         private static GameObject BuildScreenPlayer(Transform parent)
         {
@@ -87,6 +87,7 @@ namespace ELNERA.Host
             var eye = Object3D("Eye", player.transform, typeof(Camera), typeof(NavigationCamera));
             eye.tag = "MainCamera";
             var head = Object3D("Head", player.transform, typeof(PlayerHead));
+            Object3D("Voice", player.transform, typeof(XRVoicePlayer));
             var installer = player.AddComponent<BasePlayerInstaller>();
             Set(installer, "_eye", eye.GetComponent<Camera>());
             Set(installer, "_head", head.GetComponent<PlayerHead>());

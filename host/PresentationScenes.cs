@@ -42,7 +42,8 @@ namespace ELNERA.Host
 
             var baseVR = context.AddComponent<BaseVRSceneInstaller>();
             Set(baseVR, "_canvasScreen", BuildCanvasScreen(root.transform));
-            Set(baseVR, "_mediaManager", Object3D("MediaManager", root.transform, typeof(MediaManager)).GetComponent<MediaManager>());
+            // The meeting projects a user's camera through the user-camera source.
+            Set(baseVR, "_mediaManager", Object3D("MediaManager", root.transform, typeof(MediaManager), typeof(UserCameraMediaSource)).GetComponent<MediaManager>());
             Set(baseVR, "_remoteActions", Object3D("MeetingController", root.transform, typeof(MeetingController)).GetComponent<MeetingController>());
 
             // The procedures player drives the scene's animation player.
@@ -93,6 +94,7 @@ namespace ELNERA.Host
             BuildLocations(Section("Locations", panel.transform));
             BuildLayers(Section("Layers", panel.transform));
             BuildProcedures(Section("Procedures", panel.transform));
+            BuildDocument(canvas);
             // The button prefab waits, switched on, under a holder that is off, as an asset would.
             var templates = Child("Templates", menu.transform);
             templates.SetActive(false);
@@ -166,6 +168,14 @@ namespace ELNERA.Host
             Set(manager, "_proceduresDropdown", dropdown);
         }
 
+        /// <summary>The procedure document, built from the SOP template and following the procedures player; its text takes clicks only with authority.</summary>
+        private static void BuildDocument(Transform canvas)
+        {
+            var document = Child("ProcedureDocument", canvas, typeof(ProcedureLayoutController), typeof(ProcedureRestrictedContent));
+            Set(document.AddComponent<XRDocumentBuilder>(), "_controller", document.GetComponent<ProcedureLayoutController>());
+            document.AddComponent<ProcedureDocumentControl>();
+        }
+
         private static UnityEngine.UI.Toggle Toggle(string name, Transform parent)
         {
             return Child(name, parent, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
@@ -179,12 +189,14 @@ namespace ELNERA.Host
             return button;
         }
 
-        /// <summary>The shared screen: its collider, its canvas with a display group, the media player and the broadcast camera.</summary>
+        /// <summary>The shared screen: its collider, its canvas with a display group, the media player (with its user-camera playback) and the broadcast camera.</summary>
         private static CanvasScreen BuildCanvasScreen(Transform parent)
         {
             var screen = Object3D("CanvasScreen", parent, typeof(BoxCollider), typeof(CanvasScreen)).GetComponent<CanvasScreen>();
             Child("Canvas", screen.transform, typeof(Canvas), typeof(DisplayGroup));
-            Set(screen, "_player", Object3D("MediaPlayer", screen.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>());
+            var player = Object3D("MediaPlayer", screen.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>();
+            Child("UserCamera", player.transform, typeof(UserCameraMediaPlayback));
+            Set(screen, "_player", player);
             screen.BroadcastCamera = Object3D("BroadcastCamera", screen.transform, typeof(Camera), typeof(BroadcastCamera)).GetComponent<BroadcastCamera>();
             return screen;
         }

@@ -48,6 +48,14 @@ namespace ELNERA.Tests
             UI = Object.FindObjectOfType<LicenseManagerUI>();
         }
 
+        /// <summary>The License scene, then the given scene as the application loads it after an activation.</summary>
+        protected void OpenScene(XRAppScene scene)
+        {
+            StartScene();
+            App.LoadScene(scene);
+            Assert.True(Pump(() => App.Scene == scene));
+        }
+
         protected static bool Shown(Component view) => view.GetComponent<DisplayGroup>().FadeIn;
 
         /// <summary>Runs frames in real time until the condition holds, as requests answer in real time.</summary>

@@ -13,8 +13,8 @@ using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
-    /// <summary>User preferences, context menus and the private room panel of the lobby and presentation.</summary>
-    public class LobbyTests : StandInTest
+    /// <summary>User preferences, context menus and the private room panel (the Lobby scene's) of the lobby and presentation.</summary>
+    public class LobbyTests : LicenseSceneTest
     {
         private static T Preference<T, TComponent>(string name) where T : Component where TComponent : Component
         {
@@ -136,27 +136,20 @@ namespace ELNERA.Tests
         [Fact]
         public void APastedRoomCodeFindsItsOpenRoomAndOnlyAFoundRoomCanBeJoined()
         {
-            var go = new GameObject("PrivateRoom");
-            go.SetActive(false);
-            var panel = go.AddComponent<PrivateRoomPanel>();
-            T Field<T>(string name) where T : Component
-            {
-                var component = new GameObject(name).AddComponent<T>();
-                SetField(panel, name, component);
-                return component;
-            }
-            var nameText = Field<TextMeshProUGUI>("_nameText");
-            var paste = Field<Button>("_pasteCodeButton");
-            var isPrivate = Field<Toggle>("_isPrivateToggle");
-            var players = Field<TextMeshProUGUI>("_playerCountText");
-            var code = Field<TMP_InputField>("_codeInput");
-            var join = Field<Button>("_joinButton");
+            OpenScene(XRAppScene.Lobby);
+            var panel = Object.FindObjectOfType<PrivateRoomPanel>(true);
+            T Field<T>(string name) where T : Component => panel.transform.Find(name).GetComponent<T>();
+            var nameText = Field<TextMeshProUGUI>("Name");
+            var paste = Field<Button>("PasteCodeButton");
+            var isPrivate = Field<Toggle>("IsPrivate");
+            var players = Field<TextMeshProUGUI>("PlayerCount");
+            var code = Field<TMP_InputField>("Code");
+            var join = Field<Button>("JoinButton");
             var room = new RoomInfo("ABC123", new Hashtable { { "ROOM_DESCRIPTION", "Pump review" }, { "IS_PRIVATE", true } }) { MaxPlayers = 10 };
             var closed = new RoomInfo("OLD", new Hashtable()) { IsOpen = false };
             panel.UpdateRoomCache(new Dictionary<string, RoomInfo> { { room.Name, room }, { closed.Name, closed } });
             RoomInfo joined = null;
             panel.OnClickJoin += r => joined = r;
-            go.SetActive(true);
 
             ClipboardUtils.Copy("ABC123");
             paste.onClick.Invoke();

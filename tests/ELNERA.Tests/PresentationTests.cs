@@ -12,7 +12,6 @@ using Ionic.Zip;
 using Newtonsoft.Json;
 using Photon.Pun;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using XRProj.Project;
@@ -24,8 +23,8 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// Opening a presentation behind the licence: the application's installers as the License scene
-    /// creates them (the presentation loader's and the connection's among them). The Lobby and
-    /// Presentation scenes are empty here: the tasks alone are tried.
+    /// creates them (the presentation loader's and the connection's among them), into the host's
+    /// Presentation scene and back to its Lobby.
     /// </summary>
     public class PresentationTests : LicenseSceneTest
     {
@@ -35,8 +34,6 @@ namespace ELNERA.Tests
         private void OpenApplication()
         {
             StartScene();
-            SceneManager.RegisterScene((int)XRAppScene.Lobby, "Lobby", () => { });
-            SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
 
             var container = ProjectContext.Instance.Container;
             _loader = container.Resolve<PresentationLoader>();
@@ -121,35 +118,15 @@ namespace ELNERA.Tests
 
 namespace ELNERA.Tests
 {
-    /// <summary>The presentation's layers panel list: one row of toggles per layer of the scene.</summary>
-    public class PresentationLayersTests : StandInTest
+    /// <summary>The presentation's layers panel list, in the Presentation scene's menu: one row of toggles per layer of the scene.</summary>
+    public class PresentationLayersTests : LicenseSceneTest
     {
-        private static Toggle NewToggle(string name, Transform parent)
+        private PresentationLayersListView OpenList()
         {
-            var toggle = new GameObject(name).AddComponent<Toggle>();
-            toggle.transform.SetParent(parent, false);
-            return toggle;
-        }
-
-        private static PresentationLayersListView NewList()
-        {
-            var go = new GameObject("Layers");
-            go.SetActive(false);
-            var template = new GameObject("LayerItem");
-            template.SetActive(false);
-            template.transform.SetParent(go.transform, false);
-            var item = template.AddComponent<PresentationLayerItem>();
-            item._nameText = new GameObject("Name").AddComponent<TMPro.TextMeshProUGUI>();
-            item._nameText.transform.SetParent(template.transform, false);
-            item._hideToggle = NewToggle("Hide", template.transform);
-            item._xRayToggle = NewToggle("XRay", template.transform);
-            item._cutToggle = NewToggle("Cut", template.transform);
-            SetField(item, "_identityToggle", NewToggle("Identify", template.transform));
-            var list = go.AddComponent<PresentationLayersListView>();
-            list.ItemPrefab = item;
-            list.ItemContainer = go.transform;
-            go.SetActive(true);
-            return list;
+            OpenScene(XRAppScene.Presentation);
+            var menu = Object.FindObjectOfType<PresentationMenu>();
+            menu.GetComponentsInChildren<PresentationMenuButton>().Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Layers").onClick.Invoke();
+            return Object.FindObjectOfType<PresentationLayersListView>();
         }
 
         [Fact]
@@ -158,7 +135,7 @@ namespace ELNERA.Tests
             var manager = XRNode.New<XRScene>("Plant").gameObject.AddComponent<XRLayerManager>();
             manager.CreateLayer("pipes", "Pipes").Flags = XRLayerFlag.XRay;
             manager.CreateLayer("tanks", "Tanks");
-            var list = NewList();
+            var list = OpenList();
             var pipes = list.AddItem("pipes", manager);
             var tanks = list.AddItem("tanks", manager);
 

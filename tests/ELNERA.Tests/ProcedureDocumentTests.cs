@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using XRProj.Project;
@@ -27,8 +26,6 @@ namespace ELNERA.Tests
     /// </summary>
     public class ProcedureDocumentTests : LicenseSceneTest
     {
-        private const string DefaultLayout = "<layout><task><field name=\"Name\"/></task></layout>";
-
         private ProceduresPlayer _procedures;
         private AnimationPlayer _animations;
         private ProcedureLayoutController _document;
@@ -64,14 +61,12 @@ namespace ELNERA.Tests
 
         /// <summary>
         /// The application (its presentation loader as the License scene installs it), a project (with its own SOP template when
-        /// given) loaded offline, and a scene holding the procedures player, the procedure extras with
-        /// the default template, and the document view.
+        /// given) loaded offline into the Presentation scene, and the scene's procedures player, its
+        /// animation player and its document view (the default template is the one the scene ships).
         /// </summary>
         private void OpenDocument(byte[] projectTemplate)
         {
             StartScene();
-            SceneManager.RegisterScene((int)XRAppScene.Lobby, "Lobby", () => { });
-            SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
             var container = ProjectContext.Instance.Container;
             var loader = container.Resolve<PresentationLoader>();
             XRScene loaded = null;
@@ -79,25 +74,10 @@ namespace ELNERA.Tests
             loader.LoadProject(WriteProject(projectTemplate), JoinPresentationOptions.Offline);
             Assert.True(Pump(() => loaded != null, 30), string.Join("\n", Errors));
 
-            var root = new GameObject("Procedures");
-            root.SetActive(false);
-            _animations = root.AddComponent<AnimationPlayer>();
-            _procedures = root.AddComponent<ProceduresPlayer>();
-            var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
-            SetField(proceduresInstaller, "_player", _procedures);
-            var extras = root.AddComponent<ProcedureExtrasInstaller>();
-            var defaultTemplate = new TextAsset();
-            SetField(defaultTemplate, "_bytes", Template(DefaultLayout, Field<TextFieldTemplate>(ProcedureElementType.TASK, "Name")));
-            SetField(extras, "_procedureTemplate", defaultTemplate);
-            var hints = new GameObject("Hints");
-            hints.SetActive(false);
-            SetField(extras, "_hintsPrefab", hints.AddComponent<ProcedureHintsService>());
-            var view = new GameObject("Document");
-            view.transform.SetParent(root.transform, false);
-            _document = view.AddComponent<ProcedureLayoutController>();
-            SetField(view.AddComponent<XRDocumentBuilder>(), "_controller", _document);
-            view.AddComponent<ProcedureDocumentControl>();
-            TimelineTests.OpenAnimationScene(root, _animations, proceduresInstaller, extras);
+            var scene = Object.FindObjectOfType<SceneContext>().Container;
+            _animations = scene.Resolve<AnimationPlayer>();
+            _procedures = scene.Resolve<ProceduresPlayer>();
+            _document = Object.FindObjectOfType<ProcedureLayoutController>();
         }
 
         private PhysicalXRFileProject WriteProject(byte[] sopTemplate)

@@ -6,6 +6,7 @@ using Cysharp.Threading.Tasks;
 using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
 using agora_gaming_rtc;
 using Photon.Pun;
 using Photon.Realtime;
@@ -13,6 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace ELNERA.Tests
 {
@@ -20,7 +22,7 @@ namespace ELNERA.Tests
     /// Networked sessions and VR (BaseVR): state replicated through the views' streams, a VR pointer
     /// on the UI, the shared screen's media, and recorded controllers.
     /// </summary>
-    public class ReplicationTests : StandInTest
+    public class ReplicationTests : LicenseSceneTest
     {
         private static readonly int Opening = Animator.StringToHash("Opening");
 
@@ -171,49 +173,17 @@ namespace ELNERA.Tests
         }
 
         /// <summary>
-        /// The meeting scene's shared screen, media manager, meeting controller and user-camera source,
-        /// installed by its installers, with the local VR player in an offline room.
+        /// The Presentation scene's shared screen and meeting controller, installed by its installers,
+        /// with a project loaded offline and the local player spawned in it.
         /// </summary>
-        private static (MeetingController meeting, CanvasScreen screen, VRPlayer player) CreateMeeting()
+        private (MeetingController meeting, CanvasScreen screen, PlayerController player) CreateMeeting()
         {
-            NetworkingTests.EnterOfflineRoom();
-            var root = new GameObject("Meeting");
-            root.SetActive(false);
-            var screenGo = new GameObject("CanvasScreen");
-            screenGo.transform.SetParent(root.transform, false);
-            screenGo.AddComponent<BoxCollider>();
-            var canvas = new GameObject("Canvas", typeof(RectTransform));
-            canvas.transform.SetParent(screenGo.transform, false);
-            canvas.AddComponent<Canvas>();
-            canvas.AddComponent<DisplayGroup>();
-            var screen = screenGo.AddComponent<CanvasScreen>();
-            var broadcast = new GameObject("BroadcastCamera");
-            broadcast.transform.SetParent(screenGo.transform, false);
-            broadcast.AddComponent<Camera>();
-            screen.BroadcastCamera = broadcast.AddComponent<BroadcastCamera>();
-            var player = new GameObject("MediaPlayer");
-            player.transform.SetParent(canvas.transform, false);
-            var camera = new GameObject("UserCamera", typeof(RectTransform));
-            camera.transform.SetParent(player.transform, false);
-            camera.AddComponent<UserCameraMediaPlayback>();
-            SetField(screen, "_player", player.AddComponent<MediaPlayer>());
-            var media = new GameObject("Media");
-            media.transform.SetParent(root.transform, false);
-            var installer = root.AddComponent<BaseVRSceneInstaller>();
-            SetField(installer, "_canvasScreen", screen);
-            SetField(installer, "_mediaManager", media.AddComponent<MediaManager>());
-            media.AddComponent<UserCameraMediaSource>();
-            var meeting = new GameObject("MeetingController");
-            meeting.transform.SetParent(root.transform, false);
-            SetField(installer, "_remoteActions", meeting.AddComponent<MeetingController>());
-            root.AddComponent<SceneContext>().Installers = new MonoInstaller[] { root.AddComponent<ConnectionInstaller>(), installer };
-            root.SetActive(true);
-
-            PhotonNetwork.PrefabPool = new TeleportTests.PlayerPool { Prefab = TeleportTests.PlayerPrefab() };
-            var vrPlayer = PhotonNetwork.Instantiate("VRPlayer", Vector3.zero, Quaternion.identity).GetComponent<VRPlayer>();
-            new GameObject("Voice").AddComponent<XRVoicePlayer>().transform.SetParent(vrPlayer.transform, false);
+            StartScene();
+            var loader = ProjectContext.Instance.Container.Resolve<PresentationLoader>();
+            loader.LoadProject(new XRProjBase.PhysicalXRFileProject(SceneTests.WriteProject(DataPath, "plant", "Plant")), JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
             StandInEngine.Run(2);
-            return (meeting.GetComponent<MeetingController>(), screen, vrPlayer);
+            return (Object.FindObjectOfType<MeetingController>(), Object.FindObjectOfType<CanvasScreen>(), PlayerController.Owner);
         }
 
         [Fact]
