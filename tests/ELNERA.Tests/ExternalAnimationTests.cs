@@ -1,5 +1,6 @@
 using System.Linq;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
@@ -11,16 +12,14 @@ namespace ELNERA.Tests
     /// The clips imported with a model: each becomes an animation whose track plays the clip on
     /// the model's ExternalAnimator.
     /// </summary>
-    public class ExternalAnimationTests : StandInTest
+    public class ExternalAnimationTests : LicenseSceneTest
     {
         private readonly AnimationPlayer _player;
 
         public ExternalAnimationTests()
         {
-            var root = new GameObject("Animation");
-            root.SetActive(false);
-            _player = root.AddComponent<AnimationPlayer>();
-            TimelineTests.OpenAnimationScene(root, _player);
+            OpenScene(XRAppScene.Presentation);
+            _player = SceneContainer.Resolve<AnimationPlayer>();
         }
 
         [Fact]

@@ -56,6 +56,9 @@ namespace ELNERA.Tests
             Assert.True(Pump(() => App.Scene == scene));
         }
 
+        /// <summary>The container of the open scene's context.</summary>
+        protected static Zenject.DiContainer SceneContainer => Object.FindObjectOfType<Zenject.SceneContext>().Container;
+
         protected static bool Shown(Component view) => view.GetComponent<DisplayGroup>().FadeIn;
 
         /// <summary>Runs frames in real time until the condition holds, as requests answer in real time.</summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
@@ -11,23 +12,23 @@ namespace ELNERA.Tests
     /// <summary>
     /// Procedures: tasks of steps, each step playing its animation in the procedures player.
     /// </summary>
-    public class ProcedureTests : StandInTest
+    public class ProcedureTests : LicenseSceneTest
     {
         private readonly ProceduresPlayer _procedures;
         private readonly AnimationPlayer _animations;
 
         /// <summary>
-        /// The procedures player and its animation player on one object, bound by their installers.
+        /// The Presentation scene's procedures player and its animation player, bound by their
+        /// installers, in a presentation loaded offline (the scene's views list its procedures).
         /// </summary>
         public ProcedureTests()
         {
-            var root = new GameObject("Procedures");
-            root.SetActive(false);
-            _animations = root.AddComponent<AnimationPlayer>();
-            _procedures = root.AddComponent<ProceduresPlayer>();
-            var proceduresInstaller = root.AddComponent<ProceduresPlayerInstaller>();
-            SetField(proceduresInstaller, "_player", _procedures);
-            TimelineTests.OpenAnimationScene(root, _animations, proceduresInstaller);
+            StartScene();
+            var loader = ProjectContext.Instance.Container.Resolve<PresentationLoader>();
+            loader.LoadProject(new PhysicalXRFileProject(SceneTests.WriteProject(DataPath, "plant", "Plant")), JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => ELNERA.BaseVR.PlayerController.Owner != null, 30));
+            _animations = SceneContainer.Resolve<AnimationPlayer>();
+            _procedures = SceneContainer.Resolve<ProceduresPlayer>();
         }
 
         /// <summary>

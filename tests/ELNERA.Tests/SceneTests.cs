@@ -50,8 +50,6 @@ namespace ELNERA.Tests
             Assert.True(Pump(() => App.Scene == scene));
         }
 
-        private static DiContainer SceneContainer => Object.FindObjectOfType<SceneContext>().Container;
-
         /// <summary>
         /// Nothing in the scenes fails as they start: the only errors are the storage's refusal
         /// (nobody is signed in) and terms missing from the localization data.

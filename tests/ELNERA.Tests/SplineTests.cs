@@ -1,5 +1,6 @@
 using System.Linq;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using ELNERA.XRSerializer;
 using Newtonsoft.Json;
@@ -12,16 +13,14 @@ namespace ELNERA.Tests
     /// Motion along a spline: a spline clip puts its object on the curve by arc length, facing
     /// along it; splines are edited point by point and saved with the scene.
     /// </summary>
-    public class SplineTests : StandInTest
+    public class SplineTests : LicenseSceneTest
     {
         private readonly AnimationPlayer _player;
 
         public SplineTests()
         {
-            var root = new GameObject("Animation");
-            root.SetActive(false);
-            _player = root.AddComponent<AnimationPlayer>();
-            TimelineTests.OpenAnimationScene(root, _player);
+            OpenScene(XRAppScene.Presentation);
+            _player = SceneContainer.Resolve<AnimationPlayer>();
         }
 
         private static XRSpline Spline(params Vector3[] points)
@@ -83,6 +82,7 @@ namespace ELNERA.Tests
             AssertNear(Vector3.right, cart.forward, 0.05f);
 
             _player.Stop();
+            StandInEngine.Step(); // the scene's procedure document lets the stop go in the next frame
             AssertNear(Vector3.zero, cart.position);
         }
 

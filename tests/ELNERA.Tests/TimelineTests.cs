@@ -1,5 +1,6 @@
 using System.Linq;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
@@ -11,39 +12,19 @@ namespace ELNERA.Tests
     /// Animations: the player plays an animation's tracks, the processors enter, evaluate,
     /// extrapolate, exit, reset and invert their clips, and triggers play animations.
     /// </summary>
-    public class TimelineTests : StandInTest
+    public class TimelineTests : LicenseSceneTest
     {
         private readonly AnimationPlayer _player;
         private readonly IAnimationProcessorService _service;
 
         /// <summary>
-        /// A scene whose context runs the animation installer with the scene's player and pool.
+        /// The Presentation scene, whose context runs the animation installer with the scene's player and pool.
         /// </summary>
         public TimelineTests()
         {
-            var root = new GameObject("Animation");
-            root.SetActive(false);
-            _player = root.AddComponent<AnimationPlayer>();
-            var context = OpenAnimationScene(root, _player);
-            _container = context.Container;
-            _service = context.Container.Resolve<IAnimationProcessorService>();
-        }
-
-        private readonly DiContainer _container;
-
-        /// <summary>
-        /// Activates the inactive root with a scene context running the animation installer (the
-        /// scene's player and pool) and any further installers.
-        /// </summary>
-        internal static SceneContext OpenAnimationScene(GameObject root, AnimationPlayer player, params MonoInstaller[] more)
-        {
-            var installer = root.AddComponent<AnimationPlayerInstaller>();
-            SetField(installer, "_player", player);
-            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
-            var context = root.AddComponent<SceneContext>();
-            context.Installers = new MonoInstaller[] { installer }.Concat(more).ToArray();
-            root.SetActive(true);
-            return context;
+            OpenScene(XRAppScene.Presentation);
+            _player = SceneContainer.Resolve<AnimationPlayer>();
+            _service = SceneContainer.Resolve<IAnimationProcessorService>();
         }
 
         private static XRObject Cube(Color color)
@@ -210,7 +191,6 @@ namespace ELNERA.Tests
         [Fact]
         public void ATriggerPlaysItsAnimationWhileThePlayersHeadIsInsideIt()
         {
-            var pool = Create<AnimationPlayerPool>("AnimationPlayers");
             var cube = Cube(Color.white);
             var animation = XRAnimation.Create("Glow");
             var track = animation.Add<ColorTrack>();
@@ -228,7 +208,6 @@ namespace ELNERA.Tests
             head.AddComponent<BoxCollider>();
             head.AddComponent<Rigidbody>();
             head.transform.position = new Vector3(10, 0, 0);
-            _container.Inject(pool);
 
             StandInEngine.Run(10);
             Assert.Equal(Color.white, ColorOf(cube));

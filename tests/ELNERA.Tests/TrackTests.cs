@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using ELNERA.XRSerializer;
 using Ionic.Zip;
@@ -18,17 +19,16 @@ namespace ELNERA.Tests
     /// The transform, visibility and UV tracks: their processors set the target as the clip says
     /// and the player puts it back, and a project file keeps them.
     /// </summary>
-    public class TrackTests : StandInTest
+    public class TrackTests : LicenseSceneTest
     {
         private readonly AnimationPlayer _player;
         private readonly IAnimationProcessorService _service;
 
         public TrackTests()
         {
-            var root = new GameObject("Animation");
-            root.SetActive(false);
-            _player = root.AddComponent<AnimationPlayer>();
-            _service = TimelineTests.OpenAnimationScene(root, _player).Container.Resolve<IAnimationProcessorService>();
+            OpenScene(XRAppScene.Presentation);
+            _player = SceneContainer.Resolve<AnimationPlayer>();
+            _service = SceneContainer.Resolve<IAnimationProcessorService>();
         }
 
         private static AxisTransform Door(Transform parent = null)
@@ -80,6 +80,7 @@ namespace ELNERA.Tests
             AssertNear(new Vector3(5, 0, 0), door.LocalPosition); // after the clip the last key holds
 
             _player.Stop();
+            StandInEngine.Step(); // the scene's procedure document lets the stop go in the next frame
             AssertNear(new Vector3(1, 0, 0), door.LocalPosition);
             Assert.Equal(Quaternion.identity, door.LocalRotation);
         }
@@ -164,6 +165,7 @@ namespace ELNERA.Tests
             Assert.False(loadedDoor.gameObject.activeSelf);
             Assert.Equal(new Vector2(0.875f, 0), loadedDoor.GetComponent<XRRenderer>().Materials[0].GetTextureOffset("_BaseMap"));
             _player.Stop();
+            StandInEngine.Step(); // the scene's procedure document lets the stop go in the next frame
             Assert.True(loadedDoor.gameObject.activeSelf);
             AssertNear(new Vector3(1, 0, 0), loadedDoor.LocalPosition);
         }
