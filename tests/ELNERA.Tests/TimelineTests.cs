@@ -27,6 +27,21 @@ namespace ELNERA.Tests
             _service = SceneContainer.Resolve<IAnimationProcessorService>();
         }
 
+        /// <summary>
+        /// Activates the inactive root with a scene context running the animation installer (the
+        /// scene's player and pool) and any further installers.
+        /// </summary>
+        internal static SceneContext OpenAnimationScene(GameObject root, AnimationPlayer player, params MonoInstaller[] more)
+        {
+            var installer = root.AddComponent<AnimationPlayerInstaller>();
+            SetField(installer, "_player", player);
+            SetField(installer, "_pool", root.AddComponent<XRPoolService>());
+            var context = root.AddComponent<SceneContext>();
+            context.Installers = new MonoInstaller[] { installer }.Concat(more).ToArray();
+            root.SetActive(true);
+            return context;
+        }
+
         private static XRObject Cube(Color color)
         {
             var cube = XRNode.New<XRObject>("Cube");
