@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using Photon.Pun;
 using ProjectStorage;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.XR.ARFoundation;
 using Xunit;
 using XRProj.Project;
@@ -57,14 +58,28 @@ namespace ELNERA.Tests
             return new PhysicalXRFileProject(path);
         }
 
-        /// <summary>The License scene's application with a token given to its REST client, then the host's Lobby scene and its library.</summary>
+        /// <summary>The License scene's application with a token given to its REST client, then the Lobby scene's library.</summary>
         private XRCachedProjectLibrary OpenLobby()
         {
             StartScene();
             ProjectContext.Instance.Container.Resolve<RestAPI>().SetAccessToken(new AccessTokenData { AcessToken = "test-token", TokenType = "Bearer" });
-            App.LoadScene(XRAppScene.Lobby);
             XRCachedProjectLibrary library = null;
-            Assert.True(Pump(() => (library = UnityEngine.Object.FindObjectOfType<XRCachedProjectLibrary>()) != null && library.Repositories != null));
+            SceneManager.RegisterScene((int)XRAppScene.Lobby, XRAppScene.Lobby.ToString(), () =>
+            {
+                var context = new GameObject("SceneContext");
+                context.SetActive(false);
+                var sceneContext = context.AddComponent<SceneContext>();
+                var installer = context.AddComponent<SceneLibraryInstaller>();
+                var go = new GameObject("ProjectLibrary");
+                go.SetActive(false);
+                library = go.AddComponent<XRCachedProjectLibrary>();
+                SetField(installer, "_library", library);
+                sceneContext.Installers = new MonoInstaller[] { installer };
+                context.SetActive(true);
+                go.SetActive(true);
+            });
+            App.LoadScene(XRAppScene.Lobby);
+            Assert.True(Pump(() => library != null && library.Repositories != null));
             return library;
         }
 
