@@ -1,5 +1,6 @@
 using System.Linq;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using Xunit;
@@ -11,25 +12,20 @@ namespace ELNERA.Tests
     /// Animations: the player plays an animation's tracks, the processors enter, evaluate,
     /// extrapolate, exit, reset and invert their clips, and triggers play animations.
     /// </summary>
-    public class TimelineTests : StandInTest
+    public class TimelineTests : LicenseSceneTest
     {
         private readonly AnimationPlayer _player;
         private readonly IAnimationProcessorService _service;
 
         /// <summary>
-        /// A scene whose context runs the animation installer with the scene's player and pool.
+        /// The Presentation scene, whose context runs the animation installer with the scene's player and pool.
         /// </summary>
         public TimelineTests()
         {
-            var root = new GameObject("Animation");
-            root.SetActive(false);
-            _player = root.AddComponent<AnimationPlayer>();
-            var context = OpenAnimationScene(root, _player);
-            _container = context.Container;
-            _service = context.Container.Resolve<IAnimationProcessorService>();
+            OpenScene(XRAppScene.Presentation);
+            _player = SceneContainer.Resolve<AnimationPlayer>();
+            _service = SceneContainer.Resolve<IAnimationProcessorService>();
         }
-
-        private readonly DiContainer _container;
 
         /// <summary>
         /// Activates the inactive root with a scene context running the animation installer (the
@@ -210,7 +206,6 @@ namespace ELNERA.Tests
         [Fact]
         public void ATriggerPlaysItsAnimationWhileThePlayersHeadIsInsideIt()
         {
-            var pool = Create<AnimationPlayerPool>("AnimationPlayers");
             var cube = Cube(Color.white);
             var animation = XRAnimation.Create("Glow");
             var track = animation.Add<ColorTrack>();
@@ -228,7 +223,6 @@ namespace ELNERA.Tests
             head.AddComponent<BoxCollider>();
             head.AddComponent<Rigidbody>();
             head.transform.position = new Vector3(10, 0, 0);
-            _container.Inject(pool);
 
             StandInEngine.Run(10);
             Assert.Equal(Color.white, ColorOf(cube));
