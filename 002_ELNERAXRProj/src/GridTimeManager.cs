@@ -24,7 +24,7 @@ namespace ELNERA.XRProj
         public float GetTimeInScreenPosition(Vector2 screenPos, bool forceSnap = false)
         {
             var time = _grid.GetTimeInScreenPosition(screenPos, false);
-            return forceSnap ? AdjustTime(time, true, false) : time;
+            return AdjustTime(time, forceSnap, false);
         }
 
         public float AdjustTime(float time, bool forceSnap = false, bool snapOnClips = true)

@@ -131,5 +131,25 @@ namespace ELNERA.Tests
             Undo.TryUndo();
             Assert.Equal(0.5f, keys[1].NormalizedTime, 2);
         }
+
+        [Fact]
+        public void DraggingAClipsEndEdgeResizesItToTheGridUntilUndone()
+        {
+            var track = OpenAnimationWithColorTrack();
+            var clip = track.Clips[0];
+            var start = clip.Start;
+            var end = clip.GetEndTime();
+            var edge = Item<UIClipEdge>(e => e.IsEnd && e.GetComponentInParent<UIClipItem>().Item == clip);
+
+            Drag(edge, AtTime(end), AtTime(end + 1.37f));
+
+            var gap = Timeline.Resolve<ITimelineGrid>().TimeGap;
+            Assert.Equal(start, clip.Start, 3);
+            Assert.NotEqual(end + 1.37f, clip.GetEndTime(), 3);
+            Assert.Equal(0f, Mathf.Repeat(clip.GetEndTime() + gap / 2f, gap) - gap / 2f, 3);
+            Assert.True(clip.GetEndTime() > end);
+            Undo.TryUndo();
+            Assert.Equal(end, clip.GetEndTime(), 3);
+        }
     }
 }
