@@ -248,9 +248,16 @@ namespace ELNERA.XRProj
             if (this.Selection.Type != SelectionType.CLIP && this.Selection.Type != SelectionType.TRACK)
                 return;
 
+            // An inversion undoes itself, so undo inverts the same nodes again, in reverse order.
+            var items = this.Selection.ToList();
+            UndoManager.AddCommand(() => Invert(items), () => Invert(Enumerable.Reverse(items)), true);
+        }
+
+        private void Invert(IEnumerable<TimelineNode> items)
+        {
             // Unsupported node types are logged and skipped, so the rest of the selection still
             // gets inverted.
-            foreach (TimelineNode item in this.Selection)
+            foreach (TimelineNode item in items)
             {
                 if (item is TimelineClip clip)
                     _animationService.Invert(clip);

@@ -151,5 +151,45 @@ namespace ELNERA.Tests
             Undo.TryUndo();
             Assert.Equal(end, clip.GetEndTime(), 3);
         }
+
+        [Fact]
+        public void ARightClickOnATracksRowAddsAClipThereFromTheContextMenuUntilUndone()
+        {
+            var track = OpenAnimationWithColorTrack();
+            var first = track.Clips[0];
+            var row = Item<UITrackItem>(r => r.Item == track);
+
+            ExecuteEvents.Execute(row.gameObject, Pointer(AtTime(3f), PointerEventData.InputButton.Right), ExecuteEvents.pointerClickHandler);
+            Assert.True(ContextMenuPanel.Instance.IsVisible);
+            ContextMenuPanel.Instance.ItemList.Items["Timeline.AddNewClip"].GetComponent<Button>().onClick.Invoke();
+            StandInEngine.Step();
+
+            var added = Assert.Single(track.Clips, c => c != first);
+            Assert.Equal(3f, added.Start, 3);
+            Assert.Contains(View<AnimationsView>().GetComponentsInChildren<UIClipItem>(), i => i.Item == added);
+            Undo.TryUndo();
+            Assert.Equal(new[] { first }, track.Clips);
+        }
+
+        [Fact]
+        public void TheEditMenusInvertMirrorsTheSelectedTracksClipsUntilUndone()
+        {
+            var track = OpenAnimationWithColorTrack();
+            var first = track.Clips[0];
+            var second = AddClip(track, first.GetEndTime() + 1f);
+            var (firstStart, secondStart) = (first.Start, second.Start);
+            TimelineSelection.Modify(SelectionType.TRACK, () => { TimelineSelection.Clear(); TimelineSelection.Add(track); });
+            var menu = View<AnimationsView>().GetComponentInChildren<AnimationContextMenuEditOptions>().Target;
+
+            menu.Open();
+            Assert.True(menu.Click("Invert"));
+            Assert.Equal(new[] { second, first }, track.Clips);
+            Assert.Equal(firstStart, second.Start, 3);
+
+            Undo.TryUndo();
+            Assert.Equal(new[] { first, second }, track.Clips);
+            Assert.Equal(firstStart, first.Start, 3);
+            Assert.Equal(secondStart, second.Start, 3);
+        }
     }
 }
