@@ -75,6 +75,8 @@ namespace ELNERA.XRProj
             var asset = CreateAsset();
 
             byte[] data = _recorderService.Save();
+            // Without a microphone nothing was recorded, and the service has said so.
+            if (data == null) return;
 
             var audioObj = (AudioMediaObject) _sceneManager.AddAsset(data, asset);
 

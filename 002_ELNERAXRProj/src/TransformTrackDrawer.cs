@@ -155,7 +155,11 @@ namespace ELNERA.XRProj
                     Record();
                 }
             }
-            
+
+            // The last keyframe's command is pushed when recording stops.
+            command.End();
+            UndoManager.AddCommand(command, false);
+
             void Record()
             {
                 float time = _playHead.Time;

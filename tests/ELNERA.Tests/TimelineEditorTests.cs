@@ -390,7 +390,9 @@ namespace ELNERA.Tests
 
             Assert.False(View<AnimationsView>().IsRecording);
             Assert.Contains("There is nothing being recorded now", Errors);
+            Assert.DoesNotContain(Errors, e => e.StartsWith("NullReferenceException"));
             Assert.Equal(clips, track.Clips.Count);
+            Assert.All(track.Clips, c => Assert.Null(((AudioTrackClip)c).Audio));
         }
 
         [Fact]
@@ -423,6 +425,9 @@ namespace ELNERA.Tests
             var key = ((TransformClip)track.Clips[0]).Keys.First();
             Assert.Equal(0f, key.NormalizedTime);
             Assert.Equal(new Vector3(1, 2, 3), key.Data.Position);
+            StandInEngine.Step();
+            Undo.TryUndo();
+            Assert.Equal(Vector3.zero, key.Data.Position);
         }
 
         [Fact]
