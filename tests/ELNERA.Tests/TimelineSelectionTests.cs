@@ -100,6 +100,26 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void ShiftSelectsTheTracksBetweenTwoRowsOfTheTree()
+        {
+            var first = OpenAnimationWithColorTrack();
+            var template = Timeline.Resolve<System.Collections.Generic.List<ITrackTemplate>>().First(t => t.Name == nameof(ColorTrack));
+            var ui = Timeline.Resolve<AnimationUIManager>();
+            var tracks = new TimelineNode[] { first, ui.AddNewTrack(template.CreateTrack(first.Target)).DataItem, ui.AddNewTrack(template.CreateTrack(first.Target)).DataItem };
+            StandInEngine.Step();
+            TrackViewItem Row(TimelineNode track) => Item<TrackViewItem>(r => ((ITrackDrawable)r.Item).DataItem == track);
+
+            ExecuteEvents.Execute(Row(tracks[0]).gameObject, Pointer(), ExecuteEvents.pointerClickHandler);
+            StandInInput.SetKey(KeyCode.LeftShift, true);
+            StandInEngine.Step();
+            ExecuteEvents.Execute(Row(tracks[2]).gameObject, Pointer(), ExecuteEvents.pointerClickHandler);
+            StandInInput.SetKey(KeyCode.LeftShift, false);
+
+            Assert.Equal(SelectionType.TRACK, TimelineSelection.Type);
+            Assert.Equal(tracks, TimelineSelection.Selected);
+        }
+
+        [Fact]
         public void ShiftSelectsTheKeysBetweenTwoAndADraggedKeyMovesUntilUndone()
         {
             OpenEditor();

@@ -1,6 +1,7 @@
 // Stand-in for Battlehub UIControls' VirtualizingTreeView: the members of expanding, collapsing,
 // clicking and adding children (see VirtualizingTreeView.cs). A click on a row selects its item
-// (with Ctrl held, adds it to the selection or takes it out), then raises ItemClick; a second
+// (with Ctrl held, adds it to the selection or takes it out; with Shift, selects the rows from the
+// selected item to it), then raises ItemClick; a second
 // click raises the double-click events.
 using System;
 using System.Linq;
@@ -41,7 +42,13 @@ namespace Battlehub.UIControls
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
             var ctrl = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
-            if (!ctrl) SelectedItem = row.Item;
+            var shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            if (shift && SelectedItem != null)
+            {
+                int from = IndexOf(SelectedItem), to = IndexOf(row.Item);
+                SelectedItems = Enumerable.Range(Math.Min(from, to), Math.Abs(to - from) + 1).Select(GetItemAt).ToArray();
+            }
+            else if (!ctrl) SelectedItem = row.Item;
             else if (IsItemSelected(row.Item)) SelectedItems = SelectedItems.Cast<object>().Where(i => i != row.Item).ToArray();
             else SelectedItems = SelectedItems.Cast<object>().Append(row.Item).ToArray();
             ItemClick?.Invoke(this, new ItemArgs(new[] { row.Item }, eventData));
