@@ -162,11 +162,12 @@ namespace ELNERA.Tests
             var animations = walk.transform.parent;
             Assert.Equal("[Animations]", animations.name);
             Assert.Same(animations, run.transform.parent);
-            Assert.Equal(new[] { "[Data]", "[Animations]" },
-                Enumerable.Range(0, scene.transform.childCount).Select(i => scene.transform.GetChild(i).name));
+            var data = animations.parent;
+            Assert.Equal(new[] { "[Data]" }, Enumerable.Range(0, scene.transform.childCount).Select(i => scene.transform.GetChild(i).name));
+            Assert.Equal(new[] { "[Media]", "[Animations]" }, Enumerable.Range(0, data.childCount).Select(i => data.GetChild(i).name));
             var media = image.transform.parent.GetComponent<XRFolder>();
             Assert.Equal("Media", media.FolderId);
-            Assert.Equal("Data", media.transform.parent.GetComponent<XRFolder>().FolderId);
+            Assert.Equal("Data", data.GetComponent<XRFolder>().FolderId);
             Assert.Same(animations, scene.GetNodeParent(typeof(XRAnimation)));
         }
 
