@@ -50,7 +50,7 @@ namespace ELNERA.Host
             var scene = Node("EditorScene", editor.transform, typeof(EditorScene), typeof(UndoManager), typeof(SelectionManager),
                 typeof(ConversionManager), typeof(HierarchyIconService), typeof(EditorFrameCamera));
             var editorScene = scene.GetComponent<EditorScene>();
-            scene.GetComponent<HierarchyIconService>().Icons = new HierarchyIconService.IconData[0];
+            scene.GetComponent<HierarchyIconService>().Icons = (HierarchyIconService.IconData[])TimelineCanvas.BlankIcons(typeof(HierarchyIconService.IconData));
             editorScene.AppTitleText = Label("Title", canvas.transform, "");
             var window = Node("WindowActions", canvas.transform, typeof(EditorWindowActions)).GetComponent<EditorWindowActions>();
             Set(window, "_closeButton", Button("Close", window.transform, "x"));
