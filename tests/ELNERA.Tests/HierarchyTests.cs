@@ -88,6 +88,27 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void HomeSelectsTheRootAndTheArrowKeysCollapseAndExpand()
+        {
+            var pump = AddObject<XRObject>("Pump");
+            var valve = AddObject<XRObject>("Valve", pump.transform);
+            Hierarchy.TreeView.ExpandTo(valve.transform, t => t.parent);
+            Select(Selection, valve.transform);
+            Focus(Hierarchy);
+
+            Press(KeyCode.Home);
+            Assert.Equal(new[] { ActiveScene.transform }, Selection.Selected);
+
+            Select(Selection, pump.transform);
+            Press(KeyCode.LeftArrow);
+            Assert.False(Hierarchy.TreeView.IsExpanded(pump.transform));
+            Press(KeyCode.RightArrow);
+            Assert.True(Hierarchy.TreeView.IsExpanded(pump.transform));
+            Press(KeyCode.RightArrow);
+            Assert.Equal(new[] { valve.transform }, Selection.Selected);
+        }
+
+        [Fact]
         public void TheRightClickMenuCreatesAFolderInTheSelectedFolder()
         {
             var folder = ActiveScene.GetComponentInChildren<Hotspot>(true).GetComponentInParent<XRFolder>();
