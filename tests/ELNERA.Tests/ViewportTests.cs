@@ -137,6 +137,29 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void PickingAVertexPutsThePivotThereAndTheGizmoOnIt()
+        {
+            var panel = AddObject<XRObject>("Panel");
+            panel.transform.position = new Vector3(0, 0, 2);
+            var mesh = new Mesh { vertices = new[] { new Vector3(-1, -1, 0), new Vector3(1, -1, 0), new Vector3(0, 1, 0) }, triangles = new[] { 0, 1, 2 } };
+            mesh.RecalculateNormals();
+            mesh.RecalculateBounds();
+            panel.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
+            panel.gameObject.AddComponent<MeshCollider>().sharedMesh = mesh;
+            var pivot = Container.Resolve<PivotEditor>();
+            var viewport = View<ViewportView>().cameraViewport;
+            ((IPointerEnterHandler)viewport).OnPointerEnter(null);
+
+            pivot.Enable(panel.transform);
+            pivot.Mode = PivotMode.VERTEX;
+            Mouse(Screen(0.5f, 0.55f), true);
+            Mouse(Screen(0.5f, 0.55f), false);
+
+            Assert.Equal(new Vector3(0, 1, 2), pivot.GetPosition());
+            Assert.Equal(pivot.GetPosition(), Container.Resolve<TransformGizmoHandler>().Target.position);
+        }
+
+        [Fact]
         public void AClickOnTheOrientationCubesFaceTurnsTheCameraToLookAlongIt()
         {
             // The cube turns against the camera each frame.
