@@ -484,7 +484,7 @@ namespace ELNERA.Host
 
         private static CreateProjectDialog CreateProjectDialog(Transform parent)
         {
-            var dialog = Inactive("CreateProjectDialog", parent, typeof(CreateProjectDialog)).GetComponent<CreateProjectDialog>();
+            var dialog = Node("CreateProjectDialog", parent, typeof(CreateProjectDialog)).GetComponent<CreateProjectDialog>();
             Set(dialog, "_inputName", Input("Name", dialog.transform));
             Set(dialog, "_confirmButton", Button("Confirm", dialog.transform, "OK"));
             Set(dialog, "_cancelButton", Button("Cancel", dialog.transform, "Cancel"));

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using ELNERA.Localization;
+using ELNERA.XRPlatform;
 using ELNERA.XRProj;
+using ELNERA.XRProj.Events;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +13,7 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// The editor's start-up in the Lobby scene (issue 22): its views bound, the dirty flag and
-    /// title following the undo stack and saving, and the save prompt before quitting.
+    /// title following the undo stack and saving, and the save prompt before quitting and other actions.
     /// </summary>
     public class EditorStartupTests : EditorSceneTest
     {
@@ -101,6 +104,49 @@ namespace ELNERA.Tests
 
             Assert.True(StandInEngine.QuitRequested);
             Assert.True(SceneManager.IsSceneDirty);
+        }
+
+        [Fact]
+        public void CreatingAProjectWithUnsavedChangesAsksAndYesSavesClosesAndOpensTheNewProjectDialog()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<XRObject>("Pump");
+            var saved = 0;
+            Container.Resolve<IEventSystem>().AddListener<ProjectSavedEvent>(_ => saved++);
+            var dialog = Object.FindObjectOfType<CreateProjectDialog>(true);
+
+            View<SceneLibraryView>().transform.Find("Create").GetComponent<Button>().onClick.Invoke();
+            Assert.NotNull(ActiveScene);
+            DialogButton("{Text.Warning.Yes}").onClick.Invoke();
+
+            Assert.True(StandInEngine.RunUntil(() => dialog.gameObject.activeSelf));
+            Assert.Equal(1, saved);
+            Assert.Null(ActiveScene);
+        }
+
+        [Fact]
+        public void QuittingWhileAModelConvertsIsRefusedWithAWarning()
+        {
+            OpenEditor();
+            var path = System.IO.Path.Combine(DataPath, "Pump.glb");
+            System.IO.File.WriteAllBytes(path, ModelImportTests.BuildGlb());
+            var converter = Container.Resolve<ConversionManager>();
+            // The user clicks Close while the model converts.
+            string warning = null;
+            converter.OnConversionProgress.AddListener(_ =>
+            {
+                Close.onClick.Invoke();
+                warning = ((IDialogBox)DialogBox.Instance).Content;
+            });
+
+            Container.Resolve<ModelLibraryManager>().Convert(path);
+
+            Assert.True(StandInEngine.RunUntil(() => !converter.IsConverting && warning != null));
+            Assert.False(StandInEngine.QuitRequested);
+            Assert.Equal("{Text.ConversionInProgress}".GetLocalizedText(), warning);
+            Close.onClick.Invoke();
+            Assert.True(StandInEngine.QuitRequested);
         }
     }
 }
