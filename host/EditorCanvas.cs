@@ -84,6 +84,7 @@ namespace ELNERA.Host
             var views = (RectTransform)Node("Views", canvas.transform).transform;
             BuildHierarchy(views);
             BuildLayers(views);
+            SplitPanels.Build(views);
             BuildViewport(views, viewportCamera, gizmo);
             InspectorCanvas.Build(views, itemPrefab);
             BuildPresentation(views, meetingLobby);

@@ -130,7 +130,8 @@ namespace UnityEngine
             {
                 if (!Alive(b) || b.Started) continue;
                 b.Started = true;
-                Call(b, "Start");
+                // As under Unity, a Start that returns an IEnumerator runs as a coroutine.
+                if (LifecycleMethods.Invoke(b, "Start") is IEnumerator routine) StartCoroutine(b, routine, "Start");
             }
 
             foreach (var b in scripts) if (Alive(b)) Call(b, "Update");

@@ -13,7 +13,8 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// The editor's start-up in the Lobby scene (issue 22): its views bound, the dirty flag and
-    /// title following the undo stack and saving, and the save prompt before quitting and other actions.
+    /// title following the undo stack and saving, the save prompt before quitting and other actions,
+    /// and the split panels.
     /// </summary>
     public class EditorStartupTests : EditorSceneTest
     {
@@ -147,6 +148,29 @@ namespace ELNERA.Tests
             Assert.Equal("{Text.ConversionInProgress}".GetLocalizedText(), warning);
             Close.onClick.Invoke();
             Assert.True(StandInEngine.QuitRequested);
+        }
+    
+        private static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 position) =>
+            new UnityEngine.EventSystems.PointerEventData(null) { position = position, button = UnityEngine.EventSystems.PointerEventData.InputButton.Left };
+
+        [Fact]
+        public void DraggingTheSeparatorTradesHeightBetweenTheHierarchyAndTheLayersDownToAMinimum()
+        {
+            OpenEditor();
+            var handle = Object.FindObjectOfType<SeparatorHandle>();
+            var (top, bottom) = (handle.Element1.Element, handle.Element2.Element);
+            Assert.NotNull(handle.Element1.GetComponentInChildren<HierarchyView>(true));
+            Assert.Equal(296, top.preferredHeight);
+            // The top container's top left corner, on the screen.
+            Vector2 corner = handle.Element1.transform.position;
+
+            handle.OnPointerDown(Pointer(corner + new Vector2(10, -300)));
+            handle.OnDrag(Pointer(corner + new Vector2(10, -200)));
+            Assert.Equal((196f, 392f), (top.preferredHeight, bottom.preferredHeight));
+
+            handle.OnDrag(Pointer(corner + new Vector2(10, -40)));
+            Assert.Equal(100, top.preferredHeight);
+            handle.OnPointerUp(Pointer(corner + new Vector2(10, -40)));
         }
     }
 }
