@@ -26,7 +26,9 @@ namespace ELNERA.XRProj
             }
 
             IsSelected = true;
-            if (View != null && !View.IsVisible)
+            // Showing is the view's refresh (the HTML5 runner reads the folder it was given), so
+            // a view that is already up is shown again.
+            if (View != null)
             {
                 View.Show();
             }

@@ -6,6 +6,7 @@ using ELNERA.Localization;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -263,29 +264,33 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void TheHtml5RunnerServesTheExportOnThisMachine()
+        public void TheHtml5RunnerServesTheEditorsWebExportOnThisMachine()
         {
-            var export = Path.Combine(DataPath, "export");
-            Directory.CreateDirectory(Path.Combine(export, "project"));
-            File.WriteAllText(Path.Combine(export, "project", "web.json"), "{\"Procedures\":{\"p1\":\"Start-up\"}}");
-            File.WriteAllText(Path.Combine(export, "index.html"), "<html>index</html>");
-            File.WriteAllText(Path.Combine(export, "home.html"), "<html>home</html>");
+            var procedure = ProcedureUtil.GetBuilder("Start-up").AddTask("Prepare").AddStep("Open").Done();
+            SceneManager.AddObject(procedure);
+            // The folder the user picks, empty.
+            var export = Directory.CreateDirectory(Path.Combine(DataPath, "export")).FullName;
+            SFB.StandaloneFileBrowser.QueueAnswer(export);
             var runner = View<Html5RunnerWindow>();
-            runner.Show(export);
-            runner.Show();
-            var list = runner.GetComponentInChildren<Html5UrlList>();
             var start = runner.transform.Find("Start").GetComponent<Button>();
-            Assert.True(start.interactable);
 
+            var fileMenu = Object.FindObjectOfType<SceneFileMenuBuilder>().GetComponent<Battlehub.UIControls.MenuControl.Menu>();
+            fileMenu.Open();
+            Assert.True(fileMenu.Click("ExportHtml5"));
+            Assert.True(StandInEngine.RunUntil(() => runner.IsVisible && start.interactable));
+
+            var list = runner.GetComponentInChildren<Html5UrlList>();
             start.onClick.Invoke();
             try
             {
                 var home = list.Items.Keys.Single(url => url.EndsWith("/home.html"));
-                Assert.Contains(list.Items.Keys, url => url.EndsWith("/?procedureId=p1"));
+                Assert.Equal("Start-up", list.Items[home.Replace("home.html", "?procedureId=" + procedure.GetSerializationId())].Data);
                 using var client = new HttpClient();
-                Assert.Equal("<html>home</html>", client.GetStringAsync(home).Result);
-                Assert.Equal("<html>index</html>", client.GetStringAsync(home.Replace("home.html", "")).Result);
-                var missing = client.GetAsync(home.Replace("home.html", "missing.js")).Result;
+                var root = home.Replace("localhost", "127.0.0.1").Replace("home.html", "");
+                // The HTML5 player (a placeholder here) and the project the export wrote beside it.
+                Assert.Equal(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Web", "home.html")), client.GetStringAsync(root + "home.html").Result);
+                Assert.Contains("Start-up", client.GetStringAsync(root + "project/web.json").Result);
+                var missing = client.GetAsync(root + "missing.js").Result;
                 Assert.Equal(System.Net.HttpStatusCode.NotFound, missing.StatusCode);
             }
             finally
