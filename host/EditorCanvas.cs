@@ -84,6 +84,7 @@ namespace ELNERA.Host
             var views = (RectTransform)Node("Views", canvas.transform).transform;
             BuildHierarchy(views);
             BuildLayers(views);
+            SplitPanels.Build(views);
             BuildViewport(views, viewportCamera, gizmo);
             InspectorCanvas.Build(views, itemPrefab);
             BuildPresentation(views, meetingLobby);
@@ -485,7 +486,7 @@ namespace ELNERA.Host
 
         private static CreateProjectDialog CreateProjectDialog(Transform parent)
         {
-            var dialog = Inactive("CreateProjectDialog", parent, typeof(CreateProjectDialog)).GetComponent<CreateProjectDialog>();
+            var dialog = Node("CreateProjectDialog", parent, typeof(CreateProjectDialog)).GetComponent<CreateProjectDialog>();
             Set(dialog, "_inputName", Input("Name", dialog.transform));
             Set(dialog, "_confirmButton", Button("Confirm", dialog.transform, "OK"));
             Set(dialog, "_cancelButton", Button("Cancel", dialog.transform, "Cancel"));

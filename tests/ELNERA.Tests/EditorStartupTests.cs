@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using ELNERA.Localization;
+using ELNERA.XRPlatform;
 using ELNERA.XRProj;
+using ELNERA.XRProj.Events;
 using ELNERA.XRProjBase;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +13,8 @@ namespace ELNERA.Tests
 {
     /// <summary>
     /// The editor's start-up in the Lobby scene (issue 22): its views bound, the dirty flag and
-    /// title following the undo stack and saving, and the save prompt before quitting.
+    /// title following the undo stack and saving, the save prompt before quitting and other actions,
+    /// and the split panels.
     /// </summary>
     public class EditorStartupTests : EditorSceneTest
     {
@@ -101,6 +105,72 @@ namespace ELNERA.Tests
 
             Assert.True(StandInEngine.QuitRequested);
             Assert.True(SceneManager.IsSceneDirty);
+        }
+
+        [Fact]
+        public void CreatingAProjectWithUnsavedChangesAsksAndYesSavesClosesAndOpensTheNewProjectDialog()
+        {
+            OpenEditor();
+            CreateProject("Plant");
+            AddObject<XRObject>("Pump");
+            var saved = 0;
+            Container.Resolve<IEventSystem>().AddListener<ProjectSavedEvent>(_ => saved++);
+            var dialog = Object.FindObjectOfType<CreateProjectDialog>(true);
+
+            View<SceneLibraryView>().transform.Find("Create").GetComponent<Button>().onClick.Invoke();
+            Assert.NotNull(ActiveScene);
+            DialogButton("{Text.Warning.Yes}").onClick.Invoke();
+
+            Assert.True(StandInEngine.RunUntil(() => dialog.gameObject.activeSelf));
+            Assert.Equal(1, saved);
+            Assert.Null(ActiveScene);
+        }
+
+        [Fact]
+        public void QuittingWhileAModelConvertsIsRefusedWithAWarning()
+        {
+            OpenEditor();
+            var path = System.IO.Path.Combine(DataPath, "Pump.glb");
+            System.IO.File.WriteAllBytes(path, ModelImportTests.BuildGlb());
+            var converter = Container.Resolve<ConversionManager>();
+            // The user clicks Close while the model converts.
+            string warning = null;
+            converter.OnConversionProgress.AddListener(_ =>
+            {
+                Close.onClick.Invoke();
+                warning = ((IDialogBox)DialogBox.Instance).Content;
+            });
+
+            Container.Resolve<ModelLibraryManager>().Convert(path);
+
+            Assert.True(StandInEngine.RunUntil(() => !converter.IsConverting && warning != null));
+            Assert.False(StandInEngine.QuitRequested);
+            Assert.Equal("{Text.ConversionInProgress}".GetLocalizedText(), warning);
+            Close.onClick.Invoke();
+            Assert.True(StandInEngine.QuitRequested);
+        }
+    
+        private static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 position) =>
+            new UnityEngine.EventSystems.PointerEventData(null) { position = position, button = UnityEngine.EventSystems.PointerEventData.InputButton.Left };
+
+        [Fact]
+        public void DraggingTheSeparatorTradesHeightBetweenTheHierarchyAndTheLayersDownToAMinimum()
+        {
+            OpenEditor();
+            var handle = Object.FindObjectOfType<SeparatorHandle>();
+            var (top, bottom) = (handle.Element1.Element, handle.Element2.Element);
+            Assert.NotNull(handle.Element1.GetComponentInChildren<HierarchyView>(true));
+            Assert.Equal(296, top.preferredHeight);
+            // The top container's top left corner, on the screen.
+            Vector2 corner = handle.Element1.transform.position;
+
+            handle.OnPointerDown(Pointer(corner + new Vector2(10, -300)));
+            handle.OnDrag(Pointer(corner + new Vector2(10, -200)));
+            Assert.Equal((196f, 392f), (top.preferredHeight, bottom.preferredHeight));
+
+            handle.OnDrag(Pointer(corner + new Vector2(10, -40)));
+            Assert.Equal(100, top.preferredHeight);
+            handle.OnPointerUp(Pointer(corner + new Vector2(10, -40)));
         }
     }
 }
