@@ -14,6 +14,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using static ELNERA.Host.LicenseScene;
 
 namespace ELNERA.Host
 {
@@ -509,52 +510,6 @@ namespace ELNERA.Host
             var input = Node(name, parent, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
             input.textComponent = Label("Text", input.transform, "");
             return input;
-        }
-
-        private static Button Button(string name, Transform parent, string text)
-        {
-            var button = Node(name, parent, typeof(Button)).GetComponent<Button>();
-            Label("Label", button.transform, text);
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text)
-        {
-            var label = Node(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
-        }
-
-        private static GameObject Inactive(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            go.transform.SetParent(parent, false);
-            foreach (var type in components) go.AddComponent(type);
-            return go;
-        }
-
-        private static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            var go = Inactive(name, parent, components);
-            go.SetActive(true);
-            return go;
-        }
-
-        /// <summary>Sets a serialized field, as the scene file does.</summary>
-        private static void Set(object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

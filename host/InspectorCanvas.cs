@@ -8,6 +8,7 @@ using ModelShark;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static ELNERA.Host.LicenseScene;
 
 namespace ELNERA.Host
 {
@@ -29,18 +30,18 @@ namespace ELNERA.Host
             RegisterPrefabs();
             var view = Inactive("Inspector", parent, typeof(InspectorView)).GetComponent<InspectorView>();
             // The group that the view enables holds the selection's rows, not the add-component button.
-            var content = Node("Content", view.transform, typeof(InteractableUIGroup));
+            var content = Child("Content", view.transform, typeof(InteractableUIGroup));
             Set(view, "_contentGroup", content.GetComponent<InteractableUIGroup>());
 
-            var drawers = Node("Drawers", view.transform, typeof(ComponentDrawerPool), typeof(AutoAddInspectors));
-            drawers.GetComponent<AutoAddInspectors>().AutoInspectorPrefab = Node("AutoInspector", drawers.transform);
+            var drawers = Child("Drawers", view.transform, typeof(ComponentDrawerPool), typeof(AutoAddInspectors));
+            drawers.GetComponent<AutoAddInspectors>().AutoInspectorPrefab = Child("AutoInspector", drawers.transform);
             // The inspectors placed in the pool by hand: those that AutoAddInspectors does not add.
             BuildConstrainsInspector(drawers.transform);
             Inactive(nameof(XRSceneInspector), drawers.transform, typeof(XRSceneInspector));
             BuildMediaInspector(drawers.transform);
             Set(view, "_componentDrawerPool", drawers.GetComponent<ComponentDrawerPool>());
 
-            var list = Node("Components", content.transform, typeof(InspectorList)).GetComponent<InspectorList>();
+            var list = Child("Components", content.transform, typeof(InspectorList)).GetComponent<InspectorList>();
             list.ItemPrefab = itemPrefab;
             list.ItemContainer = list.transform;
             view.InspectorList = list;
@@ -51,7 +52,7 @@ namespace ELNERA.Host
             Set(view, "_nameDrawer", name);
 
             view.AddComponentButton = Button("AddComponent", view.transform, "Add Component");
-            var addList = Node("AddComponentList", view.transform, typeof(AddComponentList)).GetComponent<AddComponentList>();
+            var addList = Child("AddComponentList", view.transform, typeof(AddComponentList)).GetComponent<AddComponentList>();
             addList.ItemContainer = addList.transform;
             addList.ItemPrefab = AddComponentItemPrefab(addList.transform);
             view.AddComponentList = addList;
@@ -67,15 +68,15 @@ namespace ELNERA.Host
         public static InspectorItem ItemPrefab(Transform parent)
         {
             var item = Inactive("InspectorItem", PrefabHolder(parent), typeof(InspectorItem)).GetComponent<InspectorItem>();
-            var header = Node("Header", item.transform, typeof(InspectorItemHeader));
+            var header = Child("Header", item.transform, typeof(InspectorItemHeader));
             Set(header.GetComponent<InspectorItemHeader>(), "inspectorItem", item);
             Set(item, "_nameText", Label("Name", header.transform, ""));
             Set(item, "_optionsButton", Button("Options", header.transform, "..."));
-            var toggle = Node("Expand", header.transform, typeof(Toggle), typeof(Image));
+            var toggle = Child("Expand", header.transform, typeof(Toggle), typeof(Image));
             Set(item, "_toggle", toggle.GetComponent<Toggle>());
             Set(item, "_toggleImage", toggle.GetComponent<Image>());
             Set(item, "_multiObjectNotSupportedMessage", Label("MultiObjectNotSupported", item.transform, "Multi-object editing not supported").gameObject);
-            item.Container = (RectTransform) Node("Container", item.transform).transform;
+            item.Container = (RectTransform) Child("Container", item.transform).transform;
             item.gameObject.SetActive(true);
             return item;
         }
@@ -87,15 +88,15 @@ namespace ELNERA.Host
         public static SelectTargetWindow TargetWindowPrefab(Transform parent)
         {
             var window = Inactive("SelectTargetWindow", PrefabHolder(parent), typeof(SelectTargetWindow)).GetComponent<SelectTargetWindow>();
-            var panel = Node("Panel", window.transform);
+            var panel = Child("Panel", window.transform);
             Set(window, "_innerPanel", panel.transform);
             Set(window, "_searchBox", InputField("Search", panel.transform).Input);
             foreach (var button in new[] { "_closeButton", "_confirmButton", "_cancelButton", "_removeButton" })
                 Set(window, button, Button(button.Substring(1), panel.transform, button.Substring(1)));
 
-            var list = Node("Targets", panel.transform, typeof(TargetList), typeof(ScrollRect)).GetComponent<TargetList>();
+            var list = Child("Targets", panel.transform, typeof(TargetList), typeof(ScrollRect)).GetComponent<TargetList>();
             var scroll = list.GetComponent<ScrollRect>();
-            scroll.content = (RectTransform) Node("Content", list.transform).transform;
+            scroll.content = (RectTransform) Child("Content", list.transform).transform;
             Set(list, "_scroll", scroll);
             list.ItemContainer = scroll.content;
             var item = Inactive("TargetItem", list.transform, typeof(TargetItem), typeof(Image)).GetComponent<TargetItem>();
@@ -114,7 +115,7 @@ namespace ELNERA.Host
         {
             Register<TogglePropertyDrawer>(root =>
             {
-                Node("Input", root, typeof(Toggle), typeof(UndoToggle));
+                Child("Input", root, typeof(Toggle), typeof(UndoToggle));
                 Indicator("MultiValue", root);
             });
             Register<NumberPropertyDrawer>(root =>
@@ -131,14 +132,14 @@ namespace ELNERA.Host
             Register<ComboBoxPropertyDrawer>(root => Dropdown("Input", root));
             Register<SliderPropertyDrawer>(root =>
             {
-                var slider = Node("Input", root, typeof(UISlider), typeof(UndoSlider)).GetComponent<UISlider>();
-                slider.handleRect = (RectTransform) Node("Handle", slider.transform).transform;
+                var slider = Child("Input", root, typeof(UISlider), typeof(UndoSlider)).GetComponent<UISlider>();
+                slider.handleRect = (RectTransform) Child("Handle", slider.transform).transform;
                 InputField("Text", root);
                 Set(root.GetComponent<SliderPropertyDrawer>(), "_textMultiValueIndicator", Indicator("MultiValue", root));
             });
             Register<Vector3PropertyDrawer>(root =>
             {
-                var field = Node("Input", root, typeof(Vector3InputField)).GetComponent<Vector3InputField>();
+                var field = Child("Input", root, typeof(Vector3InputField)).GetComponent<Vector3InputField>();
                 var drawer = root.GetComponent<Vector3PropertyDrawer>();
                 foreach (var axis in new[] { "x", "y", "z" })
                 {
@@ -148,12 +149,12 @@ namespace ELNERA.Host
             });
             Register<ColorPropertyDrawer>(root =>
             {
-                Node("Input", root, typeof(Image), typeof(UndoColorInput));
+                Child("Input", root, typeof(Image), typeof(UndoColorInput));
                 Indicator("MultiValue", root);
             });
             Register<ComponentPropertyDrawer>(root =>
             {
-                var input = Node("Input", root, typeof(CanvasGroup), typeof(ComponentInput)).GetComponent<ComponentInput>();
+                var input = Child("Input", root, typeof(CanvasGroup), typeof(ComponentInput)).GetComponent<ComponentInput>();
                 input.SelectButton = Button("Select", input.transform, "");
                 input.ChooseButton = Button("Choose", input.transform, "");
             });
@@ -162,7 +163,7 @@ namespace ELNERA.Host
             Resources.RegisterPrefab("InspectorProperties/" + nameof(ImagePropertyDrawer), () =>
             {
                 var root = Prefab(nameof(ImagePropertyDrawer), typeof(ImagePropertyDrawer));
-                Set(root.GetComponent<ImagePropertyDrawer>(), "_image", Node("Image", root.transform, typeof(Image)).GetComponent<Image>());
+                Set(root.GetComponent<ImagePropertyDrawer>(), "_image", Child("Image", root.transform, typeof(Image)).GetComponent<Image>());
                 return root;
             });
             Resources.RegisterPrefab("InspectorProperties/" + nameof(SeparatorPropertyDrawer),
@@ -178,7 +179,7 @@ namespace ELNERA.Host
             {
                 var root = Prefab(typeof(TDrawer).Name, typeof(TDrawer));
                 Set(root.GetComponent<TDrawer>(), "_nameText", Label("Name", root.transform, ""));
-                Node("Tooltip", root.transform, typeof(TooltipTrigger));
+                Child("Tooltip", root.transform, typeof(TooltipTrigger));
                 content(root.transform);
                 var indicator = root.transform.Find("MultiValue");
                 if (indicator != null && typeof(TDrawer).GetField("_multiValueIndicator", BindingFlags.Instance | BindingFlags.NonPublic) != null)
@@ -189,9 +190,9 @@ namespace ELNERA.Host
 
         private static TDrawer Row<TDrawer>(string name, Transform parent) where TDrawer : InspectorPropertyDrawer
         {
-            var drawer = Node(name, parent, typeof(TDrawer)).GetComponent<TDrawer>();
+            var drawer = Child(name, parent, typeof(TDrawer)).GetComponent<TDrawer>();
             Set(drawer, "_nameText", Label("Name", drawer.transform, ""));
-            Node("Tooltip", drawer.transform, typeof(TooltipTrigger));
+            Child("Tooltip", drawer.transform, typeof(TooltipTrigger));
             return drawer;
         }
 
@@ -204,7 +205,7 @@ namespace ELNERA.Host
             var inspector = Inactive(nameof(TransformConstrainsInspector), pool, typeof(TransformConstrainsInspector)).GetComponent<TransformConstrainsInspector>();
             foreach (var field in new[] { "_position", "_rotation" })
             {
-                var panel = Node(field.Substring(1), inspector.transform, typeof(ConstrainPanel)).GetComponent<ConstrainPanel>();
+                var panel = Child(field.Substring(1), inspector.transform, typeof(ConstrainPanel)).GetComponent<ConstrainPanel>();
                 panel.XPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.X, panel.transform);
                 panel.YPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.Y, panel.transform);
                 panel.ZPanel = AxisPanel(ELNERA.XRProjBase.TransformAxis.Z, panel.transform);
@@ -219,17 +220,17 @@ namespace ELNERA.Host
         private static void BuildMediaInspector(Transform pool)
         {
             var inspector = Inactive(nameof(MediaInspector), pool, typeof(MediaInspector)).GetComponent<MediaInspector>();
-            var player = Node("Player", inspector.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>();
-            Node("Image", player.transform, typeof(RawImage), typeof(ImagePlayback));
-            Node("Video", player.transform, typeof(VideoPlayback));
-            Node("Audio", player.transform, typeof(AudioPlayback));
+            var player = Child("Player", inspector.transform, typeof(MediaPlayer)).GetComponent<MediaPlayer>();
+            Child("Image", player.transform, typeof(RawImage), typeof(ImagePlayback));
+            Child("Video", player.transform, typeof(VideoPlayback));
+            Child("Audio", player.transform, typeof(AudioPlayback));
             Set(inspector, "_player", player);
-            Set(inspector, "_controls", Node("Controls", inspector.transform, typeof(PlaybackControlsManager)).GetComponent<PlaybackControlsManager>());
+            Set(inspector, "_controls", Child("Controls", inspector.transform, typeof(PlaybackControlsManager)).GetComponent<PlaybackControlsManager>());
         }
 
         private static AxisLimitPanel AxisPanel(ELNERA.XRProjBase.TransformAxis axis, Transform parent)
         {
-            var panel = Node(axis.ToString(), parent, typeof(InteractableUIGroup), typeof(AxisLimitPanel)).GetComponent<AxisLimitPanel>();
+            var panel = Child(axis.ToString(), parent, typeof(InteractableUIGroup), typeof(AxisLimitPanel)).GetComponent<AxisLimitPanel>();
             panel.Axis = axis;
             panel.AxisText = Label("Axis", panel.transform, "");
             panel.ModeDropdown = Dropdown("Mode", panel.transform);
@@ -243,7 +244,7 @@ namespace ELNERA.Host
 
         private static InteractableUIGroup Limit(string name, Transform parent)
         {
-            var group = Node(name, parent, typeof(InteractableUIGroup)).GetComponent<InteractableUIGroup>();
+            var group = Child(name, parent, typeof(InteractableUIGroup)).GetComponent<InteractableUIGroup>();
             InputField("Value", group.transform);
             Button("Current", group.transform, "");
             return group;
@@ -252,42 +253,28 @@ namespace ELNERA.Host
         private static AddComponentItem AddComponentItemPrefab(Transform parent)
         {
             var item = Inactive("AddComponentItem", parent, typeof(Button), typeof(AddComponentItem)).GetComponent<AddComponentItem>();
-            Set(item, "_componentIcon", Node("Icon", item.transform, typeof(Image)).GetComponent<Image>());
+            Set(item, "_componentIcon", Child("Icon", item.transform, typeof(Image)).GetComponent<Image>());
             Set(item, "_componentName", Label("Name", item.transform, ""));
             return item;
         }
 
         private static UndoInputField InputField(string name, Transform parent)
         {
-            var go = Node(name, parent, typeof(TMP_InputField), typeof(UndoInputField));
+            var go = Child(name, parent, typeof(TMP_InputField), typeof(UndoInputField));
             go.GetComponent<TMP_InputField>().textComponent = Label("Text", go.transform, "");
             return go.GetComponent<UndoInputField>();
         }
 
         private static UndoDropDown Dropdown(string name, Transform parent)
         {
-            var go = Node(name, parent, typeof(TMP_Dropdown), typeof(UndoDropDown));
+            var go = Child(name, parent, typeof(TMP_Dropdown), typeof(UndoDropDown));
             go.GetComponent<TMP_Dropdown>().captionText = Label("Caption", go.transform, "");
             return go.GetComponent<UndoDropDown>();
         }
 
         private static Image Indicator(string name, Transform parent)
         {
-            return Node(name, parent, typeof(Image)).GetComponent<Image>();
-        }
-
-        private static Button Button(string name, Transform parent, string text)
-        {
-            var button = Node(name, parent, typeof(Button)).GetComponent<Button>();
-            Label("Label", button.transform, text);
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text)
-        {
-            var label = Node(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
+            return Child(name, parent, typeof(Image)).GetComponent<Image>();
         }
 
         private static GameObject Prefab(string name, params Type[] components)
@@ -307,37 +294,5 @@ namespace ELNERA.Host
         }
 
         /// <summary>An object that stays inactive (a template, or woken later), so nothing wakes before its references are set.</summary>
-        private static GameObject Inactive(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            go.transform.SetParent(parent, false);
-            foreach (var type in components) go.AddComponent(type);
-            return go;
-        }
-
-        private static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            foreach (var type in components) go.AddComponent(type);
-            return go;
-        }
-
-        /// <summary>Sets a serialized field, as the scene file does.</summary>
-        private static void Set(object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using ELNERA.XRProj;
 using UnityEngine;
 using UnityEngine.UI;
+using static ELNERA.Host.LicenseScene;
 
 namespace ELNERA.Host
 {
@@ -44,16 +45,6 @@ namespace ELNERA.Host
             container.MinSize = MinSize;
             view.SetParent(container.transform, false);
             return container;
-        }
-
-        private static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            go.transform.SetParent(parent, false);
-            foreach (var type in components) go.AddComponent(type);
-            go.SetActive(true);
-            return go;
         }
     }
 }
