@@ -23,34 +23,8 @@ namespace ELNERA.Tests
     /// .glb models imported by XRModelImporter: alone, as the model library and the editor import
     /// them, and inside a project file.
     /// </summary>
-    public class ModelImportTests : StandInTest
+    public class ModelImportTests : ProjectFileTest
     {
-        public ModelImportTests()
-        {
-            JsonConvert.DefaultSettings = null;
-            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
-        }
-
-        public override void Dispose()
-        {
-            XRAssetDatabase.Clear();
-            base.Dispose();
-        }
-
-        private static T Await<T>(UniTask<T> task)
-        {
-            var t = task.AsTask();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!t.IsCompleted && clock.Elapsed.TotalSeconds < 15)
-            {
-                StandInEngine.Step();
-                System.Threading.Thread.Sleep(1);
-            }
-
-            Assert.True(t.IsCompleted);
-            return t.GetAwaiter().GetResult();
-        }
-
         private static BufferView View<T>(ModelRoot model, T[] values) where T : struct
         {
             return model.UseBufferView(MemoryMarshal.AsBytes(values.AsSpan()).ToArray(), 0, null, 0, null);

@@ -21,33 +21,8 @@ namespace ELNERA.Tests
     /// its media, its prefab instances and its library objects; a project's SOP template refuses input
     /// with its own message.
     /// </summary>
-    public class ProjectMediaTests : StandInTest
+    public class ProjectMediaTests : ProjectFileTest
     {
-        public ProjectMediaTests()
-        {
-            JsonConvert.DefaultSettings = null;
-            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
-        }
-
-        public override void Dispose()
-        {
-            XRAssetDatabase.Clear();
-            JsonConvert.DefaultSettings = null;
-            base.Dispose();
-        }
-
-        private static void Await(System.Threading.Tasks.Task t)
-        {
-            // Reading and writing the project may finish on the thread pool: frames run until it is done.
-            for (var clock = System.Diagnostics.Stopwatch.StartNew(); !t.IsCompleted && clock.Elapsed.TotalSeconds < 15;)
-            {
-                StandInEngine.Step();
-                System.Threading.Thread.Sleep(1);
-            }
-
-            t.GetAwaiter().GetResult();
-        }
-
         /// <summary>The scene saved as the editor saves it, with the assets it was given, then loaded by the presentation's loader service.</summary>
         private XRScene SaveAndLoad(XRScene scene, params (IXRAsset Asset, byte[] Content)[] assets)
         {

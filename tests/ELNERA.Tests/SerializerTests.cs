@@ -10,21 +10,8 @@ using Xunit;
 
 namespace ELNERA.Tests
 {
-    public class SerializerTests : StandInTest
+    public class SerializerTests : ProjectFileTest
     {
-        public SerializerTests()
-        {
-            // The player's start: the JSON settings the serializer reads are set before the first scene.
-            JsonConvert.DefaultSettings = null;
-            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
-        }
-
-        public override void Dispose()
-        {
-            XRAssetDatabase.Clear();
-            base.Dispose();
-        }
-
         [Fact]
         public void TreeRoundTripsWithAReferenceBetweenObjectsAndAnAssetId()
         {

@@ -1,4 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Cysharp.Threading.Tasks;
+using ELNERA.XRSerializer;
+using Newtonsoft.Json;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -62,6 +68,46 @@ namespace ELNERA.Tests
             catch (IOException)
             {
             }
+        }
+    }
+
+    /// <summary>
+    /// Base of the tests that write and read project files: the JSON settings that the serializer
+    /// reads are set as at the player's start, and the asset registry is emptied after each test.
+    /// </summary>
+    public abstract class ProjectFileTest : StandInTest
+    {
+        protected ProjectFileTest()
+        {
+            JsonConvert.DefaultSettings = null;
+            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
+        }
+
+        public override void Dispose()
+        {
+            XRAssetDatabase.Clear();
+            JsonConvert.DefaultSettings = null;
+            base.Dispose();
+        }
+
+        /// <summary>Runs frames until the task is done (reading a project may finish on the thread pool).</summary>
+        protected static T Await<T>(UniTask<T> task)
+        {
+            var t = task.AsTask();
+            Await(t);
+            return t.Result;
+        }
+
+        protected static void Await(Task t)
+        {
+            for (var clock = Stopwatch.StartNew(); !t.IsCompleted && clock.Elapsed.TotalSeconds < 15;)
+            {
+                StandInEngine.Step();
+                Thread.Sleep(1);
+            }
+
+            Assert.True(t.IsCompleted);
+            t.GetAwaiter().GetResult();
         }
     }
 }

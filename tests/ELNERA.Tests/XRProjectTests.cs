@@ -20,35 +20,8 @@ namespace ELNERA.Tests
     /// XR project files (.xrf) and their scenes: loading through the loader service, and scenes
     /// of older versions updated on import.
     /// </summary>
-    public class XRProjectTests : StandInTest
+    public class XRProjectTests : ProjectFileTest
     {
-        public XRProjectTests()
-        {
-            JsonConvert.DefaultSettings = null;
-            RuntimeInitializeOnLoadMethodAttribute.InvokeAll(RuntimeInitializeLoadType.BeforeSceneLoad);
-        }
-
-        public override void Dispose()
-        {
-            XRAssetDatabase.Clear();
-            base.Dispose();
-        }
-
-        private static T Await<T>(UniTask<T> task)
-        {
-            // Reading the project may finish on the thread pool: frames run until it is done.
-            var t = task.AsTask();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!t.IsCompleted && clock.Elapsed.TotalSeconds < 15)
-            {
-                StandInEngine.Step();
-                System.Threading.Thread.Sleep(1);
-            }
-
-            Assert.True(t.IsCompleted);
-            return t.GetAwaiter().GetResult();
-        }
-
         /// <summary>
         /// The loader service as the presentation installer binds it.
         /// </summary>
