@@ -44,7 +44,7 @@ namespace ELNERA.Tests
                     "MoveUp", "MoveDown", "GoToTop", "GoToBottom", "Timeline.AddNewClip", "CopyComponent", "PasteComponent", "RemoveComponent"),
                 // InspectorPropertyDrawer: names of the inspectors' properties, buttons, labels and sub-inspectors.
                 ["inspector properties"] = Keys("{{Text.Property.{0}}}", "FocusDistance", "Zero", "IsInteractable", "Sop", "ArrowData", "PreExtrapolate",
-                    "Closed", "WidthMultiplier", "StopEdit", "Type", nameof(QrCodeLibObject.QrCodeData)),
+                    "Name", "Closed", "WidthMultiplier", "StopEdit", "Type", nameof(QrCodeLibObject.QrCodeData)),
                 // ContextMenuBuilder.AddOption: each part of the paths that the menus add, and the track templates' groups and names.
                 ["menu paths"] = Keys("{{Text.Context.{0}}}", "Save", "ExportHtml5", "Close", "Activate", "Deactivate", "Copy", "Paste", "Duplicate",
                         "Invert", "Target", "UseSelected", "Choose", "ReplaceModel", "NewAnimation", "Group", "Template", "ViewAll", "SaveSelection",
