@@ -212,13 +212,12 @@ namespace ELNERA.XRProj
         }
 
         /// <summary>
-        /// Index 0 and the last child appear reserved in the list parent, so movable rows run from
-        /// index 1 to childCount-2. For example, with 5 children, rows 1..3 move and row 1 cannot
-        /// move up.
+        /// A row's sibling index is its layer's index (SetIndex), and the default layer's row at
+        /// index 0 stays first, so row 1 cannot move up and the last row cannot move down.
         /// </summary>
         private bool CanMoveUp() => transform.GetSiblingIndex() > 1;
         
-        private bool CanMoveDown() => transform.GetSiblingIndex() < transform.parent.childCount - 2;
+        private bool CanMoveDown() => transform.GetSiblingIndex() < transform.parent.childCount - 1;
 
         private void AddOption(ContextMenuPanel menu, MoveLayerAction action, Func<bool> validate)
         {

@@ -1,6 +1,7 @@
 using System.Linq;
 using Battlehub.UIControls;
 using ELNERA.BaseUnity;
+using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProjBase;
 using UnityEngine;
@@ -168,6 +169,31 @@ namespace ELNERA.Tests
             Assert.False(renderer.enabled);
             Undo.TryUndo();
             Assert.True(renderer.enabled);
+        }
+
+        [Fact]
+        public void ALayersOptionsOfferTheMovesItCanMake()
+        {
+            var layers = View<LayersView>();
+            layers.Show();
+            foreach (var name in new[] { "Pipes", "Valves" })
+            {
+                layers.NewLayerName.text = name;
+                layers.AddNewLayerButton.onClick.Invoke();
+            }
+
+            bool Offered(string layer, MoveLayerAction move)
+            {
+                var id = ActiveScene.LayerManager.Layers.Single(l => l.Name == layer).Id;
+                layers.LayerList.GetItem(id).OptionsButton.onClick.Invoke();
+                return ContextMenuPanel.Instance.ItemList.Items[move.ToString()].GetComponent<Button>().interactable;
+            }
+
+            // Under the default layer, which stays first.
+            Assert.False(Offered("Pipes", MoveLayerAction.MoveUp));
+            Assert.True(Offered("Pipes", MoveLayerAction.MoveDown));
+            Assert.True(Offered("Valves", MoveLayerAction.GoToTop));
+            Assert.False(Offered("Valves", MoveLayerAction.GoToBottom));
         }
 
         [Fact]
