@@ -284,11 +284,14 @@ namespace ELNERA.Tests
             try
             {
                 var home = list.Items.Keys.Single(url => url.EndsWith("/home.html"));
-                Assert.Equal("Start-up", list.Items[home.Replace("home.html", "?procedureId=" + procedure.GetSerializationId())].Data);
+                var link = home.Replace("home.html", "?procedureId=" + procedure.GetSerializationId());
+                Assert.Equal("Start-up", list.Items[link].Data);
                 using var client = new HttpClient();
                 var root = home.Replace("localhost", "127.0.0.1").Replace("home.html", "");
                 // The HTML5 player (a placeholder here) and the project the export wrote beside it.
-                Assert.Equal(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Web", "home.html")), client.GetStringAsync(root + "home.html").Result);
+                var player = Path.Combine(Application.streamingAssetsPath, "Web");
+                Assert.Equal(File.ReadAllText(Path.Combine(player, "home.html")), client.GetStringAsync(root + "home.html").Result);
+                Assert.Equal(File.ReadAllText(Path.Combine(player, "index.html")), client.GetStringAsync(link.Replace("localhost", "127.0.0.1")).Result);
                 Assert.Contains("Start-up", client.GetStringAsync(root + "project/web.json").Result);
                 var missing = client.GetAsync(root + "missing.js").Result;
                 Assert.Equal(System.Net.HttpStatusCode.NotFound, missing.StatusCode);
