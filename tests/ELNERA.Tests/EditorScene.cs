@@ -15,6 +15,19 @@ namespace ELNERA.Tests
     /// </summary>
     public abstract class EditorSceneTest : LicenseSceneTest
     {
+        /// <summary>
+        /// Runs frames until the condition holds, then a few more, so that the continuations the
+        /// editor posted on the way (a save's, a load's) finish as they do in the next frames under
+        /// Unity: xunit waits for a test's pending async void methods, and nothing steps the engine
+        /// once the test has returned.
+        /// </summary>
+        protected new static bool Pump(System.Func<bool> condition, double seconds = 15)
+        {
+            var held = LicenseSceneTest.Pump(condition, seconds);
+            for (var i = 0; i < 10; i++) StandInEngine.Step();
+            return held;
+        }
+
         protected SceneContext Context { get; private set; }
         protected DiContainer Container => Context.Container;
 

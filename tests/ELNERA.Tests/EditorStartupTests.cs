@@ -58,7 +58,7 @@ namespace ELNERA.Tests
             Assert.True(SceneManager.IsSceneDirty);
 
             var saving = SceneManager.Save().AsTask();
-            Assert.True(StandInEngine.RunUntil(() => saving.IsCompleted));
+            Assert.True(Pump(() => saving.IsCompleted));
             saving.GetAwaiter().GetResult();
             Assert.False(SceneManager.IsSceneDirty);
             Assert.EndsWith(" - Plant", Editor.AppTitleText.text);
@@ -89,7 +89,7 @@ namespace ELNERA.Tests
 
             Close.onClick.Invoke();
             DialogButton("{Text.Warning.Yes}").onClick.Invoke();
-            Assert.True(StandInEngine.RunUntil(() => StandInEngine.QuitRequested));
+            Assert.True(Pump(() => StandInEngine.QuitRequested));
             Assert.False(SceneManager.IsSceneDirty);
         }
 
@@ -121,7 +121,7 @@ namespace ELNERA.Tests
             Assert.NotNull(ActiveScene);
             DialogButton("{Text.Warning.Yes}").onClick.Invoke();
 
-            Assert.True(StandInEngine.RunUntil(() => dialog.gameObject.activeSelf));
+            Assert.True(Pump(() => dialog.gameObject.activeSelf));
             Assert.Equal(1, saved);
             Assert.Null(ActiveScene);
         }
@@ -143,7 +143,7 @@ namespace ELNERA.Tests
 
             Container.Resolve<ModelLibraryManager>().Convert(path);
 
-            Assert.True(StandInEngine.RunUntil(() => !converter.IsConverting && warning != null));
+            Assert.True(Pump(() => !converter.IsConverting && warning != null));
             Assert.False(StandInEngine.QuitRequested);
             Assert.Equal("{Text.ConversionInProgress}".GetLocalizedText(), warning);
             Close.onClick.Invoke();

@@ -135,7 +135,7 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { "File/Save", "File/ExportHtml5", "File/Close" }, menu.Items.Select(i => i.Path));
             Assert.True(menu.Click("File/Save"));
 
-            Assert.True(StandInEngine.RunUntil(() => !SceneManager.IsSceneDirty));
+            Assert.True(Pump(() => !SceneManager.IsSceneDirty));
         }
 
         [Fact]

@@ -199,7 +199,7 @@ namespace ELNERA.Tests
             SFB.StandaloneFileBrowser.QueueAnswer(Path.Combine(import, "logo.png"), Path.Combine(import, "alarm.png"));
             view.ImportButton.onClick.Invoke();
             var library = Container.Resolve<MediaLibraryManager>();
-            Assert.True(StandInEngine.RunUntil(() => library.Files.Count == 2 && library.Files.Values.All(f => f.IsLoaded)));
+            Assert.True(Pump(() => library.Files.Count == 2 && library.Files.Values.All(f => f.IsLoaded)));
 
             var items = view.MediaList.Items.Values.ToList();
             Assert.Equal(new[] { "alarm.png", "logo.png" }, items.OrderBy(i => i.GetIndex()).Select(i => i.GetName()));
@@ -233,7 +233,7 @@ namespace ELNERA.Tests
             foreach (var file in files) File.WriteAllBytes(file, new Texture2D(2, 2).EncodeToPNG());
             SFB.StandaloneFileBrowser.QueueAnswer(files);
             view.ImportButton.onClick.Invoke();
-            Assert.True(StandInEngine.RunUntil(() => library.Files.Count == 3 && library.Files.Values.All(f => f.IsLoaded)));
+            Assert.True(Pump(() => library.Files.Count == 3 && library.Files.Values.All(f => f.IsLoaded)));
             var items = view.MediaList.Items.Values.ToDictionary(i => i.GetName());
             var window = Object.FindObjectOfType<TagSelectorWindow>(true);
             var tags = window.GetComponentInChildren<TagListView>(true);
@@ -286,7 +286,7 @@ namespace ELNERA.Tests
             Field<UnityEngine.UI.Button>(view, "_importButton").onClick.Invoke();
             var item = Assert.Single(view.GetModels());
             Assert.True(Field<GameObject>(item, "_operationPanel").activeSelf);
-            Assert.True(StandInEngine.RunUntil(() => item.Data.IsComplete && !Field<GameObject>(item, "_operationPanel").activeSelf));
+            Assert.True(Pump(() => item.Data.IsComplete && !Field<GameObject>(item, "_operationPanel").activeSelf));
 
             Assert.Equal("Pump.glb", item.GetName());
             Assert.NotNull(Field<UnityEngine.UI.RawImage>(item, "_previewImage").texture);
@@ -311,7 +311,7 @@ namespace ELNERA.Tests
             menu.Target.Open();
             Assert.True(menu.Target.Click("Save"));
             SceneFileItem Item() => View<SceneLibraryView>().GetComponentsInChildren<SceneFileItem>(true).SingleOrDefault(i => i.Data?.Name == "Plant");
-            Assert.True(StandInEngine.RunUntil(() => !SceneManager.IsSceneDirty && Item() != null));
+            Assert.True(Pump(() => !SceneManager.IsSceneDirty && Item() != null));
             var item = Item();
             Assert.True(File.Exists(item.Data.Path));
 
@@ -319,7 +319,7 @@ namespace ELNERA.Tests
             MenuEntry(item, "Load");
             Assert.NotNull(ActiveScene.transform.Find("Pump"));
             DialogButton("{Text.Warning.No}").onClick.Invoke();
-            Assert.True(StandInEngine.RunUntil(() => ActiveScene != null && ActiveScene.transform.Find("Cube") != null));
+            Assert.True(Pump(() => ActiveScene != null && ActiveScene.transform.Find("Cube") != null));
 
             Assert.Null(ActiveScene.transform.Find("Pump"));
             Assert.False(SceneManager.IsSceneDirty);
@@ -333,7 +333,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var saving = SceneManager.Save().AsTask();
             var library = Container.Resolve<XREditorProjectLibrary>();
-            Assert.True(StandInEngine.RunUntil(() => saving.IsCompleted && library.Items.Count == 1));
+            Assert.True(Pump(() => saving.IsCompleted && library.Items.Count == 1));
             var original = library.GetLocalFiles().Single();
             var import = Path.Combine(DataPath, "Import", "Plant.xrf");
             Directory.CreateDirectory(Path.GetDirectoryName(import));

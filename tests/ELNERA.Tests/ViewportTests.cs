@@ -221,7 +221,7 @@ namespace ELNERA.Tests
             library.AddMedia(path, e => error = e);
             Assert.Null(error);
             var media = library.Files.Values.Single();
-            Assert.True(StandInEngine.RunUntil(() => media.IsLoaded));
+            Assert.True(Pump(() => media.IsLoaded));
             var item = View<LibraryMediaView>().MediaList.GetItem(media.Id);
             var drag = Container.Resolve<DragAndDropService>();
             var viewport = View<ViewportView>();
@@ -277,7 +277,7 @@ namespace ELNERA.Tests
             var fileMenu = Object.FindObjectOfType<SceneFileMenuBuilder>().GetComponent<Battlehub.UIControls.MenuControl.Menu>();
             fileMenu.Open();
             Assert.True(fileMenu.Click("ExportHtml5"));
-            Assert.True(StandInEngine.RunUntil(() => runner.IsVisible && start.interactable));
+            Assert.True(Pump(() => runner.IsVisible && start.interactable));
 
             var list = runner.GetComponentInChildren<Html5UrlList>();
             start.onClick.Invoke();
@@ -323,7 +323,7 @@ namespace ELNERA.Tests
         {
             UnityEngine.SceneManagement.SceneManager.RegisterScene((int)XRAppScene.Presentation, "Presentation", () => { });
             var saving = SceneManager.Save().AsTask();
-            Assert.True(StandInEngine.RunUntil(() => saving.IsCompleted));
+            Assert.True(Pump(() => saving.IsCompleted));
             var project = ProjectManager.FileProject;
             var loader = Container.Resolve<PresentationLoader>();
             XRScene loaded = null;
