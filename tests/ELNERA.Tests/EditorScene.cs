@@ -30,6 +30,8 @@ namespace ELNERA.Tests
 
         protected SceneContext Context { get; private set; }
         protected DiContainer Container => Context.Container;
+        /// <summary>The animations view's own container (its GameObjectContext: the timeline's services).</summary>
+        protected DiContainer Timeline => View<AnimationsView>().GetComponent<GameObjectContext>().Container;
 
         protected EditorSceneManager SceneManager => Container.Resolve<EditorSceneManager>();
         protected EditorProjectManager ProjectManager => Container.Resolve<EditorProjectManager>();

@@ -252,7 +252,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var cube = AddObject<XRObject>("Cube");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             var ui = timeline.Resolve<AnimationUIManager>();
 
             ui.CreateAnimation();
@@ -298,7 +298,7 @@ namespace ELNERA.Tests
             var cube = AddObject<XRObject>("Cube");
             var sphere = AddObject<XRObject>("Sphere");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             var ui = timeline.Resolve<AnimationUIManager>();
             ui.CreateAnimation();
             StandInEngine.Step();
@@ -347,7 +347,7 @@ namespace ELNERA.Tests
             var cube = AddObject<XRObject>("Cube");
             var sphere = AddObject<XRObject>("Sphere");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             timeline.Resolve<AnimationUIManager>().CreateAnimation();
             StandInEngine.Step();
             var track = AddColorTrack(timeline, cube);
@@ -373,7 +373,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var speaker = AddObject<XRObject>("Speaker");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             var ui = timeline.Resolve<AnimationUIManager>();
             ui.CreateAnimation();
             StandInEngine.Step();
@@ -403,7 +403,7 @@ namespace ELNERA.Tests
             var cube = AddObject<XRObject>("Cube");
             var axis = cube.gameObject.AddComponent<AxisTransform>();
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             var ui = timeline.Resolve<AnimationUIManager>();
             ui.CreateAnimation();
             StandInEngine.Step();
@@ -436,7 +436,7 @@ namespace ELNERA.Tests
             OpenEditor();
             CreateProject("Plant");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             timeline.Resolve<AnimationUIManager>().CreateAnimation();
             StandInEngine.Step();
             var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
@@ -462,7 +462,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var cube = AddObject<XRObject>("Cube");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             timeline.Resolve<AnimationUIManager>().CreateAnimation();
             StandInEngine.Step();
             AddColorTrack(timeline, cube);
@@ -491,7 +491,7 @@ namespace ELNERA.Tests
             StandInEngine.Step();
 
             Assert.True(View<AnimationsView>().IsVisible);
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             Assert.Equal(animation, timeline.Resolve<ITimelineDrawer>().Timeline.DataItem);
         }
 
@@ -542,7 +542,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var cube = AddObject<XRObject>("Cube");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             timeline.Resolve<AnimationUIManager>().CreateAnimation();
             StandInEngine.Step();
             var track = AddColorTrack(timeline, cube);
@@ -576,7 +576,7 @@ namespace ELNERA.Tests
             var cube = AddObject<XRObject>("Cube");
             var sphere = AddObject<XRObject>("Sphere");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             timeline.Resolve<AnimationUIManager>().CreateAnimation();
             StandInEngine.Step();
             var animation = ActiveScene.GetComponentInChildren<XRAnimation>();
@@ -606,7 +606,7 @@ namespace ELNERA.Tests
             CreateProject("Plant");
             var cube = AddObject<XRObject>("Cube");
             View<AnimationsView>().Show();
-            var timeline = View<AnimationsView>().GetComponent<GameObjectContext>().Container;
+            var timeline = Timeline;
             var ui = timeline.Resolve<AnimationUIManager>();
             ui.CreateAnimation();
             StandInEngine.Step();

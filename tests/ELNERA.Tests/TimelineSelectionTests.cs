@@ -18,7 +18,6 @@ namespace ELNERA.Tests
     /// </summary>
     public class TimelineSelectionTests : EditorSceneTest
     {
-        private DiContainer Timeline => View<AnimationsView>().GetComponent<GameObjectContext>().Container;
         private ITimelineSelection TimelineSelection => Timeline.Resolve<ITimelineSelection>();
 
         /// <summary>A new animation with a colour track on a cube (its template's one clip at 0).</summary>
