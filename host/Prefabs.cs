@@ -22,6 +22,7 @@ namespace ELNERA.Host
         public PresentationLoader PresentationLoader;
         public LibraryManager LibraryManager;
         public GameObject ScreenPlayer;
+        public GameObject VRPlayer;
 
         /// <summary>Made once, with the application.</summary>
         public static Prefabs Build()
@@ -34,6 +35,7 @@ namespace ELNERA.Host
                 PresentationLoader = Object3D("PresentationLoader", root.transform, typeof(PresentationLoader)).GetComponent<PresentationLoader>(),
                 LibraryManager = Object3D("LibraryManager", root.transform, typeof(LibraryManager)).GetComponent<LibraryManager>(),
                 ScreenPlayer = BuildScreenPlayer(root.transform),
+                VRPlayer = VRPlayerPrefab.Build(root.transform),
             };
             prefabs.LibraryManager.Objects = new LibraryObject[]
             {

@@ -201,22 +201,23 @@ namespace ELNERA.Host
             return screen;
         }
 
-        /// <summary>The spawner, whose resolver gives the monitor player; its home, if any, is where players start.</summary>
+        /// <summary>The spawner, whose resolver gives the monitor player, or the VR player when a headset is asked for; its home, if any, is where players start.</summary>
         private static void BuildSpawner(Transform parent, TeleportPoint home)
         {
             var spawner = Object3D("PlayerSpawner", parent);
             spawner.SetActive(false);
             var resolver = spawner.AddComponent<BasePlayerResolver>();
-            Set(resolver, "_monitorPlayerPrefab", ScreenPlayerPrefab());
+            Set(resolver, "_monitorPlayerPrefab", PlayerPrefab("ScreenPlayer"));
+            Set(resolver, "_xrPlayerPrefab", PlayerPrefab("VRPlayer"));
             Set(spawner.AddComponent<PlayerSpawner>(), "_home", home);
             spawner.SetActive(true);
         }
 
-        /// <summary>The application's player prefab, as the prefab pool holds it by name.</summary>
-        private static GameObject ScreenPlayerPrefab()
+        /// <summary>An application's player prefab, as the prefab pool holds it by name.</summary>
+        private static GameObject PlayerPrefab(string name)
         {
             var pool = Photon.Pun.PhotonNetwork.PrefabPool as BaseNetworking.Zenject.ZenjectPrefabPool;
-            return pool != null && pool.ResourceCache.TryGetValue("ScreenPlayer", out var prefab) ? prefab : null;
+            return pool != null && pool.ResourceCache.TryGetValue(name, out var prefab) ? prefab : null;
         }
 
         /// <summary>

@@ -62,7 +62,8 @@ namespace ELNERA.BaseVR
 
         private void Awake()
         {
-            if (Asset != null)
+            // An asset given before the source woke (added to an object not yet active) is set up already.
+            if (Asset != null && _map == null)
             {
                 Init();
             }

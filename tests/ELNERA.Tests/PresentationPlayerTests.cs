@@ -1,0 +1,57 @@
+using System.Linq;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using PresentationScene = ELNERA.XRPlatform.PresentationScene;
+
+namespace ELNERA.Tests
+{
+    /// <summary>The presentation's players as the host's Presentation scene spawns them, started from the Lobby's editor.</summary>
+    public class VRPlayerTests : EditorSceneTest
+    {
+        [Fact]
+        public void TheSceneLibrarysVRPreviewSpawnsTheVRPlayerAtHomeAndItsTeleporterMovesIt()
+        {
+            StartScene();
+            SceneTests.WriteProject(FileUtils.GetLocalFolder("Scenes"), "plant", "Plant");
+            OpenEditor();
+            var item = View<SceneLibraryView>().GetComponentsInChildren<SceneFileItem>(true).Single(i => i.Data?.Name == "Plant");
+            item.transform.GetComponentsInChildren<Button>(true).Single(b => b.name == "Menu").onClick.Invoke();
+            ContextMenuPanel.Instance.ItemList.Items["VRPreview"].GetComponent<Button>().onClick.Invoke();
+
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            var player = Assert.IsType<VRPlayer>(PlayerController.Owner);
+            var home = Object.FindObjectOfType<PresentationScene>().ActiveScene.Home.GetPosition();
+            Assert.True(Pump(() => Vector3.Distance(Flat(player.EyeTransform.position), Flat(home)) < 1e-3f, 5));
+
+            // The right controller held level at 1.5 m: its radial menu picks the teleporter (the first
+            // item, to the right), whose action button aims the arc while held and teleports on release.
+            var floor = new GameObject("Floor");
+            floor.transform.position = home + Vector3.down * 0.5f;
+            floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+            StandInInput.SetAction("Right/PositionPose", new Vector3(0, 1.5f, 0));
+            StandInInput.SetAction("Right/RotationPose", Quaternion.identity);
+            Vector3? target = null;
+            player.TeleporterR.OnTeleport += p => target = p;
+            foreach (var (action, value) in new (string, object)[] { ("ThumbstickButton", 1f), ("ThumbstickAxis", Vector2.right), ("ThumbstickButton", 0f), ("ActionButton", 1f), ("ActionButton", 0f) })
+            {
+                StandInInput.SetAction("Right/" + action, value);
+                StandInEngine.Run(3);
+            }
+
+            Assert.Equal("teleporter", player.RightController.GetComponentInChildren<ToolManager>().ActiveTool.Id);
+            Assert.NotNull(target);
+            Assert.True(Vector3.Distance(Flat(target.Value), Flat(home)) > 0.5f);
+            Assert.True(Pump(() => Vector3.Distance(Flat(player.EyeTransform.position), Flat(target.Value)) < 1e-3f, 5));
+            // Nothing failed on the way but the storage's refusal (nobody is signed in).
+            Assert.All(Errors, e => Assert.Equal("RestException: UserNotLoggedIn", e));
+        }
+
+        private static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+    }
+}
