@@ -71,6 +71,7 @@ namespace ELNERA.Host
             Set(paint, "_rulerPool", rulers);
 
             Object3D("PresentationConnection", root.transform, typeof(PresentationConnection));
+            Object3D("FrameCamera", root.transform, typeof(PresentationFrameCamera));
             var canvas = Root("Canvas", typeof(Canvas));
             BuildMenu(canvas.transform);
 

@@ -1,3 +1,4 @@
+using ELNERA.XRProjBase;
 using UnityEngine;
 using Zenject;
 
@@ -16,6 +17,8 @@ namespace ELNERA.XRPlatform
 			Container
 				.BindInterfacesAndSelfTo<PresentationScene>()
 				.FromInstance(_scene);
+			// The clip processors that move the camera (frame target, hotspot) move the local player.
+			Container.Bind<FrameCamera>().To<PresentationFrameCamera>().FromComponentInHierarchy().AsSingle();
 		}
 	}
 }

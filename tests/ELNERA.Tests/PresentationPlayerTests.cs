@@ -3,9 +3,12 @@ using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
+using ELNERA.XRProjBase;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using XRProj.Project;
+using Zenject;
 using Object = UnityEngine.Object;
 using PresentationScene = ELNERA.XRPlatform.PresentationScene;
 
@@ -53,5 +56,47 @@ namespace ELNERA.Tests
         }
 
         private static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+    }
+
+    /// <summary>
+    /// The presentation's frame camera, which the hotspot and frame-target clips move: in the host's
+    /// Presentation scene, it moves the local player.
+    /// </summary>
+    public class FrameCameraTests : LicenseSceneTest
+    {
+        [Fact]
+        public void AnAnimationsHotspotClipTakesThePlayerToTheHotspotAndItsFrameTargetClipFramesTheTarget()
+        {
+            StartScene();
+            ProjectContext.Instance.Container.Resolve<PresentationLoader>().LoadProject(
+                new PhysicalXRFileProject(SceneTests.WriteProject(DataPath, "plant", "Plant")), JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            var scene = Object.FindObjectOfType<PresentationScene>().ActiveScene;
+            var eye = PlayerController.Owner.EyeTransform;
+            Assert.True(Pump(() => Vector3.Distance(eye.position, scene.Home.GetPosition()) < 1e-3f, 5));
+            var spot = scene.AddLibraryObject<Hotspot>();
+            spot.transform.position = new Vector3(4, 0, 2);
+            var animation = XRAnimation.Create("Tour");
+            var hotspotTrack = animation.Add<HotspotTrack>();
+            hotspotTrack.Target = spot;
+            // Spaced: the room's other players would follow; the local player is the only one here.
+            hotspotTrack.AddClip(0f, 0.5f).Spaced = true;
+            var frameTrack = animation.Add<FrameTargetTrack>();
+            frameTrack.Target = scene;
+            var frame = frameTrack.AddClip(1f, 0.5f);
+            frame.RelativePosition = new Vector3(0, 5, -5);
+            frame.RelativeDirection = new Vector3(0, -1, 1).normalized;
+            var player = SceneContainer.Resolve<AnimationPlayer>();
+
+            player.Open(animation);
+            player.Play();
+
+            Assert.True(Pump(() => Vector3.Distance(eye.position, new Vector3(4, 0, 2)) < 1e-3f, 5));
+            Assert.True(Pump(() => Vector3.Distance(eye.position, new Vector3(0, 5, -5)) < 1e-3f, 5));
+            Assert.True(Vector3.Angle(eye.forward, frame.RelativeDirection) < 0.1f);
+            player.Close();
+            Assert.Null(player.Clip);
+            Assert.All(Errors, e => Assert.Equal("RestException: UserNotLoggedIn", e));
+        }
     }
 }
