@@ -18,7 +18,7 @@ namespace ELNERA.Host
     /// Unity's part of the VR player prefab (BaseVR): the rig whose eye is the headset's camera, with
     /// its head, voice and fader, the user menu and the input module that the pointers drive, and two
     /// controllers, each with its hand, its tool manager and tools (the hand, the teleporter, on the
-    /// right the laser; on the left the user menu's tool), its radial tools menu and its UI pointer.
+    /// right the laser and 3D paint; on the left the user menu's tool), its radial tools menu and its UI pointer.
     /// Its own context (BasePlayerInstaller) gives the player its eye and head; its input setup gives
     /// the controllers their input, the Input System's actions when no OpenVR loader runs (none does
     /// here), which read at rest. Each networked part has its own view. No layout, no art.
@@ -42,6 +42,7 @@ namespace ELNERA.Host
             vr.LeftController = left.Controller;
             vr.RightController = right.Controller;
             AddTool(right, BuildLaser(right.Controller.transform), "laser");
+            AddTool(right, BuildWrite3D(right.Controller), "paint3d");
 
             // The menu's tool starts on the left hand, where the menu button shows it.
             var menu = BuildMenuTool(player, left, right);
@@ -184,6 +185,34 @@ namespace ELNERA.Host
             tool.DistanceCurve = AnimationCurve.Linear(0, 0, 1, 1);
             tool.RaycastMask = ~0;
             Set(tool, "_controllerAdpater", Object3D("Adapter", go.transform));
+            return tool;
+        }
+
+        /// <summary>
+        /// 3D paint: the pen (its model, its tip and the ray that finds a surface to draw on), the
+        /// eraser (its collider and body) and the measuring tool, the pen first.
+        /// </summary>
+        private static Write3DTool BuildWrite3D(VRController controller)
+        {
+            var go = Net("Write3DTool", controller.GetComponentInChildren<ToolManager>(true).transform);
+            var pen = Net("Pen", go.transform, typeof(Pen3D)).GetComponent<Pen3D>();
+            pen.PenModel = Object3D("PenModel", pen.transform, typeof(PenModel)).GetComponent<PenModel>();
+            Object3D("Body", pen.PenModel.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().material = new Material((Shader)null);
+            pen.PenModel.TipJoint = Object3D("TipJoint", pen.PenModel.transform).transform;
+            pen.PenTip = Object3D("Tip", pen.PenModel.transform).transform;
+            pen.PenTip.localPosition = Vector3.forward * pen.PenModel.DistanceToTip;
+            pen.OriginalTipPos = Object3D("OriginalTip", pen.transform).transform;
+            pen.OriginalTipPos.localPosition = pen.PenTip.localPosition;
+            pen.PenRaycaster = pen.transform;
+            pen.DrawableLayer = ~0;
+            var eraser = Net("Eraser", go.transform, typeof(BoxCollider), typeof(Eraser3D)).GetComponent<Eraser3D>();
+            eraser.GetComponent<BoxCollider>().isTrigger = true;
+            Set(eraser, "_collider", eraser.GetComponent<BoxCollider>());
+            Set(eraser, "_renderer", Marker("Body", eraser.transform).GetComponent<MeshRenderer>());
+            var measure = Net("Measure", go.transform, typeof(MeasureTool)).GetComponent<MeasureTool>();
+            var tool = Tool<Write3DTool>(go.AddComponent<Write3DTool>().gameObject, "paint3d", 10);
+            tool.Tools = new PaintTool3D[] { pen, eraser, measure };
+            foreach (var paint in tool.Tools) paint.ActionController = controller;
             return tool;
         }
 
