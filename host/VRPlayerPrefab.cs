@@ -4,7 +4,6 @@ using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
 using Photon.Pun;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
@@ -18,8 +17,8 @@ namespace ELNERA.Host
     /// Unity's part of the VR player prefab (BaseVR): the rig whose eye is the headset's camera, with
     /// its head, voice and fader, the user menu and the input module that the pointers drive, and two
     /// controllers, each with its hand, its tool manager and tools (the hand, the teleporter, on the
-    /// right the laser and 3D paint; on the left the user menu's tool), its radial tools menu and its UI pointer.
-    /// Its own context (BasePlayerInstaller) gives the player its eye and head; its input setup gives
+    /// right the laser and 3D paint; on the left the user menu's tool), its radial tools menu and its UI
+    /// pointer. Its own context (BasePlayerInstaller) gives the player its eye and head; its input setup gives
     /// the controllers their input, the Input System's actions when no OpenVR loader runs (none does
     /// here), which read at rest. Each networked part has its own view. No layout, no art.
     /// </summary>
@@ -45,12 +44,11 @@ namespace ELNERA.Host
             AddTool(right, BuildWrite3D(right.Controller), "paint3d");
 
             // The menu's tool starts on the left hand, where the menu button shows it.
-            var menu = BuildMenuTool(player, left, right);
+            BuildMenuTool(player, left, right).Menu = vr.UserMenu;
             player.GetComponent<PlayerPropsManager>().Limbs = player.GetComponentsInChildren<PlayerLimb>(true);
             var network = player.GetComponent<VRPlayerNetworkSetup>();
             network.Controllers = new GameObject[0];
             network.SteamVRComponents = new Component[0];
-            menu.Menu = vr.UserMenu;
 
             var installer = player.AddComponent<BasePlayerInstaller>();
             Set(installer, "_eye", eye.GetComponent<Camera>());
