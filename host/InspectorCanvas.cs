@@ -39,6 +39,8 @@ namespace ELNERA.Host
             BuildConstrainsInspector(drawers.transform);
             Inactive(nameof(XRSceneInspector), drawers.transform, typeof(XRSceneInspector));
             BuildMediaInspector(drawers.transform);
+            var live = Inactive(nameof(LiveImageInspector), drawers.transform, typeof(LiveImageInspector));
+            Set(live.GetComponent<LiveImageInspector>(), "_image", Child("Image", live.transform, typeof(RawImage)).GetComponent<RawImage>());
             Set(view, "_componentDrawerPool", drawers.GetComponent<ComponentDrawerPool>());
 
             var list = Child("Components", content.transform, typeof(InspectorList)).GetComponent<InspectorList>();

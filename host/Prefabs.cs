@@ -41,9 +41,14 @@ namespace ELNERA.Host
                 BuildHotspot(root.transform),
                 Library<TriggerObject>(root.transform),
                 Library<Desk>(root.transform),
-                Library<Dummy>(root.transform),
+                LibraryPrefabs.Dummy(Library<Dummy>(root.transform)),
                 Library<AnimationPlayerTool>(root.transform),
                 Library<PolygonModel>(root.transform),
+                Library<QrCodeLibObject>(root.transform),
+                LibraryPrefabs.LiveImage(Library<LiveImageObject>(root.transform)),
+                LibraryPrefabs.Historian(Library<HistorianDataDisplayObject>(root.transform)),
+                LibraryPrefabs.MediaPlane(Library<MediaPlaneObject>(root.transform)),
+                Library<XRSpline>(root.transform),
             };
             return prefabs;
         }
