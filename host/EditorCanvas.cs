@@ -66,6 +66,9 @@ namespace ELNERA.Host
             var sceneInstaller = editor.AddComponent<EditorSceneInstaller>();
             Set(sceneInstaller, "_editor", editorScene);
             Set(sceneInstaller, "_toast", Toast(canvas.transform));
+            // The toast that tells how many animation errors were fixed.
+            var errors = Node("AnimationErrors", canvas.transform, typeof(DisplayAnimationErrorMessages));
+            Set(errors.GetComponent<DisplayAnimationErrorMessages>(), "_toast", Toast(errors.transform));
             Set(sceneInstaller, "_pivotEditor", viewportCamera.GetComponent<PivotEditor>());
             Set(sceneInstaller, "_windowParent", windows);
             Set(sceneInstaller, "_converter", scene.GetComponent<ConversionManager>());
@@ -210,6 +213,8 @@ namespace ELNERA.Host
             selection.HierarchyTreeView = treeView;
             selection.Scroll = tree.GetComponent<VirtualizingScrollRect>();
 
+            // A row dragged out of the tree goes to the drag-and-drop service (a timeline or the viewport takes it).
+            Node("DragAndDrop", view.transform, typeof(HierarchyDragAndDropController)).GetComponent<HierarchyDragAndDropController>().HierarchyTreeView = treeView;
             var menu = Node("ContextMenu", view.transform, typeof(Battlehub.UIControls.MenuControl.Menu), typeof(HierarchyEditMenu));
             Set(menu.GetComponent<HierarchyEditMenu>(), "_dynamic", true);
             view.SetActive(true);
@@ -419,7 +424,8 @@ namespace ELNERA.Host
             var objects = Inactive("Objects", views, typeof(LibraryObjectsView)).GetComponent<LibraryObjectsView>();
             var objectList = Node("List", objects.transform, typeof(LibraryObjectList)).GetComponent<LibraryObjectList>();
             objectList.ItemContainer = objectList.transform;
-            var objectItem = Inactive("Item", objectList.transform, typeof(LibraryObjectItem)).GetComponent<LibraryObjectItem>();
+            var objectItem = Inactive("Item", objectList.transform, typeof(UnityEngine.EventSystems.EventTrigger), typeof(CanvasGroup), typeof(DraggableObject), typeof(LibraryObjectItem)).GetComponent<LibraryObjectItem>();
+            objectItem.GetComponent<DraggableObject>().HoverImage = Node("Hover", objectItem.transform, typeof(Image)).GetComponent<Image>();
             objectItem.IconImage = Node("Icon", objectItem.transform, typeof(Image)).GetComponent<Image>();
             objectItem.NameText = Label("Name", objectItem.transform, "");
             objectList.ItemPrefab = objectItem;
