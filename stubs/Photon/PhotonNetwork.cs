@@ -1,6 +1,7 @@
-// Stand-in for Photon PUN (a game server, not rebuilt): a local room in this process. Offline mode,
-// rooms with the local player alone, views, ownership and RPCs to the local player work; connecting
-// to a cloud reports that it can't.
+// Stand-in for Photon PUN (a game server, not rebuilt): a master server inside this process, which
+// keeps the rooms made here. Offline mode, connecting (any app id and region), the lobby's room list,
+// creating and joining rooms with the local player alone, views, ownership and RPCs to the local
+// player work; no other player is ever reached.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,8 @@ namespace Photon.Pun
     {
         private static readonly List<object> CallbackTargets = new List<object>();
         private static readonly Dictionary<int, PhotonView> Views = new Dictionary<int, PhotonView>();
+        /// <summary>The rooms of this process's master server; a room stays when its players leave (nothing closes it).</summary>
+        private static readonly Dictionary<string, Room> Rooms = new Dictionary<string, Room>();
         private static bool _offlineMode;
         private static int _lastSceneViewId;
         private static int _lastInstantiatedId;
@@ -63,7 +66,10 @@ namespace Photon.Pun
             }
         }
 
-        /// <summary>No cloud is reachable from here: the attempt fails at once with ExceptionOnConnect.</summary>
+        /// <summary>
+        /// Connects at once to the master server of this process, whatever the app id and region, and
+        /// lists its rooms to the lobby.
+        /// </summary>
         public static bool ConnectUsingSettings(AppSettings appSettings)
         {
             if (NetworkClientState == ClientState.ConnectingToMasterServer) return false;
@@ -72,9 +78,10 @@ namespace Photon.Pun
                 Debug.LogWarning("ConnectUsingSettings() disabled the offline mode.");
                 OfflineMode = false;
             }
-            Debug.LogWarning("Photon stand-in: there is no Photon Cloud to connect to (" + appSettings?.FixedRegion + ").");
-            NetworkClientState = ClientState.Disconnected;
-            Raise<IConnectionCallbacks>(c => c.OnDisconnected(DisconnectCause.ExceptionOnConnect));
+            NetworkClientState = ClientState.ConnectedToMasterServer;
+            Raise<IConnectionCallbacks>(c => c.OnConnectedToMaster());
+            var rooms = Rooms.Values.Where(room => room.IsVisible).Select(room => room.ToLobbyInfo()).ToList();
+            Raise<ILobbyCallbacks>(c => c.OnRoomListUpdate(rooms));
             return true;
         }
 
@@ -87,22 +94,32 @@ namespace Photon.Pun
             Raise<IConnectionCallbacks>(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
         }
 
-        /// <summary>Only the offline mode can hold a room here.</summary>
+        /// <summary>Offline the room is the client's own; online the master server keeps it, and a taken name fails.</summary>
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
         {
-            if (!OfflineMode || InRoom)
+            if (NetworkClientState != ClientState.ConnectedToMasterServer)
             {
                 Debug.LogError("CreateRoom failed: the client is " + (InRoom ? "already in a room." : "not connected to a master server."));
                 return false;
             }
-            EnterLocalRoom(roomName, roomOptions);
+            var room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions);
+            if (!OfflineMode && Rooms.ContainsKey(room.Name))
+            {
+                Raise<IMatchmakingCallbacks>(c => c.OnCreateRoomFailed(32766, "A game with the specified id already exist."));
+                return true;
+            }
+            if (!OfflineMode) Rooms[room.Name] = room;
+            EnterLocalRoom(room);
             return true;
         }
 
+        /// <summary>Offline, joining any room enters a local one, as under PUN; online, a room of the master server.</summary>
         public static bool JoinRoom(string roomName)
         {
-            // Offline, joining any room enters a local one, as under PUN.
-            return CreateRoom(roomName);
+            if (OfflineMode || NetworkClientState != ClientState.ConnectedToMasterServer) return CreateRoom(roomName);
+            if (Rooms.TryGetValue(roomName ?? string.Empty, out var room)) EnterLocalRoom(room);
+            else Raise<IMatchmakingCallbacks>(c => c.OnJoinRoomFailed(32758, "Game does not exist"));
+            return true;
         }
 
         public static bool LeaveRoom()
@@ -180,9 +197,9 @@ namespace Photon.Pun
 
         internal static void RaisePlayerPropertiesUpdate(Player player, Hashtable changed) { Raise<IInRoomCallbacks>(c => c.OnPlayerPropertiesUpdate(player, changed)); }
 
-        private static void EnterLocalRoom(string roomName, RoomOptions options)
+        private static void EnterLocalRoom(Room room)
         {
-            CurrentRoom = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options);
+            CurrentRoom = room;
             LocalPlayer.ActorNumber = 1;
             LocalPlayer.UserId ??= Guid.NewGuid().ToString();
             CurrentRoom.Players[1] = LocalPlayer;
@@ -192,6 +209,7 @@ namespace Photon.Pun
 
         private static void LeaveLocalRoom()
         {
+            CurrentRoom.Players.Remove(LocalPlayer.ActorNumber);
             CurrentRoom = null;
             LocalPlayer.ActorNumber = -1;
             NetworkClientState = ClientState.ConnectedToMasterServer;
@@ -208,6 +226,7 @@ namespace Photon.Pun
         {
             CallbackTargets.Clear();
             Views.Clear();
+            Rooms.Clear();
             CurrentRoom = null;
             _offlineMode = false;
             NetworkClientState = ClientState.PeerCreated;

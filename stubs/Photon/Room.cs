@@ -19,7 +19,7 @@ namespace Photon.Realtime
         public bool IsOpen { get; set; } = true;
         public bool IsVisible { get; set; } = true;
         public int MaxPlayers { get; set; }
-        public virtual int PlayerCount { get; protected set; }
+        public virtual int PlayerCount { get; protected internal set; }
         public bool RemovedFromList { get; internal set; }
     }
 
@@ -31,7 +31,10 @@ namespace Photon.Realtime
             IsOpen = options.IsOpen;
             IsVisible = options.IsVisible;
             MaxPlayers = options.MaxPlayers;
+            _propertiesForLobby = options.CustomRoomPropertiesForLobby;
         }
+
+        private readonly string[] _propertiesForLobby;
 
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
         public override int PlayerCount => Players.Count;
@@ -41,6 +44,15 @@ namespace Photon.Realtime
             CustomProperties.Merge(propertiesToSet);
             PhotonNetwork.RaiseRoomPropertiesUpdate(propertiesToSet);
             return true;
+        }
+
+        /// <summary>What the lobby lists of the room: its state, player count and the properties named for the lobby.</summary>
+        internal RoomInfo ToLobbyInfo()
+        {
+            var properties = new Hashtable();
+            foreach (var key in _propertiesForLobby ?? new string[0])
+                if (CustomProperties.ContainsKey(key)) properties[key] = CustomProperties[key];
+            return new RoomInfo(Name, properties) { IsOpen = IsOpen, IsVisible = IsVisible, MaxPlayers = MaxPlayers, PlayerCount = PlayerCount };
         }
     }
 

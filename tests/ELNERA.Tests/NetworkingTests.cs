@@ -58,22 +58,6 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void ConnectingToTheCloudFailsAndIsReportedAsADisconnection()
-        {
-            var connection = new NetConnection();
-            DisconnectCause? reported = null, error = null;
-            connection.OnDisconnect.AddListener(cause => reported = cause);
-
-            Assert.True(connection.Connect("app", "eu", () => throw new InvalidOperationException(), cause => error = cause));
-
-            Assert.Equal(DisconnectCause.ExceptionOnConnect, error);
-            Assert.Equal(DisconnectCause.ExceptionOnConnect, reported);
-            Assert.False(connection.IsConnected || connection.IsConnecting);
-            // Without a connection no room can be made.
-            Assert.False(new NetMatchMaker().CreateRoom("room", new RoomOptions()));
-        }
-
-        [Fact]
         public void LeavingOfflineDisconnectsByClientLogicAndLeavesTheRoom()
         {
             EnterOfflineRoom();

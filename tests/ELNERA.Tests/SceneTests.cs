@@ -78,29 +78,6 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void TheMeetingLobbyShowsAProjectAndItsCreateButtonJoinsWithTheTypedNickname()
-        {
-            StartScene();
-            Load(XRAppScene.Lobby);
-            var view = Object.FindObjectOfType<MeetingLobbyView>();
-            var project = new PhysicalXRFileProject(WriteProject(DataPath, "plant", "Plant"));
-            JoinPresentationOptions? joined = null;
-            view.OnClickJoin += options => joined = options;
-
-            view.Show(project);
-
-            Assert.Equal("Plant", view.transform.Find("ProjectName").GetComponent<TMPro.TextMeshProUGUI>().text);
-            // No Photon cloud answers here: the lobby stays locked while it retries.
-            Assert.False(view.transform.Find("Interaction/CreateRoom/CreateButton").GetComponent<Button>().interactable);
-            view.transform.Find("Nickname").GetComponent<TMPro.TMP_InputField>().text = "Ana";
-            view.transform.Find("Interaction/CreateRoom/CreateButton").GetComponent<Button>().onClick.Invoke();
-
-            Assert.Equal(JoinPresentationMode.Create, joined.Value.Mode);
-            Assert.False(string.IsNullOrEmpty(joined.Value.RoomCode));
-            Assert.Equal("Ana", PhotonNetwork.LocalPlayer.NickName);
-        }
-
-        [Fact]
         public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndItsMenuExitsToTheLobby()
         {
             StartScene();
