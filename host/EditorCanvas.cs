@@ -361,7 +361,7 @@ namespace ELNERA.Host
 
         /// <summary>
         /// The presentations view: the VR switch, the import button and the join view with its
-        /// meeting lobby.
+        /// project list and meeting lobby.
         /// </summary>
         private static void BuildPresentation(Transform views, MeetingLobbyView meetingLobby)
         {
@@ -373,6 +373,7 @@ namespace ELNERA.Host
 
             var join = Node("Join", view.transform, typeof(JoinPresentationView)).GetComponent<JoinPresentationView>();
             Set(join, "_meetingLobby", meetingLobby);
+            Set(join, "_projectList", LobbyScene.BuildProjectList(join.transform));
             Set(presentation, "_joinView", join);
             view.SetActive(true);
         }

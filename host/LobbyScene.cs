@@ -99,7 +99,20 @@ namespace ELNERA.Host
             return view;
         }
 
-        private static TMP_InputField Input(string name, Transform parent)
+        /// <summary>The join view's list of the library's projects: a row with the project's name and its join.</summary>
+        internal static JoinProjectList BuildProjectList(Transform parent)
+        {
+            var list = Child("Projects", parent, typeof(JoinProjectList)).GetComponent<JoinProjectList>();
+            var item = Child("ProjectItem", list.transform, typeof(JoinProjectItem));
+            item.SetActive(false);
+            Set(item.GetComponent<JoinProjectItem>(), "_nameText", Label("Name", item.transform, ""));
+            Set(item.GetComponent<JoinProjectItem>(), "_joinButton", Button("JoinButton", item.transform, "Join"));
+            list.ItemPrefab = item.GetComponent<JoinProjectItem>();
+            list.ItemContainer = list.transform;
+            return list;
+        }
+
+        internal static TMP_InputField Input(string name, Transform parent)
         {
             var input = Child(name, parent, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
             input.textComponent = Label("Text", input.transform, "");
