@@ -57,7 +57,7 @@ namespace ELNERA.Tests
 
     /// <summary>
     /// Multi-user sessions through the Photon stand-in's master server in this process: the editor's
-    /// meeting lobby (Presentations tab).
+    /// meeting lobby (Presentations tab) and BaseVR's connection window.
     /// </summary>
     public class MeetingLobbyTests : EditorSceneTest
     {
@@ -126,6 +126,30 @@ namespace ELNERA.Tests
             Button(room, "JoinButton").onClick.Invoke();
 
             AssertPresentedInRoom(code);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TheConnectionWindowStartsTheMeetingSceneWithThePlayerOfflineAndOnline(bool offline)
+        {
+            StartScene();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.ConnectionScene.Name);
+            Assert.True(Pump(() => Object.FindObjectOfType<ConnectionWindow>() != null));
+            var window = Object.FindObjectOfType<ConnectionWindow>();
+            window.NameInput.text = "Ana";
+            window.RoomNameInput.text = "Review";
+            window.TypeConnectionSelector.transform.Find("Offline").GetComponent<Toggle>().isOn = offline;
+            Assert.True(Pump(() => window.StartButton.interactable));
+            Assert.Equal(offline ? "Offline" : "Connected", window.StatusText.text);
+
+            window.StartButton.onClick.Invoke();
+
+            Assert.True(Pump(() => PlayerController.Owner != null));
+            Assert.Equal(Host.PresentationScenes.Meeting, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("Ana", PlayerController.Owner.UserName);
+            Assert.Equal(offline, PhotonNetwork.OfflineMode);
+            Assert.Equal("Review", PhotonNetwork.CurrentRoom.Name);
         }
     }
 }
