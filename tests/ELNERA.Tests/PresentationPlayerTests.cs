@@ -18,7 +18,7 @@ namespace ELNERA.Tests
     public class VRPlayerTests : EditorSceneTest
     {
         [Fact]
-        public void TheSceneLibrarysVRPreviewSpawnsTheVRPlayerAtHomeAndItsTeleporterMovesIt()
+        public void TheSceneLibrarysVRPreviewSpawnsTheVRPlayerAtHomeWhereItsControllersTeleportItAndOpenItsMenu()
         {
             StartScene();
             SceneTests.WriteProject(FileUtils.GetLocalFolder("Scenes"), "plant", "Plant");
@@ -51,6 +51,16 @@ namespace ELNERA.Tests
             Assert.NotNull(target);
             Assert.True(Vector3.Distance(Flat(target.Value), Flat(home)) > 0.5f);
             Assert.True(Pump(() => Vector3.Distance(Flat(player.EyeTransform.position), Flat(target.Value)) < 1e-3f, 5));
+            // The left controller's menu button opens the user menu, and a second press closes it.
+            Assert.False(player.UserMenu.gameObject.activeSelf);
+            foreach (var open in new[] { true, false })
+            {
+                StandInInput.SetAction("Left/MenuButton", 1f);
+                StandInEngine.Run(2);
+                StandInInput.SetAction("Left/MenuButton", 0f);
+                StandInEngine.Run(2);
+                Assert.Equal(open, player.UserMenu.gameObject.activeSelf);
+            }
             // Nothing failed on the way but the storage's refusal (nobody is signed in).
             Assert.All(Errors, e => Assert.Equal("RestException: UserNotLoggedIn", e));
         }
