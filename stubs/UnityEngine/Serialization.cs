@@ -53,9 +53,10 @@ namespace UnityEngine
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t.IsValueType;
         }
 
+        /// <summary>Whether Unity stores an object of this class by value; a UnityEvent field (of any subclass) is each copy's own.</summary>
         public static bool IsSerializableClass(Type t)
         {
-            return t.IsClass && !typeof(Object).IsAssignableFrom(t) && (t.IsDefined(typeof(SerializableAttribute), false) || IsStandInType(t)) && !typeof(Delegate).IsAssignableFrom(t);
+            return t.IsClass && !typeof(Object).IsAssignableFrom(t) && (t.IsDefined(typeof(SerializableAttribute), false) || IsStandInType(t) || typeof(Events.UnityEventBase).IsAssignableFrom(t)) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         /// <summary>Copies a stored value; references to objects found in the map are pointed at their copies.</summary>

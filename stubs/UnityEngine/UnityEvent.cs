@@ -22,10 +22,12 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() { Listeners.Clear(); }
         public int GetPersistentEventCount() { return 0; }
 
+        /// <summary>Calls the listeners in order; as under Unity, one whose target is a destroyed UnityEngine.Object is skipped.</summary>
         protected void Raise(params object[] args)
         {
             foreach (var d in Listeners.ToArray())
             {
+                if (d.Target is Object o && o == null) continue;
                 try
                 {
                     d.DynamicInvoke(args);

@@ -72,9 +72,10 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void F2RenamesTheSelectedObjectInItsRow()
+        public void F2RenamesTheSelectedObjectInItsRowAlone()
         {
             var pump = AddObject<XRObject>("Pump");
+            var valve = AddObject<XRObject>("Valve");
             Hierarchy.TreeView.ExpandTo(pump.transform, t => t.parent);
             Select(Selection, pump.transform);
             Focus(Hierarchy);
@@ -86,6 +87,9 @@ namespace ELNERA.Tests
             row.RenameField.EditInput.Input.text = "Main pump";
             row.RenameField.EditInput.Input.onEndEdit.Invoke("Main pump");
             Assert.Equal("Main pump", pump.name);
+            // Each row, copied from the row prefab, has its own rename event.
+            Assert.Equal("Valve", valve.name);
+            Assert.Equal("Plant", ActiveScene.name);
         }
 
         [Fact]

@@ -101,7 +101,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndItsMenuExitsToTheLobby()
+        public void APresentationLoadsAProjectOfflineSpawnsThePlayerAtHomeAndItsMenuExitsToTheLobbyFromWhereItStartsAgain()
         {
             StartScene();
             var project = new PhysicalXRFileProject(WriteProject(DataPath, "plant", "Plant"));
@@ -132,6 +132,11 @@ namespace ELNERA.Tests
             Assert.Null(loader.ActiveProject);
             Assert.False(PhotonNetwork.InRoom);
             Assert.True(PlayerController.Owner == null);
+
+            // The first scene's presentation, destroyed, no longer hears the loader.
+            loader.LoadProject(project, JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            Assert.True(Object.FindObjectOfType<PresentationScene>().Initialized);
             AssertNoOtherErrors();
         }
 
