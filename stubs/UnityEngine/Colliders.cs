@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collider and its shapes, Rigidbody and Collision: shapes give their
-// world bounds (a box from its own size, a mesh collider from its mesh) and
+// world bounds (a box from its own size, a mesh collider from its mesh, the MeshFilter's when added) and
 // answer rays against those bounds; a rigidbody keeps its values and moves only when told to.
 namespace UnityEngine
 {
@@ -47,6 +47,14 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
+
+        /// <summary>As under Unity, a mesh collider added to an object with a MeshFilter takes the filter's mesh.</summary>
+        internal override void Attach(GameObject go)
+        {
+            base.Attach(go);
+            if (go.TryGetComponent(out MeshFilter filter)) sharedMesh = filter.sharedMesh;
+        }
+
         protected override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds;
     }
 

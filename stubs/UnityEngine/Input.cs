@@ -37,7 +37,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
-        /// <summary>Buttons of Unity's default input settings map to keys; others are never pressed.</summary>
+        /// <summary>Buttons of Unity's default input settings and the project's (Shift, Control) map to keys; others are never pressed.</summary>
         public static bool GetButton(string buttonName) => StandInInput.ButtonKeys(buttonName).Exists(GetKey);
 
         public static float GetAxisRaw(string axisName) => StandInInput.Axis(axisName);
@@ -75,10 +75,9 @@ namespace UnityEngine
         public static void Type(string text) { _typed = text; _typedFrame = NextFrame; }
         public static void SetAxis(string axisName, float value) { Axes[axisName] = value; }
 
-        /// <summary>Releases every key and removes the input devices (the stand-in world's reset does it).</summary>
+        /// <summary>Releases every key (the stand-in world's reset does it).</summary>
         public static void Reset()
         {
-            InputSystem.InputSystem.RemoveAllDevices();
             Keys.Clear();
             Axes.Clear();
             _mousePosition = _previousMousePosition = Vector3.zero;
@@ -107,6 +106,8 @@ namespace UnityEngine
                 case "Jump": return new List<KeyCode> { KeyCode.Space };
                 case "Submit": return new List<KeyCode> { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
                 case "Cancel": return new List<KeyCode> { KeyCode.Escape };
+                case "Shift": return new List<KeyCode> { KeyCode.LeftShift, KeyCode.RightShift };
+                case "Control": return new List<KeyCode> { KeyCode.LeftControl, KeyCode.RightControl };
                 default: return new List<KeyCode>();
             }
         }

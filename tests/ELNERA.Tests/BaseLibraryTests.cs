@@ -10,7 +10,6 @@ using ELNERA.XRProj;
 using ELNERA.XRProjBase;
 using TMPro;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -245,8 +244,6 @@ namespace ELNERA.Tests
         [Fact]
         public void DoubleClickWithAltRefocusesOnTheObjectUnderThePointer()
         {
-            InputSystem.AddDevice<Mouse>();
-            InputSystem.AddDevice<Keyboard>();
             var camera = Create<Camera>("Camera");
             camera.transform.position = new Vector3(0, 0, -10);
             camera.gameObject.AddComponent<MonitorCameraInput>();

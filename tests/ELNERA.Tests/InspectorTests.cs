@@ -311,9 +311,6 @@ namespace ELNERA.Tests
 
             // The viewport's camera comes to rest on the new object first.
             for (var i = 0; i < 60; i++) StandInEngine.Step();
-            // A desktop's mouse and keyboard, over the viewport.
-            UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Mouse>();
-            UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Keyboard>();
             var viewport = CameraViewport.Current;
             ((UnityEngine.EventSystems.IPointerEnterHandler) viewport).OnPointerEnter(null);
             var world = polygon.transform.TransformPoint(corner);

@@ -32,9 +32,9 @@ namespace ELNERA.Tests
 
         /// <summary>
         /// A "Pump" scene: a Body node with a red triangle, and a Door under it that the "Open"
-        /// animation moves for two seconds.
+        /// animation (unless left out) moves for two seconds.
         /// </summary>
-        internal static byte[] BuildGlb()
+        internal static byte[] BuildGlb(bool animated = true)
         {
             var model = ModelRoot.CreateModel();
             var body = model.UseScene("Pump").CreateNode("Body");
@@ -56,7 +56,7 @@ namespace ELNERA.Tests
             primitive.Material = red;
             body.Mesh = primitive.LogicalParent;
 
-            model.CreateAnimation("Open").CreateTranslationChannel(door, new Dictionary<float, Num.Vector3>
+            if (animated) model.CreateAnimation("Open").CreateTranslationChannel(door, new Dictionary<float, Num.Vector3>
             {
                 [0] = new Num.Vector3(1, 0, 0), [2] = new Num.Vector3(1, 0, 2)
             });

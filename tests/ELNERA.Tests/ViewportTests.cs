@@ -92,6 +92,50 @@ namespace ELNERA.Tests
             Assert.Equal(new[] { "Pump", "Valve" }, Selection.Selected.Select(t => t.name).OrderBy(n => n));
         }
 
+        [Fact]
+        public void AnImportedModelClickedIsSelectedAndShiftClickAddsASecondWhileThePointerOverTheViewportLogsNoError()
+        {
+            var viewport = View<ViewportView>();
+            // The pointer over the viewport: its camera input reads the desktop's mouse and keyboard each frame.
+            ((IPointerEnterHandler)viewport.cameraViewport).OnPointerEnter(null);
+            StandInInput.MoveMouse(Screen(0.5f, 0.5f));
+            StandInEngine.Run(5);
+            var glb = Path.Combine(DataPath, "Pump.glb");
+            File.WriteAllBytes(glb, ModelImportTests.BuildGlb(false));
+            Container.Resolve<ModelLibraryManager>().Convert(glb);
+            var item = Assert.Single(View<LibraryModelView>().GetModels());
+            Assert.True(Pump(() => item.Data.IsComplete));
+            var drag = Container.Resolve<DragAndDropService>();
+            // Dropped twice on the viewport, one after the other (the model has no animations).
+            for (var count = 1; count <= 2; count++)
+            {
+                drag.BeginDrag(new DragData(new[] { item.transform }));
+                drag.EndDrag(Over(viewport));
+                Assert.True(Pump(() => ActiveScene.GetComponentsInChildren<XRModel>().Length == count));
+            }
+            var models = ActiveScene.GetComponentsInChildren<XRModel>();
+            models[0].Position = new Vector3(-2, 0, 0);
+            models[1].Position = new Vector3(1, 0, 0);
+            // The parts that hold the triangle, clicked at its mesh's centre.
+            var bodies = models.Select(m => m.GetComponentsInChildren<XRModelPart>().Single(p => p.name == "Body").transform).ToArray();
+            var selection = viewport.GetComponent<ViewportSelection>();
+            void Click(Transform body)
+            {
+                Vector2 point = viewport.cameraViewport.Camera.WorldToScreenPoint(body.TransformPoint(body.GetComponent<MeshFilter>().sharedMesh.bounds.center));
+                StandInInput.MoveMouse(point);
+                selection.OnPointerClick(Pointer(point));
+            }
+
+            Click(bodies[0]);
+            Assert.Equal(new[] { bodies[0] }, Selection.Selected);
+            StandInInput.SetKey(KeyCode.RightShift, true);
+            StandInEngine.Step();
+            Click(bodies[1]);
+            Assert.Equal(bodies, Selection.Selected);
+            // The only error is the storage's refusal (nobody is signed in).
+            Assert.All(Errors, e => Assert.Equal("RestException: UserNotLoggedIn", e));
+        }
+
         /// <summary>
         /// Drags the move handle's X axis 100 pixels to the right: the handle is drawn 100 pixels
         /// long from the selection's centre, which is the screen's centre here.
