@@ -83,16 +83,6 @@ namespace ELNERA.XRPlatform
             _createRoomPanel.OnClickCreate += RaiseJoinEvent;
         }
 
-        /// <summary>
-        /// The connection and the match maker outlive the scene: a destroyed lobby stops following
-        /// them, so it schedules no more reconnects.
-        /// </summary>
-        private void OnDestroy()
-        {
-            _connection.OnDisconnect.RemoveListener(OnDisconnect);
-            _matchMaker.OnUpdateRoomList.RemoveListener(OnRoomListChange);
-        }
-
         private void LoadNickName()
         {
             _nicknameInput.text = _userManager.GetNickName();

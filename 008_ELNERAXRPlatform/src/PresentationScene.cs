@@ -53,14 +53,6 @@ namespace ELNERA.XRPlatform
 		}
 
 		/// <summary>
-		/// The loader outlives the scene: a later presentation's load must not reach this one.
-		/// </summary>
-		void OnDestroy()
-		{
-			_loader.OnFinishLoad.RemoveListener(Init);
-		}
-
-		/// <summary>
 		/// Index must be within AllScenes; out-of-range values throw before any state or event
 		/// changes.
 		/// </summary>
