@@ -73,6 +73,7 @@ namespace ELNERA.Host
             Object3D("PresentationConnection", root.transform, typeof(PresentationConnection));
             var canvas = Root("Canvas", typeof(Canvas));
             BuildMenu(canvas.transform);
+            PresentationMedia.Build(root.transform, canvas.transform);
 
             BuildSpawner(root.transform, null);
             sceneContext.Installers = new MonoInstaller[] { sceneInstaller, baseVR, animation, procedures, extras, paint };

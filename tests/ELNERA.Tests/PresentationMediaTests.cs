@@ -1,0 +1,64 @@
+using System.IO;
+using System.Linq;
+using ELNERA.BaseUnity;
+using ELNERA.BaseVR;
+using ELNERA.XRPlatform;
+using ELNERA.XRProj;
+using ELNERA.XRProjBase;
+using UnityEngine;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace ELNERA.Tests
+{
+    /// <summary>
+    /// The shared screen's media in the host's Presentation scene, with a project loaded offline:
+    /// the presentation's media panel and the snapshots.
+    /// </summary>
+    public class PresentationMediaTests : LicenseSceneTest
+    {
+        /// <summary>A project whose scene holds an exposed picture, saved as the editor saves it, then presented offline.</summary>
+        private void PresentProjectWithPicture()
+        {
+            StartScene();
+            var texture = new Texture2D(4, 2);
+            var photo = MediaAsset.Create<ImageAsset>(texture, "photo-1", "photo.png");
+            var scene = XRSceneEditorUtils.CreateEmptyScene("Plant");
+            var plane = MediaObject.Create<ImageMediaObject>(photo);
+            plane.Exposed = true;
+            plane.transform.SetParent(scene.transform, false);
+            var project = new PhysicalXRFileProject { Path = Path.Combine(DataPath, "plant.xrf"), Name = "Plant" };
+            var editor = new XRProjectEditor(project);
+            XRSceneEditorUtils.CreateAndAddSceneAsset(scene, editor);
+            editor.AddAsset(photo, texture.EncodeToPNG());
+            var save = scene.Save();
+            editor.UpdateAssetFile(project.Id, save.Content, save.Dependencies);
+            var saving = editor.SaveProjectAsync().AsTask();
+            Assert.True(Pump(() => saving.IsCompleted));
+            Object.DestroyImmediate(scene.gameObject);
+
+            var loader = ProjectContext.Instance.Container.Resolve<PresentationLoader>();
+            loader.LoadProject(new PhysicalXRFileProject(project.Path), JoinPresentationOptions.Offline, false);
+            Assert.True(Pump(() => PlayerController.Owner != null, 30));
+            StandInEngine.Run(2);
+        }
+
+        [Fact]
+        public void APictureOfTheProjectPickedInTheMediaPanelShowsOnTheSharedScreen()
+        {
+            PresentProjectWithPicture();
+            var panel = Object.FindObjectOfType<PresentationMediaPanel>();
+            var screen = Object.FindObjectOfType<CanvasScreen>();
+            var thumb = panel.GetComponentsInChildren<MediaThumbnail>().Single(t => t.Id == "photo-1");
+
+            thumb.RadioBtn.OnPointerClick(null);
+
+            Assert.True(screen.IsVisible);
+            Assert.Equal(("Presentation", "photo-1"), (screen.CurrentMediaSource, screen.CurrentMediaId));
+            var playback = Assert.IsType<ImagePlayback>(screen.Player.CurrentPlayback);
+            Assert.Equal(4, playback.ImageDisplay.texture.width);
+            Assert.True(thumb.RadioBtn.IsSelected);
+        }
+    }
+}
