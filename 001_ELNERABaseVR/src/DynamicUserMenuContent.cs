@@ -14,6 +14,9 @@ namespace ELNERA.BaseVR
             PlayerController.OnPlayerInstanced.AddListener(OnPlayerInstanced);
         }
 
+        // The event is static: a menu content left behind by a scene would spawn into the next scene's players.
+        protected virtual void OnDestroy() => PlayerController.OnPlayerInstanced.RemoveListener(OnPlayerInstanced);
+
         private void OnPlayerInstanced(PlayerController player)
         {
             if (player is VRPlayer vrPlayer)

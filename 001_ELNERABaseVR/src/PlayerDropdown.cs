@@ -7,7 +7,8 @@ using UnityEngine.Events;
 namespace ELNERA.BaseVR
 {
     /// <summary>
-    /// A dropdown of the other players in the room, with "all of them" as its first option. It
+    /// A dropdown of the players in the room (the local one among them, which the meeting control
+    /// panel leaves out of what it blocks), with "all of them" as its first option. It
     /// refreshes as players come and go, keeping the selected player when it can.
     /// </summary>
     [RequireComponent(typeof(TMP_Dropdown))]
@@ -49,7 +50,7 @@ namespace ELNERA.BaseVR
             var selected = Selected;
             _players.Clear();
             // A player being destroyed is still in the list when the event is raised.
-            _players.AddRange(PlayerController.All.Where(p => p != null && !p.IsOwner));
+            _players.AddRange(PlayerController.All.Where(p => p != null));
             Dropdown.ClearOptions();
             Dropdown.AddOptions(new[] { _allPlayersLabel }.Concat(_players.Select(p => p.UserName)).ToList());
             var index = selected == null ? 0 : _players.IndexOf(selected) + 1;

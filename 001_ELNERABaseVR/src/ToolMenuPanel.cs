@@ -4,15 +4,18 @@ using Zenject;
 namespace ELNERA.BaseVR
 {
     /// <summary>
-    /// A user menu panel for one of the player's tools: when the player's container creates it,
-    /// the panel is handed the player's tool of that type, before its Awake and Start.
+    /// A user menu panel for one of the player's tools: when the player's container has injected
+    /// the panel, it is handed the player's tool of that type as it wakes, before its Start.
     /// </summary>
     public abstract class ToolMenuPanel<T> : MonoBehaviour where T : Tool
     {
         [Inject]
-        private void InjectTool(PlayerController player)
+        private PlayerController _player;
+
+        // Not an inject method: a panel's own inject methods (SnapshotPanel's) run after its base's.
+        private void Awake()
         {
-            Initialize(player.GetComponentInChildren<T>(true));
+            Initialize(_player.GetComponentInChildren<T>(true));
         }
 
         protected abstract void Initialize(T tool);

@@ -34,7 +34,7 @@ namespace ELNERA.BaseVR
         {
             var tab = _tabPrefab != null
                 ? Instantiate(_tabPrefab, _tabRoot != null ? _tabRoot : transform)
-                : new GameObject(tabId).AddComponent<UserMenuTab>();
+                : new GameObject(tabId, typeof(UITooltip)).AddComponent<UserMenuTab>();
             if (_tabPrefab == null) tab.transform.SetParent(_tabRoot != null ? _tabRoot : transform, false);
             if (panel != null) panel.transform.SetParent(_contentRoot != null ? _contentRoot : transform, false);
             tab.Setup(this, tabId, icon, panel, order, isPrimary);

@@ -16,7 +16,10 @@ namespace UnityEngine
         private Quaternion _localRotation = Quaternion.identity;
         private Vector3 _localScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
+        private bool _hasChanged;
+
+        /// <summary>Set by a change of the transform or of any of its parents, as Unity marks the hierarchy below.</summary>
+        public bool hasChanged { get => _hasChanged; set { _hasChanged = value; if (value) foreach (var child in Children) child.hasChanged = true; } }
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => Children.Count;
