@@ -88,6 +88,7 @@ namespace ELNERA.Host
             eye.tag = "MainCamera";
             var head = Object3D("Head", player.transform, typeof(PlayerHead));
             Object3D("Voice", player.transform, typeof(XRVoicePlayer));
+            PlayerMenus.Build(player.transform, eye.transform);
             var installer = player.AddComponent<BasePlayerInstaller>();
             Set(installer, "_eye", eye.GetComponent<Camera>());
             Set(installer, "_head", head.GetComponent<PlayerHead>());

@@ -20,11 +20,18 @@ namespace ELNERA.Host
         public static void Build(Transform root, Transform canvas)
         {
             // The panel that a VR player's menu copies waits under a holder that is off, as an asset would.
+            AddMedia(root);
+            Object3D("Presentation", root.GetComponentInChildren<MediaManager>(true).transform, typeof(PresentationMediaSource));
+            MediaPanel<PresentationMediaPanel>("PresentationMediaPanel", canvas).MediaSourceId = "Presentation";
+            Object3D("NetScreenshot", root, typeof(NetScreenshot));
+        }
+
+        /// <summary>The sources and playbacks that a scene with a shared screen has (the meeting's too).</summary>
+        internal static void AddMedia(Transform root)
+        {
             var templates = Inactive("MediaTemplates", root).transform;
             AddSources(root.GetComponentInChildren<MediaManager>(true), templates);
             AddPlaybacks(root.GetComponentInChildren<CanvasScreen>(true).Player);
-            MediaPanel<PresentationMediaPanel>("PresentationMediaPanel", canvas).MediaSourceId = "Presentation";
-            Object3D("NetScreenshot", root, typeof(NetScreenshot));
         }
 
         /// <summary>
@@ -40,7 +47,6 @@ namespace ELNERA.Host
             videos.Assets = new VideoAssetInfo[0];
             Set(videos, "_id", "Videos");
             Object3D("Snapshots", manager.transform, typeof(SnapshotMediaSource));
-            Object3D("Presentation", manager.transform, typeof(PresentationMediaSource));
             var streaming = Object3D("StreamingAssets", manager.transform, typeof(StreamingAssetsMediaSource), typeof(MediaSourceMenuCreator));
             var reference = ScriptableObject.CreateInstance<UserMenuContentReference>();
             reference.TabId = reference.TabTitle = "Media";

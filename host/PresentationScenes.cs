@@ -74,6 +74,7 @@ namespace ELNERA.Host
             var canvas = Root("Canvas", typeof(Canvas));
             BuildMenu(canvas.transform);
             PresentationMedia.Build(root.transform, canvas.transform);
+            PlayerMenus.BuildPaintPools(root.transform);
 
             BuildSpawner(root.transform, null);
             sceneContext.Installers = new MonoInstaller[] { sceneInstaller, baseVR, animation, procedures, extras, paint };
@@ -191,7 +192,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The shared screen: its collider, its canvas with a display group, the media player (with its user-camera playback) and the broadcast camera.</summary>
-        private static CanvasScreen BuildCanvasScreen(Transform parent)
+        internal static CanvasScreen BuildCanvasScreen(Transform parent)
         {
             var screen = Object3D("CanvasScreen", parent, typeof(BoxCollider), typeof(CanvasScreen)).GetComponent<CanvasScreen>();
             Child("Canvas", screen.transform, typeof(Canvas), typeof(DisplayGroup));
@@ -228,7 +229,7 @@ namespace ELNERA.Host
         {
             var context = new GameObject("SceneContext");
             context.SetActive(false);
-            context.AddComponent<SceneContext>();
+            PlayerMenus.BuildMeetingBindings(context.AddComponent<SceneContext>());
             var home = Object3D("Home", null);
             home.SetActive(false);
             home.tag = "Home";

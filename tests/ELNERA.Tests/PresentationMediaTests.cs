@@ -60,5 +60,23 @@ namespace ELNERA.Tests
             Assert.Equal(4, playback.ImageDisplay.texture.width);
             Assert.True(thumb.RadioBtn.IsSelected);
         }
+
+        [Fact]
+        public void TheSnapshotToolPickedInTheDesktopMenuTakesASnapshotThatIsListedAndShown()
+        {
+            PresentProjectWithPicture();
+            var player = PlayerController.Owner;
+            var screen = Object.FindObjectOfType<CanvasScreen>();
+            PlayerMenuTests.PickTool(player, "snapshot");
+
+            PlayerMenuTests.Click("Right/ActionButton");
+
+            var list = player.GetComponentInChildren<SnapshotListView>(true);
+            var snapshot = Assert.Single(list);
+            Assert.Equal((SnapshotMediaSource.ID, snapshot.Id), (screen.CurrentMediaSource, screen.CurrentMediaId));
+            Assert.Same(snapshot.Data, Assert.IsType<ImagePlayback>(screen.Player.CurrentPlayback).ImageDisplay.texture);
+            snapshot.DeleteButton.onClick.Invoke();
+            Assert.Empty(list);
+        }
     }
 }
