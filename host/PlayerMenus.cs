@@ -19,7 +19,8 @@ namespace ELNERA.Host
     /// (controllers read through the input asset's "Left" and "Right" actions) with the tools that
     /// their tool managers switch, and its desktop menu (the players list, and the user menu whose
     /// panels switch and set the tools, control the meeting and follow a guided procedure); and, in
-    /// the Presentation scene, the stroke pool and ruler that the paint tools take (no layout, no art).
+    /// the scenes, what the tools take: the stroke pool and ruler, and the Meeting's bindings (no
+    /// layout, no art).
     /// </summary>
     public static class PlayerMenus
     {

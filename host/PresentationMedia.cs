@@ -12,7 +12,8 @@ namespace ELNERA.Host
     /// Unity's part of the Presentation scene's media: the sources beside the user cameras (the
     /// project's textures and videos, the StreamingAssets folder, the snapshots and the
     /// presentation's exposed media), the shared screen's playbacks for each kind of media, the
-    /// panel that picks the presentation's media and the screenshot sender (no layout, no art).
+    /// menu section whose panel picks the presentation's media, and the screenshot sender (no
+    /// layout, no art).
     /// </summary>
     public static class PresentationMedia
     {
@@ -22,7 +23,12 @@ namespace ELNERA.Host
             // The panel that a VR player's menu copies waits under a holder that is off, as an asset would.
             AddMedia(root);
             Object3D("Presentation", root.GetComponentInChildren<MediaManager>(true).transform, typeof(PresentationMediaSource));
-            MediaPanel<PresentationMediaPanel>("PresentationMediaPanel", canvas).MediaSourceId = "Presentation";
+            // The presentation's media are a section of its menu's side panel.
+            var section = Child("Media", canvas.GetComponentInChildren<PresentationMenuPanel>(true).transform, typeof(PresentationMenuContent)).GetComponent<PresentationMenuContent>();
+            section.Descrption = "Media";
+            var panel = MediaPanel<PresentationMediaPanel>("PresentationMediaPanel", section.transform);
+            panel.MediaSourceId = "Presentation";
+            panel.GetComponent<DisplayGroup>().StartVisible = true;
             Object3D("NetScreenshot", root, typeof(NetScreenshot));
         }
 

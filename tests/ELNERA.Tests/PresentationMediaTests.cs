@@ -48,9 +48,10 @@ namespace ELNERA.Tests
         public void APictureOfTheProjectPickedInTheMediaPanelShowsOnTheSharedScreen()
         {
             PresentProjectWithPicture();
-            var panel = Object.FindObjectOfType<PresentationMediaPanel>();
             var screen = Object.FindObjectOfType<CanvasScreen>();
-            var thumb = panel.GetComponentsInChildren<MediaThumbnail>().Single(t => t.Id == "photo-1");
+            Object.FindObjectOfType<PresentationMenu>().GetComponentsInChildren<PresentationMenuButton>()
+                .Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Media").onClick.Invoke();
+            var thumb = Object.FindObjectOfType<PresentationMediaPanel>().GetComponentsInChildren<MediaThumbnail>().Single(t => t.Id == "photo-1");
 
             thumb.RadioBtn.OnPointerClick(null);
 
