@@ -129,7 +129,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The controllers' actions, one per button, axis and pose, in a map for each hand.</summary>
-        private static InputActionAsset InputAsset()
+        internal static InputActionAsset InputAsset()
         {
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             var names = Enum.GetNames(typeof(ButtonId)).Select(n => n + "Button")
@@ -142,14 +142,14 @@ namespace ELNERA.Host
             return asset;
         }
 
-        private static T Renderer<T>(string name, Transform parent) where T : Component
+        internal static T Renderer<T>(string name, Transform parent) where T : Component
         {
             var renderer = Object3D(name, parent, typeof(T)).GetComponent<T>();
             (renderer as Renderer ?? renderer.GetComponent<Renderer>()).material = new Material((Shader)null);
             return renderer;
         }
 
-        private static void BuildLaser(LaserTool tool)
+        internal static void BuildLaser(LaserTool tool)
         {
             var laser = tool.GetComponent<Laser>();
             laser.Cursor = Renderer<SpriteRenderer>("Cursor", tool.transform);
@@ -163,7 +163,7 @@ namespace ELNERA.Host
             Set(tool, "_controllerAdpater", Object3D("Adapter", tool.transform));
         }
 
-        private static void BuildTeleporter(TeleporterTool tool)
+        internal static void BuildTeleporter(TeleporterTool tool)
         {
             var teleporter = tool.Teleporter = tool.GetComponent<Teleporter>();
             teleporter.DestinationGizmo = Object3D("Destination", tool.transform, typeof(TrailDestinationGizmo)).GetComponent<TrailDestinationGizmo>();
@@ -174,7 +174,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The paint tool's pen, eraser and measure, each acting on the hand's controller.</summary>
-        private static void BuildPaint(Write3DTool tool, VRController hand)
+        internal static void BuildPaint(Write3DTool tool, VRController hand)
         {
             var pen = Object3D("Pen", tool.transform, typeof(Pen3D)).GetComponent<Pen3D>();
             pen.PenModel = Object3D("PenModel", pen.transform, typeof(PenModel)).GetComponent<PenModel>();
@@ -192,7 +192,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The snapshot tool's camera with its render target and preview, and its zoom slider.</summary>
-        private static void BuildSnapshot(SnapshotTool tool)
+        internal static void BuildSnapshot(SnapshotTool tool)
         {
             var camera = tool.Camera = Object3D("SnapshotCamera", tool.transform, typeof(Camera), typeof(SnapshotCamera)).GetComponent<SnapshotCamera>();
             camera.Camera = camera.GetComponent<Camera>();
@@ -204,7 +204,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The user menu with its tab template (a tab with its tooltip), tabs and contents; the menu tool shows and hides it.</summary>
-        private static UserMenu BuildUserMenu(Transform menu)
+        internal static UserMenu BuildUserMenu(Transform menu)
         {
             var userMenu = Child("UserMenu", menu, typeof(BoxCollider), typeof(UserMenu)).GetComponent<UserMenu>();
             Set(userMenu, "_menuCollider", userMenu.GetComponent<BoxCollider>());
