@@ -14,7 +14,7 @@ using PresentationScene = ELNERA.XRPlatform.PresentationScene;
 
 namespace ELNERA.Tests
 {
-    /// <summary>The presentation's players as the host's Presentation scene spawns them, started from the Lobby's editor.</summary>
+    /// <summary>The VR player as the host's Presentation scene spawns it, started from the Lobby's editor (no headset: its controllers read what the test gives them).</summary>
     public class VRPlayerTests : EditorSceneTest
     {
         [Fact]
