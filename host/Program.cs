@@ -6,11 +6,12 @@ using UnityEngine;
 namespace ELNERA.Host
 {
     /// <summary>
-    /// Unity's part of starting the program: opens the License scene (or the scene that the second
-    /// argument names, such as "Connection") and runs the player loop, one frame per frame time,
-    /// until Application.Quit or the frame limit (the first argument, default 300). The REST
-    /// address (RestInstaller._apiUrl) is set to the refusing stand-in of the licence service on
-    /// this machine, whose storage path the project storage's replacement answers.
+    /// Unity's part of starting the program: opens the License scene (or BaseVR's Connection scene,
+    /// when the second argument is "Connection"; never a scene behind the licence) and runs the
+    /// player loop, one frame per frame time, until Application.Quit or the frame limit (the first
+    /// argument, default 300). The REST address (RestInstaller._apiUrl) is set to the refusing
+    /// stand-in of the licence service on this machine, whose storage path the project storage's
+    /// replacement answers.
     /// </summary>
     public static class Program
     {
@@ -24,7 +25,7 @@ namespace ELNERA.Host
             using var storage = new ProjectStorage.ProjectStorageService(licenseService.ApiUrl + "/v1/storage", System.IO.Path.Combine(Application.persistentDataPath, "ProjectStorage"));
             storage.AddStorage("projects", "Projects");
             Console.WriteLine($"[host] project storage at {storage.Url}, its files in {storage.Folder}");
-            LicenseScene.Open(licenseService.ApiUrl, args.Length > 1 ? args[1] : null);
+            LicenseScene.Open(licenseService.ApiUrl, args.Length > 1 && args[1] == ConnectionScene.Name ? ConnectionScene.Name : null);
 
             var clock = Stopwatch.StartNew();
             var frames = 0;
