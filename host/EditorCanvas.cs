@@ -46,6 +46,8 @@ namespace ELNERA.Host
             var procedures = Node("Procedures", editor.transform, typeof(AnimationPlayer), typeof(ProceduresPlayer)).GetComponent<ProceduresPlayer>();
             var proceduresInstaller = editor.AddComponent<ProceduresPlayerInstaller>();
             Set(proceduresInstaller, "_player", procedures);
+            // The players that the scene's animation player tools and triggers borrow.
+            Node("AnimationPlayerPool", editor.transform, typeof(AnimationPlayerPool));
 
             // The editor's scene objects.
             var scene = Node("EditorScene", editor.transform, typeof(EditorScene), typeof(UndoManager), typeof(SelectionManager),

@@ -56,7 +56,7 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void TheDummyIsAddedWithItsSixHandlesAndUndoneInOneStep()
+        public void TheDummyWithItsSixHandlesAndAnAnimationPlayerAreAddedAndUndoneInOneStep()
         {
             Drag(Row("Dummy"), View<ViewportView>());
 
@@ -66,6 +66,12 @@ namespace ELNERA.Tests
             Assert.NotNull(View<HierarchyView>().TreeView.GetItemContainer(dummy.transform));
             Undo.TryUndo();
             Assert.True(dummy == null);
+
+            // The animation player tool gives back the player it took from the scene's pool.
+            Drag(Row("AnimationPlayer"), View<ViewportView>());
+            Undo.TryUndo();
+            StandInEngine.Step();
+            Assert.All(Errors, e => Assert.Equal("RestException: UserNotLoggedIn", e));
         }
 
         [Fact]
