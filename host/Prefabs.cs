@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
 using ELNERA.Utilities;
@@ -85,15 +86,16 @@ namespace ELNERA.Host
         }
 
         /// <summary>
-        /// The monitor player: its eye is the navigation camera, and its voice in the call; its own
+        /// The monitor player: its eye is the navigation camera with the desktop's mouse and keyboard
+        /// navigation, and its voice in the call; its own
         /// context (BasePlayerInstaller) gives the player its eye, head and voice.
         /// </summary>
         private static GameObject BuildScreenPlayer(Transform parent)
         {
             var player = Object3D("ScreenPlayer", parent, typeof(PhotonView), typeof(ScreenPlayer));
-            var eye = Object3D("Eye", player.transform, typeof(Camera), typeof(NavigationCamera));
+            var eye = Object3D("Eye", player.transform, typeof(Camera), typeof(NavigationCamera), typeof(XRProj.MonitorCameraInput));
             eye.tag = "MainCamera";
-            var head = Object3D("Head", player.transform, typeof(PlayerHead));
+            var head = Head(player.transform);
             Object3D("Voice", player.transform, typeof(XRVoicePlayer));
             PlayerMenus.Build(player.transform, eye.transform);
             var installer = player.AddComponent<BasePlayerInstaller>();
@@ -101,6 +103,16 @@ namespace ELNERA.Host
             Set(installer, "_head", head.GetComponent<PlayerHead>());
             player.AddComponent<GameObjectContext>().Installers = new MonoInstaller[] { installer };
             return player;
+        }
+
+        /// <summary>A player's head: its name and the container of its user camera's video, shown while the camera is on.</summary>
+        internal static GameObject Head(Transform player, params Type[] components)
+        {
+            var head = Object3D("Head", player, components.Prepend(typeof(PlayerHead)).ToArray()).GetComponent<PlayerHead>();
+            head.NameText = Object3D("Name", head.transform, typeof(TMPro.TextMeshPro)).GetComponent<TMPro.TextMeshPro>();
+            head.VideoOutputContainer = Object3D("Video", head.transform, typeof(agora_gaming_rtc.VideoSurface));
+            head.VideoOutputContainer.SetActive(false);
+            return head.gameObject;
         }
 
         internal static GameObject Object3D(string name, Transform parent, params Type[] components)

@@ -30,7 +30,7 @@ namespace ELNERA.Host
             var vr = player.GetComponent<VRPlayer>();
             var eye = Object3D("Eye", player.transform, typeof(Camera), typeof(VRInputModule));
             eye.tag = "MainCamera";
-            var head = Object3D("Head", player.transform, typeof(PlayerHead), typeof(PlayerLimb));
+            var head = Head(player.transform, typeof(PlayerLimb));
             head.GetComponent<PlayerLimb>().Type = LimbType.Head;
             Object3D("Voice", player.transform, typeof(XRVoicePlayer));
             Set(vr, "_fader", Child("Fader", eye.transform, typeof(Image), typeof(ScreenFader)).GetComponent<ScreenFader>());

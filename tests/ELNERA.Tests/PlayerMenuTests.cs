@@ -108,5 +108,21 @@ namespace ELNERA.Tests
             dropdown.value = 0;
             Assert.True(mute.interactable);
         }
+
+        [Fact]
+        public void ThePlayersMenuLocksTheViewOnTheChosenPlayerAndUnlocksIt()
+        {
+            var player = (ScreenPlayer)Present();
+            var view = player.GetComponentInChildren<DesktopPlayerMenuView>(true);
+            var input = player.Eye.GetComponent<Utilities.NavigationCameraInput>();
+
+            view.PlayerList.GetComponent<TMP_Dropdown>().value = 1;
+            Assert.True(view.GoTo.interactable && view.LockTo.interactable);
+            // Locked, the view follows the player's head (hidden) and the mouse no longer moves it.
+            view.LockTo.isOn = true;
+            Assert.False(input.enabled || player.Head.VideoOutputContainer.activeSelf);
+            view.LockTo.isOn = false;
+            Assert.True(input.enabled);
+        }
     }
 }
