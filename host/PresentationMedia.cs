@@ -20,7 +20,8 @@ namespace ELNERA.Host
         /// <summary>Adds the media to the scene's media manager, shared screen and canvas.</summary>
         public static void Build(Transform root, Transform canvas)
         {
-            // The panel that a VR player's menu copies waits under a holder that is off, as an asset would.
+            // The panel that a VR player's menu copies waits out of the scene, under a holder that is off,
+            // as an asset would (the scene context injects all that its scene holds, switched off or not).
             AddMedia(root);
             Object3D("Presentation", root.GetComponentInChildren<MediaManager>(true).transform, typeof(PresentationMediaSource));
             // The presentation's media are a section of its menu's side panel.
@@ -35,8 +36,9 @@ namespace ELNERA.Host
         /// <summary>The sources and playbacks that a scene with a shared screen has (the meeting's too).</summary>
         internal static void AddMedia(Transform root)
         {
-            var templates = Inactive("MediaTemplates", root).transform;
-            AddSources(root.GetComponentInChildren<MediaManager>(true), templates);
+            var templates = Inactive("MediaTemplates", null);
+            Object.DontDestroyOnLoad(templates);
+            AddSources(root.GetComponentInChildren<MediaManager>(true), templates.transform);
             AddPlaybacks(root.GetComponentInChildren<CanvasScreen>(true).Player);
         }
 

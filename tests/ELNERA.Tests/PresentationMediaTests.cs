@@ -79,5 +79,36 @@ namespace ELNERA.Tests
             snapshot.DeleteButton.onClick.Invoke();
             Assert.Empty(list);
         }
+
+        [Fact]
+        public void TheVRPlayersMediaTabListsAPdfOfTheStreamingAssetsOnceAndShowsItOnTheSharedScreen()
+        {
+            var pdf = Path.Combine(Application.streamingAssetsPath, "manual.pdf");
+            var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+            builder.AddPage(200, 300);
+            builder.AddPage(400, 100);
+            File.WriteAllBytes(pdf, builder.Build());
+            try
+            {
+                StartScene();
+                ProjectContext.Instance.Container.Resolve<PresentationLoader>().LoadProject(
+                    new PhysicalXRFileProject(SceneTests.WriteProject(DataPath, "plant", "Plant")), JoinPresentationOptions.Offline, true);
+                Assert.True(Pump(() => PlayerController.Owner != null, 30));
+                var menu = Assert.IsType<VRPlayer>(PlayerController.Owner).UserMenu;
+                PlayerMenuTests.Click("Left/MenuButton");
+                var tab = Assert.Single(menu.Tabs);
+                tab.Select();
+
+                Assert.Single(tab.Panel.GetComponentsInChildren<MediaThumbnail>()).RadioBtn.OnPointerClick(null);
+
+                var screen = Object.FindObjectOfType<CanvasScreen>();
+                Assert.Equal(("StreamingAssets", "manual.pdf"), (screen.CurrentMediaSource, screen.CurrentMediaId));
+                Assert.Equal(2, Assert.IsType<PDFMediaPlayback>(screen.Player.CurrentPlayback).PageCount);
+            }
+            finally
+            {
+                File.Delete(pdf);
+            }
+        }
     }
 }
