@@ -17,11 +17,13 @@ namespace ELNERA.Host
     /// </summary>
     public static class PresentationMedia
     {
+        // The panel that a VR player's menu copies waits out of every scene, made once under a holder
+        // that is off, as an asset would (a scene context injects all that its scene holds, switched off or not).
+        private static GameObject _templates;
+
         /// <summary>Adds the media to the scene's media manager, shared screen and canvas.</summary>
         public static void Build(Transform root, Transform canvas)
         {
-            // The panel that a VR player's menu copies waits out of the scene, under a holder that is off,
-            // as an asset would (the scene context injects all that its scene holds, switched off or not).
             AddMedia(root);
             Object3D("Presentation", root.GetComponentInChildren<MediaManager>(true).transform, typeof(PresentationMediaSource));
             // The presentation's media are a section of its menu's side panel.
@@ -36,9 +38,13 @@ namespace ELNERA.Host
         /// <summary>The sources and playbacks that a scene with a shared screen has (the meeting's too).</summary>
         internal static void AddMedia(Transform root)
         {
-            var templates = Inactive("MediaTemplates", null);
-            Object.DontDestroyOnLoad(templates);
-            AddSources(root.GetComponentInChildren<MediaManager>(true), templates.transform);
+            if (_templates == null)
+            {
+                _templates = Inactive("MediaTemplates", null);
+                Object.DontDestroyOnLoad(_templates);
+                MediaPanel<MediaPanel>("MediaPanel", _templates.transform);
+            }
+            AddSources(root.GetComponentInChildren<MediaManager>(true), _templates.GetComponentInChildren<MediaPanel>(true));
             AddPlaybacks(root.GetComponentInChildren<CanvasScreen>(true).Player);
         }
 
@@ -46,7 +52,7 @@ namespace ELNERA.Host
         /// Each source on its own object under the media manager, which they register with as they
         /// are injected; the StreamingAssets source offers its media panel in a VR player's menu.
         /// </summary>
-        private static void AddSources(MediaManager manager, Transform templates)
+        private static void AddSources(MediaManager manager, MediaPanel panel)
         {
             var textures = Object3D("ProjectTextures", manager.transform, typeof(ProjectTexturesSource)).GetComponent<ProjectTexturesSource>();
             textures.Assets = new TextureInfo[0];
@@ -58,7 +64,7 @@ namespace ELNERA.Host
             var streaming = Object3D("StreamingAssets", manager.transform, typeof(StreamingAssetsMediaSource), typeof(MediaSourceMenuCreator));
             var reference = ScriptableObject.CreateInstance<UserMenuContentReference>();
             reference.TabId = reference.TabTitle = "Media";
-            reference.ContentPanel = MediaPanel<MediaPanel>("MediaPanel", templates).GetComponent<DisplayGroup>();
+            reference.ContentPanel = panel.GetComponent<DisplayGroup>();
             streaming.GetComponent<MediaSourceMenuCreator>().Reference = reference;
         }
 
