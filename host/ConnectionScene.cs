@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Zenject;
 using static ELNERA.Host.LicenseScene;
 
 namespace ELNERA.Host
@@ -28,14 +27,7 @@ namespace ELNERA.Host
 
         private static void Build(string apiUrl)
         {
-            if (!ProjectContext.HasInstance)
-            {
-                BuildApplication(apiUrl);
-            }
-
-            var context = new GameObject("SceneContext");
-            context.SetActive(false);
-            context.AddComponent<SceneContext>();
+            var context = BeginScene(apiUrl);
 
             var canvas = Root("Canvas", typeof(Canvas));
             var window = Child("ConnectionWindow", canvas.transform, typeof(ConnectionWindow)).GetComponent<ConnectionWindow>();
