@@ -45,7 +45,8 @@ namespace ELNERA.Host
             window.VRToggle = Child("VR", panel, typeof(Toggle)).GetComponent<Toggle>();
             window.NameInput = LobbyScene.Input("Name", panel);
 
-            var selector = Child("Type", panel, typeof(TypeConnectionSelector)).GetComponent<TypeConnectionSelector>();
+            // Create, join and offline are one choice: the selector reacts only to the toggle switched on.
+            var selector = Child("Type", panel, typeof(TypeConnectionSelector), typeof(ToggleGroup)).GetComponent<TypeConnectionSelector>();
             selector.OnToggleChanged = new UnityEvent();
             var create = Child("CreatePanel", panel);
             var join = Child("JoinPanel", panel);
@@ -54,6 +55,7 @@ namespace ELNERA.Host
             Set(selector, "_offlineToogle", Child("Offline", selector.transform, typeof(Toggle)).GetComponent<Toggle>());
             Set(selector, "_createPanel", create.transform);
             Set(selector, "_joinPanel", join.transform);
+            foreach (var toggle in selector.GetComponentsInChildren<Toggle>(true)) toggle.group = selector.GetComponent<ToggleGroup>();
             selector.transform.Find("Create").GetComponent<Toggle>().isOn = true;
             window.TypeConnectionSelector = selector;
 

@@ -139,7 +139,9 @@ namespace ELNERA.Tests
             var window = Object.FindObjectOfType<ConnectionWindow>();
             window.NameInput.text = "Ana";
             window.RoomNameInput.text = "Review";
-            window.TypeConnectionSelector.transform.Find("Offline").GetComponent<Toggle>().isOn = offline;
+            // Create, join and offline are one choice: online is chosen again after offline.
+            window.TypeConnectionSelector.transform.Find("Offline").GetComponent<Toggle>().isOn = true;
+            window.TypeConnectionSelector.transform.Find(offline ? "Offline" : "Create").GetComponent<Toggle>().isOn = true;
             Assert.True(Pump(() => window.StartButton.interactable));
             Assert.Equal(offline ? "Offline" : "Connected", window.StatusText.text);
 
