@@ -3,12 +3,10 @@ using System.Linq;
 using ELNERA.BaseNetworking;
 using ELNERA.BaseUnity;
 using ELNERA.BaseVR;
-using ELNERA.XRProjBase;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using Zenject;
 using static ELNERA.Host.LicenseScene;
 using static ELNERA.Host.Prefabs;
 
@@ -19,8 +17,7 @@ namespace ELNERA.Host
     /// (controllers read through the input asset's "Left" and "Right" actions) with the tools that
     /// their tool managers switch, and its desktop menu (the players list, and the user menu whose
     /// panels switch and set the tools, control the meeting and follow a guided procedure); and, in
-    /// the scenes, what the tools take: the stroke pool and ruler, and the Meeting's bindings (no
-    /// layout, no art).
+    /// the scenes, what the tools take: the stroke pool and ruler (no layout, no art).
     /// </summary>
     public static class PlayerMenus
     {
@@ -67,31 +64,6 @@ namespace ELNERA.Host
             BuildPaint3DPanel(contents);
             BuildSnapshotPanel(contents);
             BuildProcedurePanels(contents);
-        }
-
-        /// <summary>
-        /// What the Meeting sub-scene binds for the players' tools and panels, as the Presentation
-        /// scene does: the shared screen with the media manager and the meeting controller
-        /// (BaseVRSceneInstaller), and the paint canvas, stroke pool and ruler pool (Paint3DInstaller).
-        /// </summary>
-        public static void BuildMeetingBindings(SceneContext context)
-        {
-            var root = context.transform;
-            var baseVR = context.gameObject.AddComponent<BaseVRSceneInstaller>();
-            Set(baseVR, "_canvasScreen", PresentationScenes.BuildCanvasScreen(root));
-            Set(baseVR, "_mediaManager", Object3D("MediaManager", root, typeof(MediaManager), typeof(UserCameraMediaSource)).GetComponent<MediaManager>());
-            Set(baseVR, "_remoteActions", Object3D("MeetingController", root, typeof(MeetingController)).GetComponent<MeetingController>());
-            PresentationMedia.AddMedia(root);
-            var paint = context.gameObject.AddComponent<Paint3DInstaller>();
-            Set(paint, "_strokePool", Object3D("Strokes", root, typeof(StrokePoolService)).GetComponent<StrokePoolService>());
-            Set(paint, "_canvas", Object3D("PaintCanvas", root, typeof(PaintCanvas3D)).GetComponent<PaintCanvas3D>());
-            var rulers = Object3D("Rulers", root, typeof(Ruler3DPool)).GetComponent<Ruler3DPool>();
-            var ruler = Object3D("Ruler", rulers.transform, typeof(Ruler3D));
-            ruler.SetActive(false);
-            Set(rulers, "_prefab", ruler.GetComponent<Ruler3D>());
-            Set(paint, "_rulerPool", rulers);
-            BuildPaintPools(root);
-            context.Installers = new MonoInstaller[] { baseVR, paint };
         }
 
         /// <summary>The scene's chalk stroke pool and its ruler's handles, line and label.</summary>

@@ -40,11 +40,7 @@ namespace ELNERA.Host
             var sceneInstaller = context.AddComponent<PresentationSceneInstaller>();
             Set(sceneInstaller, "_scene", scene);
 
-            var baseVR = context.AddComponent<BaseVRSceneInstaller>();
-            Set(baseVR, "_canvasScreen", BuildCanvasScreen(root.transform));
-            // The meeting projects a user's camera through the user-camera source.
-            Set(baseVR, "_mediaManager", Object3D("MediaManager", root.transform, typeof(MediaManager), typeof(UserCameraMediaSource)).GetComponent<MediaManager>());
-            Set(baseVR, "_remoteActions", Object3D("MeetingController", root.transform, typeof(MeetingController)).GetComponent<MeetingController>());
+            var baseVR = MeetingInstaller(context, root.transform);
 
             // The procedures player drives the scene's animation player.
             var players = Object3D("Players", root.transform, typeof(AnimationPlayer), typeof(ProceduresPlayer));
@@ -61,27 +57,45 @@ namespace ELNERA.Host
             hints.SetActive(false);
             Set(extras, "_hintsPrefab", hints.GetComponent<ProcedureHintsService>());
 
-            var paint = context.AddComponent<Paint3DInstaller>();
-            Set(paint, "_strokePool", Object3D("Strokes", root.transform, typeof(StrokePoolService)).GetComponent<StrokePoolService>());
-            Set(paint, "_canvas", Object3D("PaintCanvas", root.transform, typeof(PaintCanvas3D)).GetComponent<PaintCanvas3D>());
-            var rulers = Object3D("Rulers", root.transform, typeof(Ruler3DPool)).GetComponent<Ruler3DPool>();
-            var ruler = Object3D("Ruler", rulers.transform, typeof(Ruler3D));
-            ruler.SetActive(false);
-            Set(rulers, "_prefab", ruler.GetComponent<Ruler3D>());
-            Set(paint, "_rulerPool", rulers);
+            var paint = PaintInstaller(context, root.transform);
 
             Object3D("PresentationConnection", root.transform, typeof(PresentationConnection));
             Object3D("FrameCamera", root.transform, typeof(PresentationFrameCamera));
             var canvas = Root("Canvas", typeof(Canvas));
             BuildMenu(canvas.transform);
             PresentationMedia.Build(root.transform, canvas.transform);
-            PlayerMenus.BuildPaintPools(root.transform);
 
             BuildSpawner(root.transform, null);
             sceneContext.Installers = new MonoInstaller[] { sceneInstaller, baseVR, animation, procedures, extras, paint };
             context.SetActive(true);
             root.SetActive(true);
             canvas.SetActive(true);
+        }
+
+        /// <summary>The meeting's bindings: the shared screen, the media manager and the meeting controller.</summary>
+        private static BaseVRSceneInstaller MeetingInstaller(GameObject context, Transform root)
+        {
+            var baseVR = context.AddComponent<BaseVRSceneInstaller>();
+            Set(baseVR, "_canvasScreen", BuildCanvasScreen(root));
+            // The meeting projects a user's camera through the user-camera source.
+            Set(baseVR, "_mediaManager", Object3D("MediaManager", root, typeof(MediaManager), typeof(UserCameraMediaSource)).GetComponent<MediaManager>());
+            Set(baseVR, "_remoteActions", Object3D("MeetingController", root, typeof(MeetingController)).GetComponent<MeetingController>());
+            return baseVR;
+        }
+
+        /// <summary>3D paint's bindings: the paint canvas, the stroke pool and the ruler pool (host/PlayerMenus.cs gives their prefabs).</summary>
+        private static Paint3DInstaller PaintInstaller(GameObject context, Transform root)
+        {
+            var paint = context.AddComponent<Paint3DInstaller>();
+            Set(paint, "_strokePool", Object3D("Strokes", root, typeof(StrokePoolService)).GetComponent<StrokePoolService>());
+            Set(paint, "_canvas", Object3D("PaintCanvas", root, typeof(PaintCanvas3D)).GetComponent<PaintCanvas3D>());
+            var rulers = Object3D("Rulers", root, typeof(Ruler3DPool)).GetComponent<Ruler3DPool>();
+            var ruler = Object3D("Ruler", rulers.transform, typeof(Ruler3D));
+            ruler.SetActive(false);
+            Set(rulers, "_prefab", ruler.GetComponent<Ruler3D>());
+            Set(paint, "_rulerPool", rulers);
+            PlayerMenus.BuildPaintPools(root);
+            return paint;
         }
 
         /// <summary>
@@ -193,7 +207,7 @@ namespace ELNERA.Host
         }
 
         /// <summary>The shared screen: its collider, its canvas with a display group, the media player (with its user-camera playback) and the broadcast camera.</summary>
-        internal static CanvasScreen BuildCanvasScreen(Transform parent)
+        private static CanvasScreen BuildCanvasScreen(Transform parent)
         {
             var screen = Object3D("CanvasScreen", parent, typeof(BoxCollider), typeof(CanvasScreen)).GetComponent<CanvasScreen>();
             Child("Canvas", screen.transform, typeof(Canvas), typeof(DisplayGroup));
@@ -224,14 +238,20 @@ namespace ELNERA.Host
         }
 
         /// <summary>
-        /// The sub-scene that a scene loader opens by name once a room is joined: its context, a
-        /// home point tagged "Home", and the spawner that puts the player there.
+        /// The sub-scene that a scene loader opens by name once a room is joined: its context with
+        /// the bindings that the players take, a home point tagged "Home", and the spawner that puts
+        /// the player there.
         /// </summary>
         private static void BuildMeeting()
         {
             var context = new GameObject("SceneContext");
             context.SetActive(false);
-            PlayerMenus.BuildMeetingBindings(context.AddComponent<SceneContext>());
+            // The players' tools and panels take what the Presentation scene binds for them: the
+            // shared screen with its media, the meeting controller, and 3D paint.
+            var sceneContext = context.AddComponent<SceneContext>();
+            var baseVR = MeetingInstaller(context, context.transform);
+            PresentationMedia.AddMedia(context.transform);
+            sceneContext.Installers = new MonoInstaller[] { baseVR, PaintInstaller(context, context.transform) };
             var home = Object3D("Home", null);
             home.SetActive(false);
             home.tag = "Home";
