@@ -127,7 +127,7 @@ namespace ELNERA.XRProj
 
 		/// <summary>
 		/// The undo group brackets the insert with player refreshes: the first command refreshes on
-		/// undo, the second on redo, so playback matches the data either way.
+		/// undo, the second now and on redo, so playback matches the data either way.
 		/// </summary>
 		protected override ITrackDrawable AddNewTrack(TimelineNode trackData, TimelineNode groupData, AddTrackOptions options)
 		{
@@ -135,7 +135,7 @@ namespace ELNERA.XRProj
 			{
 				UndoManager.AddCommand(null, _proceduresPlayer.OnDataChanged);
 				ITrackDrawable added = base.AddNewTrack(trackData, groupData, options);
-				UndoManager.AddCommand(_proceduresPlayer.OnDataChanged, null);
+				UndoManager.AddCommand(_proceduresPlayer.OnDataChanged, null, true);
 				return added;
 			}
 		}

@@ -12,9 +12,10 @@ using Object = UnityEngine.Object;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// Drags and the play head in the editor as the Lobby scene holds it (issue 26): library
-    /// objects and models dragged onto the viewport, a hierarchy row onto the animations view, a
-    /// click and a drag on the timeline's ruler, the toast of fixed animation errors.
+    /// Drags and the play head in the editor as the Lobby scene holds it (issues 26 and 32): library
+    /// objects and models dragged onto the viewport, a hierarchy row onto the animations view, onto
+    /// another row, and onto the procedures view, a track row onto another, a click and a drag on
+    /// the timelines' rulers, the toast of fixed animation errors.
     /// </summary>
     public class EditorDragTests : EditorSceneTest
     {
@@ -27,10 +28,10 @@ namespace ELNERA.Tests
         private static PointerEventData Over(Component target, Vector2 position = default) =>
             new PointerEventData(null) { position = position, pointerCurrentRaycast = new RaycastResult { gameObject = target.gameObject } };
 
-        /// <summary>A row dragged by the pointer and let go over a view.</summary>
-        private static void Drag(Component row, Component target)
+        /// <summary>A row dragged by the pointer and let go over a view (by default at a point of the screen, else at a point of the target).</summary>
+        private static void Drag(Component row, Component target, Vector2? at = null)
         {
-            var pointer = Over(target, new Vector2(Screen.width / 2f, Screen.height / 4f));
+            var pointer = Over(target, at ?? new Vector2(Screen.width / 2f, Screen.height / 4f));
             ExecuteEvents.Execute(row.gameObject, pointer, ExecuteEvents.beginDragHandler);
             ExecuteEvents.Execute(row.gameObject, pointer, ExecuteEvents.dragHandler);
             ExecuteEvents.Execute(row.gameObject, pointer, ExecuteEvents.endDragHandler);
@@ -38,6 +39,55 @@ namespace ELNERA.Tests
         }
 
         private LibraryObjectItem Row(string id) => View<LibraryObjectsView>().List.Items[id];
+
+        /// <summary>A tree row dragged and let go over another row: in its middle, or up or down by a part of its height.</summary>
+        private static void DragRow(Component row, Component target, float up = 0f) =>
+            Drag(row, target, (Vector2)target.transform.position + new Vector2(0f, up * ((RectTransform)target.transform).rect.height));
+
+        [Fact]
+        public void AHierarchyRowLetGoOverAFoldersRowGoesIntoItUnlessTheDropIsRefused()
+        {
+            var pumps = AddObject<XRFolder>("Pumps");
+            var valve = AddObject<XRObject>("Valve");
+            var pipe = AddObject<XRObject>("Pipe");
+            var root = valve.transform.parent;
+            var tree = View<HierarchyView>().TreeView;
+            tree.ExpandTo(valve.transform, t => t.parent);
+
+            DragRow(tree.GetItemContainer(valve.transform), tree.GetItemContainer(pumps.transform));
+            Assert.Equal(pumps.transform, valve.transform.parent);
+
+            // A folder can't go into its own child, nor a row into a folder while the hierarchy shows a search.
+            tree.ExpandTo(valve.transform, t => t.parent);
+            DragRow(tree.GetItemContainer(pumps.transform), tree.GetItemContainer(valve.transform));
+            Assert.Equal(root, pumps.transform.parent);
+            var search = View<HierarchyView>().GetComponentInChildren<TMPro.TMP_InputField>();
+            search.text = "p";
+            DragRow(tree.GetItemContainer(pipe.transform), tree.GetItemContainer(pumps.transform));
+            search.text = "";
+            Assert.Equal(root, pipe.transform.parent);
+
+            Undo.TryUndo();
+            Assert.Equal(root, valve.transform.parent);
+        }
+
+        [Fact]
+        public void ATrackRowLetGoOverTheTopOfAnotherMovesBeforeIt()
+        {
+            var animation = XRAnimation.Create("Blink");
+            var first = animation.Add<VisibilityTrack>();
+            var second = animation.Add<ColorTrack>();
+            SceneManager.AddObject(animation);
+            var view = View<AnimationsView>();
+            view.Show();
+            view.Load(animation);
+            StandInEngine.Step();
+
+            var tracks = Timeline.Resolve<Battlehub.UIControls.VirtualizingTreeView>();
+            Component Row(TimelineNode track) => tracks.GetTreeViewItem(tracks.Items.Cast<ITrackDrawable>().Single(d => d.DataItem == track));
+            DragRow(Row(second), Row(first), 0.4f);
+            Assert.Equal(new TimelineTrack[] { second, first }, animation.Children);
+        }
 
         [Fact]
         public void QrCodesAndASplineDraggedFromTheObjectsLibraryOntoTheViewportAreAdded()
@@ -122,6 +172,38 @@ namespace ELNERA.Tests
 
             ExecuteEvents.Execute(ruler.gameObject, At(2.5f), ExecuteEvents.dragHandler);
             Assert.Equal(2.5f, playHead.Time, 2);
+            Assert.True(cube.IsActive);
+        }
+
+        [Fact]
+        public void AClickOnTheProceduresRulerSeeksTheDroppedAnimationsStep()
+        {
+            // An animation hides the cube from 0 to 1 and from 2 to 3, and shows it from 1 to 2.
+            var cube = AddObject<XRObject>("Cube");
+            var animation = XRAnimation.Create("New Animation");
+            var track = animation.Add<VisibilityTrack>();
+            track.Target = cube;
+            ((VisibilityClip)track.AddClip(0f, 1f)).Visible = false;
+            ((VisibilityClip)track.AddClip(1f, 1f)).Visible = true;
+            ((VisibilityClip)track.AddClip(2f, 1f)).Visible = false;
+            SceneManager.AddObject(animation);
+            var view = View<ProceduresView>();
+            view.Show();
+            var tree = View<HierarchyView>().TreeView;
+            tree.ExpandTo(animation.transform, t => t.parent);
+
+            Drag(tree.GetItemContainer(animation.transform), view.GetComponentInChildren<ProcedureDropHandler>());
+            var procedures = view.GetComponent<Zenject.GameObjectContext>().Container;
+            var procedure = procedures.Resolve<ProceduresUIManager>().Procedure;
+            Assert.Equal(3f, Assert.Single(Assert.Single(procedure.Tasks).Steps).Duration, 3);
+
+            var grid = procedures.Resolve<ITimelineGrid>();
+            var ruler = ((TimelineGrid)grid).TextManager;
+            var zero = grid.GetTimeInScreenPosition(Vector2.zero, false);
+            var perPixel = (grid.GetTimeInScreenPosition(new Vector2(100f, 0f), false) - zero) / 100f;
+            ExecuteEvents.Execute(ruler.gameObject, Over(ruler, new Vector2((1.5f - zero) / perPixel, 0f)), ExecuteEvents.pointerDownHandler);
+            Assert.Equal(1.5f, procedures.Resolve<PlayHead>().Time, 2);
+            Assert.Equal(1.5f, view.Player.AnimationPlayer.Time, 2);
             Assert.True(cube.IsActive);
         }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using Battlehub.UIControls;
 using ELNERA.BaseUnity;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
@@ -40,21 +39,6 @@ namespace ELNERA.Tests
         }
 
         private HierarchyView Hierarchy => View<HierarchyView>();
-
-        [Fact]
-        public void DraggingAnObjectOntoAnotherReparentsItAndUndoPutsItBack()
-        {
-            var pump = AddObject<XRObject>("Pump");
-            var valve = AddObject<XRObject>("Valve");
-            var oldParent = valve.transform.parent;
-            Hierarchy.TreeView.ExpandTo(valve.transform, t => t.parent);
-
-            Assert.True(Hierarchy.TreeView.Drop(new object[] { valve.transform }, pump.transform, ItemDropAction.SetLastChild));
-            Assert.Equal(pump.transform, valve.transform.parent);
-
-            Undo.TryUndo();
-            Assert.Equal(oldParent, valve.transform.parent);
-        }
 
         [Fact]
         public void TheSearchListsTheMatchingObjectsFlatAndClearingItBringsTheTreeBack()

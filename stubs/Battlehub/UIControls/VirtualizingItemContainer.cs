@@ -1,4 +1,4 @@
-// Stand-in for Battlehub UIControls' VirtualizingItemContainer: the row object that shows one item of a list or tree; it holds its item and selection and reports drags.
+// Stand-in for Battlehub UIControls' VirtualizingItemContainer: the row object that shows one item of a list or tree; it holds its item and selection and reports drags (a tree row also drops on the row it is let go over).
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,7 +35,9 @@ namespace Battlehub.UIControls
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            if (CanDrag) EndDrag?.Invoke(this, eventData);
+            if (!CanDrag) return;
+            EndDrag?.Invoke(this, eventData);
+            OnEndDragOverride(eventData);
         }
     }
 }

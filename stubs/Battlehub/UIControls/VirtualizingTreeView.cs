@@ -180,15 +180,24 @@ namespace Battlehub.UIControls
             SelectionChanged?.Invoke(this, new SelectionChangedArgs(old, _selected.ToArray()));
         }
 
-        /// <summary>The user's drop of the dragged items on a row: ItemBeginDrop may cancel it, then ItemDrop is raised.</summary>
+        /// <summary>The user's drop of the dragged items on a row: ItemBeginDrop may cancel it, then ItemDrop is raised and the rows move.</summary>
         public bool Drop(object[] dragItems, object dropTarget, ItemDropAction action)
         {
+            if (IsDraggedOrBelow(dragItems, dropTarget)) return false;
             if (action == ItemDropAction.SetLastChild && dropTarget != null && _nodes.TryGetValue(dropTarget, out var target) && !target.CanBeParent)
                 return false;
             var begin = new ItemDropCancelArgs(dragItems, dropTarget, action);
             ItemBeginDrop?.Invoke(this, begin);
             if (begin.Cancel) return false;
             ItemDrop?.Invoke(this, new ItemDropArgs(dragItems, dropTarget, action));
+            var anchor = dropTarget;
+            foreach (var item in dragItems)
+            {
+                if (action == ItemDropAction.SetLastChild) ChangeParent(dropTarget, item);
+                else if (action == ItemDropAction.SetPrevSibling) SetPrevSibling(dropTarget, item);
+                else if (action == ItemDropAction.SetNextSibling) SetNextSibling(anchor, item);
+                anchor = item;
+            }
             return true;
         }
 
