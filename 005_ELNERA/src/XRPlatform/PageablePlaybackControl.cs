@@ -27,7 +27,7 @@ namespace ELNERA.XRPlatform
         protected override void OnInit(IPageablePlayback playback)
         {
             _pagesText.text = string.Format("1 / {0}", playback.PageCount);
-            UpdatePageInput();
+            PageChanged(playback.Page);
             // The handler is unsubscribed in Dispose; without that, the playback would keep
             // calling this control.
             Playback.OnChangePage += PageChanged;
@@ -43,8 +43,8 @@ namespace ELNERA.XRPlatform
         private void PageChanged(int page)
         {
             UpdatePageInput();
-            // Buttons are only updated on a page change, so both stay enabled until the first
-            // change.
+            // Buttons are updated on a page change and on init, so a document opened again after
+            // being left on its last page can turn forward.
             _previous.interactable = page > 0;
             _next.interactable = page < Playback.PageCount - 1;
         }
