@@ -40,6 +40,16 @@ namespace ELNERA.Tests
 
         private LibraryObjectItem Row(string id) => View<LibraryObjectsView>().List.Items[id];
 
+        /// <summary>A pointer event on the ruler (the grid's time texts) of a timeline's container, at a time.</summary>
+        private static void OnRuler<T>(Zenject.DiContainer timeline, float time, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler
+        {
+            var grid = timeline.Resolve<ITimelineGrid>();
+            var ruler = ((TimelineGrid)grid).TextManager;
+            var zero = grid.GetTimeInScreenPosition(Vector2.zero, false);
+            var perPixel = (grid.GetTimeInScreenPosition(new Vector2(100f, 0f), false) - zero) / 100f;
+            ExecuteEvents.Execute(ruler.gameObject, Over(ruler, new Vector2((time - zero) / perPixel, 0f)), handler);
+        }
+
         /// <summary>A tree row dragged and let go over another row: in its middle, or up or down by a part of its height.</summary>
         private static void DragRow(Component row, Component target, float up = 0f) =>
             Drag(row, target, (Vector2)target.transform.position + new Vector2(0f, up * ((RectTransform)target.transform).rect.height));
@@ -157,20 +167,15 @@ namespace ELNERA.Tests
             view.Load(animation);
             StandInEngine.Step();
 
-            var grid = Timeline.Resolve<ITimelineGrid>();
-            var ruler = ((TimelineGrid)grid).TextManager;
-            var zero = grid.GetTimeInScreenPosition(Vector2.zero, false);
-            var perPixel = (grid.GetTimeInScreenPosition(new Vector2(100f, 0f), false) - zero) / 100f;
-            PointerEventData At(float time) => Over(ruler, new Vector2((time - zero) / perPixel, 0f));
             var playHead = Timeline.Resolve<PlayHead>();
 
-            ExecuteEvents.Execute(ruler.gameObject, At(0.5f), ExecuteEvents.pointerDownHandler);
+            OnRuler(Timeline, 0.5f, ExecuteEvents.pointerDownHandler);
             Assert.Equal(0.5f, playHead.Time, 2);
             Assert.False(cube.IsActive);
             var toast = Object.FindObjectOfType<DisplayAnimationErrorMessages>().GetComponentInChildren<Toast>();
             Assert.Equal("1 " + "{Text.Animation.ErrorsFixed}".GetLocalizedText(true), toast.GetComponentInChildren<TMPro.TMP_Text>().text);
 
-            ExecuteEvents.Execute(ruler.gameObject, At(2.5f), ExecuteEvents.dragHandler);
+            OnRuler(Timeline, 2.5f, ExecuteEvents.dragHandler);
             Assert.Equal(2.5f, playHead.Time, 2);
             Assert.True(cube.IsActive);
         }
@@ -197,11 +202,7 @@ namespace ELNERA.Tests
             var procedure = procedures.Resolve<ProceduresUIManager>().Procedure;
             Assert.Equal(3f, Assert.Single(Assert.Single(procedure.Tasks).Steps).Duration, 3);
 
-            var grid = procedures.Resolve<ITimelineGrid>();
-            var ruler = ((TimelineGrid)grid).TextManager;
-            var zero = grid.GetTimeInScreenPosition(Vector2.zero, false);
-            var perPixel = (grid.GetTimeInScreenPosition(new Vector2(100f, 0f), false) - zero) / 100f;
-            ExecuteEvents.Execute(ruler.gameObject, Over(ruler, new Vector2((1.5f - zero) / perPixel, 0f)), ExecuteEvents.pointerDownHandler);
+            OnRuler(procedures, 1.5f, ExecuteEvents.pointerDownHandler);
             Assert.Equal(1.5f, procedures.Resolve<PlayHead>().Time, 2);
             Assert.Equal(1.5f, view.Player.AnimationPlayer.Time, 2);
             Assert.True(cube.IsActive);
