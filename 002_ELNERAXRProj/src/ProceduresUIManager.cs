@@ -146,7 +146,7 @@ namespace ELNERA.XRProj
 
 		/// <summary>
 		/// Deletions share one undo group so a multi-track delete undoes in one step, with the
-		/// player refreshed on both sides.
+		/// player refreshed on both sides (now and on redo, and on undo).
 		/// </summary>
 		protected override void Internal_DeleteTracks(IEnumerable<TimelineNode> tracks)
 		{
@@ -157,7 +157,7 @@ namespace ELNERA.XRProj
 				foreach (TimelineNode item in tracks)
 					UITrackActions.DeleteTrack(TracksView, UITrackList, item, UndoManager);
 
-				UndoManager.AppendCommand(_proceduresPlayer.OnDataChanged, null);
+				UndoManager.AppendCommand(_proceduresPlayer.OnDataChanged, null, true);
 			}
 		}
 

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using ELNERA.BaseUnity;
 using ELNERA.Localization;
+using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProjBase;
 using UnityEngine;
@@ -205,6 +206,17 @@ namespace ELNERA.Tests
             OnRuler(procedures, 1.5f, ExecuteEvents.pointerDownHandler);
             Assert.Equal(1.5f, procedures.Resolve<PlayHead>().Time, 2);
             Assert.Equal(1.5f, view.Player.AnimationPlayer.Time, 2);
+            Assert.True(cube.IsActive);
+
+            // The task deleted with the Delete key, the ruler seeks nothing: the cube is not hidden at 0.5 s.
+            var selection = procedures.Resolve<ITimelineSelection>();
+            selection.Modify(SelectionType.TRACK, () => { selection.Clear(); selection.Add(procedure.Tasks[0]); });
+            Container.Resolve<IEventSystem>().Invoke(new EditorViewClicked(ProceduresView.ID));
+            StandInInput.SetKey(KeyCode.Delete, true);
+            StandInEngine.Step();
+            StandInInput.SetKey(KeyCode.Delete, false);
+            Assert.Empty(procedure.Tasks);
+            OnRuler(procedures, 0.5f, ExecuteEvents.pointerDownHandler);
             Assert.True(cube.IsActive);
         }
 
