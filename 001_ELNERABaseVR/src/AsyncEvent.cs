@@ -43,9 +43,9 @@ namespace ELNERA.BaseVR
         /// </summary>
         public async UniTask Invoke()
         {
-            // Adding or removing a listener while Invoke is awaiting changes the list being
-            // enumerated and throws.
-            foreach (var task in _tasks)
+            // Listeners are copied before the loop, so adding or removing one while Invoke is
+            // awaiting does not affect this run.
+            foreach (var task in _tasks.ToArray())
             {
                 await task();
             }
@@ -82,7 +82,7 @@ namespace ELNERA.BaseVR
         /// </summary>
         public async UniTask Invoke(T value)
         {
-            foreach (var task in _tasks)
+            foreach (var task in _tasks.ToArray())
             {
                 await task(value);
             }
