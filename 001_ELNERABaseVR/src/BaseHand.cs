@@ -82,12 +82,12 @@ namespace ELNERA.BaseVR
                 };
             }
 
-            // Priority events are wired only if this client owns the hand at start.
-            if (IsOwner && PriorityCollider != null)
+            // Priority events are wired on every client, but they only act for the owner.
+            if (PriorityCollider != null)
             {
-                PriorityCollider.TriggerEnter += other => { OnTriggerEnterObject(other, PriorityCollider); };
-                PriorityCollider.TriggerStay += other => { OnTriggerObject(other, PriorityCollider); };
-                PriorityCollider.TriggerExit += other => { TriggerExit(other, PriorityCollider); };
+                PriorityCollider.TriggerEnter += other => { if (IsOwner) OnTriggerEnterObject(other, PriorityCollider); };
+                PriorityCollider.TriggerStay += other => { if (IsOwner) OnTriggerObject(other, PriorityCollider); };
+                PriorityCollider.TriggerExit += other => { if (IsOwner) TriggerExit(other, PriorityCollider); };
             }
         }
 
