@@ -194,8 +194,14 @@ namespace ELNERA.BaseVR
             var position = eyeTransform.position;
             var direction = eyeTransform.forward;
             // Flattened so the screen stays upright when the player looks up or down; looking
-            // straight down leaves a zero direction.
+            // straight down or up falls back to the head's up axis.
             direction.y = 0;
+            if (direction == Vector3.zero)
+            {
+                direction = eyeTransform.forward.y < 0 ? eyeTransform.up : -eyeTransform.up;
+                direction.y = 0;
+            }
+            direction.Normalize();
             
             _transform.position = position + direction * PlayerDistance;
             // Faces the screen back toward the player.

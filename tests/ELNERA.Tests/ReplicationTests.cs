@@ -205,6 +205,29 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void TheSharedScreenShownToAPlayerLookingDownStandsItsDistanceAheadEvenStraightDownOverADesk()
+        {
+            var (_, screen, player) = CreateMeeting();
+            var eye = player.EyeTransform;
+            // What the screen must not overlap is on the project's Interactable layer (unnamed in the stand-in).
+            SetField(screen, "_collisionLayer", (LayerMask)(1 << 8));
+
+            // 3 m ahead, less the overlap test's last 10 cm step back.
+            eye.rotation = Quaternion.Euler(60, 0, 0);
+            screen.Show();
+            Assert.Equal(2.9f, Vector3.Distance(eye.position, screen.transform.position), 3);
+
+            // Straight down over a desk in reach it stands ahead too; Show runs aside so that a hang fails.
+            var desk = new GameObject("Desk") { layer = 8 };
+            desk.AddComponent<BoxCollider>();
+            desk.transform.position = eye.position + Vector3.down * 0.6f;
+            eye.rotation = Quaternion.Euler(90, 0, 0);
+            var showing = System.Threading.Tasks.Task.Run(screen.Show);
+            Assert.True(showing.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(2.9f, Vector3.Distance(eye.position, screen.transform.position), 3);
+        }
+
+        [Fact]
         public void PlayingAMissingMediaIdLeavesTheScreenAndItsIdAsTheyWere()
         {
             var (meeting, screen, player) = CreateMeeting();
