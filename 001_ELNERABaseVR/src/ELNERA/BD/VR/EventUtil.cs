@@ -218,7 +218,7 @@ namespace ELNERA.BD.VR
 
 		private static bool Internal_IsUnityBindableEvent(FieldInfo info, out EventMeta meta)
 		{
-			if (info.FieldType == typeof(UnityEvent))
+			if (typeof(UnityEvent).IsAssignableFrom(info.FieldType))
 			{
 				meta = new EventMeta(info.Name, null, info);
 				return true;
