@@ -42,6 +42,11 @@ namespace ELNERA.BaseVR
         /// </summary>
         private void VerifyEvents()
         {
+            if (Fired)
+            {
+                IsListening = false;
+                return;
+            }
             if(CheckCurrentEvent())
             {
                 _raisedEvents++;
