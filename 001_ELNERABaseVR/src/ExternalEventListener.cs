@@ -85,6 +85,10 @@ namespace ELNERA.BaseVR
             {
                 CurrentEvent.Bind(OnEventComplete);
             }
+            else
+            {
+                _isListening = false;
+            }
         }
     }
 }
