@@ -57,8 +57,7 @@ namespace ELNERA.BaseVR
         /// </summary>
         private void AddNodeToGraph(ProcedureTask node)
         {
-            // Reset to 0 so RecalculateHeights, which only raises heights, starts from the root
-            // level.
+            // Reset to 0 so the node starts from the root level before RecalculateHeights runs.
             node.Height = 0;
             var parents = node.ParentNodes;
             var children = node.Transitions;
@@ -155,6 +154,7 @@ namespace ELNERA.BaseVR
         public void RecalculateHeights()
         {
             var visited = new List<ProcedureTask>();
+            Graph.Nodes.ForEach(x => x.Height = 0);
             var roots = Graph.GetRoots();
             foreach (var n in roots)
             {

@@ -227,6 +227,7 @@ namespace ELNERA.BaseVR
 		public void RecalculateHeights()
 		{
 			var checkedNodes = new List<ProcedureTask>();
+			Nodes.ForEach(x => x.Height = 0);
 			foreach (var node in Nodes)
 			{
 				RecalculateHeight(node, checkedNodes);
@@ -236,16 +237,15 @@ namespace ELNERA.BaseVR
 		public void RecalculateHeight(ProcedureTask node, List<ProcedureTask> visited)
 		{
 			// The visited list stops recursion on cycles and on shared ancestors; a parent first
-			// reached through a cycle keeps its old height.
+			// reached through a cycle counts with the height it has so far.
 			if (visited.Contains(node))
 			{
 				return;
 			}
 
 			visited.Add(node);
-			// A root keeps whatever height it already had, and AddNodeToGraph sets it to 0. Any
-			// other node gets one more than its highest parent; for parents at 0 and 2 it becomes
-			// 3.
+			// A root stays at 0. Any other node gets one more than its highest parent; for parents
+			// at 0 and 2 it becomes 3.
 			int highestHeight = -1;
 			for (int i = 0; i < node.ParentNodes.Count; i++)
 			{
