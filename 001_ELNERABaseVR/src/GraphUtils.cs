@@ -146,6 +146,8 @@ namespace ELNERA.BaseVR
             public static void Dispose(GraphPath path)
             {
                 path.Clear();
+                path.MovedForward = false;
+                path.ForwardOnly = true;
                 int index = Paths.IndexOf(path);
                 Used[index] = false;
             }
