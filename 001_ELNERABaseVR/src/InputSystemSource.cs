@@ -51,8 +51,8 @@ namespace ELNERA.BaseVR
         public InputActionAsset Asset
         {
             get => _inputAsset;
-            // Setting the asset runs Init again at once, adding every id into the dictionaries a
-            // second time.
+            // Setting the asset runs Init again at once, rebuilding the dictionaries from the new
+            // asset.
             set
             {
                 _inputAsset = value;
@@ -75,6 +75,12 @@ namespace ELNERA.BaseVR
         /// </summary>
         private void Init()
         {
+            _buttonValues.Clear();
+            _axes1D.Clear();
+            _axes2D.Clear();
+            _axes3D.Clear();
+            _rotations.Clear();
+            _actions.Clear();
             _map = _inputAsset.FindActionMap(_side.ToString(), true);
 
             InitActions("Button", _buttonValues);
