@@ -42,7 +42,7 @@ namespace ELNERA.BaseVR
 		private void OnReleased(IInteractionHand obj)
 		{
 			// Only InteractionHand grabbers set a controller. If another hand type grabs,
-			// _controller stays null and Update would dereference it.
+			// _controller stays null and Update ignores controller input.
 			_controller = null;
 		}
 
@@ -60,7 +60,7 @@ namespace ELNERA.BaseVR
 				return;
 
 			if ( !IsGrabbed ) return;
-			if ( !_controller.IsOwner ) return;
+			if ( _controller == null || !_controller.IsOwner ) return;
 
 			// trigger
 
