@@ -78,6 +78,7 @@ namespace ELNERA.BaseVR
                 // Ends the hover before releasing and hiding, so the hit object never stays
                 // highlighted after letting go.
                 _hitObject?.OnEndHit();
+                _hitObject = null;
                 
                 if (Mover.HasTarget)
                     ReleaseObject();
@@ -229,6 +230,7 @@ namespace ELNERA.BaseVR
                 _bodyDistance  = Vector3.Distance(transform.position, hitPoint);
                 _rotationOffset = 0;
                 _relativePos = transform.InverseTransformPoint(hitPoint);
+                _moveObject = movable;
                 
                 Mover.Grab(movable.transform, hitPoint, CalcRotation(hitPoint));
             }
