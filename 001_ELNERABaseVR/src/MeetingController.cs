@@ -45,7 +45,7 @@ namespace ELNERA.BaseVR
 
       var player = newOwner.NetView.Owner;
       MeetingUtils.ChangeAuthority(PhotonNetwork.CurrentRoom, player);
-      RPC("RPC_AuthorityChanged", RpcTarget.All);
+      RPC("RPC_AuthorityChanged", RpcTarget.AllViaServer);
     }
 
     private void OnPlayerInstanced(PlayerController player)
