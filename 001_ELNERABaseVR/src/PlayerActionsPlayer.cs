@@ -100,7 +100,7 @@ namespace ELNERA.BaseVR
 
         public void Pause()
         {
-            _isPlaying = true;
+            _isPlaying = false;
             
             Base.Pause();
             HeadPlayer.Pause();
