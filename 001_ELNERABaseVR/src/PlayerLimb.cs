@@ -81,6 +81,7 @@ namespace ELNERA.BaseVR
 			if (materialId == _currentMaterial)
 			{
 				SetMaterial(_defaultMaterial);
+				_currentMaterial = null;
 			}
 		}
 
