@@ -13,6 +13,11 @@ namespace ELNERA.BaseVR
             PlayerController.OnPlayerInstanced.AddListener(PlayerAdded);
         }
 
+        private void OnDestroy()
+        {
+            PlayerController.OnPlayerInstanced.RemoveListener(PlayerAdded);
+        }
+
         private void PlayerAdded(PlayerController player)
         {
             player.transform.parent = transform;
