@@ -183,8 +183,14 @@ namespace ELNERA.BaseVR
         private async void ExecuteAsyncAction(Func<UniTask> action)
         {
             _pendingActions = true;
-            await action();
-            _pendingActions = false;
+            try
+            {
+                await action();
+            }
+            finally
+            {
+                _pendingActions = false;
+            }
         }
 
         /// <summary>
