@@ -16,6 +16,7 @@ namespace ELNERA.BaseVR
 		private class RendererFadeInfo
 		{
 			private Tween[] _tween;
+			private int _fadeVersion;
 
 			private Material[] Materials { get; }
 			private SurfaceType[] Modes { get; }
@@ -50,6 +51,7 @@ namespace ELNERA.BaseVR
 
 			public async UniTask Fade(bool fadeIn, float fadeTime)
 			{
+				int version = ++_fadeVersion;
 				for (int i = 0; i < Materials.Length; i++)
 				{
 					_tween[i].Kill();
@@ -68,6 +70,11 @@ namespace ELNERA.BaseVR
 					_tween[i] = mat.DOFade(target, fadeTime);
 
 					await UniTask.WaitUntil(() => _tween[i].IsComplete() || !_tween[i].active);
+
+					if (version != _fadeVersion)
+					{
+						return;
+					}
 
 					// The original alpha mode comes back only after a fade-in, so a faded-out
 					// material stays transparent.
