@@ -77,6 +77,10 @@ namespace ELNERA.BaseVR
 		public void LockToPlayer(PlayerController player)
 		{
 			_locked = true;
+			if (_targetPlayer != null)
+			{
+				_targetPlayer.Head.SetVisible(true);
+			}
 			_targetPlayer = player;
 
 			// Hides the target's head so the camera does not sit inside it while following.
@@ -92,6 +96,7 @@ namespace ELNERA.BaseVR
 			{
 				// Ends with a last jump to the target, this time levelled.
 				GoToPlayer(_targetPlayer);
+				_targetPlayer.Head.SetVisible(true);
 			}
 
 			_cameraInput.enabled = true;

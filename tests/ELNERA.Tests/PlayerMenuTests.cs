@@ -124,5 +124,20 @@ namespace ELNERA.Tests
             view.LockTo.isOn = false;
             Assert.True(input.enabled);
         }
+
+        [Fact]
+        public void UnlockingThePlayersMenuShowsTheFollowedPlayersHeadAgain()
+        {
+            var player = (ScreenPlayer)Present();
+            var view = player.GetComponentInChildren<DesktopPlayerMenuView>(true);
+            // The head shows its user's camera video.
+            player.Head.ToggleUserVideoCamera(true);
+            view.PlayerList.GetComponent<TMP_Dropdown>().value = 1;
+
+            view.LockTo.isOn = true;
+            Assert.False(player.Head.VideoOutputContainer.activeSelf);
+            view.LockTo.isOn = false;
+            Assert.True(player.Head.VideoOutputContainer.activeSelf);
+        }
     }
 }
