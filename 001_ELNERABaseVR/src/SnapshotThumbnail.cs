@@ -35,10 +35,10 @@ namespace ELNERA.BaseVR
 		}
 
 		/// <summary>
-		/// Listeners are dropped on disable so a reused item doesn't keep actions meant for an
-		/// earlier snapshot.
+		/// Listeners are dropped when the list removes the item, so a reused item doesn't keep
+		/// actions meant for an earlier snapshot, and hiding the panel keeps them.
 		/// </summary>
-		private void OnDisable()
+		public override void Dispose()
 		{
 			OnSelected.RemoveAllListeners();
 			OnDeselected.RemoveAllListeners();
