@@ -37,10 +37,10 @@ namespace ELNERA.BaseVR
             {
                 foreach (var unit in _units)
                 {
-                    // OnCompleteTask units are evaluated once on entry as well, right after
+                    // OnStartTask units are evaluated once on entry, right after
                     // StartEvaluation.
                     unit.StartEvaluation();
-                    if (unit.Mode == TaskEvaluationMode.OnCompleteTask)
+                    if (unit.Mode == TaskEvaluationMode.OnStartTask)
                     {
                         unit.EvaluateAndReportError();
                     }
