@@ -179,9 +179,9 @@ namespace ELNERA.BaseVR
         private void FadeTo(float alpha)
         {
             // Stops earlier tweens with this as target so a quick toggle does not leave two fades
-            // fighting.
+            // fighting; each fade is given this as its target.
             this.DOKill();
-            DOTween.To(GetAlpha, SetAlpha, alpha, FadeTime);
+            DOTween.To(GetAlpha, SetAlpha, alpha, FadeTime).SetTarget(this);
         }
         
         private void UpdateColor()

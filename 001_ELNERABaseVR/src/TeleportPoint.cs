@@ -128,9 +128,10 @@ namespace ELNERA.BaseVR
         {
             if (highlight == _highlight) return;
 
-            // Stops running tweens on this component before starting new ones, so a quick
+            // Stops running tweens on both marker materials before starting new ones, so a quick
             // highlight toggle does not leave an older fade finishing last.
-            this.DOKill();
+            _groundMarkerRender.material.DOKill();
+            _arrowPointerRender.material.DOKill();
             var target = highlight ? _highlightColor : _color;
             if (_mode == CameraPoseMode.Ground)
                 TweenColor(target, _groundMarkerRender);

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens a value from its getter to an end value over a time,
 // driven each frame by the player loop through a hidden object, with easing, loops, update and
-// complete callbacks, and Kill.
+// complete callbacks, targets and Kill.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -250,6 +250,12 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onUpdate = action;
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
             return t;
         }
 

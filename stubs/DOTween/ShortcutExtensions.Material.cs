@@ -1,4 +1,4 @@
-// Stand-in for DOTween's material shortcuts: colour, opacity and float properties tweened by the player loop.
+// Stand-in for DOTween's material shortcuts: colour, opacity and float properties tweened by the player loop, and DOKill.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -20,6 +20,11 @@ namespace DG.Tweening
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
         {
             return DOTween.To(target, () => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration, Mathf.LerpUnclamped);
+        }
+
+        public static int DOKill(this Material target, bool complete = false)
+        {
+            return DOTween.Kill(target, complete);
         }
     }
 
