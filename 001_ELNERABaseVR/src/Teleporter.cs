@@ -132,12 +132,15 @@ namespace ELNERA.BaseVR
 
             if (didHit)
             {
-                // On a miss _point is left unchanged, so a previously highlighted point stays
-                // active.
+                // On a miss the active point is cleared below, as the trail raycast does.
                 canTeleport = ProcessHit(hit, out var point);
                 CheckTeleportPoint(point);
                 
                 end = hit.point;
+            }
+            else
+            {
+                CheckTeleportPoint(null);
             }
 
             _canTeleport = canTeleport;
