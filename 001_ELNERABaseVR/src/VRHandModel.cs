@@ -195,8 +195,12 @@ namespace ELNERA.BaseVR
 
 		private void Fade(Material material, float endValue, TweenCallback onComplete = null)
 		{
-			// The previous fade is not stopped; a second call runs at the same time and the later
-			// tween decides the result.
+			// The previous fade is stopped without running its completion, so the latest call
+			// decides the result.
+			if (_fadeTweener != null && _fadeTweener.IsActive()) {
+				_fadeTweener.Kill();
+			}
+
 			_fadeTweener = material.DOFade(endValue, _fadeTime).OnComplete(onComplete);
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens a value from its getter to an end value over a time,
 // driven each frame by the player loop through a hidden object, with easing, loops, update and
-// complete callbacks, targets and Kill.
+// complete callbacks, targets, Kill and IsActive.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -272,5 +272,10 @@ namespace DG.Tweening
             t.LoopType = loopType;
             return t;
         }
+    }
+
+    public static partial class TweenExtensions
+    {
+        public static bool IsActive(this Tween t) => t.active;
     }
 }
