@@ -35,8 +35,13 @@ namespace ELNERA.XRProj
 
             IsRecording = true;
             _beginRecordTime = Time.time;
-            // Records at the highest rate the device reports.
+            // Records at the highest rate the device reports, or at the output rate when the device
+            // reports no limit.
             Microphone.GetDeviceCaps(_recordDeviceName, out _, out int maxFreq);
+            if (maxFreq == 0)
+            {
+                maxFreq = AudioSettings.outputSampleRate;
+            }
             // Non-looping buffer of 1800 seconds; recording past that length stops filling the
             // clip.
             _recordedAudio = Microphone.Start(_recordDeviceName, false, 1800, maxFreq);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AudioClip, AudioSource and Microphone: clips hold their samples (WAV is
 // read directly, OGG through NVorbis); a source keeps its clip and play state but makes no sound;
-// there is no microphone. A source keeps time as it plays.
+// there is no microphone. A source keeps time as it plays. AudioSettings reports the usual output
+// rate of 48 kHz, as there is no output device.
 using System;
 using System.IO;
 using System.Text;
@@ -164,5 +165,10 @@ namespace UnityEngine
         public static bool IsRecording(string deviceName) => false;
         public static int GetPosition(string deviceName) => 0;
         public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
+    }
+
+    public static class AudioSettings
+    {
+        public static int outputSampleRate => 48000;
     }
 }
