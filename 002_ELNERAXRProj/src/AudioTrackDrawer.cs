@@ -50,9 +50,10 @@ namespace ELNERA.XRProj
             else
             {
                 // Changing the selection away from this track ends any recording in progress and
-                // saves it.
+                // saves it; the button is set off without events, so the next press records.
                 if (_isRecording)
                     StopRecording();
+                RecordButton.SetSelected(false, false);
                 RecordButton.gameObject.SetActive(false);
             }
         }
@@ -66,6 +67,8 @@ namespace ELNERA.XRProj
         
         public void StopRecording()
         {
+            if (!_isRecording)
+                return;
             _isRecording = false;
             _animationsView.IsRecording = false;
             _recorderService.Stop();

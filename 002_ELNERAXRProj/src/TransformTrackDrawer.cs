@@ -103,6 +103,7 @@ namespace ELNERA.XRProj
             if (!visible && _recording)
             {
                 StopRecording();
+                RecordButton.SetSelected(false, false);
             }
         }
 
