@@ -85,6 +85,12 @@ namespace ELNERA.XRProj
             _eventSystem.AddListener<HierarchyTransformRenamedEvent>(HierarchyTransformRenamed);
         }
 
+        private void OnDestroy()
+        {
+            if (!_init) return;
+            _eventSystem.RemoveListener<HierarchyTransformRenamedEvent>(HierarchyTransformRenamed);
+        }
+
         public void Init(Type componentType)
         {
             MaybeInit();
