@@ -124,8 +124,8 @@ namespace ELNERA.XRProj
                 if ( displayCondition is null )
                     continue;
 
-                // Only non-inline sub-inspectors get a container set, so this path assumes a
-                // condition is used only with accordion sub-inspectors.
+                // Accordion sub-inspectors use their container; inline ones use their own
+                // GameObject as the container.
                 var go = inspector.SelfSubInspectorContainer;
                 bool state = go.activeInHierarchy;
                 bool isActive = displayCondition(Components);
@@ -150,9 +150,8 @@ namespace ELNERA.XRProj
 
         private void InitSubInspectors()
         {
-            for (var i = 0; i < _subInspectors.Count; i++)
+            foreach (AutoInspector subInspector in _subInspectors.ToArray())
             {
-                AutoInspector subInspector = _subInspectors[i];
                 Internal_InitializeSubInspector(subInspector);
             }
         }
@@ -172,10 +171,9 @@ namespace ELNERA.XRProj
             if ( !_built )
                 return;
 
-            // Destroy is given the drawer component, so only the component goes and its GameObject
-            // stays in the hierarchy.
+            // Destroy is given the drawer's GameObject, so the whole drawer leaves the hierarchy.
             foreach (InspectorPropertyDrawerBase t in _propertyDrawers)
-                Destroy(t);
+                Destroy(t.gameObject);
 
             // Sub-inspectors must be returned to the pool and their containers destroyed before
             // the lists are cleared, otherwise they would be lost.
@@ -460,7 +458,10 @@ namespace ELNERA.XRProj
                 _subInspectorContainers[subInspector] = accordionContainer;
             }
             else
+            {
                 accordionContainer = null;
+                subInspector.SelfSubInspectorContainer = subInspector.gameObject;
+            }
 
             // Forces layout now so the new drawer has its size before the next frame's
             // measurements.
