@@ -1,6 +1,7 @@
 using ELNERA.XRProjBase;
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using Zenject;
 
 namespace ELNERA.XRProj
@@ -20,6 +21,7 @@ namespace ELNERA.XRProj
 
         private ConstrainData _data;
         private AxisLimitPanel[] _axes;
+        private UnityAction<ConstrainMode>[] _modeListeners;
 
         [Inject] private IUndoManager _undo;
 
@@ -29,7 +31,12 @@ namespace ELNERA.XRProj
             {
                 XPanel, YPanel, ZPanel
             };
+            _modeListeners = new UnityAction<ConstrainMode>[_axes.Length];
         }
+
+        private void ForwardMinClicked(AxisLimitPanel axisPanel) => OnMinClicked(axisPanel);
+
+        private void ForwardMaxClicked(AxisLimitPanel axisPanel) => OnMaxClicked(axisPanel);
 
         public void SetConstrainData(ConstrainData data, ConstrainType type)
         {
@@ -41,10 +48,18 @@ namespace ELNERA.XRProj
                 var axis = _axes[i];
                 axis.SetConstrainData(data, type);
 
-                // Handlers are added on every call and invoke OnMinClicked/OnMaxClicked without a
-                // null check, so both must be set before a click arrives.
-                axis.OnMinClicked += axisPanel => OnMinClicked(axisPanel);
-                axis.OnMaxClicked += axisPanel => OnMaxClicked(axisPanel);
+                // Handlers are re-attached on every call and invoke OnMinClicked/OnMaxClicked
+                // without a null check, so both must be set before a click arrives.
+                axis.OnMinClicked -= ForwardMinClicked;
+                axis.OnMinClicked += ForwardMinClicked;
+                axis.OnMaxClicked -= ForwardMaxClicked;
+                axis.OnMaxClicked += ForwardMaxClicked;
+
+                if (_modeListeners[i] != null)
+                {
+                    axis.OnChangeConstrainMode.RemoveListener(_modeListeners[i]);
+                    _modeListeners[i] = null;
+                }
 
                 if (type == ConstrainType.ROTATION)
                 {
@@ -55,7 +70,8 @@ namespace ELNERA.XRProj
 
                     // The loop index is copied so each listener keeps its own axis.
                     var index = i;
-                    axis.OnChangeConstrainMode.AddListener(mode => RotationConstrainModeChanged(index, mode));
+                    _modeListeners[i] = mode => RotationConstrainModeChanged(index, mode);
+                    axis.OnChangeConstrainMode.AddListener(_modeListeners[i]);
                 }
             }
 

@@ -57,12 +57,12 @@ namespace ELNERA.XRProj
 		private void SetupConstrainsPanel()
 		{
 			_position.SetConstrainData(FirstTarget.PositionConstrainData, ConstrainType.POSITION);
-			_position.OnMinClicked += (panel) => OnMinMaxClicked(panel, true, true);
-			_position.OnMaxClicked += (panel) => OnMinMaxClicked(panel, false, true);
+			_position.OnMinClicked = (panel) => OnMinMaxClicked(panel, true, true);
+			_position.OnMaxClicked = (panel) => OnMinMaxClicked(panel, false, true);
 
 			_rotation.SetConstrainData(FirstTarget.RotationConstrainData, ConstrainType.ROTATION);
-			_rotation.OnMinClicked += (panel) => OnMinMaxClicked(panel, true, false);
-			_rotation.OnMaxClicked += (panel) => OnMinMaxClicked(panel, false, false);
+			_rotation.OnMinClicked = (panel) => OnMinMaxClicked(panel, true, false);
+			_rotation.OnMaxClicked = (panel) => OnMinMaxClicked(panel, false, false);
 		}
 		#endregion
 	}
