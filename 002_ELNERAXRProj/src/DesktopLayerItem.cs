@@ -97,26 +97,34 @@ namespace ELNERA.XRProj
                 return;
             }
 
-            // Adding and removing are inverse commands, so undo adds back or removes exactly the
-            // current selection.
+            // Adding and removing are inverse commands, so undo removes exactly the objects this
+            // command added.
+            var items = _layerInfo.Items;
+            var added = _selection.FindAll(n => n != null && !items.Contains(n));
             _undo.AddCommand(
-                AddSelection,
-                RemoveSelection,
+                () => AddItems(added),
+                () => RemoveItems(added),
                 true
             );
         }
 
-        /// <summary>
-        /// It iterates the selection held at execution time, not at the time the command was
-        /// recorded; a later selection change alters what undo affects.
-        /// </summary>
-        private void AddSelection()
+        private void AddItems(List<XRLayerItem> nodes)
         {
-            foreach (var node in _selection)
+            foreach (var node in nodes)
             {
-                AddObject(node);   
+                AddObject(node);
             }
-            
+
+            UpdateAddRemoveButtons();
+        }
+
+        private void RemoveItems(List<XRLayerItem> nodes)
+        {
+            foreach (var node in nodes)
+            {
+                RemoveObject(node);
+            }
+
             UpdateAddRemoveButtons();
         }
 
@@ -135,21 +143,13 @@ namespace ELNERA.XRProj
                 return;
             }
 
+            var items = _layerInfo.Items;
+            var removed = _selection.FindAll(n => n != null && items.Contains(n));
             _undo.AddCommand(
-                RemoveSelection,
-                AddSelection,
+                () => RemoveItems(removed),
+                () => AddItems(removed),
                 true
             );
-        }
-
-        private void RemoveSelection()
-        {
-            foreach (var node in _selection)
-            {
-                RemoveObject(node);
-            }
-            
-            UpdateAddRemoveButtons();
         }
 
         private void RemoveObject(XRLayerItem node)

@@ -160,6 +160,35 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void UndoingAnAddToALayerTakesOutOnlyTheObjectsThatItAdded()
+        {
+            var layers = View<LayersView>();
+            layers.Show();
+            var manager = ActiveScene.LayerManager;
+            XRLayerItem Item(string name)
+            {
+                var item = AddObject<XRObject>(name).gameObject.AddComponent<XRLayerItem>();
+                manager.RegisterItem(item);
+                return item;
+            }
+            var pump = Item("Pump");
+            var valve = Item("Valve");
+            layers.NewLayerName.text = "Pipes";
+            layers.AddNewLayerButton.onClick.Invoke();
+            var pipes = manager.Layers.Single(l => l.Name == "Pipes");
+            var row = layers.LayerList.GetItem(pipes.Id);
+
+            Select(Selection, pump.transform);
+            row.AddButton.onClick.Invoke();
+            Select(Selection, pump.transform, valve.transform);
+            row.AddButton.onClick.Invoke();
+            Assert.Equal(new[] { pump, valve }, pipes.Items);
+
+            Undo.TryUndo();
+            Assert.Equal(new[] { pump }, pipes.Items);
+        }
+
+        [Fact]
         public void ALayersOptionsOfferTheMovesItCanMake()
         {
             var layers = View<LayersView>();
