@@ -50,6 +50,7 @@ public class DragAndDropService : MonoBehaviour, IDragAndDropService
         // A cancelled drag stays cancelled until the next BeginDrag, so later Drag and EndDrag
         // calls from the same gesture do nothing.
         _cancelDrag = false;
+        _dropHandler = null;
         _draggable = dragData;
         Image.color = DefaultColor;
         Image.sprite = dragData.icon;
@@ -103,6 +104,7 @@ public class DragAndDropService : MonoBehaviour, IDragAndDropService
     public void CancelDrag()
     {
         EndDragEvent();
+        _dropHandler = null;
         OnCancelDrag?.Invoke();
         _cancelDrag = true;
     }
