@@ -110,12 +110,12 @@ namespace ELNERA.XRProj
         }
 
         /// <summary>
-        /// If the root reference was captured with a zero native pointer, the stored pointers are
-        /// put back first so that DestroyImmediate sees real objects to destroy.
+        /// Only a removed object, whose root native pointer is currently cleared, is destroyed;
+        /// the stored pointers are put back first so that DestroyImmediate sees real objects.
         /// </summary>
         public void Dispose()
         {
-            if (!References[0].IsAlive)
+            if (References[0].Obj.GetNativePointer() == IntPtr.Zero)
             {
                 RestoreReferences();
                 if (Target != null)
