@@ -106,39 +106,46 @@ namespace ELNERA.XRProj
         public async UniTask<XRModel> AddModel(LibraryModelData data)
         {
             // Raises the begin event before the await so listeners know a long load is running;
-            // the matching end event is only raised if loading and adding succeed.
+            // the matching end event is raised once loading and adding finish or fail.
             BeginAsyncAction();
-            
-            var asset = await GetModelAsset(data);
-
-            // The group scope keeps the animation folder and the model in one undo step, so a
-            // single undo removes both.
-            using var edition = _undo.BeginGroupScope();
-            
-            var xrModel = asset.CreateInstance<XRModel>();
-
-            if (xrModel.TryGetComponent<ExternalAnimator>(out var externalAnimator))
+            try
             {
-                // Animations imported with the model go into a folder named after the file, placed
-                // under the scene's animation parent, and the folder is not selected so the model
-                // stays the selection.
-                var animFolder = XRNode.New<XRFolder>("[" + data.NameWithExtension + "]");
+                var asset = await GetModelAsset(data);
 
-                var animParent = ActiveScene.GetNodeParent(typeof(XRAnimation));
-                animFolder.transform.parent = animParent;
+                // The group scope keeps the animation folder and the model in one undo step, so a
+                // single undo removes both.
+                using var edition = _undo.BeginGroupScope();
 
-                externalAnimator.CreateExternalAnimations()
-                    .ForEach(anim => anim.transform.parent = animFolder.transform);
-                
-                Internal_AddObject(animFolder, select: false);
+                var xrModel = asset.CreateInstance<XRModel>();
+
+                if (xrModel.TryGetComponent<ExternalAnimator>(out var externalAnimator))
+                {
+                    // Animations imported with the model go into a folder named after the file, placed
+                    // under the scene's animation parent, and the folder is not selected so the model
+                    // stays the selection.
+                    var animFolder = XRNode.New<XRFolder>("[" + data.NameWithExtension + "]");
+
+                    var animParent = ActiveScene.GetNodeParent(typeof(XRAnimation));
+                    animFolder.transform.parent = animParent;
+
+                    externalAnimator.CreateExternalAnimations()
+                        .ForEach(anim => anim.transform.parent = animFolder.transform);
+
+                    Internal_AddObject(animFolder, select: false);
+                }
+
+                xrModel.name = data.NameWithExtension;
+                AddObject(xrModel);
+
+                EndAsyncAction();
+
+                return xrModel;
             }
-
-            xrModel.name = data.NameWithExtension;
-            AddObject(xrModel);
-            
-            EndAsyncAction();
-            
-            return xrModel;
+            catch
+            {
+                EndAsyncAction();
+                throw;
+            }
         }
 
         private void BeginAsyncAction()
@@ -297,6 +304,7 @@ namespace ELNERA.XRProj
             var layerItems = objects
                 .SelectMany(t => t.GetComponentsInChildren<XRLayerItem>())
                 .Where(item => item != null)
+                .Distinct()
                 .ToDictionary(item => item, item => item.GetLayersWithoutDefault());
 
             using var edition = _undo.BeginGroupScope();

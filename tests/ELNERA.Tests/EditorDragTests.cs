@@ -221,6 +221,25 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AModelWhoseFileCannotBeReadLeavesTheViewportNoLongerBusy()
+        {
+            var glb = Path.Combine(DataPath, "Import", "Pump.glb");
+            Directory.CreateDirectory(Path.GetDirectoryName(glb));
+            File.WriteAllBytes(glb, ModelImportTests.BuildGlb());
+            SFB.StandaloneFileBrowser.QueueAnswer(glb);
+            var models = View<LibraryModelView>();
+            models.transform.Find("Import").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var row = Assert.Single(models.GetModels());
+            Assert.True(Pump(() => row.Data.IsComplete));
+            File.WriteAllText(row.Data.Path, "not a model");
+
+            Drag(row, View<ViewportView>());
+
+            Assert.True(Pump(() => View<ViewportView>().Camera.CameraComponent.enabled));
+            Assert.Null(ActiveScene.GetComponentInChildren<XRModel>());
+        }
+
+        [Fact]
         public void AModelWithAnAnimationIsAddedWithItsAnimationsFolder()
         {
             var glb = Path.Combine(DataPath, "Import", "Pump.glb");

@@ -246,6 +246,19 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AnObjectSelectedWithItsChildThatHasALayerItemIsDeletedWithIt()
+        {
+            var pump = AddObject<XRObject>("Pump");
+            var valve = AddObject<XRObject>("Valve", pump.transform);
+            ActiveScene.LayerManager.RegisterItem(valve.gameObject.AddComponent<XRLayerItem>());
+            Focus(Hierarchy);
+
+            Select(Selection, pump.transform, valve.transform);
+            Press(KeyCode.Delete);
+            Assert.True(pump == null && valve == null);
+        }
+
+        [Fact]
         public void LibraryObjectsAndTimelinesMayBeDuplicatedButTheCutPlaneMayNot()
         {
             var cutPlane = ActiveScene.GetComponentInChildren<CutPlane>(true);
