@@ -44,12 +44,15 @@ namespace ELNERA.XRProj
         }
 
         /// <summary>
-        /// Times are absolute; the clip is fitted to their min and max, and each key becomes
-        /// normalized. An offset is added only to keys being dragged. Should all times be equal,
-        /// the duration is zero and the division yields NaN.
+        /// Times are absolute. An offset is added only to keys being dragged; the clip is then
+        /// fitted to the min and max, and each key becomes normalized. Should all times be equal,
+        /// the duration is zero and every key is placed at the clip start.
         /// </summary>
         public void SetTimes(TransformClip clip, Dictionary<TransformFrame, float> times, float offset = 0f)
         {
+            var dragged = _dragItems.Select(auxItem => auxItem.Data).ToList();
+            times = times.ToDictionary(pair => pair.Key,
+                pair => dragged.Contains(pair.Key) ? pair.Value + offset : pair.Value);
             float startTime = times.Values.Min();
             float endTime = times.Values.Max();
 
@@ -58,18 +61,8 @@ namespace ELNERA.XRProj
 
             foreach (var key in times.Keys)
             {
-                float time = times[key];
-                if (_dragItems != null)
-                {
-                    if (_dragItems.Select(auxItem => auxItem.Data)
-                        .Contains(key))
-                    {
-                        time += offset;
-                    }
-                }
-
                 // For example, clip 2 to 6 and a key at 3 gives (3-2)/4 = 0.25.
-                key.NormalizedTime = (time - clip.Start) / clip.Duration;
+                key.NormalizedTime = clip.Duration > 0f ? (times[key] - clip.Start) / clip.Duration : 0f;
             }
         }
 
