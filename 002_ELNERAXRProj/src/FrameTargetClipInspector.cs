@@ -25,7 +25,7 @@ namespace ELNERA.XRProj
 			AddProperty(new ButtonProperty("Preview", OnClickPreview, instance => !HasMultipleTargets && Validate(instance)));
 			AddProperty(new ButtonProperty("CurrentCamera", GetCurrentCamera, Validate));
 			AddProperty<NumberProperty>(nameof(FrameTargetClip.FocusDistance), true);
-			AddProperty(new ButtonProperty("FindFocus", FindBestDistance, _ => !HasMultipleTargets));
+			AddProperty(new ButtonProperty("FindFocus", FindBestDistance, instance => !HasMultipleTargets && Validate(instance)));
 		}
 
 		/// <summary>
@@ -57,10 +57,11 @@ namespace ELNERA.XRProj
 			// localized toast.
 			if(TryFindBestDistance(out var newDistance))
             {
-				var oldDistance = FirstTarget.FocusDistance;
+				var clip = FirstTarget;
+				var oldDistance = clip.FocusDistance;
 				_undoManager.AddCommand(
-					() => FirstTarget.FocusDistance = newDistance,
-					() => FirstTarget.FocusDistance = oldDistance,
+					() => clip.FocusDistance = newDistance,
+					() => clip.FocusDistance = oldDistance,
 					true
 					);
             } else
@@ -75,7 +76,7 @@ namespace ELNERA.XRProj
 		/// </summary>
 		private void Update()
 		{
-			if (!HasMultipleTargets)
+			if (!HasMultipleTargets && GetNode(FirstTarget) != null)
 			{
 				// draw gizmo
 				var trackTransform = EditorTimelineUtils.GetTrack(FirstTarget).Target.transform;
@@ -119,10 +120,10 @@ namespace ELNERA.XRProj
 				// position and direction.
 				if (TryFindBestDistance(out var newDistance))
 				{
-					var oldDistance = FirstTarget.FocusDistance;
+					var oldDistance = target.FocusDistance;
 					_undoManager.AddCommand(
-							() => FirstTarget.FocusDistance = newDistance,
-							() => FirstTarget.FocusDistance = oldDistance,
+							() => target.FocusDistance = newDistance,
+							() => target.FocusDistance = oldDistance,
 							true
 							);
 				}
