@@ -34,6 +34,7 @@ namespace ELNERA.XRProj
                 .GroupBy(data => data.TypeName)
                 .Where(groupData => groupData.Count() == 1)
                 .Select(groupData => groupData.First())
+                .Where(data => Type.GetType(data.TypeName) != null)
                 .ToDictionary(
                     data => Type.GetType(data.TypeName),
                     data => data.Icon);
