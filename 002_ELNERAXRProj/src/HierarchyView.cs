@@ -101,10 +101,10 @@ namespace ELNERA.XRProj
             
             if (_isSearching)
             {
-                // The search lists every matching descendant, inactive ones included, as a flat
-                // list.
+                // The search lists every matching descendant the hierarchy shows, inactive ones
+                // included, as a flat list.
                 var items = _root.GetComponentsInChildren<Transform>(true)
-                    .Where(MatchesSearch)
+                    .Where(t => t.HierarchyEnabled() && MatchesSearch(t))
                     .ToList();
                 
                 TreeView.Items = items;
@@ -238,7 +238,7 @@ namespace ELNERA.XRProj
             // Every IHierarchyItem in a dragged subtree can veto the move, not only the dragged
             // item itself.
             foreach (Transform dragItem in e.DragItems)
-                foreach (var item in dragItem.GetComponentsInChildren<IHierarchyItem>())
+                foreach (var item in dragItem.GetComponentsInChildren<IHierarchyItem>(true))
                     if (!item.CanChangeParent(dragItem, target))
                     {
                         e.Cancel = true;

@@ -56,6 +56,17 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void TheSearchLeavesOutObjectsHiddenFromTheHierarchy()
+        {
+            AddObject<XRObject>("Pump");
+            AddObject<XRObject>("Pump handle").transform.DisableHierarchy();
+            var search = Hierarchy.GetComponentInChildren<TMPro.TMP_InputField>();
+
+            search.text = "pu";
+            Assert.Equal(new[] { "Pump" }, Hierarchy.TreeView.Items.Cast<Transform>().Select(t => t.name));
+        }
+
+        [Fact]
         public void F2RenamesTheSelectedObjectInItsRowAlone()
         {
             var pump = AddObject<XRObject>("Pump");
