@@ -2,7 +2,7 @@ using ELNERA.XRProjBase;
 
 namespace ELNERA.XRProj
 {
-    [InspectorFor(typeof(HistorianDataDisplayInspector))]
+    [InspectorFor(typeof(HistorianDataDisplayObject))]
     public class HistorianDataDisplayInspector : AutoInspector<HistorianDataDisplayObject>
     {
         /// <summary>
