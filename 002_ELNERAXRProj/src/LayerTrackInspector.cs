@@ -21,11 +21,16 @@ namespace ELNERA.XRProj
 			// Only the first selected track's manager supplies the layer list.
 			var manager = ((LayerTrack)((object[])component)[0]).Target;
 
-			// With no manager, _layers and _names stay unset.
+			// With no manager, _layers and _names are empty.
 			if (manager != null)
 			{
 				_layers = manager.Layers;
 				_names = _layers.Select(l => l.Name).ToArray();
+			}
+			else
+			{
+				_layers = new XRLayer[0];
+				_names = new string[0];
 			}
 
 			base.Init(component);

@@ -111,6 +111,21 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void ALayerTrackWithoutALayerManagerShowsItsInspector()
+        {
+            OpenEditor();
+            CreateProject();
+            var track = TimelineTrack.Create<LayerTrack>();
+            _errorsBefore = Errors.Count;
+
+            Container.Resolve<IEventSystem>().Invoke(new TimelineSelectionChanged(new TimelineNode[] { track }, SelectionType.TRACK));
+            StandInEngine.Step();
+
+            Assert.IsType<LayerTrackInspector>(Item<LayerTrack>().Data);
+            NoNewErrors();
+        }
+
+        [Fact]
         public void TwoSelectedObjectsAreEditedTogetherAndMixedValuesShowEmpty()
         {
             OpenEditor();
