@@ -46,9 +46,10 @@ namespace ELNERA.XRProj
 
         private void Awake()
         {
-            // Duplicate target types, or two unresolvable type names both yielding null, make
-            // ToDictionary throw; Validate_UniqueEntries checks the former.
-            _iconMap = IconDatas.ToDictionary(data => data.TargetType(), data => data.Icon);
+            // Entries whose type name does not resolve are skipped. Duplicate target types make
+            // ToDictionary throw; Validate_UniqueEntries checks for them.
+            _iconMap = IconDatas.Where(data => data.TargetType() != null)
+                .ToDictionary(data => data.TargetType(), data => data.Icon);
 
             // Duplicate names likewise throw here.
             _namedIconMap = _namedIconDatas.ToDictionary(data => data.Name, data => data.Icon);
