@@ -142,7 +142,7 @@ namespace ELNERA.XRProj
         public void CompleteOperation()
         {
             _operationPanel.SetActive(false);
-            _menuButton.gameObject.SetActive(true);
+            _menuButton.gameObject.SetActive(UseContextMenu);
         }
 
         protected void SetPreview(Texture2D preview)
