@@ -47,7 +47,7 @@ namespace ELNERA.XRProj
         {
             // Null when the asset or its thumbnails are missing; the first thumbnail is the
             // resting preview.
-            return Thumbnails?[0];
+            return Thumbnails.IsNullOrEmpty() ? null : Thumbnails[0];
         }
 
         /// <summary>
