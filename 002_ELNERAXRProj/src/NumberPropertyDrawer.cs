@@ -71,13 +71,13 @@ namespace ELNERA.XRProj
         private void OnLabelDrag(PointerEventData data)
         {
             if (!PointerManager.IsUsing(this)) return;
-            var value = (float)Internal_GetInputValue();
+            var value = Convert.ToSingle(Internal_GetInputValue());
             // One pixel changes the value by 1 for integers and by 0.01 otherwise; 50 pixels right
             // moves 2.5 to 3.0.
             var mul = Property.Integer ? 1 : 0.01f;
             value += data.delta.x * mul;
-            Input.SetValueWithoutNotify(GetFormattedText(value));
-            SetValueForInstances(value);
+            Input.SetValueWithoutNotify(GetFormattedText(ToPropertyValue(value)));
+            SetValueForInstances(ToPropertyValue(value));
         }
 
         private void OnLabelEndDrag(PointerEventData data)
@@ -87,10 +87,10 @@ namespace ELNERA.XRProj
             // The start value is written back first so the undo baseline is the value from before
             // the drag; the final value is then written and committed as one step.
             TryParseFloat(_beginDragText, out var oldValue);
-            SetValueForInstances(oldValue);
+            SetValueForInstances(ToPropertyValue(oldValue));
             Input.SetValueWithoutNotify(_beginDragText);
             TryParseFloat(newText, out var newValue);
-            SetValueForInstances(newValue);
+            SetValueForInstances(ToPropertyValue(newValue));
             Input.Value = newText;
             Input.UndoSaveMode = _beginSaveMode;
             _beginDragText = null;
@@ -101,10 +101,13 @@ namespace ELNERA.XRProj
             }
         }
 
+        // Integer properties store int, so a scrubbed value is rounded for them.
+        private object ToPropertyValue(float value) => Property.Integer ? (object)Mathf.RoundToInt(value) : value;
+
         protected override object Internal_GetInputValue()
         {
             // Text that cannot be parsed reads as 0.
-            return TryParseTextInput(out var val) ? val : 0;
+            return TryParseTextInput(out var val) ? val : Property.Integer ? (object)0 : 0f;
         }
 
         protected override void InitInput(UndoInputField input)
