@@ -168,7 +168,9 @@ namespace ELNERA.XRProj
                 _pivot.parent = null;
             }
             IsEnabled = false;
-            Clear();
+            _verts.Clear();
+            _edges.Clear();
+            _tris.Clear();
         }
 
         /// <summary>
