@@ -43,9 +43,9 @@ namespace ELNERA.XRProj
 					FirstTarget.EditPoint(i, points[i] - move);
 				}
 
-				// The local offset is rotated into world space: centre (1,0,0) on an object turned
-				// 90 degrees about Y moves the pivot 1 along world -Z.
-				target.position += target.rotation * move;
+				// The local offset is rotated and scaled into world space: centre (1,0,0) on an unscaled
+				// object turned 90 degrees about Y moves the pivot 1 along world -Z.
+				target.position += target.TransformVector(move);
 				FirstTarget.UpdateMesh();
 			}
 			// Redo moves by the centre and undo moves back by its negation, so the pair cancels.
