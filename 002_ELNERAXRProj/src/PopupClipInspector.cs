@@ -40,9 +40,14 @@ namespace ELNERA.XRProj
 		protected override void Awake()
 		{
 			base.Awake();
-			// The listener is added once in Awake. Drags apply to all selected clips whenever the
-			// gizmo moves its target.
+			// The listener is added once in Awake. While the camera is edited, drags apply to all
+			// selected clips.
 			_gizmo.OnDrag.AddListener(OnDragGizmo);
+		}
+
+		private void OnDestroy()
+		{
+			_gizmo.OnDrag.RemoveListener(OnDragGizmo);
 		}
 
 		public override void Init(object component)
@@ -51,10 +56,20 @@ namespace ELNERA.XRProj
 
 			// Edit mode is reset for each new selection so the Edit and Stop buttons start in the
 			// right state.
+			if (_editCamera)
+				_gizmo.RemoveTempTarget();
 			_editCamera = false;
 			// Moving the preview to the last sibling keeps it below the freshly built property
 			// rows.
 			_previewImage.transform.SetAsLastSibling();
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			// The gizmo is released so it does not keep the temp target after another selection.
+			if (_editCamera)
+				StopEditCamera();
 		}
 
 		protected override void Internal_Build()
@@ -119,6 +134,8 @@ namespace ELNERA.XRProj
 
 		private void OnDragGizmo(Transform target)
         {
+			if (!_editCamera)
+				return;
 			for (int i = 0; i < Components.Length; i++)
 			{
 				var camera = Cast(Components[i]).CameraMedia;
