@@ -107,7 +107,7 @@ namespace ELNERA.XRProj {
             Data.Name = newName;
             // For the open project, the scene in memory is renamed, and the file is written on the
             // next save.
-            if (IsEditing()) {
+            if (_projManager.ActiveProject == Data) {
                 var formerName = _projManager.ActiveScene.name;
 
                 _projManager.ActiveScene.name = newName;
