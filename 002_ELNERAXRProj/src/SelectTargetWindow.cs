@@ -147,8 +147,8 @@ namespace ELNERA.XRProj
         }
 
         /// <summary>
-        /// Completes only when the callback fires; closing via Escape, Cancel or the close button
-        /// never invokes it, so this await does not finish in those cases.
+        /// Completes when the callback fires, or with null when the window is closed via Escape,
+        /// Cancel or the close button without invoking it.
         /// </summary>
         public async UniTask<T> ShowAsync<T>(ISearchDataSource source, T selected, bool showRemoveButton = false)
             where T : Component
@@ -161,7 +161,7 @@ namespace ELNERA.XRProj
                 result = component;
             }, showRemoveButton);
 
-            await UniTask.WaitUntil(() => isDone);
+            await UniTask.WaitUntil(() => isDone || !gameObject.activeSelf);
 
             return result;
         }
