@@ -35,8 +35,13 @@ namespace ELNERA.XRProj
             RecordButton.gameObject.SetActive(false);
             RecordButton.OnSelected.AddListener(StartRecording);
             RecordButton.OnDeselected.AddListener(StopRecording);
-            // This subscription is made in Awake and is not removed in Dispose.
+            // This subscription is made in Awake and removed at destroy, not in Dispose.
             _timelineSelection.OnSelectionChanged += TimelineSelection_OnSelectionChanged;
+        }
+
+        private void OnDestroy()
+        {
+            _timelineSelection.OnSelectionChanged -= TimelineSelection_OnSelectionChanged;
         }
 
         private void TimelineSelection_OnSelectionChanged(

@@ -51,6 +51,11 @@ namespace ELNERA.XRProj
             _eventSystem.AddListener<TimelineSelectionChanged>(TimelineSelectionChanged);
         }
 
+        private void OnDestroy()
+        {
+            _eventSystem.RemoveListener<TimelineSelectionChanged>(TimelineSelectionChanged);
+        }
+
         protected override Type GetTargetType()
         {
             return typeof(XRAnimation);
