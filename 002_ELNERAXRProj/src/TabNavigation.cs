@@ -1,3 +1,4 @@
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -48,9 +49,12 @@ namespace ELNERA.XRProj
             if (nextSelectable != null)
             {
                 var pointer = new PointerEventData(EventSystem.current);
-                // A click is sent before the selection moves, so clicking the target runs its
-                // click handler.
-                ExecuteEvents.Execute(nextSelectable.gameObject, pointer, ExecuteEvents.pointerClickHandler);
+                // A click is sent to an input field before the selection moves, so it starts
+                // editing.
+                if (nextSelectable is TMP_InputField)
+                {
+                    ExecuteEvents.Execute(nextSelectable.gameObject, pointer, ExecuteEvents.pointerClickHandler);
+                }
                 
                 _system.SetSelectedGameObject(nextSelectable.gameObject);
             }
