@@ -39,6 +39,11 @@ namespace ELNERA.XRProj
             UpdateText();
         }
 
+        private void OnDestroy()
+        {
+            LocalizationSource.Instance.OnLanguageChanged.RemoveListener(LanguageChanged);
+        }
+
         private void LanguageChanged(Language language)
         {
             UpdateText();
