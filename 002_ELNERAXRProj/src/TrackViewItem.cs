@@ -71,6 +71,7 @@ namespace ELNERA.XRProj
                 // The old drawer goes back to the pool before a new one is fetched, so a row never
                 // holds two.
                 _drawerPool.Dispose(Drawer);
+                Drawer = null;
             }
 
             Track = track;
