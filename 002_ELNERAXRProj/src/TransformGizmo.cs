@@ -225,7 +225,7 @@ namespace ELNERA.XRProj
             if (tool == CurrentTool)
                 return;
     
-            if (!_tools.TryGetValue(tool, out var binding))
+            if (!_tools.TryGetValue(tool, out var binding) && tool != RuntimeTool.None)
                 return;
     
             // None may have no binding, so its state is never set.
@@ -246,7 +246,8 @@ namespace ELNERA.XRProj
 
         private void SetToolState(RuntimeTool tool, bool enable)
         {
-            _tools[tool].IsHandleActive = enable;
+            if (_tools.TryGetValue(tool, out var binding))
+                binding.IsHandleActive = enable;
         }
 
         private void SelectionChanged(IReadOnlyCollection<Transform> selection)
