@@ -43,6 +43,7 @@ namespace ELNERA.XRProj
                 // is active.
                 if (hierarchy.isActiveAndEnabled)
                 {
+                    hierarchy.AddChild(group, track);
                     hierarchy.ItemAdded(group, g => g.Parent);
                     trackList.Redraw();
 
