@@ -218,6 +218,7 @@ namespace ELNERA.XRProj
             // stack is updated.
             if (execute)
             {
+                _current = cmd;
                 cmd.Do();
             }
         }
@@ -256,6 +257,7 @@ namespace ELNERA.XRProj
             }
 
             group.AppendCommand(command);
+            RedoStack.Clear();
         }
         
         /// <summary>

@@ -133,6 +133,23 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AGroupedOrAppendedEditAfterAnUndoDropsTheRedoHistory()
+        {
+            var log = "";
+            _undo.AddCommand(() => log += "a", () => log += "-a", true);
+            _undo.AddCommand(() => log += "b", () => log += "-b", true);
+            _undo.TryUndo();
+            _undo.AppendCommand(() => log += "c", () => log += "-c", true);
+            _undo.TryRedo();
+            _undo.TryUndo();
+            using (_undo.BeginGroupScope())
+                _undo.AddCommand(() => log += "d", () => log += "-d", true);
+            _undo.TryRedo();
+
+            Assert.Equal("ab-bc-c-ad", log);
+        }
+
+        [Fact]
         public void AppendingMergesWithTheLastStep()
         {
             var value = 0;
