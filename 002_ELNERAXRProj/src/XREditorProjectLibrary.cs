@@ -106,25 +106,33 @@ namespace ELNERA.XRProj
             });
             var newBtn = new DialogButton("{Text.CreateNew}", async () =>
             {
-                // The copy receives a fresh Id from its constructor, and only the name and preview
-                // are carried over before the scene ids are rewritten.
-                var newFile = new PhysicalXRFileProject()
+                try
                 {
-                    Name = file.Name,
-                    PreviewImage = file.PreviewImage,
-                };
-                
-                OnBeginImport?.Invoke(newFile);
-                Debug.Log("OnBeginImport");
-                // Dirty fix import progress
-                await UniTask.Delay(2000);
-                // The scene ids are rewritten to the new Id, and the result is written to that
-                // Id's local path. The returned path and name replace the placeholder values.
-                var newFileData = await _sceneIdUpdater.Run(file, newFile.Id,
-                    project => GetLocalPath(project.Id, project.Extension));
-                newFile.Path = newFileData.Path;
-                newFile.Name = newFileData.Name;
-                AddLocalFile(newFile);
+                    // The copy receives a fresh Id from its constructor, and only the name and preview
+                    // are carried over before the scene ids are rewritten.
+                    var newFile = new PhysicalXRFileProject()
+                    {
+                        Name = file.Name,
+                        PreviewImage = file.PreviewImage,
+                    };
+                    
+                    OnBeginImport?.Invoke(newFile);
+                    Debug.Log("OnBeginImport");
+                    // Dirty fix import progress
+                    await UniTask.Delay(2000);
+                    // The scene ids are rewritten to the new Id, and the result is written to that
+                    // Id's local path. The returned path and name replace the placeholder values.
+                    var newFileData = await _sceneIdUpdater.Run(file, newFile.Id,
+                        project => GetLocalPath(project.Id, project.Extension));
+                    newFile.Path = newFileData.Path;
+                    newFile.Name = newFileData.Name;
+                    AddLocalFile(newFile);
+                }
+                catch (Exception exception)
+                {
+                    onError?.Invoke(exception);
+                    Debug.LogException(exception);
+                }
             });
             var cancel = new DialogButton("{Text.Cancel}", null);
             DialogService.ShowDialog("{Text.Warning}", "{Text.DuplicatedProject}", overwriteBtn, newBtn, cancel);
