@@ -56,7 +56,6 @@ namespace ELNERA.XRProj
                     // Internal_ReplaceModel is async void, so exceptions thrown after its first
                     // await do not reach this catch.
                     Internal_ReplaceModel(target);
-                    _eventSystem.Invoke(new EditorEndAsyncEvent());
                 }
                 catch (System.Exception e)
                 {
@@ -85,36 +84,48 @@ namespace ELNERA.XRProj
             _targetWindow.Show<LibraryModelItem>(new DataSource(_modelView.GetModels()), null, async selection =>
             {
                 _eventSystem.Invoke(new EditorBeginAsyncEvent());
-                var modelAssetId = target.GetComponent<SerializationPrefabInstance>().AssetId;
-                _projectManager.TryGetAsset(modelAssetId, out var asset);
-                var modelAsset = (XRModelAsset) asset;
-                //grab properties and remove nodeIds
-                var properties = XRPropertiesSerializer.CollectProperties(modelAsset);
-                // NodeIds are removed so the old model's node ids are not applied onto the new
-                // model's structure.
-                properties.Remove("NodeIds");
-                var libraryItem = (LibraryModelItem)selection;
+                try
+                {
+                    var modelAssetId = target.GetComponent<SerializationPrefabInstance>().AssetId;
+                    _projectManager.TryGetAsset(modelAssetId, out var asset);
+                    var modelAsset = (XRModelAsset) asset;
+                    //grab properties and remove nodeIds
+                    var properties = XRPropertiesSerializer.CollectProperties(modelAsset);
+                    // NodeIds are removed so the old model's node ids are not applied onto the new
+                    // model's structure.
+                    properties.Remove("NodeIds");
+                    var libraryItem = (LibraryModelItem)selection;
 
-                var newModelAsset = await LoadNewModel(libraryItem);
-                // The new model first receives the old asset's properties and then its AssetId, so
-                // existing references in the scene resolve to the replacement.
-                XRPropertiesDeserializer.ApplyProperties(newModelAsset, properties);
-                //set new model asset id
-                newModelAsset.AssetId = modelAssetId;
-                
-                //replace guids
-                var oldModel = modelAsset.GetPrefab<XRModel>();
-                var newModel = newModelAsset.GetPrefab<XRModel>();
-                // The new model's serialization GUIDs are aligned with the old model's, so object
-                // identifiers persist in the rebuilt project.
-                ReplaceGuids(oldModel, newModel);
-                
-                var oldProject = (PhysicalXRFileProject)_sceneManager.ActiveProject;
-                // A fresh reader is requested here because the one used in LoadNewModel may
-                // already have been consumed.
-                var newProject = await CreateNewProject(oldProject, libraryItem.Data.GetModelReader(out _), newModelAsset);
-                
-                await LoadNewProject(oldProject, newProject);
+                    var newModelAsset = await LoadNewModel(libraryItem);
+                    // The new model first receives the old asset's properties and then its AssetId, so
+                    // existing references in the scene resolve to the replacement.
+                    XRPropertiesDeserializer.ApplyProperties(newModelAsset, properties);
+                    //set new model asset id
+                    newModelAsset.AssetId = modelAssetId;
+                    
+                    //replace guids
+                    var oldModel = modelAsset.GetPrefab<XRModel>();
+                    var newModel = newModelAsset.GetPrefab<XRModel>();
+                    // The new model's serialization GUIDs are aligned with the old model's, so object
+                    // identifiers persist in the rebuilt project.
+                    ReplaceGuids(oldModel, newModel);
+                    
+                    var oldProject = (PhysicalXRFileProject)_sceneManager.ActiveProject;
+                    // A fresh reader is requested here because the one used in LoadNewModel may
+                    // already have been consumed.
+                    var newProject = await CreateNewProject(oldProject, libraryItem.Data.GetModelReader(out _), newModelAsset);
+                    
+                    await LoadNewProject(oldProject, newProject);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                    DialogBox.ShowDialog("{Text.Error}", "{Text.Error.ReplaceModel}");
+                }
+                finally
+                {
+                    _eventSystem.Invoke(new EditorEndAsyncEvent());
+                }
             }, false);
         }
         
