@@ -47,10 +47,11 @@ namespace ELNERA.XRProj
             _mainCamera = Camera.main;
             _mainTransform = _mainCamera.transform;
             
-            // The toggle changes only the main camera; the draw camera follows in Update.
+            // The toggle sets the main camera's projection and raises the change; the draw camera
+            // follows in Update.
             _ortographicToggle.onValueChanged.AddListener((isOn) =>
             {
-                _mainCamera.orthographic = isOn;
+                SetOrthoMode(isOn);
             });
             
             CreateRenderTexture();
