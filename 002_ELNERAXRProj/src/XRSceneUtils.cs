@@ -55,9 +55,9 @@ namespace ELNERA.XRProj
                 return;
             }
 
-            var items = node.transform.GetLayerItems();
+            var items = node.transform.GetComponentsInChildren<XRLayerItem>().Where((item) => item.LayerManager == scene.LayerManager).ToArray();
 
-            // The index is unused; each item detaches itself from whatever manager holds it.
+            // The index is unused; each item detaches itself from the scene's manager.
             items.IndexedForEach((item, index) => { item.UnregisterFromManager(); });
         }
 
