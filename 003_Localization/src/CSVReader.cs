@@ -12,8 +12,6 @@ public class CSVReader
     /// </summary>
     private const string CSV_REGEX = "(?<=^|,)(\"(?:[^\"]|\"\")*\"|[^,]*)";
 
-    private static readonly char[] Quote = { '\"' };
-
     /// <summary>
     /// FileShare.Write lets the file be read while another process still has it open for writing.
     /// </summary>
@@ -64,9 +62,12 @@ public class CSVReader
                     text = text.Replace("\\n", "\n"); //Transform \n on break lines
                 }
 
-                // Trim strips every leading and trailing quote, but doubled quotes inside the
-                // field stay doubled.
-                text = text.Trim(Quote);
+                // A quoted field loses its outer quotes and each doubled quote inside it
+                // becomes one quote.
+                if (text.Length >= 2 && text[0] == '\"' && text[text.Length - 1] == '\"')
+                {
+                    text = text.Substring(1, text.Length - 2).Replace("\"\"", "\"");
+                }
                 result[lineCount][ia] = text;
             }
         }

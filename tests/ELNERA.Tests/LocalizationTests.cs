@@ -149,7 +149,7 @@ namespace ELNERA.Tests
         {
             var rows = CSVReader.ReadFile(new[] { "Key\\n,\"One, two\",\"Say \"\"hi\"\" now\",a\\nb", "", "Solo" });
 
-            Assert.Equal(new[] { "Key\\n", "One, two", "Say \"\"hi\"\" now", "a\nb" }, rows[0]);
+            Assert.Equal(new[] { "Key\\n", "One, two", "Say \"hi\" now", "a\nb" }, rows[0]);
             Assert.Equal(new[] { "" }, rows[1]);
             Assert.Equal(new[] { "Solo" }, rows[2]);
         }
