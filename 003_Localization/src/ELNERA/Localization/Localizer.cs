@@ -26,10 +26,12 @@ namespace ELNERA.Localization
         protected virtual void Awake() { }
 
         /// <summary>
-        /// The listener is added in Start and never removed, so it stays attached while the object
-        /// is disabled or after it is destroyed.
+        /// The listener is added in Start and removed in OnDestroy, so it stays attached while the
+        /// object is disabled.
         /// </summary>
         protected virtual void Start() { Source.OnLanguageChanged.AddListener(OnLanguageChanged); }
+
+        private void OnDestroy() { Source.OnLanguageChanged.RemoveListener(OnLanguageChanged); }
 
         private void OnEnable() { Internal_Locate(); }
 
