@@ -33,9 +33,9 @@ namespace ELNERA.XRProjBase
             Name         = metaAsset.Name;
             DateModified = metaAsset.DateModified;
             PreviewImage = metaAsset.Preview;
-            // Unloading with true destroys loaded objects, including the preview texture just
+            // Unloading with false keeps loaded objects, including the preview texture just
             // taken.
-            bundle.Unload(true);
+            bundle.Unload(false);
         }
         
         public AssetBundle LoadBundle()
