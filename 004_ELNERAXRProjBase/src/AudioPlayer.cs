@@ -10,7 +10,17 @@ namespace ELNERA.XRProjBase {
 		// The audio source we will modify
 		private AudioSource _audioSource;
 
-		public Transform Target { get; set; } = null;
+		private Transform _target = null;
+
+		public Transform Target {
+			get => _target;
+			set {
+				_target = value;
+				if(!value.IsRefNull()) {
+					transform.SetPositionAndRotation(value.position, value.rotation);
+				}
+			}
+		}
 
 		public float ClipLength {
 			get { return _audioSource.clip.length; }
