@@ -49,7 +49,7 @@ namespace ELNERA.XRProjBase
 
         private void Update()
         {
-            if (!_hasMesh)
+            if (!_hasMesh || _meshCollider == null)
                 return;
             
             // Each mesh clone is handed to the collider as convex for a single frame. Every later

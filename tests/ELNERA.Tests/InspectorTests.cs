@@ -280,6 +280,24 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void ACustomPivotAddedToAMeshWithoutAColliderRunsWithoutErrors()
+        {
+            OpenEditor();
+            CreateProject();
+            var box = NewObject("Box");
+            box.gameObject.AddComponent<MeshFilter>();
+            Show(box);
+
+            Inspector.AddComponentButton.onClick.Invoke();
+            Inspector.AddComponentList.Items[nameof(CustomPivotComponent)].GetComponent<Button>().onClick.Invoke();
+            StandInEngine.Step();
+            StandInEngine.Step();
+
+            Assert.NotNull(box.GetComponent<CustomPivotComponent>());
+            NoNewErrors();
+        }
+
+        [Fact]
         public void ValuesCopiedFromOneObjectArePastedIntoAnotherAndUndone()
         {
             OpenEditor();
