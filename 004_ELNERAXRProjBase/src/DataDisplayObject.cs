@@ -48,6 +48,7 @@ namespace ELNERA.XRProjBase
         bool _showAverage = false;
         
         bool _update = true;
+        int _loopVersion;
         protected abstract bool CanFetch { get; }
         protected abstract UniTask<JToken> GetData();
         protected abstract string GetNumberData(JToken data, NumberDataMode mode);
@@ -79,9 +80,10 @@ namespace ELNERA.XRProjBase
 
         protected virtual void OnEnable()
         {
-            // Each enable starts a loop. Disabling clears the flag, and the loop stops at its next
-            // check.
+            // Each enable starts a loop and retires the one before. Disabling clears the flag, and
+            // the loop stops at its next check.
             _update = true;
+            _loopVersion++;
             StartUpdateTask().Forget();
         }
 
@@ -92,7 +94,8 @@ namespace ELNERA.XRProjBase
 
         async UniTaskVoid StartUpdateTask()
         {
-            while (_update)
+            int version = _loopVersion;
+            while (_update && version == _loopVersion)
             {
                 // Without a fetch precondition, status turns red but polling continues, so
                 // supplying it later starts fetching on the next cycle.
