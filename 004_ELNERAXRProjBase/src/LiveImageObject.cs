@@ -68,7 +68,7 @@ namespace ELNERA.XRProjBase
         {
             if(_texture != null)
             {
-                _texture.Release();
+                RenderTexture.ReleaseTemporary(_texture);
                 _texture = null;
             }
         }
