@@ -82,7 +82,12 @@ namespace ELNERA.XRProjBase {
 		public MediaObject Video {
 			[UsedImplicitly]
 			get => GetMedia(MediaType.VIDEO);
-			set => OpenMedia(value);
+			set {
+				SetMedia(MediaType.VIDEO, value);
+				if (_type != MediaType.IMAGE) {
+					OpenMedia(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -112,7 +117,12 @@ namespace ELNERA.XRProjBase {
 		public MediaObject Image {
 			[UsedImplicitly]
 			get => GetMedia(MediaType.IMAGE);
-			set => OpenMedia(value);
+			set {
+				SetMedia(MediaType.IMAGE, value);
+				if (_type == MediaType.IMAGE) {
+					OpenMedia(value);
+				}
+			}
 		}
 
 		public float Volume {
