@@ -44,7 +44,7 @@ namespace ELNERA.XRProjBase
         {
             // A 1280x720 texture is taken on each enable and freed on disable, so the camera feed
             // exists only while the object is active.
-            _texture = RenderTexture.GetTemporary(1280, 720);
+            _texture = RenderTexture.GetTemporary(1280, 720, 24);
             _texture.name = "LiveImage";
 
             _camera.targetTexture = _texture;

@@ -106,7 +106,7 @@ namespace ELNERA.XRProjBase
             _camera = _cameraTransform.AddComponent<Camera>();
             
             // The temporary texture must be returned with ReleaseTemporary, which Dispose does.
-            _renderTexture = RenderTexture.GetTemporary(_textureWidth, _textureHeight);
+            _renderTexture = RenderTexture.GetTemporary(_textureWidth, _textureHeight, 24);
             
             // The very small near plane lets the camera show objects almost touching it.
             const float nearClipPlane = 0.001f;
