@@ -1,3 +1,4 @@
+using System.Linq;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
@@ -35,8 +36,14 @@ namespace ELNERA.XRProjBase
             base.Awake();
 
             Controller.OnClickStep += ClickStep;
-            // A task click seeks to its first step and throws when the task has no steps.
-            Controller.OnClickTask += task => ClickStep(task.Steps[0]);
+            // A task click seeks to its first step; a task with no steps does nothing.
+            Controller.OnClickTask += task =>
+            {
+                if (task.Steps.Any())
+                {
+                    ClickStep(task.Steps[0]);
+                }
+            };
 
             Player.AnimationPlayer.OnStop.AddListener(OnPlayerStop);
             Player.AnimationPlayer.OnPlay.AddListener(OnPlayerPlay);

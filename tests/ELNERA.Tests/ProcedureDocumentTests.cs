@@ -190,5 +190,20 @@ namespace ELNERA.Tests
             _procedures.Close();
             Assert.Equal(0, _document.transform.childCount);
         }
+
+        [Fact]
+        public void ClickingATaskWithoutStepsKeepsTheCurrentStep()
+        {
+            OpenDocument(null);
+            var procedure = Assembly();
+            procedure.AddTask(ProcedureUtil.Create<XRProjBase.ProcedureTask>("Later"));
+            _procedures.Open(procedure);
+            var errors = Errors.Count;
+
+            Entry("Later").GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal("Open", _procedures.CurrentStep.name);
+            Assert.Equal(errors, Errors.Count);
+        }
     }
 }
