@@ -99,6 +99,7 @@ namespace ELNERA.XRProjBase
             
             Clip = procedure;
             OnOpen?.Invoke(procedure);
+            _currentStepIndex = -1;
             
             CollectSteps();
             if (_steps.Count > 0)
