@@ -52,7 +52,8 @@ namespace ELNERA.XRProjBase
                 // Modify vertices
                 vertices[i] = transformationMatrix.MultiplyPoint(vertices[i]);
                 // MultiplyVector ignores translation, so normals are only rotated.
-                normals[i] = transformationMatrix.MultiplyVector(normals[i]);
+                if (i < normals.Length)
+                    normals[i] = transformationMatrix.MultiplyVector(normals[i]);
             }
                     
             // Apply new mesh
