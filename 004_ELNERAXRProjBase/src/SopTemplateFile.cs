@@ -91,7 +91,8 @@ namespace ELNERA.XRProjBase
         {
             using (ZipFile zip = ZipFile.Read(new MemoryStream(Content)))
             {
-                zip["web"].Extract(Path.Combine(path, "sop"));
+                foreach (ZipEntry entry in zip.Entries.Where(e => e.FileName.StartsWith("web/")).ToList())
+                    entry.Extract(Path.Combine(path, "sop"));
             }
         }
     }
