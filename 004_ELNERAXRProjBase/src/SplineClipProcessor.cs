@@ -66,7 +66,7 @@ namespace ELNERA.XRProjBase
             Vector3 up = path.GetOrientationUpFast(adjustedDistance, Space.Self);
 
             // This rotation maps the chosen local axes onto the path's forward and up directions.
-            Quaternion localCentralize = Quaternion.LookRotation(forwardAxis, upAxis);
+            Quaternion localCentralize = Quaternion.Inverse(Quaternion.LookRotation(forwardAxis, upAxis));
             
             
             orientation = Quaternion.LookRotation(forward, up);

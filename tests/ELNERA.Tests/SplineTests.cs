@@ -87,6 +87,19 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void ASplineClipWithTheXAxisForwardTurnsThatAxisAlongTheCurve()
+        {
+            var spline = Spline(Vector3.zero, new Vector3(0, 0, 4));
+            var animation = Ride(spline, out var cart);
+            var clip = animation.GetComponentInChildren<SplineClip>();
+            clip.ForwardAxis = TransformAxis.X;
+
+            _player.Seek(1f);
+            AssertNear(Vector3.forward, cart.right, 0.05f);
+            AssertNear(Vector3.up, cart.up, 0.05f);
+        }
+
+        [Fact]
         public void AClosedSplineRunsBackToItsFirstPointAndIsSavedWithTheScene()
         {
             JsonConvert.DefaultSettings = null;
