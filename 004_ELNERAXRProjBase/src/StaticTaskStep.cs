@@ -21,7 +21,12 @@ namespace ELNERA.XRProjBase
             {
                 Internal_RefreshTarget();
                 
-                _clip.Duration = value;
+                // A placeholder loaded with the scene keeps its clip under the step; a target
+                // assigned from elsewhere is left untouched.
+                if (_clip == null && base.Target.transform.parent == transform)
+                    _clip = base.Target.GetComponentInChildren<TimelineClip>(true);
+                if (_clip != null)
+                    _clip.Duration = value;
                 _staticDuration = value;
             }
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using ELNERA.BaseUnity;
 using ELNERA.XRPlatform;
 using ELNERA.XRProjBase;
+using ELNERA.XRSerializer;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -132,6 +133,22 @@ namespace ELNERA.Tests
             Assert.Null(procedure.GetStep(3));
         }
     
+        [Fact]
+        public void AStaticStepLoadedWithTheSceneTakesANewDuration()
+        {
+            var scene = XRNode.New<XRScene>("Yard");
+            var procedure = ProcedureUtil.GetBuilder("Inspection").AddTask("Look").Done();
+            procedure[0].AddStep(ProcedureUtil.Create<StaticTaskStep>("Wait"));
+            procedure.transform.SetParent(scene.transform, true);
+
+            var copy = new Deserializer().Deserialize(new Serializer().Serialize(scene.gameObject, out _));
+            copy.SetActive(true);
+            var loaded = copy.GetComponentInChildren<XRProcedure>();
+            ((StaticTaskStep)loaded[0][0]).StaticDuration = 5f;
+
+            Assert.Equal(5f, loaded.Duration);
+        }
+
         [Fact]
         public void AStepWithATriggerActivationWaitsForThePlayerToEnterTheTrigger()
         {
