@@ -36,11 +36,22 @@ namespace ELNERA.XRProjBase
 
         private void OnDestroy()
         {
+            if (Transform != null)
+                Transform.OnUpdateWorld.RemoveListener(UpdateWorld);
+
             if (_posLimits != null)
-                Destroy(_posLimits);
+                DestroyLimit(_posLimits);
 
             if (_rotLimits != null)
-                Destroy(_rotLimits);
+                DestroyLimit(_rotLimits);
+        }
+
+        private static void DestroyLimit(Component limit)
+        {
+            if (Application.isPlaying)
+                Destroy(limit);
+            else
+                DestroyImmediate(limit);
         }
 
         public ConstrainData GetConstrain(ConstrainType type)
