@@ -29,9 +29,15 @@ namespace ELNERA.BaseUnity
                     UpdaterMap.Add(importerType, updaterList);
                 }
 
-                // Updaters are stored in discovery order and FromVersion is not read, so list
+                // Updaters are stored sorted by FromVersion below, so list
                 // position stands for the version they upgrade from.
                 updaterList.Add(type);
+            }
+
+            foreach (var updaterList in UpdaterMap.Values)
+            {
+                updaterList.Sort((a, b) => a.GetCustomAttribute<UpdaterAssetAttribute>().FromVersion
+                    .CompareTo(b.GetCustomAttribute<UpdaterAssetAttribute>().FromVersion));
             }
         }
 
