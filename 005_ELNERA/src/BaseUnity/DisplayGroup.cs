@@ -36,7 +36,7 @@ namespace ELNERA.BaseUnity {
                 return;
             
             _canvas = this.GetComponent<CanvasGroup>();
-            _canvas.blocksRaycasts = this.StartVisible;
+            _canvas.blocksRaycasts = this.StartVisible && this.BlockRaycasts;
             _canvas.alpha = StartVisible ? 1 : 0;
             // Hidden groups stay active unless DeactivateOnHide is set.
             this.gameObject.SetActive(StartVisible || !DeactivateOnHide);
