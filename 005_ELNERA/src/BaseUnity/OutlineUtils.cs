@@ -36,9 +36,11 @@ namespace ELNERA.BaseUnity {
                 outlineChildTransform.parent = outlineTransform;
                 outlineChildTransform.localPosition = outlinePos;
                 outlineChildTransform.localRotation = outlineRot;
-                // lossyScale is set as local scale here; this matches world scale only when the
-                // holder scale is 1.
-                outlineChildTransform.localScale = rendererTransform.lossyScale;
+                // lossyScale is divided by the holder's scale, so the child keeps its world scale
+                // under the holder.
+                Vector3 rendererScale = rendererTransform.lossyScale;
+                Vector3 holderScale = meshTransform.lossyScale;
+                outlineChildTransform.localScale = new Vector3(rendererScale.x / holderScale.x, rendererScale.y / holderScale.y, rendererScale.z / holderScale.z);
                 
                 // Other renderer component changes
                 if (r is MeshRenderer childrenRenderer) {
