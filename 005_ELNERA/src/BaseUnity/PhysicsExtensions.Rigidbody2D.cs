@@ -12,9 +12,9 @@ namespace ELNERA.BaseUnity {
     }
 
     public static void AddRelativeVelocity(this Rigidbody2D rigidbody, Vector2 velocity) {
-      // Converts the velocity from world into body-local space before adding it to the world-space
+      // Converts the velocity from body-local into world space before adding it to the world-space
       // velocity.
-      velocity = rigidbody.transform.InverseTransformDirection(velocity);
+      velocity = rigidbody.transform.TransformDirection(velocity);
       rigidbody.velocity += velocity;
     }
 
