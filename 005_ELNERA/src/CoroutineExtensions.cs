@@ -29,7 +29,9 @@ public static class CoroutineExtensions
 	static IEnumerator WaitRoutine(Coroutine routine)
 	{
 		yield return routine;
-		foreach (Action action in WaitingRoutines[routine])
+		List<Action> actions = WaitingRoutines[routine];
+		WaitingRoutines.Remove(routine);
+		foreach (Action action in actions)
 		{
 			action();
 		}
