@@ -19,8 +19,9 @@ namespace ELNERA.XRProjBase
 		/// <returns>Returns the generic result at the end of the task.</returns>
 		public static T Wait<T>(this UniTask<T> task)
 		{
-			Internal_Wait(task);
-			return task.GetAwaiter().GetResult();
+			T result = default;
+			Internal_RunCoroutine(task.ToCoroutine(r => result = r));
+			return result;
 		}
 
 		/// <summary>
