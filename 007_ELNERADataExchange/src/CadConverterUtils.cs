@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace ELNERA.DataExchange
@@ -53,15 +54,29 @@ namespace ELNERA.DataExchange
 
     public class CadConverterUtils
     {
+        private delegate void ConversionStatusCallback(ConversionStatus status);
+
+        private static readonly ConditionalWeakTable<Action<ConversionStatus>, ConversionStatusCallback> StatusCallbacks =
+            new ConditionalWeakTable<Action<ConversionStatus>, ConversionStatusCallback>();
+
+        [DllImport("CadConverter", EntryPoint = "Convert", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        private static extern void ConvertNative(string path, char[] savePath, TesselationSettings settings,
+            [MarshalAs(UnmanagedType.FunctionPtr)] Action onComplete,
+            [MarshalAs(UnmanagedType.FunctionPtr)] ConversionStatusCallback onProgress,
+            [MarshalAs(UnmanagedType.FunctionPtr)] ConversionStatusCallback onError);
+
+        private static ConversionStatusCallback ToStatusCallback(Action<ConversionStatus> action) =>
+            action == null ? null : StatusCallbacks.GetValue(action, a => new ConversionStatusCallback(a));
+
         /// <summary>
         /// If the library calls back after returning, callers must keep these delegates referenced
         /// until then.
         /// </summary>
-        [DllImport("CadConverter", EntryPoint = "Convert", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern void Convert(string path, char[] savePath, TesselationSettings settings,
-            [MarshalAs(UnmanagedType.FunctionPtr)] Action onComplete,
-            [MarshalAs(UnmanagedType.FunctionPtr)] Action<ConversionStatus> onProgress,
-            [MarshalAs(UnmanagedType.FunctionPtr)] Action<ConversionStatus> onError);
+        public static void Convert(string path, char[] savePath, TesselationSettings settings,
+            Action onComplete,
+            Action<ConversionStatus> onProgress,
+            Action<ConversionStatus> onError) =>
+            ConvertNative(path, savePath, settings, onComplete, ToStatusCallback(onProgress), ToStatusCallback(onError));
 
         public static void Convert(string path, string savePath, TesselationSettings settings,
             Action onComplete,
