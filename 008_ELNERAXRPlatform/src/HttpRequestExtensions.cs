@@ -29,7 +29,16 @@ namespace ELNERA.XRPlatform
             var statusCode = response.StatusCode;
             if (statusCode < 200 || statusCode >= 300)
             {
-                var data = JObject.Parse(response.DataAsText);
+                JObject data;
+                try
+                {
+                    data = JObject.Parse(response.DataAsText);
+                }
+                catch (Exception)
+                {
+                    exception = new RestException(statusCode, "", response.Message ?? "");
+                    return true;
+                }
 
                 statusCode = data.TryGetValue("StatusCode", out var jsonStatusCode) ? jsonStatusCode.ToObject<int>() : 400;
                 var errorCode = data.TryGetValue("ErrorCode", out var jsonErrorCode) ? jsonErrorCode.ToString() : "";

@@ -116,7 +116,7 @@ namespace BestHTTP
                 ReportUpload(message.Content);
 
                 var data = await ReadBody(response.Content, linked.Token);
-                Response = new HTTPResponse((int)response.StatusCode, data);
+                Response = new HTTPResponse((int)response.StatusCode, response.ReasonPhrase, data);
                 State = HTTPRequestStates.Finished;
             }
             catch (OperationCanceledException)

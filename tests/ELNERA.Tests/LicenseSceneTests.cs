@@ -163,6 +163,22 @@ namespace ELNERA.Tests
         }
 
         [Fact]
+        public void AnErrorPageThatIsNotJsonEndsTheLoginBackAtTheLoginView()
+        {
+            // Asked under another host name, the service's listener answers with its own HTML page.
+            LicenseScene.Open(ServiceUrl.Replace("127.0.0.1", "localhost"));
+            StandInEngine.Step();
+            var login = Object.FindObjectOfType<LicenseManagerUI>().LoginView;
+            login.EmailInput.text = "user@example.com";
+            login.PassInput.text = "secret123";
+
+            login.LoginButton.onClick.Invoke();
+
+            Assert.True(Loading.IsVisible);
+            Assert.True(Pump(() => Shown(login) && !Loading.IsVisible));
+        }
+
+        [Fact]
         public void LoginWithAnEmptyFieldGivesInvalidGrantWithoutARequest()
         {
             StartScene();
