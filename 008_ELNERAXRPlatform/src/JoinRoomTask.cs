@@ -96,7 +96,7 @@ namespace ELNERA.XRPlatform
 		{
 			// New IDs start above the highest existing ID, e.g. existing max 5 and three views
 			// gives 6, 7, 8.
-			int lastId = PhotonNetwork.PhotonViews.Max(v => v.ViewID);
+			int lastId = PhotonNetwork.PhotonViews.Select(v => v.ViewID).DefaultIfEmpty(0).Max();
 			PhotonView[] views = _projTask.LoadedScene.GetComponentsInChildren<PhotonView>(true);
 
 			foreach (PhotonView view in views)
