@@ -71,8 +71,9 @@ namespace ELNERA.XRPlatform
         }
 
         /// <summary>
-        /// Only task failures are caught. They are reported, and the loader state is then reset, so
-        /// ActiveProject becomes null again.
+        /// Task failures are reported through OnTaskError and other load failures are logged; in
+        /// both cases the loader state is then reset, so ActiveProject becomes null again. A
+        /// failing OnFinishLoad listener leaves the loaded presentation as it is.
         /// </summary>
         private async UniTask Internal_LoadProject(IXRProject project, 
                                                    JoinPresentationOptions options, object extraData = null)
@@ -82,14 +83,22 @@ namespace ELNERA.XRPlatform
                 ActiveProject = project;
                 SessionData = extraData;
                 ActiveScene = await Internal_LoadScene(project, options);
-                OnFinishLoad?.Invoke(ActiveScene, SessionData);
             }
             catch (PresentationTaskException e)
             {
                 Debug.LogException(e);
                 OnTaskError?.Invoke(e);
                 Dispose();
+                return;
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                Dispose();
+                return;
+            }
+
+            OnFinishLoad?.Invoke(ActiveScene, SessionData);
         }
 
         public Coroutine LeavePresentation()
@@ -108,10 +117,10 @@ namespace ELNERA.XRPlatform
         /// </summary>
         private async UniTask Unload()
         {
+            ActiveProject = null;
+
             _loadingScreen.SetStatus("{Text.Exiting}", true);
             await _loadingScreen.ShowAsync();
-
-            ActiveProject = null;
 
             // Tasks are undone in reverse order of execution, so each undo runs while the state
             // from earlier tasks still exists.

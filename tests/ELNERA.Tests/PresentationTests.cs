@@ -113,6 +113,25 @@ namespace ELNERA.Tests
             Assert.Null(_loader.ActiveScene);
             Assert.False(PhotonNetwork.InRoom);
         }
+
+        [Fact]
+        public void AProjectWithoutItsSceneFailsToLoadAndLeavesNoActiveProject()
+        {
+            OpenApplication();
+            var path = Path.Combine(DataPath, "empty.xrf");
+            using (var zip = new ZipFile())
+            {
+                zip.AddEntry(XRFileProject.PROJ_META_ENTRY, JsonConvert.SerializeObject(new XRProjectMeta { Id = "empty", Name = "Empty", DateModified = DateTime.Now }));
+                zip.AddEntry(XRFileProject.PROJ_PREVIEW_ENTRY, new Texture2D(2, 2).EncodeToPNG());
+                zip.Save(path);
+            }
+
+            _loader.LoadProject(new PhysicalXRFileProject(path), JoinPresentationOptions.Offline);
+
+            Assert.True(Pump(() => _steps.Count == 2 && App.Scene == XRAppScene.Lobby, 30));
+            Assert.True(Pump(() => _loader.ActiveProject == null, 5));
+            Assert.Null(_loader.LeavePresentation());
+        }
     }
 }
 
