@@ -21,7 +21,7 @@ namespace ELNERA.XRPlatform
 		#region Deps
 		PresentationLoader _loader;
 		CanvasScreen _screen;
-		IStateReset[] _toReset;
+		IStateReset[] _toReset = new IStateReset[0];
 		IAnimationPlayer _animPlayer;
 		IProceduresPlayer _proceduresPlayer;
 		#endregion
@@ -69,12 +69,12 @@ namespace ELNERA.XRPlatform
 		/// </summary>
 		void Init(XRScene scene, object extraData)
 		{
+			// Filled first, so a reset triggered while Init runs finds the scene's resettable state.
+			_toReset = scene.GetComponentsInChildren<IStateReset>();
 			OnLoaded(scene);
 			Initialized = true;
 			SpawnPlayer(scene, extraData);
 			OnInit?.Invoke();
-			// Filled last, so a reset before Init has finished finds no array to iterate.
-			_toReset = scene.GetComponentsInChildren<IStateReset>();
 		}
 
 		void OnLoaded(XRScene scene)
