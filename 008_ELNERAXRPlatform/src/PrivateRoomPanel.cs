@@ -52,6 +52,7 @@ namespace ELNERA.XRPlatform
         public void UpdateRoomCache(Dictionary<string, RoomInfo> roomCache)
         {
             _roomCache = roomCache;
+            UpdateRoomInfo();
         }
 
         private void UpdateRoomInfo()

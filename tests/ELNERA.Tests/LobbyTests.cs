@@ -165,5 +165,24 @@ namespace ELNERA.Tests
             Assert.Equal("-", players.text);
             Assert.False(join.interactable);
         }
+
+        [Fact]
+        public void ARoomListWithoutTheTypedRoomDisablesJoin()
+        {
+            OpenScene(XRAppScene.Lobby);
+            var panel = Object.FindObjectOfType<PrivateRoomPanel>(true);
+            var join = panel.transform.Find("JoinButton").GetComponent<Button>();
+            var room = new RoomInfo("ABC123", new Hashtable()) { MaxPlayers = 10 };
+            var rooms = new Dictionary<string, RoomInfo> { { room.Name, room } };
+            panel.UpdateRoomCache(rooms);
+            panel.transform.Find("Code").GetComponent<TMP_InputField>().text = "ABC123";
+            Assert.True(join.interactable);
+
+            rooms.Clear();
+            panel.UpdateRoomCache(rooms);
+
+            Assert.False(join.interactable);
+            Assert.Equal("-", panel.transform.Find("PlayerCount").GetComponent<TextMeshProUGUI>().text);
+        }
     }
 }
