@@ -11,7 +11,17 @@ namespace ELNERA.XRPlatform
             this UniTask task,
             Action<RestException> onException)
         {
-            return task.ToCoroutine(ex => onException((RestException) ex));
+            return task.ToCoroutine(ex =>
+            {
+                if (ex is RestException restException)
+                {
+                    onException(restException);
+                }
+                else
+                {
+                    Debug.LogException(ex);
+                }
+            });
         }
 
         public static IEnumerator ToRestRoutine<T>(
