@@ -69,7 +69,7 @@ namespace ELNERA.XRPlatform
             }
 
             var hash = action.GetHashCode();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = list.Count - 1; i >= 0; i--)
             {
                 if (list[i].HashCode == hash)
                 {
