@@ -126,10 +126,10 @@ public class XRProjectLibrary : MonoBehaviour, IXRProjectLibrary, IEnumerable<XR
     private async UniTask RefreshStorageList() {
         try {
             Repositories = await _repoService.ListStorage();
-            // An empty Repositories list with a cloud id selected that isn't in it makes
-            // Repositories[0] throw.
+            // An empty Repositories list with a cloud id selected that isn't in it falls back to
+            // local storage.
             if(!LocalIsSelected && Repositories.All(s => s.Id != SelectedRepository))
-                _selectedRepository = Repositories[0].Id;
+                _selectedRepository = Repositories.FirstOrDefault()?.Id;
             OnUpdateRepositoriesList.Invoke();
         }
         catch(RestException e) {
@@ -174,9 +174,11 @@ public class XRProjectLibrary : MonoBehaviour, IXRProjectLibrary, IEnumerable<XR
             throw new UnauthorizedAccessException("Your user cannot delete files");
 
         await _repoService.DeleteProject(SelectedRepository, id);
-        // The item stays in Items with only its local file, if it has one; OnRemove fires even
-        // then.
+        // An item with a local file stays in Items with only that file, one without is removed;
+        // OnRemove fires either way.
         Items[id].ServerMeta = null;
+        if(Items[id].LocalFile == null)
+            Items.Remove(id);
         OnRemove.Invoke(id);
     }
     public void LocalDelete(string id) {
