@@ -26,7 +26,7 @@ namespace ELNERA.XRPlatform
                 await _repository.UploadProject(storageId, proj, content, onProgress, cancelableOperation);
             // The project upload may complete even after a cancel has been requested, leaving a
             // project with no preview.
-            if (cancelableOperation == null || !cancelableOperation.CancellationRequested)
+            if ((cancelableOperation == null || !cancelableOperation.CancellationRequested) && proj.PreviewImage != null)
                 await _repository.UploadPreview(storageId, proj.Id, proj.PreviewImage.EncodeToPNG());
         }
 
