@@ -39,7 +39,7 @@ namespace ELNERA.XRSerializer
         {
             CreateParentHelper();
 
-            // Element 0 becomes the root, and every later object is parented under it.
+            // The first element that loads becomes the root, and every later object is parented under it.
             var data = JsonConvert.DeserializeObject<SerializedObjectCollection>(json);
             GameObject main = null;
             for (var i = 0; i < data.Count; i++)
@@ -51,8 +51,8 @@ namespace ELNERA.XRSerializer
                     continue;
                 }
 
-                // If element 0 fails to load, main stays null and parenting later objects throws.
-                if (i == 0)
+                // If an element fails to load, the next loaded element can still become the root.
+                if (main == null)
                 {
                     // we assign the first deserialized object as the root
                     main = go;
