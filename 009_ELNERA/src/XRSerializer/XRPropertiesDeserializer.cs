@@ -40,7 +40,7 @@ namespace ELNERA.XRSerializer
 
         /// <summary>
         /// Sets values as they are, with no conversion or reference resolution. An unknown key
-        /// gives a null member here, unlike Deserialize, which skips it.
+        /// is skipped, as in Deserialize.
         /// </summary>
         public static void ApplyProperties(object instance, PropertyMap props)
         {
@@ -48,6 +48,11 @@ namespace ELNERA.XRSerializer
             foreach (var serializedProp in props)
             {
                 var member = SerializationUtils.GetSerializableMember(instType, serializedProp.Key);
+                if (member == null)
+                {
+                    continue;
+                }
+
                 member.SetMemberValue(instance, serializedProp.Value);
             }
 
