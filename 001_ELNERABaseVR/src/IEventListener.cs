@@ -8,6 +8,9 @@ namespace ELNERA.BaseVR
         /// </summary>
         public bool IsListening { get; set; }
 
+        /// <summary>
+        /// Clears what the listener has recorded.
+        /// </summary>
         public void ResetEvent();
     }
 }
