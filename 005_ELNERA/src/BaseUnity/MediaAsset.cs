@@ -1,84 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace ELNERA.BaseUnity
 {
     /// <summary>
-    /// Reads a file from disk. Opening the stream throws if the file is missing, and the file stays
-    /// open until Dispose.
+    /// Asset that wraps a Unity media object. Setting the target rebuilds the thumbnails.
     /// </summary>
-    public struct PhysicalFileReader : IFileReader, System.IDisposable
+    public abstract class MediaAsset : ScriptableAsset, IMedia
     {
-        public string FileName { get; }
-        public System.IO.Stream Stream { get; }
+        public Object Target { get => Internal_GetTarget(); set => Internal_SetTarget(value); }
+        protected abstract Object Internal_GetTarget();
+        protected abstract void Internal_SetTarget(Object value);
+        public abstract Texture2D[] Thumbnails { get; }
 
-        public PhysicalFileReader(string path)
+        public static T Create<T>(Object media, string id = null, string name = null) where T : MediaAsset
         {
-            FileName = System.IO.Path.GetFileName(path);
-            Stream = System.IO.File.OpenRead(path);
+            var asset = New<T>(id, name);
+            asset.Target = media;
+            return asset;
         }
 
-        public void Dispose()
+        public virtual MediaAsset Clone()
         {
-            Stream.Dispose();
+            // Instantiate copies the asset and appends "(Clone)" to the name, so the name is
+            // restored afterwards.
+            var asset = (MediaAsset)Instantiate(this);
+            asset.Name = Name;
+            // Sets a copy of the media so the clone does not share it with the original.
+            asset.Internal_SetTarget(CloneTarget());
+            return asset;
+        }
+        protected virtual Object CloneTarget()
+        {
+            return Instantiate(Target);
         }
     }
 
-    public struct MemoryFileReader : IFileReader, System.IDisposable
+    public abstract class MediaAsset<TMedia> : MediaAsset where TMedia : Object
     {
-        public string FileName { get; }
-        public System.IO.Stream Stream { get; }
-
-        public MemoryFileReader(string fileName, byte[] bytes)
+        [SerializeField, IgnoreField]
+        private TMedia target;
+        /// <summary>
+        /// Hides the base Target. This setter skips the thumbnail rebuild that Internal_SetTarget
+        /// performs.
+        /// </summary>
+        public new TMedia Target
         {
-            FileName = fileName;
-            // publiclyVisible is true, so GetBuffer is allowed on this stream. The stream is
-            // read-only and wraps the array without copying it.
-            Stream = new System.IO.MemoryStream(bytes, 0, bytes.Length, false, true);
+            get => target;
+            set => target = value;
         }
 
-        public void Dispose()
+        public override sealed Texture2D[] Thumbnails => _thumbs;
+        private Texture2D[] _thumbs;
+        protected override Object Internal_GetTarget() => target;
+        protected override void Internal_SetTarget(Object value)
         {
-            Stream.Dispose();
+            target = (TMedia)value;
+            // Thumbnails are computed once per target assignment, and null until then.
+            _thumbs = GetThumbnails().ToArray();
         }
+        protected abstract IEnumerable<Texture2D> GetThumbnails();
     }
-
-    public static class FileReaderExtensions
-    {
-        public static string GetExtension(this IFileReader reader)
-        {
-            // Lower-cased with the dot included, such as ".ogg".
-            return System.IO.Path.GetExtension(reader.FileName).ToLower();
-        }
-
-        public async static Cysharp.Threading.Tasks.UniTask<byte[]> ReadBytesAsync(this IFileReader reader, bool closeStream = true)
-        {
-            // The read runs on the thread pool so it does not block the main thread.
-            return await Cysharp.Threading.Tasks.UniTask.Run(() =>
-            {
-                return reader.ReadBytes(closeStream);
-            });
-        }
-
-        public static byte[] ReadBytes(this IFileReader reader, bool closeStream = true)
-        {
-            var stream = reader.Stream;
-            var br = new System.IO.BinaryReader(stream);
-            // Reads the whole stream in one call. The stream must be seekable and smaller than 2
-            // GB for the int cast to hold.
-            var result = br.ReadBytes((int)stream.Length);
-            if (closeStream)
-            {
-                // Disposing the reader closes the stream as well.
-                br.Dispose();
-            }
-            else
-            {
-                // Rewinds instead of closing, so the caller can read the stream again.
-                stream.Position = 0;
-            }
-            return result;
-        }
-    }
-
-
 }
