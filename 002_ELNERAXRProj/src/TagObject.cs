@@ -1,50 +1,17 @@
-using System;
-using System.Collections.Generic;
+using ELNERA.BaseUnity;
+using UnityEngine;
 
 namespace ELNERA.XRProj
 {
     /// <summary>
-    /// Holds the tags on offer; OnChangedTags tells listeners to re-read Tags after a change.
+    /// A tag of the media library: a name and a colour, under an id given when it is made; a
+    /// tag file keeps the tags and the objects they are applied to.
     /// </summary>
-    public interface ITagCollection {
-        System.Collections.Generic.IReadOnlyList<TagObject> Tags { get; }
-        void Add(TagObject tag);
-        void RemoveTag(TagObject tag);
-        void OnTagEdited(TagObject tag);
-
-        public event Action OnChangedTags;
-    }
-
-    /// <summary>
-    /// Keeps which tags are selected apart from the collection, so one collection can serve several
-    /// selections.
-    /// </summary>
-    public interface ITagSelector
+    [System.Serializable]
+    public class TagObject
     {
-        /// <summary>
-        /// Determines if a tag is selected
-        /// </summary>
-        bool IsTagSelected(TagObject tag);
-
-        /// <summary>
-        /// Sets the selection of a tag
-        /// </summary>
-        void SetTagSelected(TagObject tag, bool selected);
+        public string Id { get; set; } = GuidUtils.NewGuid();
+        public string Name { get; set; }
+        public Color Color { get; set; }
     }
-
-    /// <summary>
-    /// A window that shows a tag collection and routes selection, edits and removals to the
-    /// collection and selector it was shown with.
-    /// </summary>
-    public interface ITagSelectorWindow {
-        bool IsVisible { get; }
-        void Show(string title, ITagCollection collection, ITagSelector selector);
-        void Hide();
-        bool IsTagSelected(TagObject tag);
-        void SelectTagItem(TagObject data, bool isSelected);
-        void EditTag(TagObject data);
-        void RemoveTag(TagObject data);
-    }
-
-
 }
