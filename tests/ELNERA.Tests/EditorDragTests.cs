@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// Drags and the play head in the editor as the Lobby scene holds it (issues 26 and 32): library
+    /// Drags and the play head in the editor as the Lobby scene holds it: library
     /// objects and models dragged onto the viewport, a hierarchy row onto the animations view, onto
     /// another row, and onto the procedures view, a track row onto another, a click and a drag on
     /// the timelines' rulers, the toast of fixed animation errors.

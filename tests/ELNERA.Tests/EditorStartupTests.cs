@@ -12,7 +12,7 @@ using Xunit;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's start-up in the Lobby scene (issue 22): its views bound, the dirty flag and
+    /// The editor's start-up in the Lobby scene: its views bound, the dirty flag and
     /// title following the undo stack and saving, the save prompt before quitting and other actions,
     /// and the split panels.
     /// </summary>

@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's hierarchy, its right-click menu, the layers and the editor's object rules
-    /// (issue 19), through the views as the editor's installers bind them in the Lobby scene.
+    /// The editor's hierarchy, its right-click menu, the layers and the editor's object rules,
+    /// through the views as the editor's installers bind them in the Lobby scene.
     /// </summary>
     public class HierarchyTests : EditorSceneTest
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's inspector (issue 17), through InspectorView as the editor's installers bind it:
+    /// The editor's inspector, through InspectorView as the editor's installers bind it:
     /// the selection's components shown one inspector each and renamed, values edited with undo,
     /// components added, removed, copied and pasted, a scene component picked, colour palettes kept,
     /// polygon points dragged in the viewport, the scene's catalog layout, axis limits and the zero

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's libraries (issue 20), their services bound as EditorSceneInstaller binds them:
+    /// The editor's libraries, their services bound as EditorSceneInstaller binds them:
     /// media imported, renamed and deleted; a CAD model whose converter is absent.
     /// </summary>
     public class LibraryEditorTests : StandInTest

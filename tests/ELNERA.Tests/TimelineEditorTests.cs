@@ -13,7 +13,7 @@ using Zenject;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's animation timeline (issue 18): an animation opened in the timeline as the
+    /// The editor's animation timeline: an animation opened in the timeline as the
     /// TimelineInstaller binds it, clips moved with grid snap and undo, the no-overlap rule of a
     /// track, and the pre-extrapolation analysis.
     /// </summary>

@@ -12,7 +12,7 @@ using Zenject;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// Selecting, resizing, adding and inverting in the animations view of the editor (issue 18):
+    /// Selecting, resizing, adding and inverting in the animations view of the editor:
     /// clips, tracks and keys chosen with Shift and by rectangle, keys dragged, a clip resized by its
     /// edge with grid snap, a clip added by right click, the edit menu's invert, each with undo.
     /// </summary>

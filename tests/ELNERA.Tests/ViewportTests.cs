@@ -17,7 +17,7 @@ using Object = UnityEngine.Object;
 namespace ELNERA.Tests
 {
     /// <summary>
-    /// The editor's viewport (issue 21): rectangle selection, the transform gizmo with undo and
+    /// The editor's viewport: rectangle selection, the transform gizmo with undo and
     /// locked axes, drops from the library, the frame-target clip moving the editor's camera, the
     /// HTML5 run in a local server and a presentation started from the editor.
     /// </summary>
