@@ -18,7 +18,7 @@ namespace ELNERA.BaseVR
 			_screen = screen;
 			// The media source id must match the one shown on the screen for the thumbnail
 			// highlight to line up.
-			_source = manager.GetMediaSource("SNAPSHOTS");
+			_source = manager.GetMediaSource(SnapshotMediaSource.ID);
 		}
 
 		protected override void Initialize(SnapshotTool tool)

@@ -22,7 +22,7 @@ namespace ELNERA.BaseVR
         {
             _screen = screen;
             // The cast throws if the "SNAPSHOTS" source is not a SnapshotMediaSource.
-            _mediaSource = (SnapshotMediaSource) manager.GetMediaSource("SNAPSHOTS");
+            _mediaSource = (SnapshotMediaSource) manager.GetMediaSource(SnapshotMediaSource.ID);
         }
 
         protected override void Start()

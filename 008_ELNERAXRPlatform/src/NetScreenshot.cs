@@ -20,7 +20,7 @@ namespace ELNERA.XRPlatform
         public void Constructor(CanvasScreen screen, MediaManager manager)
         {
             _screen = screen;
-            _snapshots = (SnapshotMediaSource)manager.GetMediaSource("SNAPSHOTS");
+            _snapshots = (SnapshotMediaSource)manager.GetMediaSource(SnapshotMediaSource.ID);
         }
 
         public void SendScreenshot(Texture2D image)
