@@ -29,7 +29,7 @@ namespace ELNERA.XRProjBase
         private void Awake()
         {
             // Tagged so the plane cannot be used as a teleport target.
-            tag = "DontTeleport";
+            tag = BaseVR.Tags.DontTeleport;
         }
 
         /// <summary>
