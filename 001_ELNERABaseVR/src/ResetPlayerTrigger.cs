@@ -74,7 +74,7 @@ namespace ELNERA.BaseVR
         /// </summary>
         private bool VerifyTrigger(Collider other, out PlayerController player)
         {
-            if (other.MatchTag("PlayerHead"))
+            if (other.MatchTag(Tags.PlayerHead))
             {
                 player = other.GetComponentInParent<PlayerController>();
                 return player != null && player.IsOwner;
