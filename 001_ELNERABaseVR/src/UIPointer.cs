@@ -43,7 +43,7 @@ namespace ELNERA.BaseVR
 		}
 		
 		private bool CheckTrigger(Collider other) =>
-			other == _menu.MenuCollider || other.MatchTag("SceneUI");
+			other == _menu.MenuCollider || other.MatchTag(Tags.SceneUI);
 
 		protected override void Update()
 		{
