@@ -57,7 +57,7 @@ namespace ELNERA.BaseVR
 
       if (home == null)
       {
-        var taggedHome = GameObject.FindGameObjectWithTag("Home");
+        var taggedHome = GameObject.FindGameObjectWithTag(Tags.Home);
         if (taggedHome != null)
         {
           home = taggedHome.GetComponent<TeleportPoint>();
