@@ -181,7 +181,7 @@ namespace ELNERA.BaseVR
         {
             base.Reset();
             CacheOwnership = false;
-            gameObject.tag = "Interactable";
+            gameObject.tag = Tags.Interactable;
             gameObject.GetComponent<PhotonView>().OwnershipTransfer = OwnershipOption.Takeover;
             gameObject.layer = LayerMask.NameToLayer("Interactable");
 
