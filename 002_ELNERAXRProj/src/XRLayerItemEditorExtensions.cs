@@ -12,7 +12,7 @@ namespace ELNERA.XRProj
 		public static IEnumerable<string> GetLayersWithoutDefault(this XRLayerItem item)
 		{
 			return item.LayerManager.GetItemLayers(item)
-				.Where(l => l != "DEFAULT");
+				.Where(l => l != XRLayerManager.DEFAULT_LAYER_ID);
 		}
 		
 		public static void UnregisterFromManager(this XRLayerItem item)

@@ -41,7 +41,7 @@ namespace ELNERA.XRProjBase
             if (Target && !Target.HasLayer(_layerId))
             {
                 // If the layer does not exist, set to default
-                LayerId = "DEFAULT";
+                LayerId = XRLayerManager.DEFAULT_LAYER_ID;
             }
         }
         
@@ -59,7 +59,7 @@ namespace ELNERA.XRProjBase
             // target still returns null or empty.
             if (string.IsNullOrEmpty(_layerId) && Target != null)
             {
-                _layerId = "DEFAULT";
+                _layerId = XRLayerManager.DEFAULT_LAYER_ID;
             }
             
             return _layerId;

@@ -91,7 +91,7 @@ namespace ELNERA.XRProjBase
         /// </summary>
         public static bool IsDefaultLayer(this XRLayer layer)
         {
-            return layer.Id == "DEFAULT";
+            return layer.Id == XRLayerManager.DEFAULT_LAYER_ID;
         }
     }
 }
