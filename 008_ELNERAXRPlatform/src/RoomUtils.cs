@@ -54,7 +54,7 @@ namespace ELNERA.XRPlatform
             options.Add(PROJECT_DATE, project.DateModified.Ticks);
             options.Add(IS_PRIVATE, isPrivate);
             options.Add("CALL_CHANNEL_ID", callChannel);
-            options.Add("OWNER_MAC", mac);
+            options.Add(BaseVR.MeetingUtils.OWNER_MAC, mac);
             return options;
         }
 
