@@ -215,7 +215,7 @@ namespace ELNERA.XRProjBase
                 
                 // Hook runs before the prefab's components are collected, so components it adds
                 // are also passed to Internal_UpdateScene.
-                OnFindPrefab(token["AssetId"].ToString(), changes);
+                OnFindPrefab(token[AssetJsonConverter.ASSET_ID].ToString(), changes);
                 
                 foreach (var changesByTarget in changes.Values())
                 {
