@@ -127,18 +127,18 @@ namespace ELNERA.XRProj
 
             var jsonMeta = JsonConvert.SerializeObject(new XRProjectMeta(Project));
 
-            zip.AddEntry("meta.json", jsonMeta);
-            zip.AddEntry("preview.png", bPreview);
+            zip.AddEntry(XRFileProject.PROJ_META_ENTRY, jsonMeta);
+            zip.AddEntry(XRFileProject.PROJ_PREVIEW_ENTRY, bPreview);
 
             if (Project.CustomSopTemplate != null)
             {
-                zip.AddEntry("templates/sop.xrsop",
+                zip.AddEntry(XRFileProject.SOP_TEMPLATE_ENTRY,
                     Project.CustomSopTemplate.Content);
             }
 
             if (Project.CustomCatalogTemplate != null)
             {
-                zip.AddEntry("templates/catalog.xrcatalog",
+                zip.AddEntry(XRFileProject.CATALOG_TEMPLATE_ENTRY,
                     Project.CustomCatalogTemplate.Content);
             }
         }
