@@ -26,7 +26,7 @@ namespace ELNERA.XRProj
 
         [SerializeField] private Button _importButton;
 
-        private readonly ExtensionFilter[] _importFilters = { new("XR Files", "xrf") };
+        private readonly ExtensionFilter[] _importFilters = { new("XR Files", XRFileProject.EXTENSION) };
         private EditorScene _editor;
         private XRApplication _application;
         private XREditorProjectLibrary _projectLibrary;

@@ -33,7 +33,7 @@ namespace ELNERA.XRProj {
         [Inject] EditorSceneManager _sceneManager;
         [Inject] CreateProjectDialog _createProjectDialog;
 
-        private static readonly String[] SceneFiles = { "xrf" };
+        private static readonly String[] SceneFiles = { XRFileProject.EXTENSION };
 
         /// <summary>
         /// Lists the library's local projects and follows its imports, saves and deletions. A trial
