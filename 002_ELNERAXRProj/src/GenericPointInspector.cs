@@ -414,7 +414,7 @@ namespace ELNERA.XRProj
 
         private static bool DrawControlPoint(Vector3 point, Color color, bool canInteract)
         {
-            IXRGizmo gizmo = XRGizmos.DrawQuad(point, color, 5.5f);
+            IXRGizmo gizmo = XRGizmos.DrawQuad(point, color);
             if (canInteract && CheckGizmoHit(gizmo, out _))
             {
                 gizmo.Color = ControlPointHoverColor;

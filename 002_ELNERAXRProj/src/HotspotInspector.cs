@@ -100,7 +100,7 @@ namespace ELNERA.XRProj
             {
                 var position = FirstTarget.GetPosition();
                 var point = position + FirstTarget.GetRotation() * Vector3.forward * FirstTarget.FocusDistance;
-                XRGizmos.DrawQuad(point, Color.red, 5.5f);
+                XRGizmos.DrawQuad(point, Color.red);
                 XRGizmos.DrawLine(FirstTarget.GetPosition(), point, Color.red);
             }
         }

@@ -71,7 +71,7 @@ namespace ELNERA.XRProj
 
         private static void DrawHandle(Vector3 pos, Color color)
         {
-            XRGizmos.DrawQuad(pos, color, 5.5f);
+            XRGizmos.DrawQuad(pos, color);
         }
 
         private static void DrawLine(Vector3 from, Vector3 to, Color color)
