@@ -22,7 +22,7 @@ namespace ELNERA.XRProj
             // Moves the clip forward in 0.25 steps until the track accepts it, e.g. from 2.0 to
             // 2.25, 2.5 and so on. This never ends if the track rejects every start time.
             while (!actionTrack.ValidateClip(clip))
-                clip.Start += 0.25f;
+                clip.Start += XRAnimation.MIN_TIME_UNIT;
 
             AddClipUndo(tracks, trackDraw, clip, undoManager);
 
