@@ -42,7 +42,7 @@ namespace ELNERA.XRProj
 
             var file = new PhysicalXRFileProject(filePath);
             var editor = new XRProjectEditor(file);
-            var assetImportInfos = ((XRFileProject)file).GetAssetData();
+            var assetImportInfos = file.GetAssetData();
 
             // Execution returns to the main thread before the loader and editor are used.
             await UniTask.SwitchToMainThread();
@@ -63,21 +63,21 @@ namespace ELNERA.XRProj
             loader.OnAssetsLoaded -= onAssetLoaded;
 
             // Bytes, asset and meta are read under the old id before it is replaced.
-            var originalAssetId = ((XRFileProject)file).Id;
+            var originalAssetId = file.Id;
             var assetBytes = editor.GetAssetBytes(originalAssetId);
             var asset = editor.GetAsset(originalAssetId);
             var meta = editor.GetAssetMeta(originalAssetId);
 
-            ((XRFileProject)file).Name = options.SceneName ?? ((XRFileProject)file).Name + " (new)";
+            file.Name = options.SceneName ?? file.Name + " (new)";
             // Meta, asset and file all share the new id.
-            meta.Id = asset.AssetId = ((XRFileProject)file).Id = projectId;
+            meta.Id = asset.AssetId = file.Id = projectId;
 
             // Removing and re-adding stores the entry under the new id.
             editor.RemoveAsset(originalAssetId);
             editor.AddAsset(asset, assetBytes, meta);
 
             // The path is set before saving, so the copy is written there.
-            file.Path = options.GetSavePath?.Invoke(file) ?? GetTempPath(projectId, ((XRFileProject)file).Extension);
+            file.Path = options.GetSavePath?.Invoke(file) ?? GetTempPath(projectId, file.Extension);
 
             await editor.SaveProjectAsync();
 
