@@ -17,12 +17,8 @@ namespace ELNERA.XRProj
 			AddProperty<NumberProperty>(nameof(TimelineClip.Duration), GetDuration, SetDuration, true);
 		}
 
-		/// <summary>
-		/// These accessors cast to TimelineClipNode, so T must also be one for these casts to
-		/// succeed.
-		/// </summary>
-		private object GetStart(object instance) => ((TimelineClipNode)Cast(instance)).Start;
-		private object GetDuration(object instance) => ((TimelineClipNode)Cast(instance)).Duration;
+		private object GetStart(object instance) => Cast(instance).Start;
+		private object GetDuration(object instance) => Cast(instance).Duration;
 
 		/// <summary>
 		/// Setting Start must be followed by UpdateTracks. Otherwise the timeline keeps drawing the
@@ -30,13 +26,13 @@ namespace ELNERA.XRProj
 		/// </summary>
 		private void SetStart(object instance, object start)
 		{
-			((TimelineClipNode)Cast(instance)).Start = (float)start;
+			Cast(instance).Start = (float)start;
 			_animations.UpdateTracks();
 		}
 
 		private void SetDuration(object instance, object duration)
 		{
-			((TimelineClipNode)Cast(instance)).Duration = (float)duration;
+			Cast(instance).Duration = (float)duration;
 			_animations.UpdateTracks();
 		}
 	}
