@@ -40,7 +40,7 @@ namespace ELNERA.XRProj
 					var comboProp = new ComboBoxProperty(t.DisplayName,
 						instance =>
 						{
-							var data = ((ProcedureData)Cast(instance)).GetTextField(fixedField);
+							var data = Cast(instance).GetTextField(fixedField);
 							// A stored value not in the list has IndexOf -1 and is clamped to 0,
 							// showing the first choice.
 							return Mathf.Clamp(comboValues.IndexOf(data), 0, comboValues.Length);
@@ -48,7 +48,7 @@ namespace ELNERA.XRProj
 						(instance, value) =>
 						{
 							var index = (int)value;
-							((ProcedureData)Cast(instance)).SetTextField(fixedField, comboValues[index]);
+							Cast(instance).SetTextField(fixedField, comboValues[index]);
 						}) { UseLocalization = false };
 
 					comboProp.SetNames(comboValues);
@@ -57,8 +57,8 @@ namespace ELNERA.XRProj
 				else if (t is TextFieldTemplate textTemplate)
 				{
 					var textProp = new TextProperty(t.DisplayName,
-						instance => ((ProcedureData)Cast(instance)).GetTextField(fixedField),
-						(instance, value) => ((ProcedureData)Cast(instance)).SetTextField(fixedField, (string)value))
+						instance => Cast(instance).GetTextField(fixedField),
+						(instance, value) => Cast(instance).SetTextField(fixedField, (string)value))
 					{
 						Multiline    = true,
 						LineCount    = 2,
