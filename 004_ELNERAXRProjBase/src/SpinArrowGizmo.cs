@@ -70,7 +70,7 @@ namespace ELNERA.XRProjBase
             // The scale is set so the rect width becomes the size in world units: size 0.4 on a
             // 200 wide rect gives scale 0.002.
             Vector3 localScale = Vector3.one * size / rectSize.x;
-            ((Transform) _rectTransform).localScale = localScale;
+            _rectTransform.localScale = localScale;
         }
 
         void SetColor(Color color)
