@@ -56,7 +56,7 @@ public class DraggablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         var delta = point - _lastPoint;
         _lastPoint = point;
 
-        var anchoredPosition = (Vector2)_transform.anchoredPosition + delta;
+        var anchoredPosition = _transform.anchoredPosition + delta;
         anchoredPosition.x = Mathf.Clamp(anchoredPosition.x, 0f, _max.x);
         anchoredPosition.y = Mathf.Clamp(anchoredPosition.y, -_max.y, 0f);
 
