@@ -6,7 +6,7 @@ namespace ELNERA.BaseUnity {
       string.IsNullOrEmpty(@string);
 
     public static string SelfOrNull(this string @string) =>
-      !string.IsNullOrEmpty(@string) ? @string : (string)null;
+      !string.IsNullOrEmpty(@string) ? @string : null;
 
     /// <summary>
     /// Tries "name", then "name (1)", "name (2)" and so on until nameExists returns false. It never
