@@ -36,9 +36,8 @@ namespace ELNERA.XRPlatform
 
 		public async UniTask Execute()
 		{
-			const int sendRate = NET_SEND_RATE;
-			PhotonNetwork.SendRate = sendRate;
-			PhotonNetwork.SerializationRate = sendRate;
+			PhotonNetwork.SendRate = NET_SEND_RATE;
+			PhotonNetwork.SerializationRate = NET_SEND_RATE;
 
 			// Written by the failure callback and checked in the polling loop, since the failure
 			// may arrive after Connect returns.
