@@ -23,9 +23,7 @@ namespace ELNERA.XRProjBase
 			var bytes = await reader.ReadBytesAsync(true);
 			var json  = Encoding.UTF8.GetString(bytes);
 			var val   = new Deserializer().Deserialize<XRScene>(json);
-			var asset = new XRPrefabAsset(val, Meta.Name, Meta.Id);
-
-			return asset;
+			return new XRPrefabAsset(val, Meta.Name, Meta.Id);
 		}
 	}
 }
