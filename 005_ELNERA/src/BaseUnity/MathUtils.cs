@@ -221,11 +221,11 @@ namespace ELNERA.BaseUnity
             var c2 = bOrigin.y - aOrigin.y;
             // 2D cross product of the directions; zero means parallel rays, which are reported as
             // not intersecting even if collinear.
-            var start = bDirection.x * aDirection.y - bDirection.y * aDirection.x;
-            if (start != 0)
+            var cross = bDirection.x * aDirection.y - bDirection.y * aDirection.x;
+            if (cross != 0)
             {
-                var f = (c2 * bDirection.x - c1 * bDirection.y) / start;
-                var u = (c2 * aDirection.x - c1 * aDirection.y) / start;
+                var f = (c2 * bDirection.x - c1 * bDirection.y) / cross;
+                var u = (c2 * aDirection.x - c1 * aDirection.y) / cross;
                 // f and u are the parameters along each ray; both must be non-negative so the hit
                 // lies ahead of both origins.
                 if (f >= 0 && u >= 0)
