@@ -89,8 +89,8 @@ namespace ELNERA.BaseVR
 			if ( IsOwner )
 			{
 				// disable priority colliders when grabbing or pointing
-				bool isActive = IsGrabbingObject || Hand.IsPointing() || Hand.StateEnum != HandState.Idle;
-				_priorityCollider.gameObject.SetActive( !isActive );
+				bool isHandBusy = IsGrabbingObject || Hand.IsPointing() || Hand.StateEnum != HandState.Idle;
+				_priorityCollider.gameObject.SetActive( !isHandBusy );
 			}
 
 			base.Update();
