@@ -109,14 +109,14 @@ namespace ELNERA.XRProj
 
 			// Fallback when nothing usable is selected: the step joins the last task, or a new
 			// task is made when the procedure has none.
-			var framework = Drawer.Timeline.CastAs<XRProcedure>();
-			if (framework.Tasks.Count > 0)
-				AddNewTrack(step, framework.Tasks.Last());
+			var timelineProcedure = Drawer.Timeline.CastAs<XRProcedure>();
+			if (timelineProcedure.Tasks.Count > 0)
+				AddNewTrack(step, timelineProcedure.Tasks.Last());
 			else
 			{
 				ProcedureTask newTask = ProcedureUtil.Create<ProcedureTask>();
 				newTask.AddStep(step);
-				AddNewTrack(newTask, framework);
+				AddNewTrack(newTask, timelineProcedure);
 			}
 		}
 		public void AddStep(TaskStep taskStep, ProcedureTask task) => AddNewTrack(taskStep, task);
