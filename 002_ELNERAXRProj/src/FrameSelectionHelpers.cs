@@ -38,29 +38,29 @@ namespace ELNERA.XRProj
         }
 
         /// <summary>
-        /// On equal times this returns index2 and GetMax also returns index2. The two ends are then
+        /// On equal times this returns frame2 and GetMax also returns frame2. The two ends are then
         /// the same frame, and only that frame is removed.
         /// </summary>
-        static UIFrameItem GetMin(UIFrameItem index1, UIFrameItem index2)
+        static UIFrameItem GetMin(UIFrameItem frame1, UIFrameItem frame2)
         {
-            if (index1 == null || index2 == null)
+            if (frame1 == null || frame2 == null)
                 return null;
 
-            if (index1.Data.NormalizedTime < index2.Data.NormalizedTime)
-                return index1;
+            if (frame1.Data.NormalizedTime < frame2.Data.NormalizedTime)
+                return frame1;
 
-            return index2;
+            return frame2;
         }
 
-        static UIFrameItem GetMax(UIFrameItem index1, UIFrameItem index2)
+        static UIFrameItem GetMax(UIFrameItem frame1, UIFrameItem frame2)
         {
-            if (index1 == null || index2 == null)
+            if (frame1 == null || frame2 == null)
                 return null;
 
-            if (index1.Data.NormalizedTime > index2.Data.NormalizedTime)
-                return index1;
+            if (frame1.Data.NormalizedTime > frame2.Data.NormalizedTime)
+                return frame1;
 
-            return index2;
+            return frame2;
         }
     }
 }
