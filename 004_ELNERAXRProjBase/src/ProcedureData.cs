@@ -65,12 +65,12 @@ namespace ELNERA.XRProjBase
             return newEntry;
         }
 
-        void SetField<TField, TData>(List<TField> field, string key, TData value)
+        void SetField<TField, TData>(List<TField> fields, string key, TData value)
             where TField : ProcedureField<TData>, new()
             where TData : class
         {
-            var field2 = FindField<TField, TData>(field, key);
-            field2.Value = value;
+            var entry = FindField<TField, TData>(fields, key);
+            entry.Value = value;
         }
 
         TData GetField<TField, TData>(List<TField> fields, string key)
