@@ -22,8 +22,8 @@ namespace ELNERA.XRProjBase
 		{
 			var bytes = await reader.ReadBytesAsync(true);
 			var json  = Encoding.UTF8.GetString(bytes);
-			var val   = new Deserializer().Deserialize<XRScene>(json);
-			return new XRPrefabAsset(val, Meta.Name, Meta.Id);
+			var scene = new Deserializer().Deserialize<XRScene>(json);
+			return new XRPrefabAsset(scene, Meta.Name, Meta.Id);
 		}
 	}
 }
