@@ -65,18 +65,18 @@ namespace ELNERA.XRProj
             var previousColor = _previousColor;
             if(CustomUndo != null)
             {
-                var event2 = CustomUndo.SaveUndo();
+                var customUndo = CustomUndo.SaveUndo();
                 // The command carries both the colour and the custom property state, applied in
                 // each direction.
                 _undo.AddCommand(() =>
                 {
                     Internal_SetColor(color);
-                    event2.Invoke(UndoTask.Do);
+                    customUndo.Invoke(UndoTask.Do);
                 },
                 () =>
                 {
                     Internal_SetColor(previousColor);
-                    event2.Invoke(UndoTask.Undo);
+                    customUndo.Invoke(UndoTask.Undo);
                 },
                 true,
                 "");
