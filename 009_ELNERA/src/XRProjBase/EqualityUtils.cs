@@ -38,19 +38,19 @@ namespace ELNERA.XRProjBase
 
             // Quaternion and Vector3 are tested before the complex-type path, so small float drift
             // does not register as a change.
-            if (TryCast<Quaternion>(obj1, obj2, out var qco1, out var qco2))
+            if (TryCast<Quaternion>(obj1, obj2, out var quaternion1, out var quaternion2))
             {
-                return MathUtils.AlmostEquals(qco1, qco2);
+                return MathUtils.AlmostEquals(quaternion1, quaternion2);
             }
 
-            if (TryCast<Vector3>(obj1, obj2, out var v3co1, out var v3co2))
+            if (TryCast<Vector3>(obj1, obj2, out var vector1, out var vector2))
             {
-                return MathUtils.AlmostEquals(v3co1, v3co2);
+                return MathUtils.AlmostEquals(vector1, vector2);
             }
 
-            if (TryCast<float>(obj1, obj2, out var fco1, out var fco2))
+            if (TryCast<float>(obj1, obj2, out var float1, out var float2))
             {
-                return MathUtils.AlmostZero(fco1 - fco2);
+                return MathUtils.AlmostZero(float1 - float2);
             }
 
             // Primitives, strings and enums use plain Equals. Because double is primitive, it is
