@@ -43,15 +43,15 @@ namespace ELNERA.XRProj
             hit.GetTriangle(ThreeVertsArray, out _, out var verts, out var normals, out var indicies, Space.Self);
 
             var foundVert = false;
-            var verVert = Vector3.zero;
-            foreach (var tvert in ThreeVertsArray)
+            var closestLocalVertex = Vector3.zero;
+            foreach (var localVertex in ThreeVertsArray)
             {
-                var vert = t.TransformPoint(tvert);
-                var dist = Vector3.Distance(vert, hit.point);
+                var worldVertex = t.TransformPoint(localVertex);
+                var dist = Vector3.Distance(worldVertex, hit.point);
                 if (dist < minDistance)
                 {
                     foundVert = true;
-                    verVert = tvert;
+                    closestLocalVertex = localVertex;
                     minDistance = dist;
                 }
             }
@@ -69,14 +69,14 @@ namespace ELNERA.XRProj
             // itself is among verts.
             for (var i = 0; i < verts.Length; i++)
             {
-                if (CompareVertex(verts[i], verVert))
+                if (CompareVertex(verts[i], closestLocalVertex))
                 {
                     count++;
                     normal += normals[i];
                 }
             }
 
-            vertex = new Vertex(t.TransformPoint(verVert), t.TransformVector(normal / count));
+            vertex = new Vertex(t.TransformPoint(closestLocalVertex), t.TransformVector(normal / count));
             return true;
         }
         
