@@ -170,14 +170,14 @@ namespace ELNERA.XRProj
             var translationYOffset = bounds.min.y;
   
             var previousPosition = selection.position;
-            var origin = new Ray(new Vector3(previousPosition.x, translationYOffset, previousPosition.z), Vector3.down);
+            var downRay = new Ray(new Vector3(previousPosition.x, translationYOffset, previousPosition.z), Vector3.down);
 
             var hitPoint = Vector3.zero;
             var hit = false;
 
             // Trace to geometry
 
-            if (Physics.Raycast(origin, out var hitInfo))
+            if (Physics.Raycast(downRay, out var hitInfo))
             {
                 hitPoint = hitInfo.point;
                 hit = true;
@@ -186,9 +186,9 @@ namespace ELNERA.XRProj
             {
                 // Trace to ground-plane
                 var ground = new Plane(Vector3.up, Vector3.zero);
-                if (ground.Raycast(origin, out var distance))
+                if (ground.Raycast(downRay, out var distance))
                 {
-                    hitPoint = origin.GetPoint(distance);
+                    hitPoint = downRay.GetPoint(distance);
                     hit = true;
                 }
             }
