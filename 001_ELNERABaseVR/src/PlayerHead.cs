@@ -96,12 +96,12 @@ namespace ELNERA.BaseVR
       if (!IsOwner)
         return; // Don't do anything if not owner
 
-      bool check = other.MatchTag(tag);
-      if (!check)
+      bool sameTag = other.MatchTag(tag);
+      if (!sameTag)
         return;
 
-      PlayerHead other_head = other.GetComponent<PlayerHead>();
-      other_head.SetVisible(!enter);
+      PlayerHead otherHead = other.GetComponent<PlayerHead>();
+      otherHead.SetVisible(!enter);
     }
 
     public void SetVisible(bool visible)
