@@ -35,6 +35,11 @@ namespace ELNERA.BaseVR
       PlayerController.OnPlayerInstanced.AddListener(OnPlayerInstanced);
     }
 
+    private void OnDestroy()
+    {
+      PlayerController.OnPlayerInstanced.RemoveListener(OnPlayerInstanced);
+    }
+
     public bool HasAuthority() => PhotonNetwork.OfflineMode || MeetingUtils.CheckAuthority(PhotonNetwork.CurrentRoom);
 
     /// <summary>Transfers the authority to another player</summary>

@@ -20,6 +20,12 @@ namespace ELNERA.XRProj
             Internal_SetVREnabled(false);
         }
 
+        private void OnDestroy()
+        {
+            PlayerController.OnPlayerInstanced.RemoveListener(OnPlayerInstanced);
+            PlayerController.OnPlayerDestroyed.RemoveListener(OnPlayerDestroyed);
+        }
+
         private void OnPlayerInstanced(PlayerController player)
         {
             if (IsOwnerAndVR(player))
