@@ -85,7 +85,7 @@ namespace ELNERA.XRProj
 				var pos = trackTransform.TransformPoint(relPos);
 				var dir = trackTransform.TransformDirection(relDir);
 				var point = pos + dir * FirstTarget.FocusDistance;
-				XRGizmos.DrawQuad(point, Color.red, 5.5f);
+				XRGizmos.DrawQuad(point, Color.red);
 				XRGizmos.DrawLine(pos, point, Color.red);
 			}
 		}

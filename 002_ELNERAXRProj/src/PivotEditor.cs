@@ -363,7 +363,7 @@ namespace ELNERA.XRProj
         {
             foreach (var v in _verts)
             {
-                XRGizmos.DrawQuad(v.Pos, VertexColor, 5.5f);
+                XRGizmos.DrawQuad(v.Pos, VertexColor);
             }
         }
 
