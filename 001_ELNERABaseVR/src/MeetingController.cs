@@ -139,12 +139,12 @@ namespace ELNERA.BaseVR
       if (isOn)
       {
         _previousPlayerProjection = player;
-        _canvasScreen.PlayMedia("UserCamera", playerId);
+        _canvasScreen.PlayMedia(UserCameraMediaSource.ID, playerId);
         RPC("RPC_SetUserVideoQuality", player.NetView.Owner, true);
       }
       else
       {
-        if (_canvasScreen.CurrentMediaSource == "UserCamera" && _canvasScreen.CurrentMediaId == playerId)
+        if (_canvasScreen.CurrentMediaSource == UserCameraMediaSource.ID && _canvasScreen.CurrentMediaId == playerId)
         {
           _canvasScreen.Hide();
           RPC("RPC_SetUserVideoQuality", player.NetView.Owner, false);
