@@ -91,14 +91,14 @@ namespace ELNERA.BaseVR
         {
             // Only a collider tagged PlayerHead hides the markers, and only in Portal mode;
             // leaving restores them.
-            if (_mode == CameraPoseMode.Portal && other.MatchTag("PlayerHead"))
+            if (_mode == CameraPoseMode.Portal && other.MatchTag(Tags.PlayerHead))
             {
                 Internal_SetRenderEnabled(false);
             }
         }
         private void OnTriggerExit(Collider other)
         {
-            if (_mode == CameraPoseMode.Portal && other.MatchTag("PlayerHead"))
+            if (_mode == CameraPoseMode.Portal && other.MatchTag(Tags.PlayerHead))
             {
                 Internal_SetRenderEnabled(true);
             }

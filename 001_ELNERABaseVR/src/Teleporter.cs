@@ -216,7 +216,7 @@ namespace ELNERA.BaseVR
             DestinationGizmo.SetPosition(hit.point + hit.normal * 0.01f);
             DestinationGizmo.SetNormal(hit.normal);
 
-            return point || !hit.collider.MatchTag("DontTeleport");
+            return point || !hit.collider.MatchTag(Tags.DontTeleport);
         }
 
         private void UpdateVisuals()
