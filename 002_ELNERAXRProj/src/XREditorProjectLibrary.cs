@@ -135,7 +135,7 @@ namespace ELNERA.XRProj
                 }
             });
             var cancel = new DialogButton("{Text.Cancel}", null);
-            DialogService.ShowDialog("{Text.Warning}", "{Text.DuplicatedProject}", overwriteBtn, newBtn, cancel);
+            DialogService.ShowDialog(XRProjBase.Localization.Text.Warning, "{Text.DuplicatedProject}", overwriteBtn, newBtn, cancel);
         }
         
         /// <summary>

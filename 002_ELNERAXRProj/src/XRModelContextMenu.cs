@@ -49,7 +49,7 @@ namespace ELNERA.XRProj
 
         private void ReplaceModel(Transform target)
         {
-            DialogBox.ShowDialog("{Text.Warning}", "{Text.Message.ReplaceModelWarning}", new DialogButton("{Text.Yes}", () =>
+            DialogBox.ShowDialog(XRProjBase.Localization.Text.Warning, "{Text.Message.ReplaceModelWarning}", new DialogButton("{Text.Yes}", () =>
             {
                 try
                 {
