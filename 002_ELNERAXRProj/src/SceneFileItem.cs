@@ -125,7 +125,7 @@ namespace ELNERA.XRProj {
 
                 Internal_RenameSceneFromFile(zipFile, newName);
 
-                zipFile.UpdateEntry("meta.json", metaData);
+                zipFile.UpdateEntry(XRFileProject.PROJ_META_ENTRY, metaData);
                 zipFile.Save();
             }
         }
@@ -170,7 +170,7 @@ namespace ELNERA.XRProj {
         private async UniTask<bool> Internal_Export(string message) {
             string directory =
                 StandaloneFileBrowser.SaveFilePanel(
-                    "Export", FileUtils.GetDocumentsFolder("XRProj", "Scenes"), Data.Name, "xrf");
+                    "Export", FileUtils.GetDocumentsFolder("XRProj", "Scenes"), Data.Name, XRFileProject.EXTENSION);
 
             if (!string.IsNullOrEmpty(directory)) {
                 BeginOperation(message);
@@ -249,8 +249,8 @@ namespace ELNERA.XRProj {
         /// </summary>
         private static void UpdateSceneName(JArray json, string newName) {
             foreach (var array in from token in json.Where(token => 
-                             token["$type"].ToObject<Type>().IsAssignableFrom(typeof(SerializedObjectData)))
-                         select (JArray)token["$values"] into array where array
+                             token[XRSceneAssetUpdater.TYPE_TOKEN].ToObject<Type>().IsAssignableFrom(typeof(SerializedObjectData)))
+                         select (JArray)token[XRSceneAssetUpdater.VALUES_TOKEN] into array where array
                          .Any(jToken => jToken["ComponentType"].ToObject<Type>()
                          .IsAssignableFrom(typeof(XRScene))) select array.ToArray()) {
                 foreach (var scene in array) {
