@@ -18,7 +18,7 @@ namespace ELNERA.XRProjBase
         public Texture2D PreviewImage { get; private set; }
 
         public SopTemplateFile CustomSopTemplate { get; set; }
-        public string Extension { get; } = "xrb";
+        public string Extension { get; } = EXTENSION;
 
         protected abstract Stream GetStream();
 

@@ -31,7 +31,7 @@ namespace ELNERA.XRProjBase
 
         public SopTemplateFile CustomSopTemplate { get; set; }
         public CatalogTemplateFile CustomCatalogTemplate { get; set; }
-        public string Extension { get; } = "xrf";
+        public string Extension { get; } = EXTENSION;
 
         public Dictionary<string, AssetImportInfo> GetAssetData()
         {
