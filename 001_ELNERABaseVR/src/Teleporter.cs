@@ -286,8 +286,7 @@ namespace ELNERA.BaseVR
         {
             var a = x * Mathf.Tan(angle);
             var b = gravity * Mathf.Pow(x, 2);
-            const int twice = 2;
-            var c = twice * Mathf.Pow(velocity * Mathf.Cos(angle), 2);
+            var c = 2 * Mathf.Pow(velocity * Mathf.Cos(angle), 2);
             // Trajectory height y = x*tan(a) - g*x^2 / (2*(v*cos(a))^2). With a=0, g=9.81, v=2 and
             // x=1, y is about -1.23.
             return a - b / c;
