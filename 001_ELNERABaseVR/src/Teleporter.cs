@@ -267,8 +267,7 @@ namespace ELNERA.BaseVR
             euler.x = 0;
 
             var matrix = Matrix4x4.TRS(Trail.transform.position, Quaternion.Euler(euler), Vector3.one);
-            var pos = matrix.MultiplyPoint(new Vector3(0, y, x));
-            return pos;
+            return matrix.MultiplyPoint(new Vector3(0, y, x));
         }
 
         private float GetAngle(Transform controller)
