@@ -39,25 +39,25 @@ public class CSVReader
     {
         var result = new string[lines.Length][];
         var reg    = new Regex(CSV_REGEX);
-        for (var lineCount = 0; lineCount < lines.Length; lineCount++)
+        for (var lineIndex = 0; lineIndex < lines.Length; lineIndex++)
         {
             //Get the matches if any
-            var matches = reg.Matches(lines[lineCount]);
-            var m       = matches.Count;
-            result[lineCount] = new string[m];
+            var matches = reg.Matches(lines[lineIndex]);
+            var fieldCount = matches.Count;
+            result[lineIndex] = new string[fieldCount];
             //Split the matches
-            for (var ia = 0; ia < m; ia++)
+            for (var field = 0; field < fieldCount; field++)
             {
-                var match = matches[ia];
-                result[lineCount][ia] = match.Value;
+                var match = matches[field];
+                result[lineIndex][field] = match.Value;
             }
 
-            for (var ia = 0; ia < result[lineCount].Length; ia++)
+            for (var field = 0; field < result[lineIndex].Length; field++)
             {
-                var text = result[lineCount][ia];
+                var text = result[lineIndex][field];
                 // Column 0 holds the key, so the escape conversion is skipped there. Only the text
                 // columns get real line breaks.
-                if (ia > 0)
+                if (field > 0)
                 {
                     text = text.Replace("\\n", "\n"); //Transform \n on break lines
                 }
@@ -68,7 +68,7 @@ public class CSVReader
                 {
                     text = text.Substring(1, text.Length - 2).Replace("\"\"", "\"");
                 }
-                result[lineCount][ia] = text;
+                result[lineIndex][field] = text;
             }
         }
 
