@@ -223,24 +223,24 @@ public class XRProjectLibrary : MonoBehaviour, IXRProjectLibrary, IEnumerable<XR
     }
     private async UniTask Internal_DownloadAsync(string id) {
         var libItem     = Items[id];
-        var board = new XRProjectDownloadOperation();
-        libItem.OnGoingOperation = board;
+        var downloadOp = new XRProjectDownloadOperation();
+        libItem.OnGoingOperation = downloadOp;
             
         try {
             // Progress is bytes received over the server size, e.g. 2,500,000 of 10,000,000 gives
             // 0.25; a server size of zero gives infinity or NaN.
-            var b = await _repoService.DownloadProject(SelectedRepository, id, size=> {
+            var content = await _repoService.DownloadProject(SelectedRepository, id, size=> {
                 float progress = (float)size/(float)libItem.ServerMeta.Size;
-                board.Progress = progress;
+                downloadOp.Progress = progress;
                 libItem.NotifyDataChanged();
-            }, board);
-            b = await Decompress(libItem, b);
-            AddLocalFile(CreateFile(id, libItem.Extension, b));
+            }, downloadOp);
+            content = await Decompress(libItem, content);
+            AddLocalFile(CreateFile(id, libItem.Extension, content));
         }
         catch(RestException e) {
             // An error caused by a user cancel is swallowed; any other RestException goes to
             // OnDownloadError through the coroutine.
-            if(!board.CancellationRequested) 
+            if(!downloadOp.CancellationRequested) 
                 throw e;
         }
         finally {
