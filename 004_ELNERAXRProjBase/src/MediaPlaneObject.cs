@@ -155,9 +155,9 @@ namespace ELNERA.XRProjBase {
 		/// </summary>
 		private void Internal_SetMediaType(MediaType mediaType) {
 			_type = mediaType;
-			var md = GetMedia(mediaType);
-			if (md != null) {
-				_player.Open(md.Asset);
+			var media = GetMedia(mediaType);
+			if (media != null) {
+				_player.Open(media.Asset);
 			}
 			else {
 				_player.Dispose();
@@ -170,9 +170,9 @@ namespace ELNERA.XRProjBase {
 
 		private void Internal_UpdateVolume(float value) {
 			_volume = value;
-			var pb = GetVideoPlayer();
-			if (pb != null) {
-				pb.Volume = _volume;
+			var videoPlayer = GetVideoPlayer();
+			if (videoPlayer != null) {
+				videoPlayer.Volume = _volume;
 			}
 		}
 
@@ -244,20 +244,20 @@ namespace ELNERA.XRProjBase {
 		}
 
 		private void StopVideo() {
-			var pb = GetVideoPlayer();
-			if (pb != null) {
-				pb.Stop();
+			var videoPlayer = GetVideoPlayer();
+			if (videoPlayer != null) {
+				videoPlayer.Stop();
 			}
 		}
 
 		private void PlayVideo() {
-			var pb = GetVideoPlayer();
-			if (pb != null) {
+			var videoPlayer = GetVideoPlayer();
+			if (videoPlayer != null) {
 				// Stopped before playing, so each call restarts the video from the beginning with
 				// the current volume.
-				pb.Stop();
-				pb.Volume = Volume;
-				pb.Play();
+				videoPlayer.Stop();
+				videoPlayer.Volume = Volume;
+				videoPlayer.Play();
 			}
 		}
 	}
