@@ -114,10 +114,10 @@ namespace ELNERA.XRProjBase
 
         private void Internal_LoadMeta(ZipFile zip)
         {
-            var m = JsonConvert.DeserializeObject<XRProjectMeta>(ZipUtils.ExtractToText(zip[PROJ_META_ENTRY]));
-            Id = m.Id;
-            Name = m.Name;
-            DateModified = m.DateModified.TruncateMilliseconds();
+            var meta = JsonConvert.DeserializeObject<XRProjectMeta>(ZipUtils.ExtractToText(zip[PROJ_META_ENTRY]));
+            Id = meta.Id;
+            Name = meta.Name;
+            DateModified = meta.DateModified.TruncateMilliseconds();
         }
 
         private void Internal_LoadPreview(ZipFile zip)
