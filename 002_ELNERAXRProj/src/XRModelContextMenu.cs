@@ -187,9 +187,9 @@ namespace ELNERA.XRProj
                 // renamed or removed keep the new model's own GUIDs.
                 var namePath = oldObject.transform.GetNamePath(oldModel.transform);
                 var targetNode = newModel.transform.Find(namePath);
-                if (targetNode && targetNode.TryGetSerializationObject(out var object2))
+                if (targetNode && targetNode.TryGetSerializationObject(out var targetObject))
                 {
-                    object2.Guid = oldObject.Guid;
+                    targetObject.Guid = oldObject.Guid;
                 }
             }
         }
