@@ -180,10 +180,10 @@ namespace ELNERA.XRProj
         
         private XRNode Internal_AddObjectFromAsset(IXRAsset asset)
         {
-            var o = asset.ToObject();
-            AddObject(o);
+            var instance = asset.ToObject();
+            AddObject(instance);
 
-            return o;
+            return instance;
         }
         
         public async UniTask<XRScene> AddProjectAsync(PhysicalXRFileProject proj)
