@@ -50,7 +50,7 @@ namespace ELNERA.XRProj
         /// </summary>
         public void SetTimes(TransformClip clip, Dictionary<TransformFrame, float> times, float offset = 0f)
         {
-            var dragged = _dragItems.Select(auxItem => auxItem.Data).ToList();
+            var dragged = _dragItems.Select(item => item.Data).ToList();
             times = times.ToDictionary(pair => pair.Key,
                 pair => dragged.Contains(pair.Key) ? pair.Value + offset : pair.Value);
             float startTime = times.Values.Min();
