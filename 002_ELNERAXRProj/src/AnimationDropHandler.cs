@@ -170,9 +170,9 @@ namespace ELNERA.XRProj
             }
         }
 
-        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj) { }
-        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj) { }
-        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> obj) { }
+        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) { }
+        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) { }
+        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> draggableObjects) { }
 
         public struct DropData
         {

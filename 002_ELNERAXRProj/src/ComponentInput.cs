@@ -226,8 +226,8 @@ namespace ELNERA.XRProj
             OnChooseTarget(draggableObjects[0].GetComponent(ComponentType));
         }
 
-        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj) { }
-        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj) { }
-        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> obj) { }
+        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) { }
+        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) { }
+        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> draggableObjects) { }
     }
 }

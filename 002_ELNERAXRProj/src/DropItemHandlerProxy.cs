@@ -47,19 +47,19 @@ namespace ELNERA.XRProj
             _dropItemHandler?.OnDrop(screenPos, draggableObjects);
         }
 
-        public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
-            _dropItemHandler?.OnBeginHover(screenPos, obj);
+            _dropItemHandler?.OnBeginHover(screenPos, draggableObjects);
         }
 
-        public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
-            _dropItemHandler?.OnHover(screenPos, obj);
+            _dropItemHandler?.OnHover(screenPos, draggableObjects);
         }
 
-        public void OnEndHover(IReadOnlyList<Transform> obj)
+        public void OnEndHover(IReadOnlyList<Transform> draggableObjects)
         {
-            _dropItemHandler?.OnEndHover(obj);
+            _dropItemHandler?.OnEndHover(draggableObjects);
         }
     }
 }

@@ -16,15 +16,15 @@ namespace ELNERA.XRProj
         /// </summary>
         public TimelineNode Target => _trackGroupDrawer.Target;
         
-        public virtual void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        public virtual void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
         }
 
-        public virtual void OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        public virtual void OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
         }
 
-        public virtual void OnEndHover(IReadOnlyList<Transform> obj)
+        public virtual void OnEndHover(IReadOnlyList<Transform> draggableObjects)
         {
         }
 

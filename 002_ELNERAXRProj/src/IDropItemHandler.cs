@@ -16,8 +16,8 @@ namespace ELNERA.XRProj
 
         bool CanDrop(IReadOnlyList<Transform> draggableObjects);
         void OnDrop(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects);
-        void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj);
-        void OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj);
-        void OnEndHover(IReadOnlyList<Transform> obj);
+        void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects);
+        void OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects);
+        void OnEndHover(IReadOnlyList<Transform> draggableObjects);
     }
 }

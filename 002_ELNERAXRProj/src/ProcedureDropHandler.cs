@@ -68,15 +68,15 @@ namespace ELNERA.XRProj
             _proceduresUIManager.AddTask(task);
         }
 
-        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        void IDropItemHandler.OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
         }
 
-        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj)
+        void IDropItemHandler.OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
         }
 
-        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> obj)
+        void IDropItemHandler.OnEndHover(IReadOnlyList<Transform> draggableObjects)
         {
         }
     }

@@ -59,13 +59,13 @@ namespace ELNERA.XRProj
             AddDropHandler<LibraryModelItem>(DropAction_LibModel);
         }
         
-        public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> readonlyList)
+        public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
             if (HideDraggedItemOnHover)
                 DropGizmo.gameObject.SetActive(true);
         }
 
-        public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> readonlyList)
+        public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects)
         {
             if (Raycast(screenPos, out Vector3 position, out Quaternion rotation))
             {
@@ -74,7 +74,7 @@ namespace ELNERA.XRProj
             }
         }
 
-        public void OnEndHover(IReadOnlyList<Transform> readonlyList)
+        public void OnEndHover(IReadOnlyList<Transform> draggableObjects)
         {
             if (HideDraggedItemOnHover)
                 DropGizmo.gameObject.SetActive(false);

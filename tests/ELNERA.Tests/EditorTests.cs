@@ -211,9 +211,9 @@ namespace ELNERA.Tests
             public bool HideDraggedItemOnHover => false;
             public bool CanDrop(IReadOnlyList<Transform> objects) => Takes;
             public void OnDrop(Vector2 screenPos, IReadOnlyList<Transform> objects) => Log.Add("drop " + objects[0].name);
-            public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> obj) => Log.Add("enter");
-            public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> obj) => Log.Add("hover");
-            public void OnEndHover(IReadOnlyList<Transform> obj) => Log.Add("leave");
+            public void OnBeginHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) => Log.Add("enter");
+            public void OnHover(Vector2 screenPos, IReadOnlyList<Transform> draggableObjects) => Log.Add("hover");
+            public void OnEndHover(IReadOnlyList<Transform> draggableObjects) => Log.Add("leave");
         }
 
         private static DragAndDropService DragService()
