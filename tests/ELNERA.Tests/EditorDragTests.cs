@@ -220,8 +220,8 @@ namespace ELNERA.Tests
             Assert.True(cube.IsActive);
         }
 
-        [Fact]
-        public void AModelWhoseFileCannotBeReadLeavesTheViewportNoLongerBusy()
+        /// <summary>Imports a model with an animation through the models library's Import button.</summary>
+        private LibraryModelItem ImportPumpModel()
         {
             var glb = Path.Combine(DataPath, "Import", "Pump.glb");
             Directory.CreateDirectory(Path.GetDirectoryName(glb));
@@ -231,6 +231,13 @@ namespace ELNERA.Tests
             models.transform.Find("Import").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             var row = Assert.Single(models.GetModels());
             Assert.True(Pump(() => row.Data.IsComplete));
+            return row;
+        }
+
+        [Fact]
+        public void AModelWhoseFileCannotBeReadLeavesTheViewportNoLongerBusy()
+        {
+            var row = ImportPumpModel();
             File.WriteAllText(row.Data.Path, "not a model");
 
             Drag(row, View<ViewportView>());
@@ -242,14 +249,7 @@ namespace ELNERA.Tests
         [Fact]
         public void AModelWithAnAnimationIsAddedWithItsAnimationsFolder()
         {
-            var glb = Path.Combine(DataPath, "Import", "Pump.glb");
-            Directory.CreateDirectory(Path.GetDirectoryName(glb));
-            File.WriteAllBytes(glb, ModelImportTests.BuildGlb());
-            SFB.StandaloneFileBrowser.QueueAnswer(glb);
-            var models = View<LibraryModelView>();
-            models.transform.Find("Import").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            var row = Assert.Single(models.GetModels());
-            Assert.True(Pump(() => row.Data.IsComplete));
+            var row = ImportPumpModel();
 
             Drag(row, View<ViewportView>());
             Assert.True(Pump(() => ActiveScene.GetComponentInChildren<XRModel>() != null));
