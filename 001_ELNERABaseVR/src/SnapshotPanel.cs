@@ -23,6 +23,7 @@ namespace ELNERA.BaseVR
 
 		protected override void Initialize(SnapshotTool tool)
 		{
+			_player = GetComponentInParent<PlayerController>();
 			// Media that already exists is listed first, then later additions come through the
 			// event.
 			foreach (var (snapId, snap) in _source.MediaMap)
@@ -33,7 +34,6 @@ namespace ELNERA.BaseVR
 			_source.OnAddMedia.AddListener(SnapshotAdded);
 			_source.OnRemoveMedia.AddListener(SnapshotRemoved);
 			_screen.OnMediaChanged.AddListener(MediaLoaded);
-			_player = GetComponentInParent<PlayerController>();
 		}
 		
 		private void SnapshotAdded(string snapshotId, IMedia data)

@@ -86,18 +86,18 @@ namespace ELNERA.XRProj
             data.Status = ConvertStatus.Converting;
 
             _logger.LogEmptyLine(); //Separador de linhas
-            Log(data, "Converting, Size= " + FileSize(data.InputPath));
 
-            // Converter lookup and property reads happen outside the try; a throw there leaves the
-            // counter raised and the status Converting.
-            var converter = ModelConverterUtils.GetConverterFor(data.InputPath);
-
-            data.PBR = converter.PBR();
-            data.Rotation = converter.GetDefaultRotation();
-            data.ScaleUnits = WorkingUnitsUtils.GuessWorkingUnits(converter.GetScaleUnits());
-
+            // A missing file or a format without a converter ends in OnError, which frees the slot.
             try
             {
+                Log(data, "Converting, Size= " + FileSize(data.InputPath));
+
+                var converter = ModelConverterUtils.GetConverterFor(data.InputPath);
+
+                data.PBR = converter.PBR();
+                data.Rotation = converter.GetDefaultRotation();
+                data.ScaleUnits = WorkingUnitsUtils.GuessWorkingUnits(converter.GetScaleUnits());
+
                 await converter.Convert(data.InputPath, data.OutputPath, (float progress) => OnProgressUpdate(data, progress), data.Settings);
                 ConversionComplete(data);
             }

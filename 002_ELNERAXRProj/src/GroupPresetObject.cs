@@ -23,6 +23,9 @@ namespace ELNERA.XRProj
         [JsonIgnore]
         private GameObject _gameObject;
 
+        [JsonIgnore]
+        private string _deletedFile;
+
         public GroupPresetObject(string name, GameObject gameObject)
         {
             Id = name;
@@ -55,6 +58,8 @@ namespace ELNERA.XRProj
         public void DeleteFilePreset()
         {
             if (!File.Exists(FilePath)) return;
+            // The text is kept, so undo can write the file back when no object was loaded.
+            _deletedFile = File.ReadAllText(FilePath);
             File.Delete(FilePath);
         }
         
@@ -74,7 +79,11 @@ namespace ELNERA.XRProj
         public void CreateFilePreset()
         {
             if(_gameObject == null)
+            {
+                // Without a loaded object, a file this preset deleted is written back as it was.
+                if (_deletedFile != null && !File.Exists(FilePath)) File.WriteAllText(FilePath, _deletedFile);
                 return;
+            }
             
             // An existing file is kept and not overwritten.
             if (File.Exists(FilePath)) return;

@@ -167,14 +167,16 @@ namespace ELNERA.XRProjBase
                 return 0f;
             }
 
-            // The first child is taken even when it has no items, while later children only count
-            // once they hold items, so an empty first child can still pull the start earlier.
+            // Children only count once they hold items; the first child's start stands only while
+            // no child with items was found.
             var start = _children[0].Start;
+            var found = _children[0].ItemCount > 0;
             for (var i = 1; i < _children.Count; i++)
             {
                 var clip = _children[i];
-                if (clip.ItemCount > 0 && clip.Start < start)
+                if (clip.ItemCount > 0 && (!found || clip.Start < start))
                 {
+                    found = true;
                     start = clip.Start;
                 }
             }
@@ -224,7 +226,12 @@ namespace ELNERA.XRProjBase
 
         private void Internal_SetDuration(float value)
         {
-            // A current duration of zero gives an infinite or NaN factor here.
+            // A group of zero duration has nothing to scale, as for an ActionTrack.
+            if (Duration <= 0f)
+            {
+                return;
+            }
+
             var factor = value / Duration;
             // The factor is clamped up to the minimum scale, so the resulting duration can come
             // out longer than the value requested.

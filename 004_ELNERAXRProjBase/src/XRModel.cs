@@ -41,7 +41,11 @@ namespace ELNERA.XRProjBase
             set
             {
                 _usePBR = value;
-                UpdatePBR();
+                // Before Awake the renderers are not known yet; Awake pushes the value to them.
+                if (_renderers != null)
+                {
+                    UpdatePBR();
+                }
             }
         }
 

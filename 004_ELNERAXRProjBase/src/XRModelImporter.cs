@@ -87,6 +87,7 @@ namespace ELNERA.XRProjBase
 
             obj.SetActive(true);
             var model = xrModel.AddComponent<XRModel>();
+            model.UsePBR = isPbr;
 
             Internal_Prepare(obj.transform);
 

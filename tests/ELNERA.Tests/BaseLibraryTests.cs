@@ -263,6 +263,12 @@ namespace ELNERA.Tests
             Assert.Equal(14, nav.ZoomDistance, 3);
         }
 
+        [Fact]
+        public void SuperLerpWithAZeroStepFollowsOnlyTheTargetsMove()
+        {
+            Assert.Equal(new Vector3(2, 0, 0), MathUtils.SuperLerp(new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(3, 0, 0), 0f));
+        }
+
         #endregion
 
         #region Clipping

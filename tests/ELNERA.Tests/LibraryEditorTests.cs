@@ -162,6 +162,12 @@ namespace ELNERA.Tests
             var log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "ConversionLogs.txt"));
             Assert.Contains("pump - Converting", log);
             Assert.Contains("pump - Error on step", log);
+
+            // A format that no converter reads fails too, and frees the queue's one slot.
+            failed = null;
+            library.ConvertCad(Source("notes.txt", Encoding.ASCII.GetBytes("notes")), ELNERA.DataExchange.TesselationSettings.Low);
+            StepUntil(() => failed != null);
+            Assert.False(converter.IsConverting);
         }
     }
 }

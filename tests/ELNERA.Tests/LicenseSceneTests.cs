@@ -108,6 +108,10 @@ namespace ELNERA.Tests
             UI.SetView("Register");
             Assert.True(Shown(UI.RegisterView));
             Assert.False(Shown(UI.LoginView));
+            // A view hidden at once stays hidden though its fade in was still running.
+            var register = UI.RegisterView.GetComponent<DisplayGroup>();
+            register.HideImmediate();
+            Assert.False(Pump(() => !register.IsFullyHidden, 0.5));
 
             UI.SetView("Unknown");
             Assert.False(Shown(UI.RegisterView) || Shown(UI.LoginView) || Shown(UI.RecoverPassView));

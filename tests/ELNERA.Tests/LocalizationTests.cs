@@ -91,7 +91,7 @@ namespace ELNERA.Tests
             Object.DestroyImmediate(data.gameObject);
 
             Assert.False(Source.ContainsTerm("Text.Scene.Title"));
-            Assert.False(Source.ContainsTerm("Text.Yes")); // removal is by key
+            Assert.Equal("Yes", Source.GetTerm("Text.Yes").Value); // the base term stays
         }
 
         [Fact]

@@ -144,6 +144,11 @@ namespace ELNERA.Tests
             var target = model.GetComponent<ExternalAnimator>().GetInfo("Open").Targets.Single();
             Assert.Same(door.transform, target.Target);
             Assert.Equal(new[] { "localPosition" }, target.Properties);
+
+            // A model prepared as PBR gives its renderers that flag once it wakes.
+            var pbr = XRModelImporter.Prepare(Siccity.GLTFUtility.Importer.LoadFromBytes(BuildGlb(), out _), true);
+            pbr.gameObject.SetActive(true);
+            Assert.True(pbr.GetComponentInChildren<XRRenderer>().UsePBR);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using ELNERA.BaseVR;
 using ELNERA.XRPlatform;
 using ELNERA.XRProj;
 using ELNERA.XRProjBase;
+using Photon.Pun;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -79,8 +80,12 @@ namespace ELNERA.Tests
             var snapshot = Assert.Single(list);
             Assert.Equal((SnapshotMediaSource.ID, snapshot.Id), (screen.CurrentMediaSource, screen.CurrentMediaId));
             Assert.Same(snapshot.Data, Assert.IsType<ImagePlayback>(screen.Player.CurrentPlayback).ImageDisplay.texture);
+            // A player who joins now lists the snapshot that is already there.
+            var joined = PhotonNetwork.Instantiate(player.name.Replace("(Clone)", ""), Vector3.zero, Quaternion.identity).GetComponentInChildren<SnapshotListView>(true);
+            Assert.Equal(snapshot.Id, Assert.Single(joined).Id);
             snapshot.DeleteButton.onClick.Invoke();
             Assert.Empty(list);
+            Assert.Empty(joined);
         }
 
         /// <summary>A project presented offline with the VR player, as the Lobby's VRPreview presents it; its user menu opened on the given tab.</summary>

@@ -50,18 +50,20 @@ namespace ELNERA.Tests
         }
 
         [Fact]
-        public void PrefabInstanceStoresOnlyTheChangedFieldAndAppliesItOnLoad()
+        public void PrefabInstanceStoresOnlyTheChangedFieldsAndAppliesThemOnLoad()
         {
             var template = new GameObject("Lamp");
             template.AddComponent<TestPart>().Count = 1;
             var bulb = new GameObject("Bulb");
             bulb.transform.SetParent(template.transform, false);
             bulb.AddComponent<TestPart>().Count = 2;
+            bulb.GetComponent<TestPart>().Link = template.GetComponent<TestPart>();
             var asset = Register(new XRPrefabAsset(template) { AssetId = "lamp", Name = "Lamp" });
             var scene = new GameObject("Scene");
             var instance = asset.CreateInstance();
             instance.transform.SetParent(scene.transform, false);
             instance.transform.Find("Bulb").GetComponent<TestPart>().Count = 5;
+            instance.transform.Find("Bulb").GetComponent<TestPart>().Link = null;
             scene.AddComponent<TestPart>().Link = instance.transform.Find("Bulb").GetComponent<TestPart>();
 
             var json = new Serializer().Serialize(scene, out _);
@@ -70,13 +72,14 @@ namespace ELNERA.Tests
             Assert.Equal("lamp", stored.AssetId);
             var bulbChanges = stored.Changes[bulb.GetComponent<SerializationObject>().Guid];
             var partDiff = Assert.Single(bulbChanges, c => c.ComponentType == typeof(TestPart).AssemblyQualifiedName);
-            Assert.Equal(new[] { "_count" }, partDiff.SerializedProperties.Keys);
+            Assert.Equal(new[] { "_count", "_link" }, partDiff.SerializedProperties.Keys);
             Assert.DoesNotContain(stored.Changes[template.GetComponent<SerializationObject>().Guid],
                 c => c.ComponentType == typeof(TestPart).AssemblyQualifiedName);
 
             var loaded = new Deserializer().Deserialize(json);
             var loadedBulb = loaded.transform.Find("Lamp/Bulb");
             Assert.Equal(5, loadedBulb.GetComponent<TestPart>().Count);
+            Assert.Null(loadedBulb.GetComponent<TestPart>().Link); // cleared on the instance
             Assert.Equal(1, loaded.transform.Find("Lamp").GetComponent<TestPart>().Count);
             Assert.True(loadedBulb.GetComponent<SerializationObject>().IsInstance(out var data));
             Assert.Same(bulb.GetComponent<SerializationObject>(), data.Reference);

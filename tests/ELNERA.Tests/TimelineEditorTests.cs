@@ -337,6 +337,17 @@ namespace ELNERA.Tests
             Assert.Empty(presets.GetCollection().GroupPreset);
             Undo.TryUndo();
             Assert.Equal(preset.Id, Assert.Single(presets.GetCollection().GroupPreset).Id);
+
+            // After a restart, a preset removed before it was loaded comes back with its file.
+            OpenEditor();
+            CreateProject("Plant");
+            View<AnimationsView>().Show();
+            StandInEngine.Step();
+            presets = Timeline.Resolve<IGroupPresetSelector>();
+            Timeline.Resolve<AnimationUIManager>().LoadGroup();
+            Field<Button>(((Component)presets).GetComponentInChildren<GroupPresetItem>(), "_removeButton").onClick.Invoke();
+            Undo.TryUndo();
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(ELNERA.BaseUnity.FileUtils.GetLocalFolder("GroupPreset"), preset.Id + ".preset")));
         }
 
         [Fact]

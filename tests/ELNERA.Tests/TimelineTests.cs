@@ -190,6 +190,7 @@ namespace ELNERA.Tests
         public void StretchingAGroupScalesItsChildrenAboutItsStart()
         {
             var group = TimelineTrack.Create<TrackGroup>();
+            var empty = group.Add<HighlightTrack>();
             var track = group.Add<ColorTrack>();
             track.Target = Cube(Color.white);
             track.AddClip(1f, 1f);
@@ -197,10 +198,16 @@ namespace ELNERA.Tests
 
             group.Duration = 4f;
 
-            Assert.Equal(1f, group.Start);
+            Assert.Equal(1f, group.Start); // the empty first track does not count
             Assert.Equal(4f, group.Duration);
             Assert.Equal(new[] { 1f, 3f }, track.Clips.Select(c => c.Start));
             Assert.Equal(new[] { 2f, 2f }, track.Clips.Select(c => c.Duration));
+
+            // A group of zero duration is left as it is.
+            var instant = empty.AddClip(2f, 0f);
+            group.Remove(track);
+            group.Duration = 4f;
+            Assert.Equal((2f, 0f), (instant.Start, instant.Duration));
         }
     
         [Fact]

@@ -126,10 +126,11 @@ namespace ELNERA.BaseUnity {
         }
 
         /// <summary>
-        /// Does not kill a running tween, so an ongoing fade can still change alpha afterwards.
+        /// Kills a running fade, so it cannot raise alpha again afterwards.
         /// </summary>
         public void HideImmediate() {
             Initialize();
+            _tween?.Kill();
             _canvas.enabled = true;
             _canvas.blocksRaycasts = false;
 

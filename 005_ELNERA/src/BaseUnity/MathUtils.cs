@@ -283,8 +283,10 @@ namespace ELNERA.BaseUnity
 
         public static Vector3 SuperLerp(Vector3 currentVector, Vector3 targetVectorLastFrame, Vector3 targetVector, float speed)
         {
-            // speed scales the time step; a zero speed or zero deltaTime divides by zero below.
+            // speed scales the time step; a zero step (zero speed or a paused frame) would divide by
+            // zero below, so it gives the limit of the formula: the target's move is added as is.
             var timestep = Time.deltaTime * speed;
+            if (timestep == 0) return currentVector + targetVector - targetVectorLastFrame;
             var targetVelocity = (targetVector - targetVectorLastFrame) / timestep; // [pixel/sec]
             var trackingVectorError = currentVector - targetVectorLastFrame + targetVelocity;
             var ret = targetVector - targetVelocity + trackingVectorError * Mathf.Exp(-timestep);

@@ -121,9 +121,10 @@ namespace ELNERA.XRSerializer
                 return;
             }
 
-            // A null value leaves the member's current value in place and does not clear it.
+            // A stored null clears the member, as the instance had cleared it.
             if (val == null)
             {
+                member.SetMemberValue(instance, null);
                 return;
             }
 

@@ -55,10 +55,13 @@ namespace ELNERA.Localization
             var data = CSVReader.ReadFile(asset);
             foreach (var term in data)
             {
-                var termKey = term[0];
-                // Removes by key alone, so a scene file also deletes any base term that shares one
-                // of its keys.
-                Terms.Remove(termKey.ToLower());
+                var termKey = term[0].ToLower();
+                // Removes only a term that holds this file's value, so a base term that shares one
+                // of its keys, and kept its own value, stays.
+                if (term.Length > 1 && Terms.TryGetValue(termKey, out var kept) && kept.Value == term[1].Replace("\r", ""))
+                {
+                    Terms.Remove(termKey);
+                }
             }
         }
         
