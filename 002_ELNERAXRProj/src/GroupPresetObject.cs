@@ -78,16 +78,16 @@ namespace ELNERA.XRProj
 
         public void CreateFilePreset()
         {
-            if(_gameObject == null)
-            {
-                // Without a loaded object, a file this preset deleted is written back as it was.
-                if (_deletedFile != null && !File.Exists(FilePath)) File.WriteAllText(FilePath, _deletedFile);
-                return;
-            }
-            
             // An existing file is kept and not overwritten.
             if (File.Exists(FilePath)) return;
 
+            if(_gameObject == null)
+            {
+                // Without a loaded object, a file this preset deleted is written back as it was.
+                if (_deletedFile != null) File.WriteAllText(FilePath, _deletedFile);
+                return;
+            }
+            
             File.WriteAllText(FilePath, new Serializer().Serialize(_gameObject, out HashSet<string> _));
         }
     }
